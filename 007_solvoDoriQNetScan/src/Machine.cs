@@ -3,7 +3,7 @@ using System.Text;
 using System.IO;
 
 #if PocketPC
-using System17.Data;
+using System.Data;
 #else
 using System.Data.Common;
 #endif

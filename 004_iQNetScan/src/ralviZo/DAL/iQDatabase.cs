@@ -12,7 +12,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Text;
 
-namespace ralviZo.DAL
+namespace iQNetScan.DAL
 {
 	public abstract class iQDatabase
 	{

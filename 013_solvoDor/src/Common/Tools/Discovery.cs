@@ -121,7 +121,7 @@ namespace solvoDor.Common.Tools
 			public int dwVersionMajor;
 			public int dwVersionMinor;
 			public int dwType;
-			public int lpszComment;
+			public IntPtr lpszComment;
 		}
 
 		[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, CharSet=System.Runtime.InteropServices.CharSet.Unicode)]
