@@ -18,4 +18,5 @@ CREATE USER IF NOT EXISTS 'iqnetscan'@'localhost' IDENTIFIED BY 'iqnetscan';
 CREATE USER IF NOT EXISTS 'iqnetscan'@'127.0.0.1' IDENTIFIED BY 'iqnetscan';
 GRANT ALL ON *.* TO 'iqnetscan'@'localhost' WITH GRANT OPTION;
 GRANT ALL ON *.* TO 'iqnetscan'@'127.0.0.1' WITH GRANT OPTION;
+CREATE DATABASE IF NOT EXISTS iqnetscan;
 SQL

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using CoreLab.MySql;
 
 namespace solvoDor.Tests
@@ -19,19 +20,48 @@ namespace solvoDor.Tests
 			Execute("CREATE DATABASE " + Name);
 		}
 
-		public void Execute(string Sql)
+		MySqlConnection Open(string Database)
 		{
 			MySqlConnectionStringBuilder builder = new MySqlConnectionStringBuilder();
 			builder.Host = Host;
+			builder.Database = Database;
 			builder.UserId = User;
 			builder.Password = Password;
-			using (MySqlConnection connection = new MySqlConnection(builder.ConnectionString))
+			MySqlConnection connection = new MySqlConnection(builder.ConnectionString);
+			connection.Open();
+			return connection;
+		}
+
+		public void Execute(string Sql)
+		{
+			using (MySqlConnection connection = Open(""))
 			{
-				connection.Open();
 				System.Data.IDbCommand command = connection.CreateCommand();
 				command.CommandText = Sql;
 				command.ExecuteNonQuery();
 			}
+		}
+
+		/// <summary>
+		/// Runs a query in the test's database.
+		/// </summary>
+		public DataTable Query(string Sql)
+		{
+			using (MySqlConnection connection = Open(Name))
+			{
+				MySqlDataAdapter adapter = new MySqlDataAdapter();
+				adapter.SelectCommand = connection.CreateCommand();
+				adapter.SelectCommand.CommandText = Sql;
+				DataTable table = new DataTable();
+				adapter.Fill(table);
+				return table;
+			}
+		}
+
+		public object Value(string Sql)
+		{
+			DataTable table = Query(Sql);
+			return table.Rows.Count == 0 ? null : table.Rows[0][0];
 		}
 
 		public void Dispose()

@@ -15,6 +15,8 @@ namespace solvoDor.iQNetScan
 
         private long m_lMachineID;
 
+        private string m_strSoftwareName;
+
         #endregion Properties
 
         #region Constructors
@@ -32,6 +34,17 @@ namespace solvoDor.iQNetScan
             m_lMachineID = MachineID;
         }
 
+         /// <summary>
+         /// A software found on a machine by name, before its software ID is known.
+         /// </summary>
+         public InstalledSoftware(
+            string SoftwareName,
+            long MachineID)
+        {
+            m_strSoftwareName = SoftwareName;
+            m_lMachineID = MachineID;
+        }
+
         #endregion Constructors
 
         #region Accessors
@@ -46,6 +59,12 @@ namespace solvoDor.iQNetScan
         {
             get { return m_lMachineID; }
             set { m_lMachineID = value; }
+        }
+
+         public string SoftwareName
+        {
+            get { return m_strSoftwareName; }
+            set { m_strSoftwareName = value; }
         }
 
         #endregion Accessors

@@ -12,6 +12,11 @@ namespace solvoDor.iQNetScan
 {
 	public class RecurrenceType
 	{
+        /// <summary>
+        /// The NS_RecurrenceTypes ID of a scan that runs only once.
+        /// </summary>
+        public const long Once = 1;
+
         private long m_lID;
         private String m_strName;
 

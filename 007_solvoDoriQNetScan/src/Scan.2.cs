@@ -5,6 +5,12 @@ namespace solvoDor.iQNetScan
 
     public partial class Scan
     {
+        /// <summary>
+        /// The machine ("DOMAIN\NAME") and address of a scan narrowed to one host.
+        /// </summary>
+        public string HostName;
+        public string IpAddress;
+
         #region ObjectSerializer
 
         /// <summary>

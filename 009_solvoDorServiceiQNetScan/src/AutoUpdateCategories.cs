@@ -6,7 +6,6 @@ using System.Xml;
 
 using solvoDor;
 using solvoDor.Service;
-using solvoDor.Service.Internal;
 using solvoDor.Service.iQNetScan;
 using solvoDor.iQNetScan;
 using iQNetScan.DAL;
@@ -53,7 +52,7 @@ namespace solvoDor.Service.iQNetScan
                 System.Collections.Hashtable hshCat = 
                     iQNetScanServicePlugin.iDB.GetCategorizedSoftwareKeyedByName();
                 XmlTextWriter writer = new XmlTextWriter(m_strFileName, System.Text.Encoding.UTF8);
-                writer.Formatting = Formatting.Indented;
+                writer.Formatting = System.Xml.Formatting.Indented;
                 writer.WriteStartDocument();
                 writer.WriteStartElement("Categories");
                 writer.WriteAttributeString("Version", "1.00.1");

@@ -235,7 +235,7 @@ namespace solvoDor.Service.iQNetScan {
 				iQNetScanServicePlugin.iDB.GetSoftware(out htSoftwareKeyedbyName,out htSoftwareKeyedByID,out htSoftwareObj);
 				htExistingRisks = iQNetScanServicePlugin.iDB.GetRiskRisksKeyedbyRiskType();
 				XmlTextWriter xtw=new XmlTextWriter(ExecutingPath + "\\RiskUpdate-New.dat",Encoding.UTF8);
-				xtw.Formatting=Formatting.Indented;
+				xtw.Formatting=System.Xml.Formatting.Indented;
 				xtw.WriteStartDocument();
 				xtw.WriteStartElement("Risks");
 				xtw.WriteAttributeString("Version","1.00.1");

@@ -6,7 +6,7 @@ namespace solvoDor.Service.iQNetScan
     /// Holds the seed rows for the NS_WMIProperties table. Every row is written as one finished SQL
     /// insert string, so callers run the statements without building any SQL of their own.
     /// </summary>
-    class BulkData
+    partial class BulkData
     {
         /// <summary>
         /// Builds a new list on every call, so callers may change the result without affecting

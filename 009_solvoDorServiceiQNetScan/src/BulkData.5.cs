@@ -6,7 +6,7 @@ namespace solvoDor.Service.iQNetScan
 	/// Loads demo software and risk-membership rows into the scan database through a CSV-splitting
 	/// stored procedure.
 	/// </summary>
-	internal class BulkData
+	internal partial class BulkData
 	{
 		/// <summary>
 		/// Order matters: install the parser, unpack the CSVs, prepare the staging table, then load

@@ -1,8 +1,7 @@
 using System;
 using System.IO;
 using nsoftware.IPWorks;
-using iQNetScanNetClasses;
-using obsaVik;
+using solvoDor.obsaVik;
 using iQNetScan;
 using System.Reflection;
 using System.Resources;

@@ -1,5 +1,5 @@
 using iQNetScan.DAL;
-using obsaVik;
+using solvoDor.obsaVik;
 
 namespace solvoDor.Service.iQNetScan
 {

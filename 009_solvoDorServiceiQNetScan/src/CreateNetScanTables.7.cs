@@ -4,14 +4,14 @@ using System.Diagnostics;
 using System.Net;
 using System.Security.Permissions;
 using iQNetScan.DAL;
-using obsaVik;
+using solvoDor.obsaVik;
 
 namespace solvoDor.Service.iQNetScan
 {
 	/// <summary>
 	/// Creates the database tables that iQNetScan happens to use.
 	/// </summary>
-    internal class CreateNetScanTables : iQDatabase
+    internal partial class CreateNetScanTables : iQDatabase
     {        
         /// <summary>
         /// Create the server sites link table 
@@ -435,7 +435,7 @@ namespace solvoDor.Service.iQNetScan
                         ExecuteNonQuery(FormatSQL("ALTER TABLE NS_MachineScans ADD StatusEnumID SMALLINT"));
                         // Rows that existed before this column was added are marked Finished. This
                         // keeps older scans from looking unfinished or null.
-                        ExecuteNonQuery("UPDATE NS_MachineScans SET StatusEnumID = " + (int) ScanStatus.Finished);
+                        ExecuteNonQuery("UPDATE NS_MachineScans SET StatusEnumID = " + (int) iQNetScan.States.Scanned);
                     }
 
                     if(!DoesColumnExist("NS_MachineScans", "SubStatusEnumID"))
@@ -443,7 +443,7 @@ namespace solvoDor.Service.iQNetScan
                         ExecuteNonQuery(FormatSQL("ALTER TABLE NS_MachineScans ADD SubStatusEnumID SMALLINT"));
                         // Older rows likewise get the Idle sub-status as soon as the column
                         // appears.
-                        ExecuteNonQuery("UPDATE NS_MachineScans SET SubStatusEnumID = " + (int) ScanSubStatus.Idle);
+                        ExecuteNonQuery("UPDATE NS_MachineScans SET SubStatusEnumID = " + (int) iQNetScan.SubStates.Successful);
                     }
 
                     if(!DoesColumnExist("NS_MachineScans", "Error"))

@@ -8,7 +8,6 @@ using System.Drawing.Imaging;
 using System.Resources;
 
 using nsoftware.IPWorks;
-using WeOnlyDo.Client.SFTP;
 using Infragistics.UltraChart.Core.Primitives;
 using Infragistics.UltraChart.Resources.Appearance;
 using Infragistics.UltraChart.Shared.Events;

@@ -8,9 +8,7 @@ using System.Web.Mail;
 using Infragistics.UltraChart.Data.Series;
 using Infragistics.UltraChart.Resources.Appearance;
 using Infragistics.UltraChart.Shared.Styles;
-using iQNetScanPolicy;
 using solvoDor.Common;
-using solvoDor.DAL;
 
 namespace solvoDor.Service.iQNetScan
 {

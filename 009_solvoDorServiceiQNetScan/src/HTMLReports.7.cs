@@ -22,9 +22,7 @@ using Infragistics.UltraChart.Core.Data;
 
 using solvoDor.iQNetScan;
 
-using iQ.PluginFramework;
 
-using NetScanReporting;
 
 namespace solvoDor.Service.iQNetScan
 {

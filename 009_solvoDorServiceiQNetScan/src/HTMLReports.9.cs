@@ -5,9 +5,6 @@ using System.Collections;
 using System.Diagnostics;
 using iQNetScan.DAL;
 using solvoDor.iQNetScan;
-using solvoDor.Tools;
-using solvoDor.Web.Tools;
-using solvoDor.Service.iQNetScan.dataTableAdapters;
 
 namespace solvoDor.Service.iQNetScan
 {

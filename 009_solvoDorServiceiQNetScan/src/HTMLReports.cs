@@ -7,8 +7,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Web;
 using System.Windows.Forms;
-using obsaVik;
-using NetScanClasses;
+using solvoDor.obsaVik;
 using System.Threading;
 using Infragistics.UltraChart.Resources.Appearance;
 using Infragistics.UltraChart.Shared.Styles;
@@ -20,7 +19,6 @@ using nsoftware.IPWorks;
 using solvoDor.iQNetScan;
 using WeOnlyDo.Client;
 using Infragistics.UltraChart.Data;
-using solvoDor.Service.iQNetScan.Properties;
 
 namespace solvoDor.Service.iQNetScan
 {

@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using solvoDor.Common.Tools;
 using iQNetScan.DAL;
+using solvoDor.iQNetScan;
 
 namespace solvoDor.Service.iQNetScan
 {
@@ -299,8 +300,8 @@ namespace solvoDor.Service.iQNetScan
 				//Ensure that the scanners License is still valid.
 				Trace.WriteLineIf(iQNetScanServicePlugin.m_switchLogging.TraceInfo, "Validating license....");
 
-				// The licence gate. A scan goes ahead only when the type is Permanent, OEM or
-				// Temporary, the limit is non-zero, and no more machines are recorded than the
+				// The licence gate. A scan goes ahead only when the type is Unlimited, Demo or
+				// Limited, the limit is non-zero, and no more machines are recorded than the
 				// limit allows.
 				iAllowed = 0;
        
@@ -316,9 +317,9 @@ namespace solvoDor.Service.iQNetScan
               
 				switch(solvoDor.Activation.CurrentLicenseType)
 				{
-					case solvoDor.Activation.LicenseType.Permanent :
-					case solvoDor.Activation.LicenseType.OEM :
-					case solvoDor.Activation.LicenseType.Temporary:
+					case solvoDor.Activation.LicenseType.Unlimited :
+					case solvoDor.Activation.LicenseType.Demo :
+					case solvoDor.Activation.LicenseType.Limited:
 						Trace.WriteLineIf(iQNetScanServicePlugin.m_switchLogging.TraceInfo, "License Validated");
 						Trace.WriteLineIf(iQNetScanServicePlugin.m_switchLogging.TraceInfo, "License Expires: " + Activation.Expiration);
 						if (iAllowed==0)
@@ -332,22 +333,22 @@ namespace solvoDor.Service.iQNetScan
 							Trace.WriteLineIf(iQNetScanServicePlugin.m_switchLogging.TraceInfo, "Number of targets (distinct) scanned to date: " + m_alScannedMachines.Count);
 						}
 						break;
-					case solvoDor.Activation.LicenseType.TemporaryDemo :
+					case solvoDor.Activation.LicenseType.DemoExpired :
 						m_strScanStatus = "Demo Expired";
 						break;
-					case solvoDor.Activation.LicenseType.LicenseExpired :
+					case solvoDor.Activation.LicenseType.Expired :
 						m_strScanStatus = "License Expired";
 						break;
 					case solvoDor.Activation.LicenseType.Invalid :
 						m_strScanStatus = "Invalid License";
 						break;
-					case solvoDor.Activation.LicenseType.Unregistered :
+					case solvoDor.Activation.LicenseType.NotCustomer :
 						m_strScanStatus = "Not Registered";
 						break;
-					case solvoDor.Activation.LicenseType.Overactivated :
+					case solvoDor.Activation.LicenseType.OverActivated :
 						m_strScanStatus = "Over Activated";
 						break;
-					case solvoDor.Activation.LicenseType.NotLicensed :
+					case solvoDor.Activation.LicenseType.Unlicensed :
 						m_strScanStatus = "Unlicensed";
 						break;
 				}
@@ -370,13 +371,13 @@ namespace solvoDor.Service.iQNetScan
 					m_objScan.EndTime = DateTime.Now;
 
 					HTMLMail robjHTMLMail = new HTMLMail(scan, null);
-					// OEM and Permanent licences get the limit-exceeded mail; every other type
+					// Demo and Unlimited licences get the limit-exceeded mail; every other type
 					// gets the activation-failure mail.
-					if (solvoDor.Activation.CurrentLicenseType == Activation.LicenseType.OEM)
+					if (solvoDor.Activation.CurrentLicenseType == Activation.LicenseType.Demo)
 					{
 						robjHTMLMail.SendLicenseExceeded(m_strScanStatus);
 					}
-					else if (solvoDor.Activation.CurrentLicenseType == Activation.LicenseType.Permanent)
+					else if (solvoDor.Activation.CurrentLicenseType == Activation.LicenseType.Unlimited)
 					{
 						robjHTMLMail.SendLicenseExceeded(m_strScanStatus);
 					}

@@ -5,7 +5,6 @@ using System.Text;
 
 using solvoDor.iQNetScan;
 using iQNetScan.DAL;
-using obsaVik.SRSService;
 
 namespace solvoDor.Service.iQNetScan
 {

@@ -8,9 +8,6 @@ using System.Net.NetworkInformation;
 using System.Runtime.InteropServices;
 
 using solvoDor;
-using solvoDor.Net;
-using solvoDor.Net.Wmi;
-using solvoDor.Net.Wmi.Win32;
 
 using solvoDor.Service;
 using solvoDor.iQNetScan;

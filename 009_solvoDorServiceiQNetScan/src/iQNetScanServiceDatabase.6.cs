@@ -6,7 +6,6 @@ using System.Collections;
 using System.Diagnostics;
 
 using iQNetScan.DAL;
-using iQNetScanNetClasses;
 using solvoDor.iQNetScan;
 
 namespace solvoDor.Service.iQNetScan
@@ -441,7 +440,7 @@ namespace solvoDor.Service.iQNetScan
 		/// <param name="ScanID"></param>
 		/// <param name="State"></param>
 		/// <param name="SubState"></param>
-		internal void InsertMachineState(long MachineID, long ScanID, States State, SubStates SubState, string Error)
+		internal void InsertMachineState(long MachineID, long ScanID, iQNetScan.States State, iQNetScan.SubStates SubState, string Error)
 		{
 			// insert machine scan state
 			string sql = @"INSERT INTO NS_MachineScans (MachineID, ScanID, StatusEnumID, SubStatusEnumID, Error) VALUES ({0}, {1}, {2}, {3}, {4});";
@@ -456,7 +455,7 @@ namespace solvoDor.Service.iQNetScan
 		/// <param name="ScanID"></param>
 		/// <param name="State"></param>
 		/// <param name="SubState"></param>
-		internal void UpdateMachineState(long MachineID, long ScanID, States State, SubStates SubState, string Error)
+		internal void UpdateMachineState(long MachineID, long ScanID, iQNetScan.States State, iQNetScan.SubStates SubState, string Error)
 		{
 			// Changes only the row matching both MachineID and ScanID. If InsertMachineState has
 			// not run for that pair, nothing is updated.
@@ -731,16 +730,16 @@ FormatSQL(@"WHERE c.DateChanged = {0} GROUP BY c.DateChanged, m.Target, m.ID, c.
 					int Status = System.Convert.ToInt32(dr["SubStatusEnumID"]);
 					switch(Status)
 					{
-						case (int)SubStates.Successful:
+						case (int)iQNetScan.SubStates.Successful:
 							Successful = Count;
 							break;
-						case (int)SubStates.Partial:
+						case (int)iQNetScan.SubStates.With_Errors:
 							Partial = Count;
 							break;
-						case (int)SubStates.Verified:
+						case (int)iQNetScan.SubStates.Does_Exist:
 							Verified = Count;
 							break;
-						case (int)SubStates.NotVerified:
+						case (int)iQNetScan.SubStates.Does_Not_Exist:
 							NotVerified = Count;
 							break;
 					}

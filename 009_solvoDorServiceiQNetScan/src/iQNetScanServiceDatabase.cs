@@ -6,10 +6,7 @@ using System.Reflection;
 using System.Diagnostics;
 using System.Management;
 using solvoDor;
-using solvoDor.Web;
 using solvoDor.iQNetScan;
-using solvoDor.iQNetScan.DNS;
-using solvoDor.iQNetScan.MachineScan;
 using iQNetScan.DAL;
 
 namespace solvoDor.Service.iQNetScan

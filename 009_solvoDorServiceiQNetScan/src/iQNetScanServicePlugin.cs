@@ -12,7 +12,6 @@ using System.Net.Sockets;
 using System.Management;
 using System.Collections;
 using solvoDor.iQNetScan;
-using solvoDor.iQNetScan.Report;
 using solvoDor.Service.Plugin.iQNetScan.FlatFileRuleGeneration;
 
 namespace solvoDor.Service.iQNetScan
@@ -420,6 +419,18 @@ namespace solvoDor.Service.iQNetScan
                             break;
                         }
 
+                    case 6: // Change the password: the old one must match, an empty new one clears it
+                        {
+                            string strOldPassword = br.ReadString();
+                            string strNewPassword = br.ReadString();
+                            bool bChanged = strOldPassword.Equals(Config.GetPassword()) && Config.SetPassword(strNewPassword);
+
+                            bw.Write((byte)9);
+                            bw.Write(bChanged);
+                            bw.Flush();
+                            break;
+                        }
+
                     case 1: // Send the version number of this shell
                         {
                             Version v = Assembly.GetExecutingAssembly().GetName().Version;
@@ -753,7 +764,7 @@ namespace solvoDor.Service.iQNetScan
                                 foreach (solvoDor.iQNetScan.Scan sc in strippedScans.Values)
                                 {
                                     string[] delimiter = { "\\" };
-                                    string[] arrName = sc.HostName.Split(delimiter, 2);
+                                    string[] arrName = sc.HostName.Split(delimiter, 2, StringSplitOptions.None);
                                     generate.IP = sc.IpAddress;
                                     generate.Hostname = arrName[1];
 

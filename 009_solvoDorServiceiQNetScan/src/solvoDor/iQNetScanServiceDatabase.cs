@@ -424,6 +424,7 @@ namespace solvoDor
 
 				internal void UpdateTables()
 				{
+					CreateConcurrentLicensingTable();
 				}
 
 				internal void AddSoftwareUsageToDefaultTemplate()

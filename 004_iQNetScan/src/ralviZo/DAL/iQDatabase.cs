@@ -1928,7 +1928,16 @@ namespace iQNetScan.DAL
     {
         DO_NOT_SET,
         Cascade,
-        SetNull
+        SetNull,
+        // The names the schema code also uses: no action is the database's default.
+        Default = DO_NOT_SET,
+        DoNothing = DO_NOT_SET,
+        None = DO_NOT_SET,
+        NONE = DO_NOT_SET,
+        NoAction = DO_NOT_SET,
+        noaction = DO_NOT_SET,
+        cascade = Cascade,
+        ON_DELETE_SETNULL = SetNull
     }
 
     public enum TargetType

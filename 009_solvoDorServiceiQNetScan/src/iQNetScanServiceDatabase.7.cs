@@ -1,0 +1,103 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.Diagnostics;
+
+using iQNetScan.DAL;
+using solvoDor.iQNetScan;
+
+namespace solvoDor.Service.iQNetScan
+{
+	partial class iQNetScanServiceDatabase : iQDatabase
+	{
+		/// <summary>
+		/// The latest scan of each machine of the site, keyed by machine ID, with the machine's
+		/// target and address.
+		/// </summary>
+		internal Hashtable GetStrippedScans(long SiteID)
+		{
+			Hashtable htScans = new Hashtable();
+			Hashtable htMachines = GetMachinesOrderedByID(SiteID);
+
+			foreach (DictionaryEntry entry in GetMaxScanIDsbyMachineID(SiteID))
+			{
+				Machine objMachine = (Machine)htMachines[entry.Key];
+				if (objMachine == null)
+				{
+					continue;
+				}
+				Scan objScan = GetScan((long)entry.Value);
+				objScan.HostName = objMachine.Target;
+				objScan.IpAddress = objMachine.IPAddress;
+				htScans[entry.Key] = objScan;
+			}
+
+			return htScans;
+		}
+
+		internal string GetMachineScanError(long MachineID, long ScanID)
+		{
+			DataSet ds = new DataSet();
+			FillDataset(FormatSQL("SELECT Error FROM NS_MachineScans WHERE MachineID={0} AND ScanID={1}", MachineID, ScanID), ds, "Error");
+			return ds.Tables["Error"].Rows.Count == 0 ? "" : Utils.GetString(ds.Tables["Error"].Rows[0]["Error"]);
+		}
+
+		/// <summary>
+		/// Where the RSoP state of a request is kept cannot be read from the code (see the
+		/// README), so it is only logged.
+		/// </summary>
+		internal void UpdateRsopInformation(long FileID, int State)
+		{
+			Trace.WriteLineIf(iQNetScanServicePlugin.m_switchLogging.TraceInfo, "RSoP information for " + FileID + ": " + State);
+		}
+
+		/// <summary>
+		/// Records the WMI properties the scan asks for (stored procedure ScanProperties_cr), at
+		/// each point of the scan given by solvoDorDataAccess.ScanProperties; the procedure adds
+		/// only the ones not yet recorded.
+		/// </summary>
+		internal void ScanProperties_cr(Scan objScan, long Point)
+		{
+			Trace.WriteLineIf(iQNetScanServicePlugin.m_switchLogging.TraceVerbose, "DB.ScanProperties_cr() " + Point);
+			Parameter[] pa = new iQDatabase.Parameter[2];
+			pa[0] = new iQDatabase.Parameter("ScanID", DbType.Int64, 8, ParameterDirection.Input, objScan.ID);
+			pa[1] = new iQDatabase.Parameter("UpdateScanID", DbType.Int64, 8, ParameterDirection.Input, objScan.ID);
+			ExecuteStoredProcedure("ScanProperties_cr", pa);
+		}
+
+		/// <summary>
+		/// Stores how fully each WMI class of the template was read from the machine.
+		/// </summary>
+		internal void SetWMIClassStates(long MachineID, long ScanID, ArrayList ScanClasses)
+		{
+			foreach (iQNetScan.MachineScanClass objClass in ScanClasses)
+			{
+				ExecuteNonQuery(FormatSQL("INSERT INTO NS_MachineScanClasses (MachineID, ScanID, WMIClassID, WMIClassStatusEnumID) VALUES ({0}, {1}, {2}, {3})",
+					MachineID, ScanID, objClass.WMIClassID, (int)objClass.StatusEnumID));
+			}
+		}
+
+		/// <summary>
+		/// Counts the installations of risk-rated software on the machines the scan read
+		/// successfully, per risk type (0 Low, 1 Medium, 2 High, 3 Acceptable; 4 is not counted).
+		/// </summary>
+		internal void ScanRiskSummary(long ScanID, out int High, out int Low, out int Medium, out int Acceptable)
+		{
+			High = 0; Low = 0; Medium = 0; Acceptable = 0;
+			DataSet ds = new DataSet();
+			FillDataset(FormatSQL("SELECT r.RiskType AS RiskTypeID, COUNT(r.RiskType) AS InstallCount FROM NS_MachineScans AS ms INNER JOIN NS_InstalledSoftware AS s ON s.MachineID = ms.MachineID INNER JOIN NS_RiskMembers AS r ON r.SoftwareID = s.SoftwareID WHERE ms.ScanID = {0} AND ms.SubStatusEnumID = 0 AND r.RiskType <> 4 GROUP BY r.RiskType", ScanID), ds, "Totals");
+
+			foreach (DataRow dr in ds.Tables["Totals"].Rows)
+			{
+				int Total = Convert.ToInt32(dr["InstallCount"]);
+				switch (Convert.ToInt32(dr["RiskTypeID"]))
+				{
+					case 0: Low = Total; break;
+					case 1: Medium = Total; break;
+					case 2: High = Total; break;
+					case 3: Acceptable = Total; break;
+				}
+			}
+		}
+	}
+}

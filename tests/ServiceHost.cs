@@ -1,0 +1,160 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Xml;
+
+namespace solvoDor.Tests
+{
+	/// <summary>
+	/// Runs the service (iQNetScanService.exe) as a child process from a folder of its own: a copy
+	/// of the installation in out/ whose config names the test's database, a free port and its
+	/// own log folder. Connect() opens a client connection to a plug-in as the GUI does.
+	/// </summary>
+	public class ServiceHost : IDisposable
+	{
+		public static readonly string Installation = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ServiceHost).Assembly.Location), "..", "..", "out"));
+		public readonly string Folder = Path.Combine(Path.GetTempPath(), "iqsvc_" + Guid.NewGuid().ToString("N").Substring(0, 8));
+		public readonly int Port;
+		Process m_process;
+
+		public ServiceHost(TestDatabase Database)
+		{
+			Run("cp", "-r " + Installation + "/. " + Folder);
+			// The service writes to its config, so each run starts from the one it ships with.
+			File.Copy(Path.Combine(Installation, "..", "008_solvoDoriQNetScanService", "App.config"), ConfigFile, true);
+
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+
+			SetValue("dbParam2", Database.Name);
+			SetValue("Listening Port", Port.ToString());
+			SetValue("Log Path", Path.Combine(Folder, "Logs"));
+		}
+
+		public string ConfigFile { get { return Path.Combine(Folder, "iQNetScanService.exe.config"); } }
+
+		public string Log { get { return File.ReadAllText(Path.Combine(Folder, "Logs", "iQNetScan Service.log")); } }
+
+		public string GetValue(string Key)
+		{
+			XmlDocument xd = new XmlDocument();
+			xd.Load(ConfigFile);
+			XmlNode node = xd.SelectSingleNode("configuration/appSettings/add[@key='" + Key + "']");
+			return node == null ? null : node.Attributes["value"].Value;
+		}
+
+		public void SetValue(string Key, string Value)
+		{
+			XmlDocument xd = new XmlDocument();
+			xd.Load(ConfigFile);
+			XmlElement node = (XmlElement)xd.SelectSingleNode("configuration/appSettings/add[@key='" + Key + "']");
+			if (node == null)
+			{
+				node = xd.CreateElement("add");
+				node.SetAttribute("key", Key);
+				xd.SelectSingleNode("configuration/appSettings").AppendChild(node);
+			}
+			node.SetAttribute("value", Value);
+			xd.Save(ConfigFile);
+		}
+
+		/// <summary>
+		/// Starts the service and waits until its plug-in answers the database request and has
+		/// marked the first run done, which it does last in its start.
+		/// </summary>
+		public void Start()
+		{
+			ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(Folder, "iQNetScanService.exe") + "\"");
+			psi.UseShellExecute = false;
+			psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+			psi.EnvironmentVariables["COMPUTERNAME"] = "IQTESTHOST";
+			psi.EnvironmentVariables["USERDOMAIN"] = "WORKGROUP";
+			m_process = Process.Start(psi);
+
+			for (int i = 0; i < 120; i++)
+			{
+				try
+				{
+					using (Client client = Connect())
+					{
+						client.Writer.Write((byte)2);
+						client.Writer.Flush();
+						if (client.Reader.ReadByte() == 3 && GetValue("FirstRun") == "N")
+							return;
+					}
+				}
+				catch (Exception)
+				{
+					if (m_process.HasExited)
+						throw new Exception("The service ended at start: " + Log);
+					Thread.Sleep(500);
+				}
+			}
+			throw new TimeoutException("The service did not start");
+		}
+
+		/// <summary>
+		/// Stops the service as its host does on SIGTERM; true when the process ended.
+		/// </summary>
+		public bool Stop()
+		{
+			Run("kill", "-TERM " + m_process.Id);
+			return m_process.WaitForExit(60000);
+		}
+
+		public bool HasExited { get { return m_process.HasExited; } }
+
+		public Client Connect()
+		{
+			return new Client(Port, "iQNetScanServicePlugin:iQNetScanServicePlugin");
+		}
+
+		public static void Run(string File, string Arguments)
+		{
+			ProcessStartInfo psi = new ProcessStartInfo(File, Arguments);
+			psi.UseShellExecute = false;
+			Process.Start(psi).WaitForExit();
+		}
+
+		public void Dispose()
+		{
+			if (m_process != null && !m_process.HasExited)
+			{
+				m_process.Kill();
+				m_process.WaitForExit();
+			}
+			Run("rm", "-rf " + Folder);
+		}
+
+		/// <summary>
+		/// A connection to a service plug-in: the handshake the clients send, then requests.
+		/// </summary>
+		public class Client : IDisposable
+		{
+			TcpClient m_tcp;
+			public BinaryReader Reader;
+			public BinaryWriter Writer;
+
+			public Client(int Port, string Plugin)
+			{
+				m_tcp = new TcpClient("127.0.0.1", Port);
+				m_tcp.ReceiveTimeout = 60000;
+				NetworkStream stream = m_tcp.GetStream();
+				Reader = new BinaryReader(stream);
+				Writer = new BinaryWriter(stream);
+				Writer.Write("solvoDor".GetHashCode());
+				Writer.Write(Plugin);
+			}
+
+			public void Dispose()
+			{
+				m_tcp.Close();
+			}
+		}
+	}
+}
