@@ -102,6 +102,208 @@ namespace solvoDor.Tests
 				Assert.DoesNotContain("Exception", host.Log.Substring(logLength));
 			}
 		}
+
+		[Fact]
+		public void AnswersTheGuiRequests()
+		{
+			using (TestDatabase db = new TestDatabase())
+			using (ServiceHost host = new ServiceHost(db))
+			{
+				host.SetValue("Password", Hash("secret"));
+				host.Start();
+
+				// password check, then change: a wrong old password changes nothing
+				foreach (string password in new string[] { "secret", "wrong" })
+					using (ServiceHost.Client client = host.Connect())
+					{
+						client.Writer.Write((byte)0);
+						client.Writer.Write(Hash(password));
+						client.Writer.Flush();
+						Assert.Equal(7, client.Reader.ReadByte());
+						Assert.Equal(password == "secret", client.Reader.ReadBoolean());
+					}
+				foreach (string old in new string[] { "wrong", "secret" })
+					using (ServiceHost.Client client = host.Connect())
+					{
+						client.Writer.Write((byte)6);
+						client.Writer.Write(Hash(old));
+						client.Writer.Write(Hash("new"));
+						client.Writer.Flush();
+						Assert.Equal(9, client.Reader.ReadByte());
+						Assert.Equal(old == "secret", client.Reader.ReadBoolean());
+					}
+				Assert.Equal(Hash("new"), host.GetValue("Password"));
+
+				using (ServiceHost.Client client = host.Connect())
+				{
+					client.Writer.Write((byte)1);
+					client.Writer.Flush();
+					Assert.Equal(2, client.Reader.ReadByte());
+					Assert.Equal(new int[] { 6, 2, 0, 0 }, new int[] { client.Reader.ReadInt32(), client.Reader.ReadInt32(), client.Reader.ReadInt32(), client.Reader.ReadInt32() });
+				}
+
+				using (ServiceHost.Client client = host.Connect())
+				{
+					client.Writer.Write((byte)2);
+					client.Writer.Flush();
+					Assert.Equal(3, client.Reader.ReadByte());
+					Assert.Equal(new string[] { "MYSQL", "localhost", db.Name, "iqnetscan", Encryption.Encrypt("iqnetscan") },
+						new string[] { client.Reader.ReadString(), client.Reader.ReadString(), client.Reader.ReadString(), client.Reader.ReadString(), client.Reader.ReadString() });
+				}
+				using (ServiceHost.Client client = host.Connect())
+				{
+					client.Writer.Write((byte)4);
+					foreach (string value in new string[] { "MYSQL", "127.0.0.1", "otherdb", "other", Encryption.Encrypt("pw") })
+						client.Writer.Write(value);
+					client.Writer.Flush();
+					Assert.Equal(5, client.Reader.ReadByte());
+					Assert.True(client.Reader.ReadBoolean());
+				}
+				Assert.Equal("otherdb", host.GetValue("dbParam2"));
+				Assert.Equal("pw", Encryption.Decrypt(host.GetValue("dbParam4")));
+
+				// a registered listener gets the licence event of a saved licence, which activation
+				// refuses: the demo ends and no machine may be scanned
+				using (UdpClient udp = Listen(host))
+				{
+					using (ServiceHost.Client client = host.Connect())
+					{
+						client.Writer.Write((byte)16);
+						foreach (string value in new string[] { "someone@example.com", "Company", "KEY-1234", "", "", "", "" })
+							client.Writer.Write(value);
+						client.Writer.Flush();
+						Assert.Equal(17, client.Reader.ReadByte());
+						Assert.True(client.Reader.ReadBoolean());
+					}
+					byte[] packet = Receive(udp);
+					Assert.Equal(22, packet[0]);
+					Assert.Equal((byte)Activation.LicenseType.Invalid, packet[1]);
+
+					using (ServiceHost.Client client = host.Connect())
+					{
+						client.Writer.Write((byte)14);
+						client.Writer.Flush();
+						Assert.Equal(15, client.Reader.ReadByte());
+						Assert.Equal("someone@example.com", client.Reader.ReadString());
+						Assert.Equal("Company", client.Reader.ReadString());
+						Assert.Equal((byte)Activation.LicenseType.Invalid, client.Reader.ReadByte());
+						Assert.Equal("KEY-1234", client.Reader.ReadString());
+						for (int i = 0; i < 6; i++)
+							client.Reader.ReadInt32();
+						Assert.Equal(0, client.Reader.ReadInt32());
+					}
+					Assert.Equal(0L, Convert.ToInt64(db.Value("SELECT LicensedFor FROM IQ_Servers")));
+
+					using (ServiceHost.Client client = host.Connect())
+					{
+						client.Writer.Write((byte)31);
+						client.Writer.Write(((IPEndPoint)udp.Client.LocalEndPoint).Port);
+						client.Writer.Flush();
+					}
+					using (ServiceHost.Client client = host.Connect())
+					{
+						client.Writer.Write((byte)33);
+						client.Writer.Write("galteNex.dll");
+						client.Writer.Write(false);
+						client.Writer.Flush();
+						Assert.Equal(34, client.Reader.ReadByte());
+						Assert.False(client.Reader.ReadBoolean());
+					}
+					udp.Client.ReceiveTimeout = 3000;
+					using (ServiceHost.Client client = host.Connect())
+					{
+						client.Writer.Write((byte)16);
+						foreach (string value in new string[] { "someone@example.com", "Company", "KEY-5678", "", "", "", "" })
+							client.Writer.Write(value);
+						client.Writer.Flush();
+						Assert.Equal(17, client.Reader.ReadByte());
+					}
+					Assert.Throws<SocketException>(() => Receive(udp));
+				}
+			}
+		}
+
+		/// <summary>
+		/// Reads HKLM as stored now: Mono keeps the keys a process has read in memory, so the
+		/// read runs in a new application domain. A null name asks whether the key exists.
+		/// </summary>
+		static object RegistryValue(string Key, string Name)
+		{
+			AppDomainSetup setup = new AppDomainSetup();
+			setup.ApplicationBase = System.IO.Path.GetDirectoryName(typeof(ServiceTests).Assembly.Location);
+			AppDomain domain = AppDomain.CreateDomain("registry", null, setup);
+			try
+			{
+				domain.SetData("key", Key);
+				domain.SetData("name", Name);
+				domain.DoCallBack(ReadRegistryValue);
+				return domain.GetData("value");
+			}
+			finally
+			{
+				AppDomain.Unload(domain);
+			}
+		}
+
+		static void ReadRegistryValue()
+		{
+			AppDomain domain = AppDomain.CurrentDomain;
+			RegistryKey key = Registry.LocalMachine.OpenSubKey((string)domain.GetData("key"));
+			string name = (string)domain.GetData("name");
+			domain.SetData("value", key == null ? null : name == null ? key.Name : key.GetValue(name));
+		}
+
+		[Fact]
+		public void StartMovesOldRegistrySettingsIntoTheConfig()
+		{
+			// a setting the config already holds keeps the config's value
+			RegistryKey app = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\solvoDor\iQNetScan");
+			app.SetValue("Listening Port", "1");
+			app.Close();
+			RegistryKey company = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\solvoDor");
+			company.SetValue("MaxPing", "750");
+			company.SetValue("ProxyServer", "proxy.example");
+			company.Close();
+			RegistryKey licence = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\solvoDor\License");
+			licence.SetValue("Email", "old@example.com");
+			licence.Close();
+			Registry.LocalMachine.CreateSubKey(@"SOFTWARE\solvoDor\iQNetScanService").Close();
+
+			using (TestDatabase db = new TestDatabase())
+			using (ServiceHost host = new ServiceHost(db))
+			{
+				host.Start();
+
+				Assert.Equal("750", host.GetValue("MaxPing"));
+				Assert.Equal("proxy.example", host.GetValue("ProxyServer"));
+				Assert.Equal("old@example.com", host.GetValue("Email"));
+				Assert.Equal(host.Port.ToString(), host.GetValue("Listening Port"));
+				// Mono writes a changed registry key to disk a few seconds later
+				for (int i = 0; i < 20 && RegistryValue(@"SOFTWARE\solvoDor\iQNetScan", "Listening Port") != null; i++)
+					System.Threading.Thread.Sleep(500);
+				Assert.Null(RegistryValue(@"SOFTWARE\solvoDor\iQNetScan", "Listening Port"));
+				Assert.Null(RegistryValue(@"SOFTWARE\solvoDor", "MaxPing"));
+				Assert.Null(RegistryValue(@"SOFTWARE\solvoDor\License", "Email"));
+				Assert.Null(RegistryValue(@"SOFTWARE\solvoDor\iQNetScanService", null));
+			}
+		}
+
+		[Fact]
+		public void StopStopsThePluginsAndTellsTheListeners()
+		{
+			using (TestDatabase db = new TestDatabase())
+			using (ServiceHost host = new ServiceHost(db))
+			{
+				host.Start();
+				using (UdpClient udp = Listen(host))
+				{
+					Assert.True(host.Stop());
+					Assert.Equal(37, Receive(udp)[0]);
+				}
+				Assert.Contains("Plugin Stopped", host.Log);
+				Assert.Contains("[SVC] Stopped", host.Log);
+			}
+		}
 	}
 
 	[CollectionDefinition("Service", DisableParallelization = true)]
