@@ -38,6 +38,11 @@ namespace solvoDor.Tests
 
 		public string ConfigFile { get { return Path.Combine(Folder, "iQNetScanService.exe.config"); } }
 
+		/// <summary>
+		/// Mono's local event-log store the service writes to: a folder per log, a file per entry.
+		/// </summary>
+		public string EventLogFolder { get { return Path.Combine(Folder, "EventLog"); } }
+
 		public string Log { get { return File.ReadAllText(Path.Combine(Folder, "Logs", "iQNetScan Service.log")); } }
 
 		public string GetValue(string Key)
@@ -72,8 +77,9 @@ namespace solvoDor.Tests
 			ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(Folder, "iQNetScanService.exe") + "\"");
 			psi.UseShellExecute = false;
 			psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-			psi.EnvironmentVariables["COMPUTERNAME"] = "IQTESTHOST";
+			psi.EnvironmentVariables["COMPUTERNAME"] = Environment.MachineName.ToUpper();
 			psi.EnvironmentVariables["USERDOMAIN"] = "WORKGROUP";
+			psi.EnvironmentVariables["MONO_EVENTLOG_TYPE"] = "local:" + EventLogFolder;
 			m_process = Process.Start(psi);
 
 			for (int i = 0; i < 120; i++)
@@ -104,14 +110,28 @@ namespace solvoDor.Tests
 		public bool Stop()
 		{
 			Run("kill", "-TERM " + m_process.Id);
-			return m_process.WaitForExit(60000);
+			return m_process.WaitForExit(120000);
 		}
 
 		public bool HasExited { get { return m_process.HasExited; } }
 
+		/// <summary>
+		/// Waits until the log holds Text Count times.
+		/// </summary>
+		public void WaitForLog(string Text, int Count)
+		{
+			for (int i = 0; i < 240 && (Log.Length - Log.Replace(Text, "").Length) / Text.Length < Count; i++)
+				Thread.Sleep(500);
+		}
+
 		public Client Connect()
 		{
-			return new Client(Port, "iQNetScanServicePlugin:iQNetScanServicePlugin");
+			return Connect("iQNetScanServicePlugin:iQNetScanServicePlugin");
+		}
+
+		public Client Connect(string Plugin)
+		{
+			return new Client(Port, Plugin);
 		}
 
 		public static void Run(string File, string Arguments)

@@ -37,7 +37,7 @@ namespace solvoDor.Tests
 			return sums;
 		}
 
-		static UdpClient Listen(ServiceHost host)
+		internal static UdpClient Listen(ServiceHost host)
 		{
 			UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
 			udp.Client.ReceiveTimeout = 30000;
@@ -51,10 +51,26 @@ namespace solvoDor.Tests
 			return udp;
 		}
 
-		static byte[] Receive(UdpClient udp)
+		internal static byte[] Receive(UdpClient udp)
 		{
 			IPEndPoint from = null;
 			return udp.Receive(ref from);
+		}
+
+		/// <summary>
+		/// Saves a licence as the GUI's activation screen does (request 16).
+		/// </summary>
+		internal static bool SaveLicence(ServiceHost host, string Key)
+		{
+			using (ServiceHost.Client client = host.Connect())
+			{
+				client.Writer.Write((byte)16);
+				foreach (string value in new string[] { "someone@example.com", "Company", Key, "", "", "", "" })
+					client.Writer.Write(value);
+				client.Writer.Flush();
+				Assert.Equal(17, client.Reader.ReadByte());
+				return client.Reader.ReadBoolean();
+			}
 		}
 
 		[Fact]
@@ -63,6 +79,8 @@ namespace solvoDor.Tests
 			using (TestDatabase db = new TestDatabase())
 			using (ServiceHost host = new ServiceHost(db))
 			{
+				// the start's discovery of the network's machines is another job
+				host.SetValue("InitialDiscovery", "false");
 				host.Start();
 
 				DataTable tables = db.Query("SHOW TABLES");
@@ -73,7 +91,7 @@ namespace solvoDor.Tests
 				Assert.Equal(673L, Convert.ToInt64(db.Value("SELECT COUNT(*) FROM NS_WMIProperties")));
 				Assert.Equal(10L, Convert.ToInt64(db.Value("SELECT COUNT(*) FROM NS_Software")));
 				Assert.Equal("WORKGROUP", db.Value("SELECT SiteAlias FROM IQ_Sites"));
-				Assert.Equal("IQTESTHOST", db.Value("SELECT ServerAlias FROM IQ_Servers"));
+				Assert.Equal(Environment.MachineName.ToUpper(), db.Value("SELECT ServerAlias FROM IQ_Servers"));
 				Assert.Equal("8", db.Value("SELECT ParamValue FROM NS_Settings WHERE ParamKey = 'MAXTHREADS'"));
 
 				using (ServiceHost.Client client = host.Connect())
@@ -93,11 +111,14 @@ namespace solvoDor.Tests
 					Assert.Equal((byte)Activation.LicenseType.Demo, client.Reader.ReadByte());
 				}
 
+				// the iQFileScan plug-in beside it makes its tables 45 seconds after the start
+				host.WaitForLog("[iQFileScan] iQFileScan Service Started", 1);
 				Dictionary<string, string> first = Checksums(db);
 				Assert.True(host.Stop());
 				int logLength = host.Log.Length;
 
 				host.Start();
+				host.WaitForLog("[iQFileScan] iQFileScan Service Started", 2);
 				Assert.Equal(first, Checksums(db));
 				Assert.DoesNotContain("Exception", host.Log.Substring(logLength));
 			}
@@ -166,15 +187,7 @@ namespace solvoDor.Tests
 				// refuses: the demo ends and no machine may be scanned
 				using (UdpClient udp = Listen(host))
 				{
-					using (ServiceHost.Client client = host.Connect())
-					{
-						client.Writer.Write((byte)16);
-						foreach (string value in new string[] { "someone@example.com", "Company", "KEY-1234", "", "", "", "" })
-							client.Writer.Write(value);
-						client.Writer.Flush();
-						Assert.Equal(17, client.Reader.ReadByte());
-						Assert.True(client.Reader.ReadBoolean());
-					}
+					Assert.True(SaveLicence(host, "KEY-1234"));
 					byte[] packet = Receive(udp);
 					Assert.Equal(22, packet[0]);
 					Assert.Equal((byte)Activation.LicenseType.Invalid, packet[1]);
@@ -210,14 +223,7 @@ namespace solvoDor.Tests
 						Assert.False(client.Reader.ReadBoolean());
 					}
 					udp.Client.ReceiveTimeout = 3000;
-					using (ServiceHost.Client client = host.Connect())
-					{
-						client.Writer.Write((byte)16);
-						foreach (string value in new string[] { "someone@example.com", "Company", "KEY-5678", "", "", "", "" })
-							client.Writer.Write(value);
-						client.Writer.Flush();
-						Assert.Equal(17, client.Reader.ReadByte());
-					}
+					SaveLicence(host, "KEY-5678");
 					Assert.Throws<SocketException>(() => Receive(udp));
 				}
 			}
@@ -298,7 +304,12 @@ namespace solvoDor.Tests
 				using (UdpClient udp = Listen(host))
 				{
 					Assert.True(host.Stop());
-					Assert.Equal(37, Receive(udp)[0]);
+					// the licence events the iQFileScan plug-in's start may send come first
+					byte[] packet;
+					do
+						packet = Receive(udp);
+					while (packet[0] == 23);
+					Assert.Equal(37, packet[0]);
 				}
 				Assert.Contains("Plugin Stopped", host.Log);
 				Assert.Contains("[SVC] Stopped", host.Log);

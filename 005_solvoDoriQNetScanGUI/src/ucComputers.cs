@@ -184,7 +184,7 @@ namespace solvoDor.iQNetScan.GUI
 				
 				// Scan Date is made non-editable, but its disabled colours are set to white on
 				// black so it looks like the other cells.
-				this.gridComputers.DisplayLayout.Bands[0].Columns["Scan Date"].CellActivation = Activation.Disabled;
+				this.gridComputers.DisplayLayout.Bands[0].Columns["Scan Date"].CellActivation = Infragistics.Win.UltraWinGrid.Activation.Disabled;
 				this.gridComputers.DisplayLayout.Bands[0].Columns["Scan Date"].CellAppearance.BackColorDisabled = Color.White;
 				this.gridComputers.DisplayLayout.Bands[0].Columns["Scan Date"].CellAppearance.ForeColorDisabled = Color.Black;
 			}

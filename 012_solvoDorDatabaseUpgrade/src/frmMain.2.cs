@@ -100,7 +100,7 @@ namespace solvoDor.DatabaseUpgrade
                     #region < 6.02 conversions
 
                     //Everything prior to 6.03 works this way
-                    if ( ( CurVersionMM <= 6.02 && CurBuild < 16 ) )
+                    if ( CurVersionMM < 6.02 || ( CurVersionMM == 6.02 && CurBuild < 16 ) )
                     {
                         #region Create stored procedures
                         //This cleans up old data. This just goes through and eliminates any _outstanding_ scans from the results, and translates them to failures

@@ -79,10 +79,9 @@ namespace solvoDor.DatabaseUpgrade
                 schemaParam.Value = (object)schema ?? string.Empty;
                 if (_connType == ConnectionType.MySql)
                 {
-                    // On MySQL the database name is TABLE_SCHEMA; the placeholder takes a colon
-                    // prefix but the parameter name has none.
-                    cmd.CommandText = "SELECT COUNT(TABLE_NAME) FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = :schema";
-                    schemaParam.ParameterName = "schema";
+                    // On MySQL the database name is TABLE_SCHEMA.
+                    cmd.CommandText = "SELECT COUNT(TABLE_NAME) FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = @schema";
+                    schemaParam.ParameterName = "@schema";
                 }
                 else if (_connType == ConnectionType.SqlServer)
                 {

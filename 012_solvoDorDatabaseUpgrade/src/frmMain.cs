@@ -11,7 +11,7 @@ namespace solvoDor.DatabaseUpgrade
 
 	public partial class frmMain : Form
 	{
-		#region Fields (20) 
+		#region Fields (19) 
 
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.ProgressBar progressBar;
@@ -28,8 +28,6 @@ namespace solvoDor.DatabaseUpgrade
         private Int32 _MonthsToKeep;
         private Int32 _DayWeek;
         private String _DayOfWeekString;
-
-		CoreLab.MySql.MySqlConnection myLicense;
 
 		private System.Windows.Forms.Panel pnlBottom;
 		private System.Windows.Forms.RichTextBox txtProgress;
@@ -147,7 +145,8 @@ namespace solvoDor.DatabaseUpgrade
 				}
 
 				//check the database state and fix the settings table if necessary
-				IsDatabaseEmptyOrUpgraded(form, out ex);
+				Exception exState;
+				IsDatabaseEmptyOrUpgraded(form, out exState);
 				// CurrentVersionCheck always closes the shared connection in its finally block, so
 				// it has to be reopened here before IsDatabaseEmpty uses _connection.
 				VersionComparison vc = CurrentVersionCheck(form, out ex);
@@ -161,8 +160,9 @@ namespace solvoDor.DatabaseUpgrade
 					ex = exx;
 				}
 
-				// Same and Null both end with exit code 0 and nothing is changed. Older, Newer and
-				// NotInstalled go on to the prompts.
+				// Same and Null both end with exit code 0 and nothing is changed. Older and
+				// NotInstalled go on to the prompts; Newer is refused below with the error of
+				// IsDatabaseEmptyOrUpgraded.
 				if (vc == VersionComparison.Same)
 				{
 					return 0;
@@ -172,6 +172,10 @@ namespace solvoDor.DatabaseUpgrade
 					return 0;
 				}
 
+				if (exState != null)
+				{
+					ex = exState;
+				}
 				if (ex != null)
 				{
 					MessageBox.Show("Error during database upgrade\n" + ex.Message, "Error during DB Upgrade", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -308,7 +312,6 @@ namespace solvoDor.DatabaseUpgrade
 			this.label1 = new System.Windows.Forms.Label();
 			this.progressBar = new System.Windows.Forms.ProgressBar();
 			this.lblStatus = new System.Windows.Forms.Label();
-			this.myLicense = new CoreLab.MySql.MySqlConnection();
 			this.pnlBottom = new System.Windows.Forms.Panel();
 			this.txtProgress = new System.Windows.Forms.RichTextBox();
 			this.pnlBottom.SuspendLayout();
@@ -341,10 +344,6 @@ namespace solvoDor.DatabaseUpgrade
 			this.lblStatus.Name = "lblStatus";
 			this.lblStatus.Size = new System.Drawing.Size(320, 120);
 			this.lblStatus.TabIndex = 2;
-			// 
-			// myLicense
-			// 
-			this.myLicense.Name = "myLicense";
 			// 
 			// pnlBottom
 			// 

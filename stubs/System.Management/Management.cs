@@ -44,6 +44,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("System.DirectoryServices")]
+
 namespace System.Management
 {
 	public class ManagementException : SystemException

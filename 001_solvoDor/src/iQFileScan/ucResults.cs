@@ -7,6 +7,7 @@ using System.Threading;
 using System.Diagnostics;
 
 using Infragistics.Win.UltraWinGrid;
+using ColumnStyle = Infragistics.Win.UltraWinGrid.ColumnStyle;
 
 using solvoDor.iQNetScan;
 using solvoDor.iQNetScan.GUI;

@@ -7,7 +7,7 @@ namespace solvoDor.Service
     /// <summary>
     /// Enhanced Mail Class to provide additional functionality over System.Web.Mail.MailMessage
     /// </summary>
-    public class Mail : MailMessage
+    internal class Mail : MailMessage
     {
         public string smtpServer = "";
         public string smtpUsername = "";

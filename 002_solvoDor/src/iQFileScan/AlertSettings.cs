@@ -6,6 +6,7 @@ namespace solvoDor.iQFileScan
 	/// </summary>
 	public enum AlertSettings
 	{
+		DontSend=-1,
 		Always=0,
 		FileCountGreater=1,
 		FileCountLess=2,

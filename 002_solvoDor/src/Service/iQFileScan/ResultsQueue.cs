@@ -40,8 +40,8 @@ namespace solvoDor.Service.iQFileScan
 			FlushResults();//One more time, just to be sure we're empty
 			m_bStopping = true;
 			m_event.Set();
-			// Assumes StartProcessing ran first; the thread field is null otherwise.
-			m_threadResults.Join();
+			if (m_threadResults != null)
+				m_threadResults.Join();
 		}
 
 		internal static void CreateResultEntry(Scan.ScanResult result)

@@ -177,6 +177,34 @@ namespace solvoDor.Service.iQFileScan
 		}
 		#endregion
 
+		/// <summary>
+		/// A scan as queued, with no filters set: the database fills in the template's options and
+		/// the members. The site's settings give the thread count and which failures are logged.
+		/// </summary>
+		internal Scan(long id, long siteID, string scannerID, DateTime scheduledTime) {
+			ID = id;
+			SiteID = siteID;
+			ScannerID = scannerID;
+			ScheduledTime = scheduledTime;
+			Filenames = new ArrayList();
+			Locations = new ArrayList();
+			Headers = new ArrayList();
+			ScanMembers = new ArrayList();
+			CreationLow = CreationHigh = ModifiedLow = ModifiedHigh = DateTime.MinValue;
+			SizeLow = SizeHigh = AlertFiles = -1;
+			AlertSetting = (int) solvoDor.iQFileScan.AlertSettings.DontSend;
+			Hashtable settings = m_db.GetSettings(SiteID);
+			_log_rpc_errors = Utils.GetBool(settings["LOGRPCERRORS"]);
+			_log_ping_failures = Utils.GetBool(settings["LOGPINGERRORS"]);
+			m_threadPool = new VariableThreadPool(Math.Max(1, Utils.GetInt(settings["MAXTHREADS"])), 0, 1, 60, 0, "iQFileScan Scan " + ID);
+			hashCredentials = m_db.GetCredentials(SiteID);
+			badWords = new WordFinder(iQFileScanServer.LoadBadWordList(), m_switchLogging);
+			m_cancelled = new ManualResetEvent(false);
+			_hashScanFailures = Hashtable.Synchronized(new Hashtable());
+			WMITAG = new locationDetails("<WMI>", true);
+			fileLimit = 1000; // the results a Demo licence may keep
+		}
+
 		//Interface Functions for starting and cancelling Scan
 		public void Cancel() {
       Cancel("Cancelled by User");
@@ -206,24 +234,20 @@ namespace solvoDor.Service.iQFileScan
 			int scannedMachines = iQFileScanServer.m_db.GetNumberOfScannedMachines();
 
 			Trace.WriteLineIf(m_switchLogging.TraceInfo, "Validating License..");
-			// Only DEMO, COMMERCIAL and ENTERPRISE licences continue. Every other type ends the
+			// Only Demo, Limited and Unlimited licences continue. Every other type ends the
 			// scan with "Invalid License".
 			switch (Activation.CurrentLicenseType) {
-				case Activation.LicenseType.DEMO:
+				case Activation.LicenseType.Demo:
 					break;
-				case Activation.LicenseType.LIMITED:
-					goto default;
 				default:
 					Trace.WriteLineIf(m_switchLogging.TraceInfo, "License Type is " + Activation.CurrentLicenseType);
           Trace.WriteLineIf(m_switchLogging.TraceInfo, "Scan Terminated");
           Outcome ="Invalid License";
 					return;
-				case Activation.LicenseType.COMMERCIAL:
+				case Activation.LicenseType.Limited:
 					break;
-				case Activation.LicenseType.ENTERPRISE:
+				case Activation.LicenseType.Unlimited:
 					break;
-				case Activation.LicenseType.STANDARD:
-					goto default;
 			}
 
       Trace.WriteLineIf(m_switchLogging.TraceInfo, "You are licensed to scan " + Activation.ProductLimit + " machines until " + Activation.Expiration);
@@ -245,7 +269,7 @@ namespace solvoDor.Service.iQFileScan
 				return;
 			}
 			if (restricted && resultTableSize >= fileLimit) {
-        if (Activation.CurrentLicenseType == Activation.LicenseType.DEMO)
+        if (Activation.CurrentLicenseType == Activation.LicenseType.Demo)
           Outcome = "Demo Version Limit Reached";
         else
 				  Outcome = "File Database Limit Reached";
@@ -266,7 +290,7 @@ namespace solvoDor.Service.iQFileScan
 			ArrayList arrMachines = new ArrayList();
 			foreach (ScanMember scanMember in ScanMembers) {
 				//Check to see whether it is a group
-				if (scanMember.TargetTypeID == (long) iQDatabase.TargetType.GROUP) {
+				if (scanMember.TargetTypeID == (long) iQDatabase.TargetType.Group) {
 					try {
 						ArrayList groupMembers = m_db.GetGroupMembers(long.Parse(scanMember.Target));
 						foreach (GroupMember member in groupMembers) {
@@ -286,15 +310,15 @@ namespace solvoDor.Service.iQFileScan
 			foreach (ScanMember scanMember in arrMachines) {
 				iQDatabase.TargetType type = (iQDatabase.TargetType) scanMember.TargetTypeID;
 				switch (type) {
-					case iQDatabase.TargetType.LOCAL:
-					case iQDatabase.TargetType.MACHINE:
+					case iQDatabase.TargetType.WorkgroupPC:
+					case iQDatabase.TargetType.DomainPC:
 						//We add this machine to the list of target machines
 						if (!arrTargets.Contains(scanMember)) {
 						  arrTargets.Add(scanMember);
 						}
 						break;
 
-					case iQDatabase.TargetType.IP:
+					case iQDatabase.TargetType.IPAddress:
 						if (!arrTargets.Contains(scanMember)) {
 							// MaxPing is the ping timeout in milliseconds, defaulting to 1000. An
 							// unanswered ping is recorded only when ping failures are logged.
@@ -306,24 +330,24 @@ namespace solvoDor.Service.iQFileScan
 						}
 						break;
 
-					case iQDatabase.TargetType.DOMAIN:
-					case iQDatabase.TargetType.WORKGROUP:
+					case iQDatabase.TargetType.Domain:
+					case iQDatabase.TargetType.Workgroup:
             //We found a domain, now we need to loop through all its machines
             ArrayList stringMachines = Discovery.GetDomainMembers(scanMember.Target).ConvertToArrayOfStrings();
             foreach (string strMachine in stringMachines) {
               ScanMember machine = null;
-              if (scanMember.TargetTypeID == (long)iQDatabase.TargetType.DOMAIN)
-                machine = new ScanMember(ID, strMachine, (long)iQDatabase.TargetType.MACHINE, scanMember.Target);
-              else if (scanMember.TargetTypeID == (long)iQDatabase.TargetType.WORKGROUP)
-                machine = new ScanMember(ID, strMachine, (long)iQDatabase.TargetType.LOCAL, scanMember.Target);
+              if (scanMember.TargetTypeID == (long)iQDatabase.TargetType.Domain)
+                machine = new ScanMember(ID, strMachine, (long)iQDatabase.TargetType.DomainPC, scanMember.Target);
+              else if (scanMember.TargetTypeID == (long)iQDatabase.TargetType.Workgroup)
+                machine = new ScanMember(ID, strMachine, (long)iQDatabase.TargetType.WorkgroupPC, scanMember.Target);
               if (!arrTargets.Contains(machine))
                 arrTargets.Add(machine);
             }
 						break;
-					case iQDatabase.TargetType.RANGE:
-					case iQDatabase.TargetType.SUBNET:
+					case iQDatabase.TargetType.IPRange:
+					case iQDatabase.TargetType.IPMask:
 						string start, end;
-						if (scanMember.TargetTypeID == (long) iQDatabase.TargetType.RANGE) {
+						if (scanMember.TargetTypeID == (long) iQDatabase.TargetType.IPRange) {
 							// A range target is "start-end".
 							string[] range = scanMember.Target.Split('-');
 							start = range[0];
@@ -350,7 +374,7 @@ namespace solvoDor.Service.iQFileScan
 								string strDomain;
 								string strComputer;
 								Discovery.GetDomainAndComputer(ipString, out strDomain, out strComputer);
-								ScanMember entry = new ScanMember(ID, ipString, (long) iQDatabase.TargetType.IP, scanMember.Target);
+								ScanMember entry = new ScanMember(ID, ipString, (long) iQDatabase.TargetType.IPAddress, scanMember.Target);
 
 								if (!arrTargets.Contains(entry))
 									arrTargets.Add(entry);
@@ -398,17 +422,17 @@ namespace solvoDor.Service.iQFileScan
 			m_db.EndScan(ID, EndTime, Outcome);
       ClientListeners.ScanComplete(ID);
 			m_db.CreateScanFailureEntries(_hashScanFailures, 2, ID, SiteID, StartTime);
-			if (AlertSetting != -1) {
+			if (AlertSetting != (int) solvoDor.iQFileScan.AlertSettings.DontSend) {
 				// Bit 128 is the delete flag, and the remaining value selects the alert rule. For
 				// example, 129 means alert when more files are found than the threshold, and
 				// delete otherwise. -1 turns off both alerts and deletion.
-				int alertType = AlertSetting & ~128; //Clear Delete Bit
-				if (alertType == 0 || //Alert Always Set
-					(alertType == 1 && filesFound > AlertFiles) || //Alert Choice set, and files found > threshold
-					(alertType == 2 && filesFound < AlertFiles)) { //Alert Choice set, and files found < threshold
+				int alertType = AlertSetting & ~(int) solvoDor.iQFileScan.AlertSettings.DeleteIfNoEmail; //Clear Delete Bit
+				if (alertType == (int) solvoDor.iQFileScan.AlertSettings.Always || //Alert Always Set
+					(alertType == (int) solvoDor.iQFileScan.AlertSettings.FileCountGreater && filesFound > AlertFiles) || //Alert Choice set, and files found > threshold
+					(alertType == (int) solvoDor.iQFileScan.AlertSettings.FileCountLess && filesFound < AlertFiles)) { //Alert Choice set, and files found < threshold
 					Trace.WriteLineIf(m_switchLogging.TraceInfo, "[iQFilescan] Sending Alert Email, ScanID: " + ID);
 					EmailAlert.SendEmail(this);
-				} else if ((AlertSetting & 128) != 0) {//Alert never and delete bit is set, so we need to delete the results
+				} else if ((AlertSetting & (int) solvoDor.iQFileScan.AlertSettings.DeleteIfNoEmail) != 0) {//Alert never and delete bit is set, so we need to delete the results
 					deleteScan = true;
 				}
 			}
@@ -417,15 +441,15 @@ namespace solvoDor.Service.iQFileScan
       // The next run is based on ScheduledTime rather than StartTime, so the scheduled time does
       // not drift with how long a run takes.
       switch (RecurrenceType) {
-        case iQDatabase.Recurrence.DAILY:
+        case iQDatabase.Recurrence.Daily:
           Trace.WriteLineIf(m_switchLogging.TraceVerbose, "[iQFilescan] Scan#" + ID + " Repeat in 1 day");
           m_db.RepeatScan(ScheduledTime.AddDays(1), this);
           break;
-        case iQDatabase.Recurrence.WEEKLY:
+        case iQDatabase.Recurrence.Weekly:
           Trace.WriteLineIf(m_switchLogging.TraceVerbose, "[iQFilescan] Scan#" + ID + " Repeat in 1 week");
           m_db.RepeatScan(ScheduledTime.AddDays(7), this);
           break;
-        case iQDatabase.Recurrence.MONTHLY:
+        case iQDatabase.Recurrence.Monthly:
           Trace.WriteLineIf(m_switchLogging.TraceVerbose, "[iQFilescan] Scan#" + ID + " Repeat in 1 month");
           m_db.RepeatScan(ScheduledTime.AddMonths(1), this);
           break;
@@ -448,7 +472,7 @@ namespace solvoDor.Service.iQFileScan
 			Trace.WriteLineIf(m_switchLogging.TraceInfo, "Scanning: " + scanMember.Target);
 			string strMachineName = null;
 			string strDomainName = null;
-			if (scanMember.TargetTypeID != (long) iQDatabase.TargetType.IP) {
+			if (scanMember.TargetTypeID != (long) iQDatabase.TargetType.IPAddress) {
 				string[] separator = (scanMember.Target).Split('\\');
 				if (separator.Length != 2) {
 					Trace.WriteLineIf(m_switchLogging.TraceError, "Invalid Target Name: " + scanMember.Target);
@@ -474,7 +498,7 @@ namespace solvoDor.Service.iQFileScan
 			if (Discovery.GetDomainAndComputer(Environment.MachineName, out strLocalDomain, out strLocalMachine)) {
 				strLoggedInAs = (strLocalDomain + "\\" + strLocalMachine).ToUpper();
 			}
-			if (scanMember.TargetTypeID == (long) iQDatabase.TargetType.IP) {
+			if (scanMember.TargetTypeID == (long) iQDatabase.TargetType.IPAddress) {
 				// Any 127.x address is treated as local without querying the adapters.
 				if (scanMember.Target.StartsWith("127.")) {//Loopback always local
 					isLocalTarget = true;
@@ -522,7 +546,7 @@ namespace solvoDor.Service.iQFileScan
 			arrCredentials.Add(null);
 			ArrayList arrTargetPaths = null;
 			string machine = null;
-			if (scanMember.TargetTypeID != (long) iQDatabase.TargetType.IP) {
+			if (scanMember.TargetTypeID != (long) iQDatabase.TargetType.IPAddress) {
 				machine = scanMember.Target;
 				m_db.UpdateMachine(machine, scanMember.TargetTypeID, SiteID);
 			}
@@ -1170,7 +1194,7 @@ namespace solvoDor.Service.iQFileScan
 				// The limit counts rows already stored plus this scan's hits. Cancel clears
 				// pending jobs, but this entry is still queued below.
 				if (restricted && resultTableSize + filesFound >= fileLimit) {
-					if (Activation.CurrentLicenseType == Activation.LicenseType.DEMO)
+					if (Activation.CurrentLicenseType == Activation.LicenseType.Demo)
 						Cancel("Demo Version Limit Reached");
 					else
 						Cancel("File Database Limit Reached");

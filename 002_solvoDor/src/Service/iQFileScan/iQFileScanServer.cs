@@ -78,12 +78,12 @@ namespace solvoDor.Service.iQFileScan
 				Trace.WriteLineIf(m_switchLogging.TraceInfo, "[iQFileScan] Starting iQFileScan");
 
 				// Get the executing path
-				ExecutingPath = System.Reflection.Assembly.GetExecutingAssembly().Location;
-				ExecutingPath = ExecutingPath.Remove(ExecutingPath.LastIndexOf("\\"), ExecutingPath.Length - ExecutingPath.LastIndexOf("\\"));
+				ExecutingPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 
 				// Set up the database info
 				string[] param = {Config.dbParam1, Config.dbParam2, Config.dbParam3, Encryption.Decrypt(Config.dbParam4)};
 				m_db.CreateDatabase(Config.dbType, param);
+				m_db.CreateTables();
 
 				Activation.Start("iQNetScan 6.2", 14, 10, 0, 24.0);
 
@@ -358,7 +358,7 @@ namespace solvoDor.Service.iQFileScan
                                 // Disable any scanning that is going on at 
                                 // the moment (if the product is restricted)
                                 if (m_currentScan != null && 
-                                    Activation.CurrentLicenseType == Activation.LicenseType.Restricted)
+                                    Activation.CurrentLicenseType == Activation.LicenseType.Demo)
                                 {
                                     m_currentScan.Cancel();
                                 }
@@ -382,7 +382,7 @@ namespace solvoDor.Service.iQFileScan
                                 bool addPlugIn = reader.ReadBoolean();
                                 bool plugInLicense = false;
 
-                                if (addPlugIn && !Activation.LicensedPlugInNames.Contains(plugInName))
+                                if (addPlugIn && Activation.LicensedPlugInNames != null && !Activation.LicensedPlugInNames.Contains(plugInName))
                                     Activation.LicensedPlugInNames.Add(plugInName);
 
                                 if (Activation.LicensedPlugInNames != null)
@@ -523,7 +523,7 @@ namespace solvoDor.Service.iQFileScan
                             }
 
                             // Determine if this has been queued for a restricted scan
-                            if (Activation.CurrentLicenseType == Activation.LicenseType.Restricted)
+                            if (Activation.CurrentLicenseType == Activation.LicenseType.Demo)
                             {
                                 queuedScan.restricted = true;
                                 queuedScan.resultTableSize = m_db.GetResultTableSize();

@@ -24,6 +24,7 @@ namespace solvoDor.Common.Tools
 		private int m_iIdle = 0;
 		private bool m_bKilled = false;
 		private Thread m_threadMonitor = null;
+		private string m_strName;
 
 		public VariableThreadPool(int MaxThreads, int MinThreads, int InitialThreads, int IdleTimeoutSeconds)
 			: this(MaxThreads, MinThreads, InitialThreads, IdleTimeoutSeconds, 0)
@@ -31,7 +32,16 @@ namespace solvoDor.Common.Tools
 		}
 
 		public VariableThreadPool(int MaxThreads, int MinThreads, int InitialThreads, int IdleTimeoutSeconds, int JobTimeoutSeconds)
+			: this(MaxThreads, MinThreads, InitialThreads, IdleTimeoutSeconds, JobTimeoutSeconds, "VariableThreadPool worker")
 		{
+		}
+
+		/// <summary>
+		/// Name names the worker threads.
+		/// </summary>
+		public VariableThreadPool(int MaxThreads, int MinThreads, int InitialThreads, int IdleTimeoutSeconds, int JobTimeoutSeconds, string Name)
+		{
+			m_strName = Name;
 			m_iMaxThreads = Math.Max(1, MaxThreads);
 			m_iMinThreads = Math.Max(0, MinThreads);
 			m_iIdleTimeout = IdleTimeoutSeconds;
@@ -69,6 +79,32 @@ namespace solvoDor.Common.Tools
 					StartWorker();
 				}
 
+				System.Threading.Monitor.PulseAll(m_queueJobs);
+			}
+		}
+
+		/// <summary>
+		/// The jobs waiting or running.
+		/// </summary>
+		public int JobCount
+		{
+			get
+			{
+				lock (m_queueJobs)
+				{
+					return m_queueJobs.Count + m_htJobStarted.Count;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Drops the jobs that have not started; running jobs go on.
+		/// </summary>
+		public void ClearPendingJobs()
+		{
+			lock (m_queueJobs)
+			{
+				m_queueJobs.Clear();
 				System.Threading.Monitor.PulseAll(m_queueJobs);
 			}
 		}
@@ -116,7 +152,7 @@ namespace solvoDor.Common.Tools
 		{
 			Thread worker = new Thread(new ThreadStart(Work));
 			worker.IsBackground = true;
-			worker.Name = "VariableThreadPool worker";
+			worker.Name = m_strName;
 			m_alWorkers.Add(worker);
 			worker.Start();
 		}
