@@ -6,7 +6,7 @@
 set -e
 export DEBIAN_FRONTEND=noninteractive
 need=""
-for p in mono-complete xvfb xauth mariadb-server gcc; do
+for p in mono-complete xvfb xauth mariadb-server gcc vsftpd openssh-server; do
 	dpkg -s $p >/dev/null 2>&1 || need="$need $p"
 done
 if [ -n "$need" ]; then

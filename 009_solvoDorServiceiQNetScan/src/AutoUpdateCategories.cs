@@ -33,16 +33,7 @@ namespace solvoDor.Service.iQNetScan
 
         private void GetExecutingPath()
         {
-            string strPath;
-            int iPathBegin;
-            int Length;
-
-            strPath = System.Reflection.Assembly.GetExecutingAssembly().Location.ToString();
-            iPathBegin = strPath.LastIndexOf("\\");
-
-            Length = strPath.Length - iPathBegin;
-            ExecutingPath = strPath.Remove(iPathBegin, Length);
-
+            ExecutingPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
         }
 
         internal void CreateCategoryXML(string m_strFileName)

@@ -52,10 +52,7 @@ namespace solvoDor.Service.iQNetScan {
 		/// file go there.
 		/// </summary>
 		private void GetExecutingPath(){
-			string fullpath=Assembly.GetExecutingAssembly().Location.ToString();
-			int pos=fullpath.LastIndexOf("\\");
-			int Len=fullpath.Length - pos;
-			ExecutingPath= fullpath.Remove(pos,Len);
+			ExecutingPath=Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 		}
 
 		private void ParseXml(string Xml) {

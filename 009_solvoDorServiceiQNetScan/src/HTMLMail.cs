@@ -138,16 +138,16 @@ namespace solvoDor.Service.iQNetScan
 			this._newSoftware = newSofwtare;
 			//create data object
 			this._data = new ReportData();
-			// Settings needs m_objScan.SiteID, so the scan must be assigned first. When alerts are
-			// disabled, the constructor returns before report data and templates are loaded,
-			// leaving ExecutingPath unset.
+			// Settings needs m_objScan.SiteID, so the scan must be assigned first. The report data
+			// is loaded whether or not mail is on, as the event logs read it too; when alerts are
+			// disabled, the constructor returns before the templates are loaded.
 			Settings();
+			this._data.GetData(m_objScan, false);
 			if(!EMAIL_ENABLED)
 			{
 				Trace.WriteLineIf(iQNetScanServicePlugin.m_switchLogging.TraceInfo, "Email Alerts and Notifications have been disabled");
 				return;
 			}
-			this._data.GetData(m_objScan, false);
 			this.m_Site = iQNetScanServicePlugin.iDB.GetSiteName(m_objScan.SiteID);
 			this._data.GetExecutingPath();
 			//Ensure that the necessary template file exists
@@ -403,6 +403,9 @@ namespace solvoDor.Service.iQNetScan
 				// appends configured recipients, so the assignments below replace both with the
 				// support address plus the requester.
 				Settings();
+				// The report data's colours and path fill the Support.html template.
+				_data = new ReportData();
+				_data.CleanUp();
 			
 				// To is non-empty from here on, so only the SMTP server decides whether the
 				// support mail can be sent.
@@ -688,8 +691,7 @@ namespace solvoDor.Service.iQNetScan
 				}
 				else
 				{
-					// With no template, or no report data as in SendSupportEmail's path, the body
-					// is the converted message alone.
+					// With no template the body is the converted message alone.
 					strContents = strMessage;
 				}
 			}
@@ -1926,8 +1928,9 @@ namespace solvoDor.Service.iQNetScan
 					StringBuilder message = new StringBuilder();
 					message.Append("The following machines have had risks identified on them:\n");
 					ArrayList holder = new ArrayList();
-					// htRisks keys are used to look up the machines each item is installed on.
-					// holder makes each machine appear once even when it has several risky items.
+					// htRisks keys are used to look up the machines each item is installed on, of
+					// which those this scan read are listed. holder makes each machine appear once
+					// even when it has several risky items.
 					foreach(long l in this._data.htRisks.Keys)
 					{
 						ArrayList a = (ArrayList)this._data.htInstalledOn[l];
@@ -1935,7 +1938,7 @@ namespace solvoDor.Service.iQNetScan
 						{
 							foreach(long m in a)
 							{
-								if(!holder.Contains(m))
+								if(!holder.Contains(m) && this._data.htMachinesKeyedByID[m] != null)
 								{
 									if(EVENT_RISK_TYPE.Equals("MACHINE"))
 									{
@@ -2032,7 +2035,7 @@ namespace solvoDor.Service.iQNetScan
 						eventType = System.Diagnostics.EventLogEntryType.Warning;
 						message = new System.Text.StringBuilder();
 					}
-					string strTemp = System.Convert.ToString(dr["Computer"]);
+					string strTemp = System.Convert.ToString(dr["Target"]);
 					// Only consecutive rows for the same computer are collapsed, so rows must be
 					// grouped by computer for one line per machine.
 					if(comparitor != (strTemp))

@@ -81,6 +81,8 @@ namespace solvoDor.Service.iQNetScan
 		{
 			try
 			{
+				// System.Drawing saves through the platform's own file calls, which take only its separator.
+				strSavePath = strSavePath.Replace('\\', Path.DirectorySeparatorChar);
 				Infragistics.Win.UltraWinChart.UltraChart uChart = new Infragistics.Win.UltraWinChart.UltraChart();
 				uChart.ChartType = chartType;
 				uChart.Legend.Visible = false;
@@ -120,6 +122,9 @@ namespace solvoDor.Service.iQNetScan
 				foreach (string strCol in htColumns.Keys)
 				{
 					t.Columns.Add(strCol, (Type)htColumns[strCol]);
+					// A Hashtable does not keep the order its keys were added in, so the label
+					// (the string column) is moved to the front.
+					if ((Type)htColumns[strCol] == typeof(string)) t.Columns[strCol].SetOrdinal(0);
 				}
 				// gap flips on every row that is added, so a zero or negative value gets three
 				// leading newlines on its label only on every other such row; this pushes the
@@ -254,7 +259,7 @@ namespace solvoDor.Service.iQNetScan
 			#region create the root folder structure
 
 			GetExecutingPath();
-			DataPath = ExecutingPath + "\\HTML Data\\" + m_strSiteAlias + "\\";
+			DataPath = Path.Combine(ExecutingPath, "HTML Data", m_strSiteAlias) + Path.DirectorySeparatorChar;
 			if (!Directory.Exists(DataPath))
 			{
 				Directory.CreateDirectory(DataPath);
@@ -314,12 +319,8 @@ namespace solvoDor.Service.iQNetScan
 
 		internal void GetExecutingPath()
 		{
-			string fn = System.Reflection.Assembly.GetExecutingAssembly().Location.ToString();
-			// The folder is the assembly location up to its last backslash, with no trailing
-			// separator, so callers add "\\" themselves.
-			int index = fn.LastIndexOf("\\");
-			int length = fn.Length - index;
-			ExecutingPath = fn.Remove(index, length);
+			// The assembly's folder, with no trailing separator, so callers add "\\" themselves.
+			ExecutingPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 		}
 
 		private void GetRootPath(DateTime ScheduledTime)
@@ -407,7 +408,7 @@ namespace solvoDor.Service.iQNetScan
 				m_ScanID = objScan.ID;
 
 				GetExecutingPath();
-				DataPath = ExecutingPath + "\\HTML Data\\" + m_strSiteAlias + "\\";
+				DataPath = Path.Combine(ExecutingPath, "HTML Data", m_strSiteAlias) + Path.DirectorySeparatorChar;
 				if (!Directory.Exists(DataPath))
 				{
 					Directory.CreateDirectory(DataPath);

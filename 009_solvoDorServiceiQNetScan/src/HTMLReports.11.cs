@@ -13,7 +13,8 @@ namespace solvoDor.Service.iQNetScan
 	{
 		/// <summary>
 		/// Writes the host's page of its latest scan ("&lt;Hostname&gt;.html": name, address and
-		/// every result) into the request's folder. Partial also lists the scan's error.
+		/// every result, as WMI class, property, instance and value) into the request's folder.
+		/// Partial also lists the scan's error.
 		/// </summary>
 		internal void CreateWebReportsForHost(Scan objScan, GenerateFlatFileRules Rules, bool Partial)
 		{
@@ -29,21 +30,14 @@ namespace solvoDor.Service.iQNetScan
 				sbHtml.Append("<p>" + EscapeHtml(lastPartialReport(objScan)) + "</p>\n");
 			}
 			sbHtml.Append("<table>\n");
-			if (objMachine != null)
+			ArrayList alResults = objMachine == null ? null : (ArrayList)iQNetScanServicePlugin.iDB.GetResultsWithResultsFormattedOrderedByMachineID(objScan)[objMachine.ID];
+			if (alResults != null)
 			{
-				foreach (string strType in new string[] { "HARDWARE", "SOFTWARE" })
+				Hashtable htPropertyNames, htClassIDsByProperty, htClassNames;
+				iQNetScanServicePlugin.iDB.GetWMIInformation(out htPropertyNames, out htClassIDsByProperty, out htClassNames);
+				foreach (Result objResult in alResults)
 				{
-					foreach (DictionaryEntry entry in iQNetScanServicePlugin.iDB.GetResultsOrderedByPropertyID(objScan.ID, objMachine.ID, strType))
-					{
-						if (entry.Value == null)
-						{
-							continue;
-						}
-						foreach (Result objResult in (ArrayList)entry.Value)
-						{
-							sbHtml.Append("<tr><td>" + objResult.WMIPropertyID + "</td><td>" + EscapeHtml(objResult.Instance) + "</td><td>" + EscapeHtml(objResult.ResultValue) + "</td></tr>\n");
-						}
-					}
+					sbHtml.Append("<tr><td>" + EscapeHtml(Convert.ToString(htClassNames[htClassIDsByProperty[objResult.WMIPropertyID]])) + "</td><td>" + EscapeHtml(Convert.ToString(htPropertyNames[objResult.WMIPropertyID])) + "</td><td>" + EscapeHtml(objResult.Instance) + "</td><td>" + EscapeHtml(objResult.ResultValue) + "</td></tr>\n");
 				}
 			}
 			sbHtml.Append("</table></body></html>\n");

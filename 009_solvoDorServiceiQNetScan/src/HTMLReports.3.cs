@@ -297,7 +297,7 @@ namespace solvoDor.Service.iQNetScan
 							string	strDir	= arrDirectories[i];
 							// Removing the HTML Data prefix for this site turns the folder path
 							// into the relative link used in the href.
-							string	strRef	= strDir.Replace(_data.ExecutingPath + "\\HTML Data\\"+m_strSiteAlias+"\\","");
+							string	strRef	= strDir.Replace(_data.DataPath,"");
 
 							if(File.Exists(strDir + "\\index.html")==true)
 							{
@@ -387,7 +387,7 @@ namespace solvoDor.Service.iQNetScan
 						// Only the current report folder is added here. Older entries already in
 						// the file are left as they are.
 						string	strDir	= _data.RootPath;
-						string	strRef	= strDir.Replace(_data.ExecutingPath + "\\HTML Data\\"+m_strSiteAlias+"\\","");
+						string	strRef	= strDir.Replace(_data.DataPath,"");
 
 						if(File.Exists(strDir + "\\index.html")==true)
 						{
@@ -461,7 +461,7 @@ namespace solvoDor.Service.iQNetScan
 					// current.html always points at the report that was just generated, whether
 					// the scan succeeded or not.
 					string strDir		= (_data.RootPath);
-					string strRef		= strDir.Replace(_data.ExecutingPath + "\\HTML Data\\" + m_strSiteAlias + "\\","");
+					string strRef		= strDir.Replace(_data.DataPath,"");
 
 					objWebLatestReportPointer.Append("<!DOCTYPE html PUBLIC \"-//W3C//DTD XHTML 1.0 Transitional//EN\" \"http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd\">");
 					objWebLatestReportPointer.Append("<html xmlns=\"http://www.w3.org/1999/xhtml\" xml:lang=\"en\" lang=\"en\">  ");

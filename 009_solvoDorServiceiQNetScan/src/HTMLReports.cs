@@ -526,6 +526,8 @@ namespace solvoDor.Service.iQNetScan
         internal bool CleanUp()
         {
             alMachines = new ArrayList();
+            // A flat-file request (59) builds no web report, so it has nothing to clean.
+            if (_data == null) return true;
             Trace.WriteLineIf(iQNetScanServicePlugin.m_switchLogging.TraceInfo, "Cleaning temporary files");
             bool bResult = false;
             try

@@ -11,25 +11,27 @@ namespace solvoDor.Service.iQNetScan
 	partial class iQNetScanServiceDatabase : iQDatabase
 	{
 		/// <summary>
-		/// The latest scan of each machine of the site, keyed by machine ID, with the machine's
-		/// target and address.
+		/// The latest scan (of those scheduled, not the weekly or monthly totals) of each machine
+		/// of the site, keyed by machine ID, with the machine's target and address.
 		/// </summary>
 		internal Hashtable GetStrippedScans(long SiteID)
 		{
 			Hashtable htScans = new Hashtable();
 			Hashtable htMachines = GetMachinesOrderedByID(SiteID);
+			DataSet ds = new DataSet();
+			FillDataset(FormatSQL("SELECT ms.MachineID, MAX(ms.ScanID) AS ScanID FROM NS_MachineScans ms INNER JOIN NS_Scans s ON s.ID = ms.ScanID WHERE s.SiteID = {0} AND s.ScanTypeEnumID = 0 GROUP BY ms.MachineID", SiteID), ds, "Scans");
 
-			foreach (DictionaryEntry entry in GetMaxScanIDsbyMachineID(SiteID))
+			foreach (DataRow dr in ds.Tables["Scans"].Rows)
 			{
-				Machine objMachine = (Machine)htMachines[entry.Key];
+				Machine objMachine = (Machine)htMachines[Utils.GetLong(dr["MachineID"])];
 				if (objMachine == null)
 				{
 					continue;
 				}
-				Scan objScan = GetScan((long)entry.Value);
+				Scan objScan = GetScan(Utils.GetLong(dr["ScanID"]));
 				objScan.HostName = objMachine.Target;
 				objScan.IpAddress = objMachine.IPAddress;
-				htScans[entry.Key] = objScan;
+				htScans[objMachine.ID] = objScan;
 			}
 
 			return htScans;

@@ -772,7 +772,8 @@ namespace solvoDor.Service.iQNetScan
 
                                     gr.CreateWebReportsForHost(sc, generate, true);
                                     errorMessage = gr.lastPartialReport(sc);
-                                    if (sc.GetScanResults(Category.UserSuppliedCredentials)[19][5] == "No")
+                                    string[][] credentials = sc.GetScanResults(Category.UserSuppliedCredentials);
+                                    if (credentials.Length > 19 && credentials[19][5] == "No")
                                     {
                                         errorMessage = "Credentials supplied for the target are invalid, please amend to ensure it is valid.";
                                         rsop = true;

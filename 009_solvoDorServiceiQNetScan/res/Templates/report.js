@@ -1,0 +1,1 @@
+// Script the report pages include (none is needed).
