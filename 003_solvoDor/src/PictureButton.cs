@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-namespace solvoDor
+namespace solvoDor.iQNetScan
 {
 	[DefaultEvent("Click")]	// Default event of the class as far as the designer is concerned
 	public class PictureButton : System.Windows.Forms.UserControl

@@ -188,7 +188,7 @@ namespace solvoDor.iQNetScan.GUI {
                                         }
 
                                         //Check that the service is not running
-                                        if (ServiceManager.Status != ServiceManager.baseServiceController.ServiceControllerStatus.Running) {
+                                        if (ServiceManager.Status != ServiceManager.ServiceStatus.Running) {
                                             //Start the service
                                             ServiceManager.StartService();
                                         } else {
@@ -196,7 +196,7 @@ namespace solvoDor.iQNetScan.GUI {
                                         } //end if
 
                                         //Check the if the status has changed
-                                        if (ServiceManager.Status != ServiceManager.baseServiceController.ServiceControllerStatus.Running) {
+                                        if (ServiceManager.Status != ServiceManager.ServiceStatus.Running) {
                                             ServiceManager.Disconnect();
                                             iQMessageBox.Show(m_frmSplash, "Unable to connect to the iQNetScan 6 service, please check that the correct host has been specified",
                                                 "Could not connect",
@@ -468,8 +468,11 @@ namespace solvoDor.iQNetScan.GUI {
         internal static void ScanComplete(long ScanID) {
             try {
                 if (m_frmMain != null) {
-                    m_frmMain.DataChanged(NetScanPage.DataChangeTypes.ScanComplete);
-                    m_frmMain.ResultsControl.ScanCompleted(ScanID);
+                    // The window is changed on its own thread, not on the listener's.
+                    m_frmMain.BeginInvoke((MethodInvoker)delegate {
+                        m_frmMain.DataChanged(NetScanPage.DataChangeTypes.ScanComplete);
+                        m_frmMain.ResultsControl.ScanCompleted(ScanID);
+                    });
                 } // end if		
             } catch (Exception Ex) {
                 Trace.WriteLine("Error thrown when updating scan completed, " + Ex.Message);
@@ -482,8 +485,11 @@ namespace solvoDor.iQNetScan.GUI {
         internal static void ScanStarted(long ScanID) {
             try {
                 if (m_frmMain != null) {
-                    m_frmMain.DataChanged(NetScanPage.DataChangeTypes.ScanStarted);
-                    m_frmMain.ResultsControl.ScanStarted(ScanID);
+                    // The window is changed on its own thread, not on the listener's.
+                    m_frmMain.BeginInvoke((MethodInvoker)delegate {
+                        m_frmMain.DataChanged(NetScanPage.DataChangeTypes.ScanStarted);
+                        m_frmMain.ResultsControl.ScanStarted(ScanID);
+                    });
                 } // end if		
             } catch (Exception Ex) {
                 Trace.WriteLine("Error thrown when updating scan started, " + Ex.Message);
@@ -520,21 +526,21 @@ namespace solvoDor.iQNetScan.GUI {
         internal static void ExportCompleted() {
             WaitingForHTMLExport = false;
             if (m_frmMain != null) {
-                m_frmMain.ExportCompleted();
+                m_frmMain.BeginInvoke(new MethodInvoker(m_frmMain.ExportCompleted));
             } // end if
         }
 
         internal static void RisksCompleted() {
             WaitingForRisks = false;
             if (m_frmMain != null) {
-                m_frmMain.RisksCompleted();
+                m_frmMain.BeginInvoke(new MethodInvoker(m_frmMain.RisksCompleted));
             } // end if
         }
 
         internal static void CategoriesCompleted() {
             WaitingForCategories = false;
             if (m_frmMain != null) {
-                m_frmMain.CategoriesCompleted();
+                m_frmMain.BeginInvoke(new MethodInvoker(m_frmMain.CategoriesCompleted));
             } // end if
         }
 

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using solvoDor.Collections;
 using solvoDor.iQNetScan;
 using solvoDor.iQNetScan.GUI;
-using iQNetScanApplicationDatabase;
+using static solvoDor.iQNetScan.GUI.iQNetScanApplicationDatabase;
 
 using CrystalDecisions.CrystalReports.Engine;
 

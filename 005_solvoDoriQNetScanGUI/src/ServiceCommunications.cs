@@ -364,6 +364,61 @@ namespace solvoDor.iQNetScan.GUI
 			}
 		}
 		/// <summary>
+		/// Sends a request for the license and proxy details of the configured host
+		/// </summary>
+		/// <returns>true if the details were read, false if communications error</returns>
+		internal static bool GetLicense(out String Email, out String CDKey, out Activation.LicenseType LicenseType, 
+			out String ActivationCode, out DateTime Expiration, out int ProductLimit, out int ProductLimitDays, 
+			out String ProxyServer, out String ProxyPort, out String ProxyUser, out String ProxyPassword)
+		{
+			bool returnvalue = false;
+			Email = CDKey = ActivationCode = ProxyServer = ProxyPort = ProxyUser = ProxyPassword = "";
+			LicenseType = Activation.LicenseType.Invalid;
+			Expiration = DateTime.MinValue;
+			ProductLimit = ProductLimitDays = 0;
+
+			ServiceConnection conn = ServiceConnection.GetConnection();
+			try
+			{
+				if(conn == null) return false;
+				Trace.WriteLineIf(MainApp.LogTrace.TraceVerbose, "Reading License...");
+				conn.m_writer.Write((byte)ClientToService.GETLICENSE);
+				conn.m_writer.Flush();
+				Trace.WriteLineIf(MainApp.LogTrace.TraceVerbose, "Checking response...");
+				int response = conn.m_reader.ReadByte();
+				if(response != (int)ServiceToClient.GETLICENSE)
+				{
+					Trace.WriteLineIf(MainApp.LogTrace.TraceWarning, "Unexpected response from server");
+				}
+				else
+				{
+					Email = conn.m_reader.ReadString();
+					CDKey = conn.m_reader.ReadString();
+					LicenseType = (Activation.LicenseType)conn.m_reader.ReadByte();
+					ActivationCode = conn.m_reader.ReadString();
+					Expiration = new DateTime(conn.m_reader.ReadInt32(), conn.m_reader.ReadInt32(), conn.m_reader.ReadInt32(), 
+						conn.m_reader.ReadInt32(), conn.m_reader.ReadInt32(), conn.m_reader.ReadInt32());
+					ProductLimit = conn.m_reader.ReadInt32();
+					ProductLimitDays = conn.m_reader.ReadInt32();
+					ProxyServer = conn.m_reader.ReadString();
+					ProxyPort = conn.m_reader.ReadString();
+					ProxyUser = conn.m_reader.ReadString();
+					ProxyPassword = conn.m_reader.ReadString();
+					returnvalue = true;
+				}
+			}
+			catch(Exception ex)
+			{
+				Trace.WriteLineIf(MainApp.LogTrace.TraceError, ex);
+			}
+			finally
+			{
+				if(conn!=null) conn.Close();
+			}
+
+			return returnvalue;
+		}
+		/// <summary>
 		/// Sends a request to set the license on the configured host
 		/// </summary>
 		internal static bool SetLicense(String Email, String CDKey, String ActivationCode, 

@@ -1,6 +1,6 @@
 namespace solvoDor.iQNetScan.GUI
 {
-    using solvoDor.Activation;
+    using LicenseType = solvoDor.Activation.LicenseType;
     using System;
     using System.Diagnostics;
     using System.IO;
@@ -66,7 +66,7 @@ namespace solvoDor.iQNetScan.GUI
             try
             {
                 sockUDP = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-                IPEndPoint localEP = new IPEndPoint(IPAddress.Loopback, 0);
+                IPEndPoint localEP = new IPEndPoint(IPAddress.Any, 0);
                 sockUDP.Bind(localEP);
                 iPort = ((IPEndPoint) sockUDP.LocalEndPoint).Port;
                 Trace.WriteLineIf(MainApp.LogTrace.TraceVerbose, "UDP listener running on port " + iPort);

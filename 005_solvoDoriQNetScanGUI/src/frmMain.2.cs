@@ -11,7 +11,6 @@ using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.UltraWinTabControl;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinGrid.ExcelExport;
-using iQNetScanNet;
 using LicenseType = solvoDor.Activation.LicenseType;
 
 namespace solvoDor.iQNetScan.GUI
@@ -168,7 +167,7 @@ namespace solvoDor.iQNetScan.GUI
 				case WizardSteps.Credentials:
 					// Back from Credentials returns to Mail only when the mail step applies,
 					// mirroring WizardNext; otherwise it leaves the wizard.
-					if(MainApp.IsEnterprise == true || Activation.CurrentLicenseType == LicenseType.NetworkCopy)
+					if(MainApp.IsEnterprise == true || Activation.CurrentLicenseType == LicenseType.Unlimited)
 					{
 						this.ShowContent("Configuration:EmailAlerts");
 						this.CurrentWizardStep = WizardSteps.Mail;
@@ -220,7 +219,7 @@ namespace solvoDor.iQNetScan.GUI
 							// The mail step applies only to Enterprise or NetworkCopy licenses.
 							// Otherwise the recursive call advances straight from Mail to
 							// Credentials.
-							if(MainApp.IsEnterprise == true || MainApp.LicenseType == LicenseType.NetworkCopy)
+							if(MainApp.IsEnterprise == true || MainApp.LicenseType == LicenseType.Unlimited)
 							{
 								// ShowGroup is false because the explorer bar is hidden during the
 								// wizard.
@@ -302,20 +301,20 @@ namespace solvoDor.iQNetScan.GUI
 			// any unlisted value fails silently.
 			switch(MainApp.LicenseType)
 			{
-				case LicenseType.Valid:
-				case LicenseType.Trial:
-				case LicenseType.NetworkCopy:
+				case LicenseType.Limited:
+				case LicenseType.Demo:
+				case LicenseType.Unlimited:
 					Status = true;				
 					break;
 				case LicenseType.DemoExpired:
 					iQMessageBox.Show(this,"The demo period for this license has expired.","Demo Period Expired",MessageBoxButtons.OK,MessageBoxIcon.Exclamation);
 					break;
-				case LicenseType.LicenseExpired:
+				case LicenseType.Expired:
 					iQMessageBox.Show(this,"The license for this software has expired.","License Period Expired",MessageBoxButtons.OK,MessageBoxIcon.Exclamation);
 					break;
-				case LicenseType.Unvalid:
-				case LicenseType.InvalidCode:
-				case LicenseType.NotActivated:
+				case LicenseType.Invalid:
+				case LicenseType.NotCustomer:
+				case LicenseType.Unlicensed:
 					iQMessageBox.Show(this,"No valid license was found for this software.","No License",MessageBoxButtons.OK,MessageBoxIcon.Exclamation);
 					break;
 				case LicenseType.OverActivated:
@@ -340,9 +339,9 @@ namespace solvoDor.iQNetScan.GUI
 			try
 			{
 
-				// Service settings open as a dialog, not a page, so they never enter the
-				// back/forward history or become the current page.
-				if((ContentID != _currentPage) && (ContentID != "Service:ServerSettings"))
+				// Service settings, About and Support open as dialogs, not pages, so they never
+				// enter the back/forward history or become the current page.
+				if((ContentID != _currentPage) && (ContentID != "Service:ServerSettings") && (ContentID != "Help:About") && (ContentID != "Help:Support"))
 				{
 
 					// Going back pops the top of the back stack and pushes the page being left
@@ -395,7 +394,7 @@ namespace solvoDor.iQNetScan.GUI
 					else
 					{
 
-                        if (_backHistory.Count > 0 && _backHistory[_backHistory.Count - 1].ToString() != _currentPage)
+                        if (_backHistory.Count == 0 || _backHistory[_backHistory.Count - 1].ToString() != _currentPage)
                         {
                             _backHistory.Add(_currentPage);
                         }
@@ -852,6 +851,7 @@ namespace solvoDor.iQNetScan.GUI
 
 					// Plug-ins are unloaded before settings are saved and pages disposed.
 					this.m_ucPlugIns.UnloadPlugins();
+					UDPListener.StopListener();
 
 					//Save registry settings
 					Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\solvoDor\\iQNetScan 6.0\\Settings");
@@ -911,6 +911,8 @@ namespace solvoDor.iQNetScan.GUI
 			finally
 			{
 				// This runs in finally, so the application exits even when saving settings fails.
+				// Exit raises Closing again for this form, so the handler is detached first.
+				this.Closing -= new System.ComponentModel.CancelEventHandler(this.frmMain_Closing);
 				Application.Exit();
 			}
 

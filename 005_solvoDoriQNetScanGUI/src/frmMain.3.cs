@@ -57,7 +57,6 @@ namespace solvoDor.iQNetScan.GUI
 
 		#region Tools
 
-		internal static System.Version verApp;	//store the version of the executable
 
 
 		#region Run Command

@@ -12,7 +12,6 @@ using Infragistics.Win.UltraWinToolbars;
 using Microsoft.Win32;
 
 using Infragistics.Win.UltraWinTabControl;
-using solvoDor.iQNetScan.ApplicationEngineHelper;
 
 namespace solvoDor.iQNetScan.GUI
 {

@@ -3,7 +3,6 @@ using System.Data;
 using System.Diagnostics;
 
 using solvoDor.Collections;
-using solvoDor.Data;
 using iQNetScan.DAL;
 using solvoDor.iQNetScan;
 

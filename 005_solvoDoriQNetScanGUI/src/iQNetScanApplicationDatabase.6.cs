@@ -475,13 +475,13 @@ namespace solvoDor.iQNetScan.GUI
 		/// <summary>
 		/// Replaces a scan by deleting it and saving it again. Calling DeleteScans and GetScan
 		/// while holding m_objLock works because C# lock is reentrant on the same thread. Returns
-		/// FIELD_EXISTS if the scan still exists after the delete, STATUS_OK if SaveScan succeeds,
-		/// and STATUS_ERROR otherwise. The delete and the save are not in one transaction, so a
+		/// RowAlreadyUpdated if the scan still exists after the delete, Success if SaveScan succeeds,
+		/// and Fail otherwise. The delete and the save are not in one transaction, so a
 		/// failed save leaves the scan removed.
 		/// </summary>
 		internal int UpdateScan(iQNetScan.Scan ScanRecord, ArrayList ScanMembers)
 		{
-			int retVal = (int) ScanStatus.STATUS_ERROR;
+			int retVal = (int) UpdateResult.Fail;
 
 			lock (m_objLock) 
 			{
@@ -493,9 +493,9 @@ namespace solvoDor.iQNetScan.GUI
 					// Check whether the scan is still there
 					iQNetScan.Scan dbScan = GetScan(ScanRecord.ID);
 
-					if(dbScan != null) retVal = (int) ScanStatus.FIELD_EXISTS;
+					if(dbScan != null) retVal = (int) UpdateResult.RowAlreadyUpdated;
 					else 
-						if(SaveScan(ScanRecord, ScanMembers)==true) retVal = (int) ScanStatus.STATUS_OK;
+						if(SaveScan(ScanRecord, ScanMembers)==true) retVal = (int) UpdateResult.Success;
 
 				}
 				catch (Exception ex)

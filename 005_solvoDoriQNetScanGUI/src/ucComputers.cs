@@ -22,7 +22,7 @@ namespace solvoDor.iQNetScan.GUI
 	/// <summary>
 	/// Summary description for ucComputers.
 	/// </summary>
-	public class ucComputers : solvoDor.iQNetScan.NetScanPage
+	public class ucComputers : solvoDor.iQNetScan.GUI.NetScanPage
 	{
 		private System.Windows.Forms.Label lblHeading;
 		private System.Windows.Forms.Label lblTitle;

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Diagnostics;
 using System.ComponentModel;
 using System.Windows.Forms;
-using solvoDor.iQNetScanUtilities;
 
 namespace solvoDor.iQNetScan.GUI {
     /// <summary>Configuration menu page.</summary>

@@ -10,7 +10,6 @@ using Infragistics.Win.UltraWinTree;
 using Infragistics.Win.UltraWinToolbars;
 
 using solvoDor.iQNetScan;
-using solvoDor.iQNetScan.Security;
 
 namespace solvoDor.iQNetScan.GUI
 {

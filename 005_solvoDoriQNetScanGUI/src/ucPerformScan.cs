@@ -728,16 +728,16 @@ namespace solvoDor.iQNetScan.GUI
                 switch (((string)cboRecurrence.SelectedItem.DataValue).ToString())
                 {
                     case "NONE":
-                        scan.RecurrenceTypeID = (long)ScanRecurrence.OneTime;
+                        scan.RecurrenceTypeID = (long)global::iQNetScan.DAL.iQDatabase.Recurrence.None;
                         break;
                     case "DAILY":
-                        scan.RecurrenceTypeID = (long)ScanRecurrence.Daily;
+                        scan.RecurrenceTypeID = (long)global::iQNetScan.DAL.iQDatabase.Recurrence.Daily;
                         break;
                     case "WEEKLY":
-                        scan.RecurrenceTypeID = (long)ScanRecurrence.Weekly;
+                        scan.RecurrenceTypeID = (long)global::iQNetScan.DAL.iQDatabase.Recurrence.Weekly;
                         break;
                     case "MONTHLY":
-                        scan.RecurrenceTypeID = (long)ScanRecurrence.Monthly;
+                        scan.RecurrenceTypeID = (long)global::iQNetScan.DAL.iQDatabase.Recurrence.Monthly;
                         break;
                 }
                 foreach (ScanMember ident in idents)

@@ -104,7 +104,7 @@ namespace solvoDor.iQNetScan.GUI
             internal void GetLicenseDetails(out Activation.LicenseType LicenseType, out DateTime Expiration, out int ProductLimit, out int ProductLimitDays)
             {
                 // These defaults are what the caller gets if the plugin call throws.
-                LicenseType = Activation.LicenseType.evalutation;
+                LicenseType = Activation.LicenseType.Demo;
                 Expiration = DateTime.MinValue;
                 ProductLimit = -1;
                 ProductLimitDays = -1;
@@ -347,7 +347,7 @@ namespace solvoDor.iQNetScan.GUI
                                     // The flag starts true. It becomes false only when the suite
                                     // licence is active with a name list that lacks this caption,
                                     // so the two checks below run only in that case.
-                                    if (MainApp.LicenseType == Activation.LicenseType.licensedSuite && MainApp.LicensedPlugInNames != null)
+                                    if (MainApp.LicenseType == Activation.LicenseType.Limited && MainApp.LicensedPlugInNames != null)
                                         bPluginLicensed = MainApp.LicensedPlugInNames.Contains(pi.Caption);
 
                                     // If they have not purchased it with the suite, check if the plug-in handles licensing

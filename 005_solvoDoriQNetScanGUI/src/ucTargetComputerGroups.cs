@@ -10,11 +10,9 @@ using Infragistics.Win.UltraWinTabControl;
 using Infragistics.Win.Misc;
 
 using solvoDor;
-using solvoDor.Net;
 using solvoDor.Collections;
 using solvoDor.iQNetScan;
-using solvoDor.Activation;
-using solvoDor.iQNetScan.DAL;
+using LicenseType = solvoDor.Activation.LicenseType;
 using Infragistics.Win.UltraWinEditors;
 using System.Text.RegularExpressions;
 
@@ -85,7 +83,7 @@ namespace solvoDor.iQNetScan.GUI
         private PictureButton picRight;
         private System.ComponentModel.IContainer components;
 
-		public ucTargetComputerGroups(solvoDor.iQNetScan.frmMain MainForm)
+		public ucTargetComputerGroups(solvoDor.iQNetScan.GUI.frmMain MainForm)
 		{
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
@@ -96,7 +94,7 @@ namespace solvoDor.iQNetScan.GUI
 
 			m_frmMain=MainForm;
             RefreshDetails();
-            if (MainApp.IsEnterprise || MainApp.LicenseType == LicenseType.Standard)
+            if (MainApp.IsEnterprise || MainApp.LicenseType == LicenseType.Limited)
             {
                 tabGroup.Tabs["STANDARDS"].Enabled = true;
             }

@@ -567,10 +567,10 @@ namespace solvoDor.Service.iQNetScan
                             bw.Write(solvoDor.Activation.ProductLimit);
                             bw.Write(solvoDor.Activation.ProductLimitDays);
 
+                            bw.Write(productType);
                             bw.Write(billingContact);
                             bw.Write(technicalContact);
                             bw.Write(accountsContact);
-                            bw.Write(productType);
 
                             bw.Flush();
 

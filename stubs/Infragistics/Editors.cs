@@ -10,8 +10,10 @@ namespace Infragistics.Win.UltraWinEditors
 	public enum NumericType { Integer, Double, Currency }
 
 	/// <summary>Combo box over ValueListItems: Value is the selected item's DataValue (or the typed text).</summary>
-	public class UltraComboEditor : ComboBox
+	public class UltraComboEditor : ComboBox, System.ComponentModel.ISupportInitialize
 	{
+		void System.ComponentModel.ISupportInitialize.BeginInit() { }
+		void System.ComponentModel.ISupportInitialize.EndInit() { }
 		readonly ValueListItemsCollection items = new ValueListItemsCollection();
 		ValueListSortStyle sortStyle;
 		Appearance appearance;
@@ -98,8 +100,10 @@ namespace Infragistics.Win.UltraWinEditors
 	}
 
 	/// <summary>A set of radio buttons made from Items; Value is the checked item's DataValue.</summary>
-	public class UltraOptionSet : Panel
+	public class UltraOptionSet : Panel, System.ComponentModel.ISupportInitialize
 	{
+		void System.ComponentModel.ISupportInitialize.BeginInit() { }
+		void System.ComponentModel.ISupportInitialize.EndInit() { }
 		readonly ValueListItemsCollection items = new ValueListItemsCollection();
 		readonly List<RadioButton> buttons = new List<RadioButton>();
 		int checkedIndex = -1;
@@ -173,8 +177,10 @@ namespace Infragistics.Win.UltraWinEditors
 
 	public class UltraCheckEditor : CheckBox { }
 
-	public class UltraTextEditor : TextBox
+	public class UltraTextEditor : TextBox, System.ComponentModel.ISupportInitialize
 	{
+		void System.ComponentModel.ISupportInitialize.BeginInit() { }
+		void System.ComponentModel.ISupportInitialize.EndInit() { }
 		Appearance appearance;
 		public event EventHandler ValueChanged;
 		public Appearance Appearance { get { return appearance ?? (appearance = new Appearance()); } set { appearance = value; if (value != null) value.ApplyTo(this); } }
@@ -241,8 +247,10 @@ namespace Infragistics.Win.UltraWinEditors
 	}
 
 	/// <summary>Date/time picker whose Value may be null (shown blank).</summary>
-	public class UltraDateTimeEditor : DateTimePicker
+	public class UltraDateTimeEditor : DateTimePicker, System.ComponentModel.ISupportInitialize
 	{
+		void System.ComponentModel.ISupportInitialize.BeginInit() { }
+		void System.ComponentModel.ISupportInitialize.EndInit() { }
 		string maskInput = "";
 		bool isNull;
 		Appearance appearance;

@@ -54,8 +54,10 @@ namespace Infragistics.Win.UltraWinTabControl
 	public delegate void SelectedTabChangedEventHandler(object sender, SelectedTabChangedEventArgs e);
 
 	/// <summary>A row of tabs drawn along the top; the selected tab's page and the shared page fill the rest.</summary>
-	public abstract class UltraTabControlBase : Control
+	public abstract class UltraTabControlBase : Control, System.ComponentModel.ISupportInitialize
 	{
+		void System.ComponentModel.ISupportInitialize.BeginInit() { }
+		void System.ComponentModel.ISupportInitialize.EndInit() { }
 		readonly UltraTabsCollection tabs;
 		readonly List<KeyValuePair<UltraTab, Rectangle>> rects = new List<KeyValuePair<UltraTab, Rectangle>>();
 		UltraTab selected;

@@ -197,8 +197,10 @@ namespace Infragistics.Win.UltraWinTree
 	}
 
 	/// <summary>Tree view whose nodes are UltraTreeNodes.</summary>
-	public class UltraTree : TreeView
+	public class UltraTree : TreeView, System.ComponentModel.ISupportInitialize
 	{
+		void System.ComponentModel.ISupportInitialize.BeginInit() { }
+		void System.ComponentModel.ISupportInitialize.EndInit() { }
 		Override ovr = new Override();
 		internal readonly SelectedNodesCollection selected = new SelectedNodesCollection();
 		readonly Dictionary<string, int> glyphs = new Dictionary<string, int>();

@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+
+namespace solvoDor.Tests
+{
+	/// <summary>
+	/// Runs the iQNetScan GUI (MainApp.Main) in an application domain of its own, from an
+	/// installation folder and with its config, as the README's start command does. A script (a
+	/// static method of the tests taking this object) runs on a thread beside the GUI's and
+	/// drives the forms on the GUI's thread: it calls their handlers, answers their message boxes
+	/// and reads what they show.
+	/// </summary>
+	public class Gui : MarshalByRefObject
+	{
+		Thread m_ui;
+
+		/// <summary>
+		/// Starts the GUI from Folder (whose iQNetScan.exe.config gets the service's Port) and runs
+		/// the script; a failure of the script fails the test.
+		/// </summary>
+		public static void Run(string Folder, int Port, string Script)
+		{
+			string config = Path.Combine(Folder, "iQNetScan.exe.config");
+			XmlDocument xd = new XmlDocument();
+			xd.Load(config);
+			((XmlElement)xd.SelectSingleNode("configuration/appSettings/add[@key='iQNetScan Port']")).SetAttribute("value", Port.ToString());
+			xd.Save(config);
+
+			AppDomainSetup setup = new AppDomainSetup();
+			setup.ApplicationBase = Folder;
+			setup.ConfigurationFile = config;
+			AppDomain domain = AppDomain.CreateDomain("iQNetScan", null, setup);
+			string failure;
+			try
+			{
+				Gui gui = (Gui)domain.CreateInstanceFromAndUnwrap(typeof(Gui).Assembly.Location, typeof(Gui).FullName);
+				failure = gui.RunScript(Script);
+			}
+			finally
+			{
+				AppDomain.Unload(domain);
+			}
+			if (failure != null)
+				throw new Exception(failure);
+		}
+
+		string RunScript(string Script)
+		{
+			MethodInfo script = null;
+			foreach (Type type in typeof(Gui).Assembly.GetTypes())
+				if (script == null)
+					script = type.GetMethod(Script, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+			m_ui = new Thread(delegate () { solvoDor.iQNetScan.GUI.MainApp.Main(); });
+			m_ui.SetApartmentState(ApartmentState.STA);
+			m_ui.Start();
+			string failure = null;
+			try
+			{
+				script.Invoke(null, new object[] { this });
+			}
+			catch (TargetInvocationException ex)
+			{
+				failure = ex.InnerException.ToString();
+			}
+			// Whatever is still open is closed, so the GUI's Main returns.
+			for (int i = 0; i < 100 && m_ui.IsAlive; i++)
+			{
+				try { Post(Application.Exit); } catch (Exception) { }
+				m_ui.Join(500);
+			}
+			return failure;
+		}
+
+		/// <summary>The open forms, newest last.</summary>
+		public List<Form> Forms()
+		{
+			for (int i = 0; ; i++)
+			{
+				try
+				{
+					List<Form> forms = new List<Form>();
+					foreach (Form form in Application.OpenForms)
+						forms.Add(form);
+					return forms;
+				}
+				catch (InvalidOperationException)
+				{
+					if (i > 10) throw;
+				}
+			}
+		}
+
+		/// <summary>Waits for an open form of that type name (or control name).</summary>
+		public Form WaitForm(string Name)
+		{
+			for (int i = 0; i < 600; i++)
+			{
+				foreach (Form form in Forms())
+					if ((form.GetType().Name == Name || form.Name == Name) && form.IsHandleCreated && form.Visible)
+						return form;
+				if (!m_ui.IsAlive)
+					throw new Exception("The GUI ended while waiting for " + Name);
+				Thread.Sleep(100);
+			}
+			throw new TimeoutException("No form " + Name);
+		}
+
+		/// <summary>Runs Action on the GUI's thread and waits for it.</summary>
+		public T Call<T>(Func<T> Action)
+		{
+			Form anchor = Anchor();
+			return (T)anchor.Invoke(Action);
+		}
+
+		public void Do(MethodInvoker Action)
+		{
+			Anchor().Invoke(Action);
+		}
+
+		/// <summary>Starts Action on the GUI's thread and returns at once (for actions that show a
+		/// modal dialog).</summary>
+		public void Post(MethodInvoker Action)
+		{
+			Anchor().BeginInvoke(Action);
+		}
+
+		Form Anchor()
+		{
+			for (int i = 0; i < 600; i++)
+			{
+				foreach (Form form in Forms())
+					if (form.IsHandleCreated && !form.IsDisposed)
+						return form;
+				Thread.Sleep(100);
+			}
+			throw new TimeoutException("No form of the GUI is open");
+		}
+
+		/// <summary>
+		/// Waits for a message box, returns its caption and text ("caption: text") and closes it
+		/// with Answer.
+		/// </summary>
+		public string Answer(DialogResult Answer)
+		{
+			Form box = WaitForm("iQMessageBox");
+			string text = Call(() => box.Text + ": " + box.GetType().GetProperty("Message").GetValue(box, null));
+			Do(delegate { box.DialogResult = Answer; });
+			for (int i = 0; i < 100 && Forms().Contains(box); i++)
+				Thread.Sleep(50);
+			return text;
+		}
+
+		/// <summary>Calls a member (handler, method) of an object on the GUI's thread.</summary>
+		public object Invoke(object Target, string Method, params object[] Args)
+		{
+			return Call(() => Method_(Target, Method).Invoke(Target, Args));
+		}
+
+		/// <summary>Calls a member of an object on the GUI's thread and returns at once.</summary>
+		public void Start(object Target, string Method, params object[] Args)
+		{
+			Post(delegate { Method_(Target, Method).Invoke(Target, Args); });
+		}
+
+		static MethodInfo Method_(object Target, string Method)
+		{
+			for (Type type = Target.GetType(); type != null; type = type.BaseType)
+				foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (m.Name == Method)
+						return m;
+			throw new MissingMethodException(Target.GetType().Name, Method);
+		}
+
+		/// <summary>A field or property of an object (read on the GUI's thread).</summary>
+		public object Get(object Target, string Member)
+		{
+			return Call(() => Member_(Target, Member));
+		}
+
+		internal static object Member_(object Target, string Member)
+		{
+			for (Type type = Target as Type ?? Target.GetType(); type != null; type = type.BaseType)
+			{
+				object instance = Target is Type ? null : Target;
+				FieldInfo field = type.GetField(Member, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (field != null)
+					return field.GetValue(instance);
+				PropertyInfo property = type.GetProperty(Member, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (property != null)
+					return property.GetValue(instance, null);
+			}
+			throw new MissingMemberException(Target.GetType().Name, Member);
+		}
+
+		/// <summary>Waits until Condition (run on the GUI's thread) holds.</summary>
+		public void WaitFor(Func<bool> Condition, string What)
+		{
+			for (int i = 0; i < 1200; i++)
+			{
+				if (Call(Condition))
+					return;
+				Thread.Sleep(100);
+			}
+			throw new TimeoutException("Waited in vain for " + What);
+		}
+	}
+}
