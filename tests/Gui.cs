@@ -19,11 +19,14 @@ namespace solvoDor.Tests
 	{
 		Thread m_ui;
 
+		/// <summary>The arguments the test gave the script.</summary>
+		public string[] Args;
+
 		/// <summary>
 		/// Starts the GUI from Folder (whose iQNetScan.exe.config gets the service's Port) and runs
 		/// the script; a failure of the script fails the test.
 		/// </summary>
-		public static void Run(string Folder, int Port, string Script)
+		public static void Run(string Folder, int Port, string Script, params string[] Args)
 		{
 			string config = Path.Combine(Folder, "iQNetScan.exe.config");
 			XmlDocument xd = new XmlDocument();
@@ -36,17 +39,29 @@ namespace solvoDor.Tests
 			setup.ConfigurationFile = config;
 			AppDomain domain = AppDomain.CreateDomain("iQNetScan", null, setup);
 			string failure;
+			bool ended = false;
 			try
 			{
 				Gui gui = (Gui)domain.CreateInstanceFromAndUnwrap(typeof(Gui).Assembly.Location, typeof(Gui).FullName);
+				gui.Args = Args;
 				failure = gui.RunScript(Script);
+				ended = gui.Ended();
 			}
 			finally
 			{
-				AppDomain.Unload(domain);
+				// Mono's message loop in a second domain can outlive the GUI's last window; such a
+				// domain is left idle (its thread is a background one), as unloading it would abort
+				// the loop into MainApp's error box.
+				if (ended)
+					AppDomain.Unload(domain);
 			}
 			if (failure != null)
 				throw new Exception(failure);
+		}
+
+		bool Ended()
+		{
+			return !m_ui.IsAlive;
 		}
 
 		string RunScript(string Script)
@@ -57,6 +72,7 @@ namespace solvoDor.Tests
 					script = type.GetMethod(Script, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
 			m_ui = new Thread(delegate () { solvoDor.iQNetScan.GUI.MainApp.Main(); });
 			m_ui.SetApartmentState(ApartmentState.STA);
+			m_ui.IsBackground = true;
 			m_ui.Start();
 			string failure = null;
 			try
@@ -66,11 +82,16 @@ namespace solvoDor.Tests
 			catch (TargetInvocationException ex)
 			{
 				failure = ex.InnerException.ToString();
+				Console.WriteLine(failure);
 			}
-			// Whatever is still open is closed, so the GUI's Main returns.
-			for (int i = 0; i < 100 && m_ui.IsAlive; i++)
+			// Whatever is still open is closed, so the GUI's Main returns; a message loop left
+			// without a window is ended through the thread's context.
+			for (int i = 0; i < 20 && m_ui.IsAlive; i++)
 			{
-				try { Post(Application.Exit); } catch (Exception) { }
+				if (Forms().Count > 0)
+					try { Boxes(); Post(Application.Exit); } catch (Exception) { }
+				else if (m_context != null)
+					m_context.Post(delegate { Application.ExitThread(); }, null);
 				m_ui.Join(500);
 			}
 			return failure;
@@ -98,7 +119,7 @@ namespace solvoDor.Tests
 		/// <summary>Waits for an open form of that type name (or control name).</summary>
 		public Form WaitForm(string Name)
 		{
-			for (int i = 0; i < 600; i++)
+			for (int i = 0; i < 1200; i++)
 			{
 				foreach (Form form in Forms())
 					if ((form.GetType().Name == Name || form.Name == Name) && form.IsHandleCreated && form.Visible)
@@ -114,12 +135,31 @@ namespace solvoDor.Tests
 		public T Call<T>(Func<T> Action)
 		{
 			Form anchor = Anchor();
-			return (T)anchor.Invoke(Action);
+			IAsyncResult call = anchor.BeginInvoke(Action);
+			if (!call.AsyncWaitHandle.WaitOne(120000))
+			{
+				// a dialog nobody expected holds the GUI's thread
+				throw new TimeoutException("The GUI did not answer; " + Boxes());
+			}
+			return (T)anchor.EndInvoke(call);
 		}
 
 		public void Do(MethodInvoker Action)
 		{
-			Anchor().Invoke(Action);
+			Call(() => { Action(); return true; });
+		}
+
+		/// <summary>What the open message boxes say; they are closed.</summary>
+		string Boxes()
+		{
+			string boxes = "open message boxes: ";
+			foreach (Form form in Forms())
+				if (form.GetType().Name == "iQMessageBox")
+				{
+					boxes += form.Text + ": " + form.GetType().GetProperty("Message").GetValue(form, null) + "; ";
+					form.BeginInvoke(new MethodInvoker(form.Close));
+				}
+			return boxes;
 		}
 
 		/// <summary>Starts Action on the GUI's thread and returns at once (for actions that show a
@@ -129,13 +169,19 @@ namespace solvoDor.Tests
 			Anchor().BeginInvoke(Action);
 		}
 
+		SynchronizationContext m_context;
+
 		Form Anchor()
 		{
 			for (int i = 0; i < 600; i++)
 			{
 				foreach (Form form in Forms())
 					if (form.IsHandleCreated && !form.IsDisposed)
+					{
+						if (m_context == null)
+							m_context = (SynchronizationContext)form.Invoke(new Func<SynchronizationContext>(() => SynchronizationContext.Current));
 						return form;
+					}
 				Thread.Sleep(100);
 			}
 			throw new TimeoutException("No form of the GUI is open");
@@ -149,7 +195,14 @@ namespace solvoDor.Tests
 		{
 			Form box = WaitForm("iQMessageBox");
 			string text = Call(() => box.Text + ": " + box.GetType().GetProperty("Message").GetValue(box, null));
-			Do(delegate { box.DialogResult = Answer; });
+			// the button of that answer is clicked
+			Do(delegate
+			{
+				foreach (Control panel in box.Controls)
+					foreach (Control button in panel.Controls)
+						if (button is Button && ((Button)button).DialogResult == Answer)
+							((Button)button).PerformClick();
+			});
 			for (int i = 0; i < 100 && Forms().Contains(box); i++)
 				Thread.Sleep(50);
 			return text;
@@ -164,7 +217,16 @@ namespace solvoDor.Tests
 		/// <summary>Calls a member of an object on the GUI's thread and returns at once.</summary>
 		public void Start(object Target, string Method, params object[] Args)
 		{
-			Post(delegate { Method_(Target, Method).Invoke(Target, Args); });
+			m_started = Anchor().BeginInvoke(new MethodInvoker(delegate { Method_(Target, Method).Invoke(Target, Args); }));
+		}
+
+		IAsyncResult m_started;
+
+		/// <summary>Waits until the member Start called has returned.</summary>
+		public void Finish()
+		{
+			if (!m_started.AsyncWaitHandle.WaitOne(120000))
+				throw new TimeoutException("The GUI did not finish; " + Boxes());
 		}
 
 		static MethodInfo Method_(object Target, string Method)
@@ -200,13 +262,18 @@ namespace solvoDor.Tests
 		/// <summary>Waits until Condition (run on the GUI's thread) holds.</summary>
 		public void WaitFor(Func<bool> Condition, string What)
 		{
-			for (int i = 0; i < 1200; i++)
+			WaitFor(Condition, What, 120);
+		}
+
+		public void WaitFor(Func<bool> Condition, string What, int Seconds)
+		{
+			for (int i = 0; i < Seconds * 10; i++)
 			{
 				if (Call(Condition))
 					return;
 				Thread.Sleep(100);
 			}
-			throw new TimeoutException("Waited in vain for " + What);
+			throw new TimeoutException("Waited in vain for " + What + "; " + Boxes());
 		}
 	}
 }
