@@ -211,13 +211,13 @@ namespace solvoDor.Tests
 		/// <summary>Calls a member (handler, method) of an object on the GUI's thread.</summary>
 		public object Invoke(object Target, string Method, params object[] Args)
 		{
-			return Call(() => Method_(Target, Method).Invoke(Target, Args));
+			return Call(() => Method_(Target, Method, Args).Invoke(Target, Args));
 		}
 
 		/// <summary>Calls a member of an object on the GUI's thread and returns at once.</summary>
 		public void Start(object Target, string Method, params object[] Args)
 		{
-			m_started = Anchor().BeginInvoke(new MethodInvoker(delegate { Method_(Target, Method).Invoke(Target, Args); }));
+			m_started = Anchor().BeginInvoke(new MethodInvoker(delegate { Method_(Target, Method, Args).Invoke(Target, Args); }));
 		}
 
 		IAsyncResult m_started;
@@ -229,11 +229,12 @@ namespace solvoDor.Tests
 				throw new TimeoutException("The GUI did not finish; " + Boxes());
 		}
 
-		static MethodInfo Method_(object Target, string Method)
+		/// <summary>The method of that name whose parameters take the arguments.</summary>
+		static MethodInfo Method_(object Target, string Method, object[] Args)
 		{
 			for (Type type = Target.GetType(); type != null; type = type.BaseType)
 				foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (m.Name == Method)
+					if (m.Name == Method && m.GetParameters().Length == Args.Length && Array.TrueForAll(m.GetParameters(), p => Args[p.Position] == null || p.ParameterType.IsInstanceOfType(Args[p.Position])))
 						return m;
 			throw new MissingMethodException(Target.GetType().Name, Method);
 		}

@@ -58,7 +58,7 @@ namespace solvoDor.Tests
 		}
 
 		/// <summary>Enters the host and password in the login form and presses OK.</summary>
-		static Form Login(Gui gui, string Password, string NewPassword)
+		internal static Form Login(Gui gui, string Password, string NewPassword)
 		{
 			Form splash = gui.WaitForm("frmSplash");
 			gui.Do(delegate
@@ -75,14 +75,14 @@ namespace solvoDor.Tests
 			return splash;
 		}
 
-		static frmMain MainWindow(Gui gui)
+		internal static frmMain MainWindow(Gui gui)
 		{
 			frmMain main = (frmMain)gui.WaitForm("frmMain");
 			gui.WaitFor(() => Page(main) != null, "the first page");
 			return main;
 		}
 
-		static Control Page(frmMain main)
+		internal static Control Page(frmMain main)
 		{
 			Panel content = (Panel)Gui.Member_(main, "panContent");
 			return content.Controls.Count == 0 ? null : content.Controls[0];

@@ -216,7 +216,7 @@ namespace solvoDor.iQNetScan.GUI
 							this.ucWizard1.BringToFront();
 							this.ucWizard1.Dock = DockStyle.Fill;
 							this.CurrentWizardStep = WizardSteps.Mail;
-							// The mail step applies only to Enterprise or NetworkCopy licenses.
+							// The mail step applies only to Enterprise or Unlimited licenses.
 							// Otherwise the recursive call advances straight from Mail to
 							// Credentials.
 							if(MainApp.IsEnterprise == true || MainApp.LicenseType == LicenseType.Unlimited)
@@ -297,7 +297,7 @@ namespace solvoDor.iQNetScan.GUI
 
 			bool Status = false;
 
-			// Only Valid, Trial and NetworkCopy pass. The other listed states show a message, and
+			// Only Limited, Demo and Unlimited pass. The other listed states show a message, and
 			// any unlisted value fails silently.
 			switch(MainApp.LicenseType)
 			{
