@@ -77,7 +77,7 @@ namespace solvoDor.Service.iQNetScan
         Create_ChangeDetail();            
         Create_WMIClassStatusEnum();
         Create_MachineScanClasses();
-        Create_FileScanTables();
+        CreateFileScanTables();
         
         Create_Windows9x();        
         Create_Machine_de();

@@ -83,7 +83,7 @@ namespace solvoDor.Service.iQFileScan
 				// Set up the database info
 				string[] param = {Config.dbParam1, Config.dbParam2, Config.dbParam3, Encryption.Decrypt(Config.dbParam4)};
 				m_db.CreateDatabase(Config.dbType, param);
-				m_db.CreateTables();
+				m_db.CreateFileScanTables();
 
 				Activation.Start("iQNetScan 6.2", 14, 10, 0, 24.0);
 

@@ -1440,6 +1440,93 @@ namespace iQNetScan.DAL
         }
 
         /// <summary>
+        /// Creates the FS_ tables of iQFileScan's scans, templates and results that are missing.
+        /// Both service plug-ins call it: iQNetScan's stored procedures clear these tables with the
+        /// scans, machines and sites they belong to, and iQFileScan fills them.
+        /// </summary>
+        public void CreateFileScanTables()
+        {
+            CreateFileScanTable("FS_Templates", new columnDetails("ID", "BIGINT") { NotNull = true, PrimaryKey = true, AutoIncrement = true },
+                new columnDetails("SiteID", "BIGINT"),
+                new columnDetails("Name", "VARCHAR", 100),
+                new columnDetails("DeleteDays", "INT"),
+                new columnDetails("BadFilename", "VARCHAR", 1),
+                new columnDetails("CreationLow", "DATETIME"),
+                new columnDetails("CreationHigh", "DATETIME"),
+                new columnDetails("ModifiedLow", "DATETIME"),
+                new columnDetails("ModifiedHigh", "DATETIME"),
+                new columnDetails("SizeLow", "BIGINT"),
+                new columnDetails("SizeHigh", "BIGINT"),
+                new columnDetails("TextInside", "VARCHAR", 255),
+                new columnDetails("BadTextInside", "VARCHAR", 1),
+                new columnDetails("AlertSettings", "INT"),
+                new columnDetails("AlertFiles", "BIGINT"));
+            CreateFileScanTable("FS_TemplateHeaders", new columnDetails("TemplateID", "BIGINT") { NotNull = true },
+                new columnDetails("Header", "VARCHAR", 10) { NotNull = true });
+            CreateFileScanTable("FS_TemplateFilenames", new columnDetails("TemplateID", "BIGINT") { NotNull = true },
+                new columnDetails("Filename", "VARCHAR", 255) { NotNull = true });
+            CreateFileScanTable("FS_TemplateLocations", new columnDetails("TemplateID", "BIGINT") { NotNull = true },
+                new columnDetails("Location", "VARCHAR", 1024) { NotNull = true },
+                new columnDetails("IsRecursive", "VARCHAR", 1));
+            CreateFileScanTable("FS_Scans", new columnDetails("ID", "BIGINT") { NotNull = true, PrimaryKey = true, AutoIncrement = true },
+                new columnDetails("SiteID", "BIGINT") { NotNull = true },
+                new columnDetails("ScannerID", "VARCHAR", 32),
+                new columnDetails("TemplateID", "BIGINT"),
+                new columnDetails("RecurrenceTypeID", "BIGINT"),
+                new columnDetails("ScheduledTime", "DATETIME"),
+                new columnDetails("StartTime", "DATETIME"),
+                new columnDetails("EndTime", "DATETIME"),
+                new columnDetails("Outcome", "VARCHAR", 255),
+                new columnDetails("DeleteResults", "VARCHAR", 1),
+                new columnDetails("DeleteDays", "INT"));
+            CreateFileScanTable("FS_ScanMembers", new columnDetails("ScanID", "BIGINT") { NotNull = true },
+                new columnDetails("Target", "VARCHAR", 250) { NotNull = true },
+                new columnDetails("TargetTypeID", "BIGINT") { NotNull = true });
+            CreateFileScanTable("FS_ResultPaths", new columnDetails("ID", "BIGINT") { NotNull = true, PrimaryKey = true, AutoIncrement = true },
+                new columnDetails("Path", "VARCHAR", 1024) { NotNull = true },
+                new columnDetails("BadWord", "VARCHAR", 1));
+            CreateFileScanTable("FS_ResultFileNames", new columnDetails("ID", "BIGINT") { NotNull = true, PrimaryKey = true, AutoIncrement = true },
+                new columnDetails("FileName", "VARCHAR", 255) { NotNull = true },
+                new columnDetails("BadWord", "VARCHAR", 1));
+            CreateFileScanTable("FS_ResultTextInside", new columnDetails("ID", "BIGINT") { NotNull = true, PrimaryKey = true, AutoIncrement = true },
+                new columnDetails("TextInside", "VARCHAR", 255) { NotNull = true });
+            CreateFileScanTable("FS_Results", new columnDetails("ID", "BIGINT") { NotNull = true, PrimaryKey = true, AutoIncrement = true },
+                new columnDetails("ScanID", "BIGINT") { NotNull = true },
+                new columnDetails("MachineID", "INT") { NotNull = true },
+                new columnDetails("PathID", "BIGINT") { NotNull = true },
+                new columnDetails("FileNameID", "BIGINT"),
+                new columnDetails("CreationDate", "DATETIME"),
+                new columnDetails("ModifiedDate", "DATETIME"),
+                new columnDetails("FileSize", "BIGINT"),
+                new columnDetails("TextInsideID", "BIGINT"),
+                new columnDetails("Error", "VARCHAR", 1) { NotNull = true },
+                new columnDetails("DeletedDate", "DATETIME"));
+            CreateFileScanTable("FS_FileAudit", new columnDetails("MachineID", "INT") { NotNull = true },
+                new columnDetails("PathID", "BIGINT") { NotNull = true },
+                new columnDetails("FileNameID", "BIGINT") { NotNull = true },
+                new columnDetails("Operation", "VARCHAR", 255),
+                new columnDetails("OperationDate", "DATETIME"),
+                new columnDetails("OperationUser", "VARCHAR", 255));
+        }
+
+        private void CreateFileScanTable(string Table, params columnDetails[] Columns)
+        {
+            try
+            {
+                if (!DoesTableExist(Table))
+                {
+                    Trace.WriteLineIf(m_switchLogging.TraceInfo, "Creating (" + Table + ")");
+                    CreateTable(Table, new ArrayList(Columns), null, null);
+                }
+            }
+            catch (Exception e)
+            {
+                // the other plug-in made it meanwhile
+                Trace.WriteLineIf(m_switchLogging.TraceWarning, Table + ": " + e.Message);
+            }
+        }
+
+        /// <summary>
         /// Works only on SQL Server, and does nothing when a trigger with this name already exists.
         /// Update adds FOR UPDATE with no body, and Ignore adds nothing.
         /// </summary>
