@@ -684,8 +684,8 @@ namespace solvoDor.iQNetScan.GUI
 		private void btnApply_Click(object sender, System.EventArgs e)
 		{
 			// Only direct child controls are checked. The first one with an error message blocks
-			// the save.
-			foreach(Control Ctrl in this.Controls)
+			// the save. A copy is walked, as GetError may add its icon control to this.Controls.
+			foreach(Control Ctrl in new ArrayList(this.Controls))
 			{
 				if(this.errorProvider1.GetError(Ctrl).Length > 0)
 				{

@@ -102,11 +102,19 @@ namespace Infragistics.Win.UltraWinEditors
 	/// <summary>A set of radio buttons made from Items; Value is the checked item's DataValue.</summary>
 	public class UltraOptionSet : Panel, System.ComponentModel.ISupportInitialize
 	{
-		void System.ComponentModel.ISupportInitialize.BeginInit() { }
-		void System.ComponentModel.ISupportInitialize.EndInit() { }
+		/// <summary>Designer code sets CheckedIndex before it adds the items: the index is kept until EndInit.</summary>
+		void System.ComponentModel.ISupportInitialize.BeginInit() { initializing = true; }
+		void System.ComponentModel.ISupportInitialize.EndInit()
+		{
+			initializing = false;
+			if (initIndex < 0 || initIndex >= items.Count) return;
+			checkedIndex = initIndex;
+			for (int i = 0; i < buttons.Count; i++) buttons[i].Checked = i == checkedIndex;
+		}
 		readonly ValueListItemsCollection items = new ValueListItemsCollection();
 		readonly List<RadioButton> buttons = new List<RadioButton>();
-		int checkedIndex = -1;
+		int checkedIndex = -1, initIndex = -1;
+		bool initializing;
 		Appearance appearance, itemAppearance;
 		public event EventHandler ValueChanged;
 
@@ -129,6 +137,7 @@ namespace Infragistics.Win.UltraWinEditors
 			get { return checkedIndex; }
 			set
 			{
+				if (initializing) { initIndex = value; return; }
 				if (value < -1 || value >= items.Count) value = -1;
 				if (value == checkedIndex) return;
 				checkedIndex = value;
