@@ -160,6 +160,11 @@ namespace solvoDor.Tests
 			Assert.False(gui.Call(() => cboSites.Items.IndexOfDataValue(branch) >= 0 || cboNew.Items.IndexOfDataValue(branch) >= 0));
 			gui.Invoke(main, "ShowContent", "GettingStarted:Welcome");
 			Assert.Equal("WORKGROUP", gui.Call(() => cboSite.Text));
+
+			// the last site stays
+			gui.Invoke(main, "ShowContent", "Sites");
+			gui.Do(() => cboNew.Value = 1L);
+			Assert.Equal("Site cannot be deleted: iQNetScan requires at least one site to operate successfully. Deletion of this site has been prevented.", Click(gui, sites, "picDeleteSite_Click"));
 		}
 
 		[Fact]
