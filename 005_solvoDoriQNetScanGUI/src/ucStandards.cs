@@ -55,6 +55,9 @@ namespace solvoDor.iQNetScan.GUI
         private Infragistics.Win.UltraWinEditors.UltraComboEditor cboRisk;
         private Infragistics.Win.UltraWinEditors.UltraComboEditor cboType;
         private Infragistics.Win.UltraWinEditors.UltraComboEditor cboStandards;
+        private System.Windows.Forms.MenuItem menuItem1;
+        private System.Windows.Forms.MenuItem menuItem2;
+        private System.Windows.Forms.MenuItem menuItem3;
         private System.Windows.Forms.MenuItem menuItem4;
 
         // Required designer variable.
@@ -295,6 +298,9 @@ namespace solvoDor.iQNetScan.GUI
             this.cboSelect = new Infragistics.Win.UltraWinEditors.UltraComboEditor();
             this.gridSoftware = new Infragistics.Win.UltraWinGrid.UltraGrid();
             this.contextMenu = new System.Windows.Forms.ContextMenu();
+            this.menuItem1 = new System.Windows.Forms.MenuItem();
+            this.menuItem2 = new System.Windows.Forms.MenuItem();
+            this.menuItem3 = new System.Windows.Forms.MenuItem();
             this.menuItem4 = new System.Windows.Forms.MenuItem();
             this.imageList2 = new System.Windows.Forms.ImageList(this.components);
             this.label1 = new System.Windows.Forms.Label();
@@ -514,12 +520,33 @@ namespace solvoDor.iQNetScan.GUI
             // contextMenu
             // 
             this.contextMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+            this.menuItem1,
+            this.menuItem2,
+            this.menuItem3,
             this.menuItem4});
             this.contextMenu.Popup += new System.EventHandler(this.contextMenu_Popup);
             // 
+            // menuItem1
+            // 
+            this.menuItem1.Index = 0;
+            this.menuItem1.Text = "Mark Mandatory";
+            this.menuItem1.Click += new System.EventHandler(this.menuItem1_Click);
+            // 
+            // menuItem2
+            // 
+            this.menuItem2.Index = 1;
+            this.menuItem2.Text = "Mark Prohibited";
+            this.menuItem2.Click += new System.EventHandler(this.menuItem2_Click);
+            // 
+            // menuItem3
+            // 
+            this.menuItem3.Index = 2;
+            this.menuItem3.Text = "Mark Ignored";
+            this.menuItem3.Click += new System.EventHandler(this.menuItem3_Click);
+            // 
             // menuItem4
             // 
-            this.menuItem4.Index = 0;
+            this.menuItem4.Index = 3;
             this.menuItem4.Text = "Mark highlighted items for multi-edit";
             this.menuItem4.Click += new System.EventHandler(this.menuItem4_Click);
             // 
@@ -1074,9 +1101,8 @@ namespace solvoDor.iQNetScan.GUI
                 // standard is selected.
                 long StdID = (long)cboSelect.SelectedItem.DataValue;
                 DataSet dsSoftware = (DataSet)gridSoftware.DataSource;
-                // Only rows changed since the last AcceptChanges are read. A standard that is
-                // saved with no edits sends an empty list.
-                DataView dvSoftware = new DataView(dsSoftware.Tables["Software"], null, null, DataViewRowState.ModifiedCurrent);
+                // Every row is read, as UpdateStandardsMembers replaces all the standard's members.
+                DataView dvSoftware = new DataView(dsSoftware.Tables["Software"], null, null, DataViewRowState.CurrentRows);
                 ArrayList alStatadardMembersNew = new ArrayList();
 
                 for (int nLoop = 0; nLoop < dvSoftware.Count; nLoop++)
