@@ -4,6 +4,7 @@ using System.IO;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinGrid;
+using Infragistics.Win.UltraWinTree;
 using NPOI.HSSF.UserModel;
 using solvoDor.iQNetScan.GUI;
 using Xunit;
@@ -171,6 +172,198 @@ namespace solvoDor.Tests
 			Form preview = gui.WaitForm("Form");
 			Assert.True(gui.Call(() => preview.Controls[0].Controls.Count) > 0);
 			gui.Do(preview.Close);
+			gui.Finish();
+		}
+
+		/// <summary>Types a name into the add/delete box and clicks the add or delete picture.</summary>
+		static void Name(Gui gui, Control page, string Name, string Handler)
+		{
+			gui.Do(() => ((Control)Gui.Member_(page, "cboNew")).Text = Name);
+			gui.Start(page, Handler, null, EventArgs.Empty);
+		}
+
+		[Fact]
+		public void StandardNamesAreCheckedAndUnappliedChangesAskedFor()
+		{
+			Run("StandardRulesScript");
+			Assert.Null(m_service.Database.Value("SELECT ID FROM NS_Standards WHERE Name = 'Rules'"));
+			Assert.Equal("LimeWire 5.1.2=N;uTorrent=N;", Members("Default"));
+		}
+
+		static void StandardRulesScript(Gui gui)
+		{
+			Control page = Open(gui, "Inventory:Standards");
+			// a name is needed, one no standard has in any case, and one that exists to delete
+			Name(gui, page, " ", "picAddStandard_Click");
+			Assert.Equal("No standard name: Please enter a standard name", gui.Answer(DialogResult.OK));
+			gui.Finish();
+			Name(gui, page, "default", "picAddStandard_Click");
+			Assert.Equal("Template exists: A standard already exists with this name", gui.Answer(DialogResult.OK));
+			gui.Finish();
+			Name(gui, page, "Nothing", "picDeleteStandard_Click");
+			Assert.Equal("Standard does not exist: A standard does not exist with this name", gui.Answer(DialogResult.OK));
+			gui.Finish();
+
+			// unapplied risks: adding asks first (No keeps them), Apply offers to apply them
+			gui.Do(() => ((UltraCheckEditor)Gui.Member_(page, "chkHigh")).Checked = true);
+			Name(gui, page, "Rules", "picAddStandard_Click");
+			Assert.Equal("Unapplied changes: The current standard has unapplied changes. Are you sure you want to change discard them?", gui.Answer(DialogResult.No));
+			gui.Finish();
+			gui.Start(page, "btnApply_Click", null, EventArgs.Empty);
+			Assert.Equal("Risks have not been applied: Risks have not been applied to this standard. Please confirm that you wish to apply risks to this standard", gui.Answer(DialogResult.Yes));
+			Assert.Equal("Standards information saved: Standards information saved successfully", gui.Answer(DialogResult.OK));
+			gui.Finish();
+		}
+
+		/// <summary>The template's members: their WMI property IDs in order.</summary>
+		string TemplateMembers(string Template)
+		{
+			string members = "";
+			foreach (System.Data.DataRow row in m_service.Database.Query("SELECT m.WMIPropertyID FROM NS_TemplateMembers m JOIN NS_Templates t ON t.ID = m.TemplateID WHERE t.Name = '" + Template + "' ORDER BY 1").Rows)
+				members += row[0] + ",";
+			return members;
+		}
+
+		static UltraTreeNode Node(Gui gui, Control page, string Key)
+		{
+			UltraTree tree = (UltraTree)gui.Get(page, "treeProperties");
+			return gui.Call(() => Key.StartsWith("C") ? tree.Nodes[Key] : tree.Nodes["C" + Key.Split('/')[0]].Nodes["P" + Key.Split('/')[1]]);
+		}
+
+		/// <summary>Ticks or unticks a node of the properties tree, as a click on its box does.</summary>
+		static void Tick(Gui gui, Control page, string Key, bool Checked)
+		{
+			UltraTreeNode node = Node(gui, page, Key);
+			gui.Do(() => node.CheckedState = Checked ? CheckState.Checked : CheckState.Unchecked);
+		}
+
+		static CheckState State(Gui gui, Control page, string Key)
+		{
+			UltraTreeNode node = Node(gui, page, Key);
+			return gui.Call(() => node.CheckedState);
+		}
+
+		/// <summary>The classes listed in the required tree.</summary>
+		static string Required(Gui gui, Control page)
+		{
+			UltraTree tree = (UltraTree)gui.Get(page, "treeRequired");
+			return gui.Call(delegate
+			{
+				string keys = "";
+				foreach (UltraTreeNode node in tree.Nodes)
+					keys += node.Key + ",";
+				return keys;
+			});
+		}
+
+		[Fact]
+		public void TemplatesAreAddedTickedAppliedCopiedAndDeleted()
+		{
+			Run("TemplatesScript", "add");
+			string members = TemplateMembers("Inventory");
+			// the default properties it was made with, and the two ticked
+			long defaults = Convert.ToInt64(m_service.Database.Value("SELECT COUNT(*) FROM NS_WMIProperties p JOIN NS_WMIClasses c ON c.ID = p.WMIClassID WHERE c.IsDefault = 'Y' AND p.IsDefault = 'Y'"));
+			Assert.Equal(defaults + 2, members.Split(',').Length - 1);
+			Assert.Contains(",137,140,", "," + members);
+			Assert.DoesNotContain(",127,", "," + members);
+			Run("TemplatesScript", "copy");
+			Assert.Equal(members, TemplateMembers("Copy"));
+			Run("TemplatesScript", "delete");
+			Assert.Equal("", TemplateMembers("Copy"));
+			Assert.Null(m_service.Database.Value("SELECT ID FROM NS_Templates WHERE Name = 'Copy'"));
+		}
+
+		static void TemplatesScript(Gui gui)
+		{
+			Control page = Open(gui, "Scanning:Templates");
+			switch (gui.Args[0])
+			{
+				case "add":
+					gui.Do(() => ((Control)Gui.Member_(page, "cboNew")).Text = "Inventory");
+					gui.Start(page, "picAddTemplate_Click", null, EventArgs.Empty);
+					Assert.Equal("Template created: Template created successfully", gui.Answer(DialogResult.OK));
+					gui.Finish();
+					Assert.Equal("Inventory", gui.Call(() => ((Control)Gui.Member_(page, "cboTemplate")).Text));
+					// a class ticked brings its required property, and untick takes it away again
+					Tick(gui, page, "C4", true);
+					Assert.Equal(CheckState.Checked, State(gui, page, "4/127"));
+					Assert.Contains("C4,", Required(gui, page));
+					Tick(gui, page, "C4", false);
+					Assert.Equal(CheckState.Unchecked, State(gui, page, "4/127"));
+					Assert.DoesNotContain("C4,", Required(gui, page));
+					// a property ticked ticks its class and its required property
+					Tick(gui, page, "5/140", true);
+					Assert.Equal(CheckState.Checked, State(gui, page, "C5"));
+					Assert.Equal(CheckState.Checked, State(gui, page, "5/137"));
+					// a feature property stays ticked
+					Tick(gui, page, "1/14", false);
+					Assert.Equal(CheckState.Checked, State(gui, page, "1/14"));
+					gui.Start(page, "btnApply_Click", null, EventArgs.Empty);
+					Assert.Equal("Template saved: Template saved successfully", gui.Answer(DialogResult.OK));
+					gui.Finish();
+					break;
+				case "copy":
+					// the ticks applied show again, and a new template copies them
+					gui.Do(() => ((Control)Gui.Member_(page, "cboTemplate")).Text = "Inventory");
+					Assert.Equal(CheckState.Checked, State(gui, page, "5/140"));
+					Assert.Equal(CheckState.Unchecked, State(gui, page, "C4"));
+					gui.Do(delegate
+					{
+						((Control)Gui.Member_(page, "cboNew")).Text = "Copy";
+						((Control)Gui.Member_(page, "cboCopy")).Text = "Inventory";
+					});
+					gui.Start(page, "picAddTemplate_Click", null, EventArgs.Empty);
+					Assert.Equal("Template created: Template created successfully", gui.Answer(DialogResult.OK));
+					gui.Finish();
+					break;
+				case "delete":
+					gui.Do(() => ((Control)Gui.Member_(page, "cboNew")).Text = "Copy");
+					gui.Start(page, "picDeleteTemplate_Click", null, EventArgs.Empty);
+					Assert.Equal("Template deleted: Template deleted successfully", gui.Answer(DialogResult.OK));
+					gui.Finish();
+					Assert.Null(gui.Call(() => Array.Find(((UltraComboEditor)Gui.Member_(page, "cboTemplate")).Items.All, i => i.DisplayText == "Copy")));
+					break;
+			}
+		}
+
+		[Fact]
+		public void TemplateNamesDefaultAndEmptyTemplatesAreRefused()
+		{
+			TestDatabase db = m_service.Database;
+			db.Execute("INSERT INTO " + db.Name + ".NS_Templates (ID, Name) VALUES (900, 'Rules')");
+			db.Execute("INSERT INTO " + db.Name + ".NS_TemplateMembers (TemplateID, WMIPropertyID) VALUES (900, 140)");
+			Run("TemplateRulesScript");
+			Assert.Equal("140,", TemplateMembers("Rules"));
+		}
+
+		static void TemplateRulesScript(Gui gui)
+		{
+			Control page = Open(gui, "Scanning:Templates");
+			Name(gui, page, "", "picAddTemplate_Click");
+			Assert.Equal("No template name: Please enter a template name", gui.Answer(DialogResult.OK));
+			gui.Finish();
+			Name(gui, page, "rules", "picAddTemplate_Click");
+			Assert.Equal("Template exists: A template already exists with this name", gui.Answer(DialogResult.OK));
+			gui.Finish();
+			Name(gui, page, "DEFAULT", "picDeleteTemplate_Click");
+			Assert.Equal("Cannot delete Default: The default template cannot be deleted", gui.Answer(DialogResult.OK));
+			gui.Finish();
+			Name(gui, page, "Nothing", "picDeleteTemplate_Click");
+			Assert.Equal("Template does not exist: A template does not exist with this name", gui.Answer(DialogResult.OK));
+			gui.Finish();
+
+			// the Default template cannot be ticked
+			gui.Do(() => ((Control)Gui.Member_(page, "cboTemplate")).Text = "Default");
+			gui.Start(Node(gui, page, "C4"), "set_CheckedState", CheckState.Checked);
+			Assert.Equal("Default template: The default template cannot be modified", gui.Answer(DialogResult.OK));
+			gui.Finish();
+			Assert.Equal(CheckState.Unchecked, State(gui, page, "C4"));
+
+			// a template cleared of every property is not saved
+			gui.Do(() => ((Control)Gui.Member_(page, "cboTemplate")).Text = "Rules");
+			gui.Invoke(page, "btnClearAll_Click", null, EventArgs.Empty);
+			gui.Start(page, "btnApply_Click", null, EventArgs.Empty);
+			Assert.Equal("Cannot save empty template: No properties are selected", gui.Answer(DialogResult.OK));
 			gui.Finish();
 		}
 	}
