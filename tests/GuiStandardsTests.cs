@@ -51,15 +51,13 @@ namespace solvoDor.Tests
 			});
 		}
 
-		/// <summary>Selects the rows of these software names, as the user highlights them.</summary>
-		static void Select(Gui gui, UltraGrid grid, params string[] Names)
+		/// <summary>Highlights the row of this software, as the user clicks it.</summary>
+		static void Select(Gui gui, UltraGrid grid, string Name)
 		{
 			gui.Do(delegate
 			{
 				grid.ClearSelection();
-				foreach (UltraGridRow row in grid.Rows.GetAllNonGroupByRows())
-					if (Array.IndexOf(Names, row.Cells["Name"].Text) >= 0)
-						row.Selected = true;
+				Array.Find(grid.Rows.GetAllNonGroupByRows(), r => r.Cells["Name"].Text == Name).Selected = true;
 			});
 		}
 
@@ -115,25 +113,27 @@ namespace solvoDor.Tests
 				Assert.Equal("Mandatory", shown["WinZip 11.2"]);
 				Assert.Equal("Prohibited", shown["uTorrent"]);
 				Assert.Equal("", shown["Skype 4.0"]);
-				gui.Do(() => ((Control)Gui.Member_(page, "cboNew")).Text = "Office");
-				gui.Start(page, "picDeleteStandard_Click", null, EventArgs.Empty);
+				Name(gui, page, "Office", "picDeleteStandard_Click");
 				Assert.Equal("Delete standard: Are you sure you wish to delete the standard Office", gui.Answer(DialogResult.Yes));
 				Assert.Equal("Standard deleted: Standard deleted successfully", gui.Answer(DialogResult.OK));
 				gui.Finish();
 				Assert.Equal("Default", gui.Call(() => ((Control)Gui.Member_(page, "cboSelect")).Text));
 				return;
 			}
-			gui.Do(() => ((Control)Gui.Member_(page, "cboNew")).Text = "Office");
-			gui.Start(page, "picAddStandard_Click", null, EventArgs.Empty);
+			Name(gui, page, "Office", "picAddStandard_Click");
 			Assert.Equal("Standard created: Standard created successfully", gui.Answer(DialogResult.OK));
 			gui.Finish();
 			Assert.Equal("Office", gui.Call(() => ((Control)Gui.Member_(page, "cboSelect")).Text));
 
-			// one marked mandatory, two prohibited through multi-edit, the high risks prohibited
+			// one marked mandatory, two (highlighted in turn) prohibited through multi-edit, the
+			// high risks prohibited
 			Select(gui, grid, "WinZip 11.2");
 			Menu(gui, grid, "Mark Mandatory");
-			Select(gui, grid, "Adobe Reader 9", "Skype 4.0");
-			Menu(gui, grid, "Mark highlighted items for multi-edit");
+			foreach (string name in new string[] { "Adobe Reader 9", "Skype 4.0" })
+			{
+				Select(gui, grid, name);
+				Menu(gui, grid, "Mark highlighted items for multi-edit");
+			}
 			gui.Do(delegate
 			{
 				UltraGridCell cell = Array.Find(grid.Rows.GetAllNonGroupByRows(), r => r.Cells["Name"].Text == "Skype 4.0").Cells["Status"];
@@ -279,8 +279,7 @@ namespace solvoDor.Tests
 			switch (gui.Args[0])
 			{
 				case "add":
-					gui.Do(() => ((Control)Gui.Member_(page, "cboNew")).Text = "Inventory");
-					gui.Start(page, "picAddTemplate_Click", null, EventArgs.Empty);
+					Name(gui, page, "Inventory", "picAddTemplate_Click");
 					Assert.Equal("Template created: Template created successfully", gui.Answer(DialogResult.OK));
 					gui.Finish();
 					Assert.Equal("Inventory", gui.Call(() => ((Control)Gui.Member_(page, "cboTemplate")).Text));
@@ -307,18 +306,13 @@ namespace solvoDor.Tests
 					gui.Do(() => ((Control)Gui.Member_(page, "cboTemplate")).Text = "Inventory");
 					Assert.Equal(CheckState.Checked, State(gui, page, "5/140"));
 					Assert.Equal(CheckState.Unchecked, State(gui, page, "C4"));
-					gui.Do(delegate
-					{
-						((Control)Gui.Member_(page, "cboNew")).Text = "Copy";
-						((Control)Gui.Member_(page, "cboCopy")).Text = "Inventory";
-					});
-					gui.Start(page, "picAddTemplate_Click", null, EventArgs.Empty);
+					gui.Do(() => ((Control)Gui.Member_(page, "cboCopy")).Text = "Inventory");
+					Name(gui, page, "Copy", "picAddTemplate_Click");
 					Assert.Equal("Template created: Template created successfully", gui.Answer(DialogResult.OK));
 					gui.Finish();
 					break;
 				case "delete":
-					gui.Do(() => ((Control)Gui.Member_(page, "cboNew")).Text = "Copy");
-					gui.Start(page, "picDeleteTemplate_Click", null, EventArgs.Empty);
+					Name(gui, page, "Copy", "picDeleteTemplate_Click");
 					Assert.Equal("Template deleted: Template deleted successfully", gui.Answer(DialogResult.OK));
 					gui.Finish();
 					Assert.Null(gui.Call(() => Array.Find(((UltraComboEditor)Gui.Member_(page, "cboTemplate")).Items.All, i => i.DisplayText == "Copy")));
