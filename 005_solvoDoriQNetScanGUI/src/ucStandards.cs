@@ -1235,7 +1235,7 @@ namespace solvoDor.iQNetScan.GUI
                 }
 
                 // The cell values are committed to the DataSet before the boxes are cleared, so
-                // the save finds these rows as modified.
+                // the save finds the new values.
                 gridSoftware.UpdateData();
                 // Clearing the boxes fires EnableProhibit, which disables btnUpdate again.
                 chkHigh.Checked = false;
@@ -1395,7 +1395,7 @@ namespace solvoDor.iQNetScan.GUI
                     {
                         row.Cells[strColumnName].Value = objValue;
                         // Each copied value is committed at once, so the save in btnApply_Click
-                        // picks it up as a modified row.
+                        // picks it up.
                         row.Update();
                     }
                 }
