@@ -675,7 +675,8 @@ namespace solvoDor.iQNetScan.GUI
 		{
 			
 			// Any error still shown by errorProvider1, such as a rejected time, blocks saving.
-			foreach(Control Ctrl in this.Controls)
+			// A copy of Controls: Mono's GetError adds an error icon control to Controls.
+			foreach(Control Ctrl in new ArrayList(this.Controls))
 			{
 				if(this.errorProvider1.GetError(Ctrl).Length > 0)
 				{

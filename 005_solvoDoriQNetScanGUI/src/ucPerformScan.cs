@@ -161,7 +161,7 @@ namespace solvoDor.iQNetScan.GUI
                         cboTemplate.Items.Add(template.ID, template.Name);
                     }
                 }
-                cboTemplate.SelectedIndex = 0;
+                cboTemplate.Value = 0L;
 
                 // load servers and groups
                 Hashtable hts = MainApp.Database.GetServers();
@@ -633,7 +633,8 @@ namespace solvoDor.iQNetScan.GUI
         /// </summary>
         void btnApply_Click(object sender, System.EventArgs e)
         {
-            foreach (Control ctrl in Controls)
+            // A copy of Controls: Mono's GetError adds an error icon control to Controls.
+            foreach (Control ctrl in new ArrayList(Controls))
             {
                 if (errorProvider1.GetError(ctrl).Length > 0)
                 {
