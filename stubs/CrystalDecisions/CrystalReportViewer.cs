@@ -15,7 +15,7 @@ namespace CrystalDecisions.Windows.Forms
 	public class CrystalReportViewer : UserControl
 	{
 		readonly TreeView m_tree = new TreeView();
-		readonly Panel m_page = new Panel();
+		readonly Panel m_page = new PagePanel();
 		object m_source;
 		ReportDocument m_report;
 		int m_zoom = 100;
@@ -126,6 +126,22 @@ namespace CrystalDecisions.Windows.Forms
 			m_page.Controls.Add(part);
 			part.BringToFront();
 			return part;
+		}
+
+		// Mono's scrolling panel can throw while its window is first laid out (a scroll value out of
+		// the bars' new range, on a resize or layout); the next one sets the bars again.
+		class PagePanel : Panel
+		{
+			protected override void OnLayout(LayoutEventArgs levent)
+			{
+				try { base.OnLayout(levent); }
+				catch (ArgumentOutOfRangeException) { }
+			}
+			protected override void OnSizeChanged(EventArgs e)
+			{
+				try { base.OnSizeChanged(e); }
+				catch (ArgumentOutOfRangeException) { }
+			}
 		}
 
 		static DataGridView TableGrid(DataTable table)
