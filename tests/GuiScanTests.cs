@@ -220,11 +220,11 @@ namespace solvoDor.Tests
 		public void EditChangesAPendingScanAndRunsAnOldOneAgain()
 		{
 			DefaultCredentials();
-			m_service.Host.WaitForLog("Discovery complete", 1);
+			Db.Execute("INSERT INTO " + Db.Name + ".NS_Machines (ID, SiteID, Target, TargetTypeID) VALUES (910, 1, 'EDITNET\\\\PC1', 5), (911, 1, 'EDITNET\\\\PC2', 5)");
 			Db.Execute("INSERT INTO " + Db.Name + ".NS_Templates (ID, Name) VALUES (21, 'Full')");
-			long pending = ScanTests.SaveScan(Db, Scanner, 2, 3 * 24 * 60, "WORKGROUP\\PC01", 5);
-			long old = CompletedScan(10, "WORKGROUP\\PC02", 5);
-			long archived = CompletedScan(9, "WORKGROUP\\PC02", 5);
+			long pending = ScanTests.SaveScan(Db, Scanner, 2, 3 * 24 * 60, "EDITNET\\PC1", 5);
+			long old = CompletedScan(4, "EDITNET\\PC2", 5);
+			long archived = CompletedScan(1, "EDITNET\\PC2", 5);
 			Db.Execute("UPDATE " + Db.Name + ".NS_Scans SET ScanTypeEnumID = 1 WHERE ID = " + archived);
 			long last = Count("SELECT MAX(ID) FROM NS_Scans");
 			DateTime at = DateTime.Today.AddDays(4).AddHours(7);
@@ -234,10 +234,10 @@ namespace solvoDor.Tests
 			Assert.Equal(0L, Count("SELECT COUNT(*) FROM NS_Scans WHERE ID = " + pending));
 			System.Data.DataTable edited = Db.Query("SELECT s.TemplateID, s.RecurrenceTypeID, s.ScheduledTime, m.Target, m.TargetTypeID FROM NS_Scans s JOIN NS_ScanMembers m ON m.ScanID = s.ID WHERE s.ID > " + last + " AND s.TemplateID = 21 ORDER BY m.Target");
 			Assert.Equal(2, edited.Rows.Count);
-			Assert.Equal("21 4 " + at + " WORKGROUP\\PC01 5", string.Join(" ", edited.Rows[0].ItemArray));
-			Assert.Equal("WORKGROUP\\PC02", edited.Rows[1][3]);
+			Assert.Equal("21 4 " + at + " EDITNET\\PC1 5", string.Join(" ", edited.Rows[0].ItemArray));
+			Assert.Equal("EDITNET\\PC2", edited.Rows[1][3]);
 			Assert.Equal("Completed", Db.Value("SELECT Outcome FROM NS_Scans WHERE ID = " + old));
-			System.Data.DataRow again = Db.Query("SELECT s.TemplateID, s.RecurrenceTypeID, s.ScheduledTime FROM NS_Scans s JOIN NS_ScanMembers m ON m.ScanID = s.ID WHERE s.ID > " + last + " AND s.TemplateID = 0 AND m.Target = 'WORKGROUP\\\\PC02'").Rows[0];
+			System.Data.DataRow again = Db.Query("SELECT s.TemplateID, s.RecurrenceTypeID, s.ScheduledTime FROM NS_Scans s JOIN NS_ScanMembers m ON m.ScanID = s.ID WHERE s.ID > " + last + " AND s.TemplateID = 0 AND m.Target = 'EDITNET\\\\PC2'").Rows[0];
 			Assert.Equal(1L, Convert.ToInt64(again[1]));
 			Assert.True(Math.Abs(((DateTime)again[2] - DateTime.Now).TotalMinutes) < 10);
 		}
@@ -256,14 +256,14 @@ namespace solvoDor.Tests
 			ucEditScan edit = (ucEditScan)gui.Call(() => GuiTests.Page(main));
 			UltraTree tree = (UltraTree)gui.Get(edit, "treeTargets");
 			UltraComboEditor recurrence = (UltraComboEditor)gui.Get(edit, "cboRecurrence");
-			Assert.Equal(CheckState.Checked, gui.Call(() => tree.Nodes["workgroup"].Nodes["workgroup\\pc01"].CheckedState));
-			Assert.Equal(CheckState.Indeterminate, gui.Call(() => tree.Nodes["workgroup"].CheckedState));
+			Assert.Equal(CheckState.Checked, gui.Call(() => tree.Nodes["editnet"].Nodes["editnet\\pc1"].CheckedState));
+			Assert.Equal(CheckState.Indeterminate, gui.Call(() => tree.Nodes["editnet"].CheckedState));
 			Assert.Equal("DAILY", gui.Call(() => recurrence.SelectedItem.DataValue));
 
 			// another computer, template, recurrence and time
 			gui.Do(delegate
 			{
-				tree.Nodes["workgroup"].Nodes["workgroup\\pc02"].CheckedState = CheckState.Checked;
+				tree.Nodes["editnet"].Nodes["editnet\\pc2"].CheckedState = CheckState.Checked;
 				((UltraOptionSet)Gui.Member_(edit, "optSchedule")).CheckedIndex = 1;
 				((UltraDateTimeEditor)Gui.Member_(edit, "timeScheduled")).DateTime = DateTime.Parse(gui.Args[3], null, System.Globalization.DateTimeStyles.RoundtripKind);
 				Select(recurrence, "MONTHLY");
@@ -284,8 +284,8 @@ namespace solvoDor.Tests
 			gui.Invoke(results, "gridResults_MouseDown", grid, gui.Call(() => RightClick(grid, Row(grid, old))));
 			gui.Invoke(results, "mnuItemRunNow_Click", null, EventArgs.Empty);
 			Assert.Same(edit, gui.Call(() => GuiTests.Page(main)));
-			Assert.Equal(CheckState.Checked, gui.Call(() => tree.Nodes["workgroup"].Nodes["workgroup\\pc02"].CheckedState));
-			Assert.Equal(CheckState.Unchecked, gui.Call(() => tree.Nodes["workgroup"].Nodes["workgroup\\pc01"].CheckedState));
+			Assert.Equal(CheckState.Checked, gui.Call(() => tree.Nodes["editnet"].Nodes["editnet\\pc2"].CheckedState));
+			Assert.Equal(CheckState.Unchecked, gui.Call(() => tree.Nodes["editnet"].Nodes["editnet\\pc1"].CheckedState));
 			gui.Start(edit, "btnApply_Click", null, EventArgs.Empty);
 			Assert.Equal("Confirm scan update: Please confirm that you would like to update this scan", gui.Answer(DialogResult.OK));
 			gui.Finish();
@@ -296,7 +296,7 @@ namespace solvoDor.Tests
 		[Fact]
 		public void ResultsOpenTheReportChoicesCompareAndDeleteCheckedScans()
 		{
-			long a = CompletedScan(30, "WORKGROUP\\PC01", 5), b = CompletedScan(29, "WORKGROUP\\PC01", 5);
+			long a = CompletedScan(3, "WORKGROUP\\PC01", 5), b = CompletedScan(2, "WORKGROUP\\PC01", 5);
 			Run("ResultsScript", a.ToString(), b.ToString());
 			Assert.Equal(0L, Count("SELECT COUNT(*) FROM NS_Scans WHERE ID IN (" + a + ", " + b + ")"));
 			Assert.Equal(0L, Count("SELECT COUNT(*) FROM NS_ScanMembers WHERE ScanID IN (" + a + ", " + b + ")"));
