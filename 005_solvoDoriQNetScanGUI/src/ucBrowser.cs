@@ -303,7 +303,8 @@ namespace solvoDor.iQNetScan.GUI
             results.Clear();
 
             // The stored path is turned into a file path for index.html. For example "C:\Reports\"
-            // becomes "C:\Reports\index.html" and "C:\Reports" becomes "C:\Reports\index.html". A
+            // becomes "C:\Reports\index.html" and "C:\Reports" becomes "C:\Reports\index.html" (the
+            // system's separator: "/srv/reports" becomes "/srv/reports/index.html"). A
             // path that already contains "index.html" in any letter case is left as it is.
             if (m_strPath.Length > 0)
             {
@@ -315,7 +316,7 @@ namespace solvoDor.iQNetScan.GUI
                 {
                     if (m_strPath.ToUpper().IndexOf("INDEX.HTML") < 0)
                     {
-                        m_strPath = m_strPath + @"\index.html";
+                        m_strPath = System.IO.Path.Combine(m_strPath, "index.html");
                     }
                 }
             }
