@@ -141,6 +141,7 @@ namespace solvoDor.Tests
 		[Fact]
 		public void TheWizardWalksMailCredentialsCompletedAndScanWithNextBackAndCancel()
 		{
+			Branch();
 			Run("WizardScript");
 			Assert.Equal("wizard", m_service.Database.Value("SELECT Username FROM IQ_Credentials WHERE Target = 'DEFAULT' AND SiteID = " + Site));
 		}
@@ -180,6 +181,23 @@ namespace solvoDor.Tests
 			gui.Invoke(Page(gui, main), "btnCancel_Click", null, EventArgs.Empty);
 			Assert.Equal("Start ucWelcome False", step());
 			Assert.True(gui.Call(() => ((Control)Gui.Member_(main, "explorerbarNavigation")).Visible));
+
+			// a site without a scanning server: Next from Completed goes to the Sites page, and Back returns
+			UltraComboEditor sites = Control<UltraComboEditor>(gui, main.WelcomeControl, "cboSite");
+			Func<string, ValueListItem> site = name => sites.Items.Cast<ValueListItem>().First(i => i.DisplayText == name);
+			gui.Do(() => sites.SelectedItem = site("Branch"));
+			gui.Invoke(main, "ShowContent", "GettingStarted:Wizard");
+			gui.Invoke(Page(gui, main), "btnApply_Click", null, EventArgs.Empty);
+			Set(gui, credentials, "txtUsername", "branch");
+			gui.Invoke(credentials, "btnApply_Click", null, EventArgs.Empty);
+			gui.Start(Page(gui, main), "btnNext_Click", null, EventArgs.Empty);
+			Assert.Equal("No servers available: You must associate a server with the current site before performing a scan.", gui.Answer(DialogResult.OK));
+			gui.Finish();
+			Assert.Equal("Completed ucSites True", step());
+			gui.Invoke(Page(gui, main), "btnReset_Click", null, EventArgs.Empty);
+			Assert.Equal("Completed ucWizardComplete True", step());
+			gui.Invoke(Page(gui, main), "btnCancel_Click", null, EventArgs.Empty);
+			gui.Do(() => sites.SelectedItem = site("WORKGROUP"));
 		}
 
 		// ---------------------------------------------------------------- Data storage
