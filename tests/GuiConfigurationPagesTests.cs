@@ -300,7 +300,7 @@ namespace solvoDor.Tests
 		// ---------------------------------------------------------------- HTML reports
 
 		[Fact]
-		public void HtmlReportSettingsAreSavedShownAgainAndTheReportsPageFindsTheExport()
+		public void HtmlReportSettingsAreSavedShownAgainAndTheReportsPageShowsTheNextScansReport()
 		{
 			Branch();
 			string reports = Path.Combine(m_service.Host.Folder, "html");
