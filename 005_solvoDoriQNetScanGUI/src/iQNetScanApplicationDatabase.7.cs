@@ -14,7 +14,7 @@ namespace solvoDor.iQNetScan.GUI
         #region Licensing
 
         /// <summary>
-        /// Replaces the full set of machines licensed for SoftwareID. The delete and all inserts
+        /// Replaces the set of machines of the current site licensed for SoftwareID. The delete and all inserts
         /// share one transaction, so a failure keeps the old assignments. An empty list clears them
         /// all.
         /// </summary>
@@ -30,7 +30,7 @@ namespace solvoDor.iQNetScan.GUI
                     base.OpenConnection();
                     ArrayList SQLs = new ArrayList(Assigned.Count + 1);
 
-                    SQLs.Add(base.FormatSQL("delete from NS_AssignedLicenses where SoftwareID = {0}", SoftwareID));
+                    SQLs.Add(base.FormatSQL("delete from NS_AssignedLicenses where SoftwareID = {0} and MachineID in (select ID from NS_Machines where SiteID = {1})", SoftwareID, MainApp.SiteID));
 
                     // The delete is keyed on the SoftwareID argument, but the inserts use each
                     // member's own SoftwareID. Members are expected to carry that same ID.

@@ -127,7 +127,7 @@ namespace solvoDor.iQNetScan.GUI
                     {
                         sql = String.Format("SELECT m.ID AS MachineID, SUBSTRING_INDEX(m.Target, '\\\\', 1) AS Domain, SUBSTRING_INDEX(m.Target, '\\\\', -1) AS Computer, m.Username, " +
                         "(CASE WHEN sl.SoftwareID IS NULL THEN 'No' ELSE 'Yes' END)AS Installed, (CASE WHEN al.SoftwareID IS NULL THEN 'No' ELSE 'Yes' END) AS Licensed, " +
-                        " su.SoftwareUsage AS 'Usage', (CASE WHEN ms.StatusEnumID = 0 THEN 'Yes' ELSE 'No' END) AS Scanned" +
+                        " su.SoftwareUsage AS 'Usage', MAX(CASE WHEN ms.StatusEnumID = 0 THEN 'Yes' ELSE 'No' END) AS Scanned" +
                         " FROM NS_Machines AS m" +
                         " INNER JOIN NS_Software AS s ON s.ID = {1}" +
                         " LEFT JOIN NS_InstalledSoftware AS sl ON sl.MachineID=m.ID AND sl.SoftwareID = s.ID" +
@@ -135,7 +135,7 @@ namespace solvoDor.iQNetScan.GUI
                         " LEFT JOIN NS_SoftwareUsage AS su ON su.SoftwareID=s.ID AND su.MachineID = m.ID" +
                         " LEFT JOIN NS_MachineScans AS ms ON ms.MachineID = m.ID" +
                         " WHERE m.SiteID = {0} " +
-                        " GROUP BY MachineID, Domain, Computer, Username, Installed, Licensed, `Usage`, Scanned;",
+                        " GROUP BY MachineID, Domain, Computer, Username, Installed, Licensed, `Usage`;",
                         MainApp.SiteID, SoftwareID);
                     }
                 }
@@ -165,7 +165,7 @@ namespace solvoDor.iQNetScan.GUI
                     {
                         sql = String.Format("SELECT m.ID AS MachineID, SUBSTRING(Target, 0, CHARINDEX('\\', Target)) as Domain, SUBSTRING(Target, CHARINDEX('\\', Target) + 1, LEN(Target)) as Computer, m.Username, " +
                                 "(CASE WHEN sl.SoftwareID IS NULL THEN 'No' ELSE 'Yes' END)AS Installed, (CASE WHEN al.SoftwareID IS NULL THEN 'No' ELSE 'Yes' END) AS Licensed, " +
-                                " su.SoftwareUsage AS 'Usage', (CASE WHEN ms.StatusEnumID = 0 THEN 'Yes' ELSE 'No' END) AS Scanned" +
+                                " su.SoftwareUsage AS 'Usage', MAX(CASE WHEN ms.StatusEnumID = 0 THEN 'Yes' ELSE 'No' END) AS Scanned" +
                                 " FROM NS_Machines AS m" +
                                 " INNER JOIN NS_Software AS s ON s.ID = {1}" +
                                 " LEFT JOIN NS_InstalledSoftware AS sl ON sl.MachineID=m.ID AND sl.SoftwareID = s.ID" +
@@ -173,7 +173,7 @@ namespace solvoDor.iQNetScan.GUI
                                 " LEFT JOIN NS_SoftwareUsage AS su ON su.SoftwareID=s.ID AND su.MachineID = m.ID" +
                                 " LEFT JOIN NS_MachineScans AS ms ON ms.MachineID = m.ID" +
                                 " WHERE m.SiteID = {0} " +
-                                " GROUP BY m.ID, m.Target, m.Username, sl.SoftwareID, al.SoftwareID, su.SoftwareUsage, ms.StatusEnumID;",
+                                " GROUP BY m.ID, m.Target, m.Username, sl.SoftwareID, al.SoftwareID, su.SoftwareUsage;",
                                 MainApp.SiteID, SoftwareID);
                     }
                 }
@@ -288,7 +288,7 @@ namespace solvoDor.iQNetScan.GUI
                         "SELECT MachineID, SoftwareID FROM (SELECT m.ID As MachineID, si.SoftwareID FROM NS_Machines AS m " +
                         "INNER JOIN NS_Software AS s ON s.ID={0} INNER JOIN NS_InstalledSoftware AS si ON si.SoftwareID = s.ID " +
                         "AND si.MachineID=m.ID LEFT JOIN NS_AssignedLicenses AS al ON m.ID=al.MachineID AND al.SoftwareID=s.ID " +
-                        "AND m.SiteID = {1} WHERE al.SoftwareID IS NULL ORDER BY al.SoftwareID LIMIT {2}) AS t ",
+                        "WHERE m.SiteID = {1} AND al.SoftwareID IS NULL ORDER BY al.SoftwareID LIMIT {2}) AS t ",
                         SoftwareID, MainApp.SiteID, Count);
                 }
                 else
@@ -299,7 +299,7 @@ namespace solvoDor.iQNetScan.GUI
                         "SELECT TOP {2} MachineID, SoftwareID FROM (SELECT m.ID As MachineID, si.SoftwareID FROM NS_Machines AS m " +
                         "INNER JOIN NS_Software AS s ON s.ID={0} INNER JOIN NS_InstalledSoftware AS si ON si.SoftwareID = s.ID " +
                         "AND si.MachineID=m.ID LEFT JOIN NS_AssignedLicenses AS al ON m.ID=al.MachineID AND al.SoftwareID=s.ID " +
-                        "AND m.SiteID = {1} WHERE al.SoftwareID IS NULL) AS t",
+                        "WHERE m.SiteID = {1} AND al.SoftwareID IS NULL) AS t",
                         SoftwareID, MainApp.SiteID, Count);
 
                 }

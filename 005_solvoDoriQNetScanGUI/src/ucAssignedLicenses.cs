@@ -486,8 +486,8 @@ namespace solvoDor.iQNetScan.GUI
 				gridComputers.UpdateData();
 				m_frmMain.SetStatusBarText("Saving assigned licenses...");
 
-				// UpdateAssignedLicenses replaces every assignment of the software, so computers
-				// not shown (not scanned successfully) keep the assignment they have.
+				// UpdateAssignedLicenses replaces every assignment of the software in this site, so
+				// computers not shown (not scanned successfully) keep the assignment they have.
 				Hashtable htAssigned = new Hashtable();
 				if (chkScannedOnly.Checked)
 				{
@@ -499,8 +499,7 @@ namespace solvoDor.iQNetScan.GUI
 							htAssigned[Utils.GetLong(row["MachineID"])] = true;
 					}
 				}
-				// A computer can be listed once per scan state; a ticked or unticked row decides
-				// over an unchanged row of the same computer.
+				// A ticked or unticked row decides over the stored assignment of the same computer.
 				foreach (DataRow row in ((DataTable)gridComputers.DataSource).Rows)
 				{
 					long lMachineID = Utils.GetLong(row["MachineID"]);
