@@ -270,9 +270,9 @@ namespace solvoDor.Tests
 		public void AboutShowsTheLicenceAndServiceSettingsReachTheNextScan()
 		{
 			Run("AboutScript");
-			Assert.Equal("Y|6|3|120", Db.Query("SELECT GROUP_CONCAT(ParamValue ORDER BY FIELD(ParamKey, 'THREADMANAGER', 'MAXTHREADS', 'INITIALTHREADCOUNT', 'MAXTIMEOUT') SEPARATOR '|') FROM NS_Settings WHERE ParamKey IN ('THREADMANAGER', 'MAXTHREADS', 'INITIALTHREADCOUNT', 'MAXTIMEOUT') AND SiteID = " + Site).Rows[0][0]);
+			Assert.Equal("N|6|3|480", Db.Query("SELECT GROUP_CONCAT(ParamValue ORDER BY FIELD(ParamKey, 'THREADMANAGER', 'MAXTHREADS', 'INITIALTHREADCOUNT', 'MAXTIMEOUT') SEPARATOR '|') FROM NS_Settings WHERE ParamKey IN ('THREADMANAGER', 'MAXTHREADS', 'INITIALTHREADCOUNT', 'MAXTIMEOUT') AND SiteID = " + Site).Rows[0][0]);
 			ScanAndWait("WORKGROUP\\" + Environment.MachineName.ToUpper(), 5);
-			Assert.Contains("Initializing threads with active timeout management", m_service.Host.Log);
+			Assert.Contains("Initializing threads without active timeout management", m_service.Host.Log);
 		}
 
 		static void AboutScript(Gui gui)
@@ -294,13 +294,19 @@ namespace solvoDor.Tests
 			{
 				((NumericUpDown)Gui.Member_(page, "numMaxThreads")).Value = 6;
 				((NumericUpDown)Gui.Member_(page, "numInitialThreads")).Value = 3;
-				((CheckBox)Gui.Member_(page, "chkThreadManager")).Checked = true;
-				((NumericUpDown)Gui.Member_(page, "numMaxTimeout")).Value = 120;
+				((CheckBox)Gui.Member_(page, "chkThreadManager")).Checked = false;
 			});
 			gui.Start(page, "btnApply_Click", null, EventArgs.Empty);
 			Assert.Equal("Service settings saved: Service settings saved successfully", gui.Answer(DialogResult.OK));
 			gui.Finish();
 			gui.Do(settings.Close);
+
+			// shown again when the dialog opens next
+			gui.Start(main, "ShowContent", "Service:ServerSettings");
+			settings = gui.WaitForm("frmAbout");
+			Assert.Equal("6|3|False", gui.Call(() => ((NumericUpDown)Gui.Member_(page, "numMaxThreads")).Value + "|" + ((NumericUpDown)Gui.Member_(page, "numInitialThreads")).Value + "|" + ((CheckBox)Gui.Member_(page, "chkThreadManager")).Checked));
+			gui.Do(settings.Close);
+			gui.Finish();
 		}
 
 		[Fact]
