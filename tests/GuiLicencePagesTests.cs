@@ -215,7 +215,11 @@ namespace solvoDor.Tests
 			gui.Finish();
 			Assert.Equal("Installed: " + gui.Args[2] + "     Licenses: 3     Assigned: 1", Text(gui, assigned, "lblTotals"));
 
-			// auto-assign up to the licence count
+			// auto-assign counts the licences already held: none more for a total of 1, then up to the licence count
+			gui.Do(() => ((NumericUpDown)Gui.Member_(assigned, "numAutoAssign")).Value = 1);
+			gui.Start(assigned, "btnAutoAssign_Click", null, EventArgs.Empty);
+			Assert.StartsWith("Auto assign: No licenses were assigned.", gui.Answer(DialogResult.OK));
+			gui.Finish();
 			gui.Invoke(assigned, "btnAutoAssign_Click", null, EventArgs.Empty);
 			Assert.Equal("Installed: " + gui.Args[2] + "     Licenses: 3     Assigned: " + Math.Min(3, int.Parse(gui.Args[2])), Text(gui, assigned, "lblTotals"));
 		}
