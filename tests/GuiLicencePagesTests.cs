@@ -19,7 +19,6 @@ namespace solvoDor.Tests
 	public class GuiLicencePagesTests : IClassFixture<GuiService>
 	{
 		readonly GuiService m_service;
-		static long s_scan;
 
 		public GuiLicencePagesTests(GuiService Service)
 		{
@@ -47,15 +46,14 @@ namespace solvoDor.Tests
 		/// <summary>The one scan of the class: the workgroup as target group 100.</summary>
 		long Scanned()
 		{
-			lock (typeof(GuiLicencePagesTests))
+			lock (m_service)
 			{
-				if (s_scan == 0 || !Db.Name.Equals(Db.Value("SELECT DATABASE()")))
-				{
-					Db.Execute("INSERT INTO " + Db.Name + ".NS_Groups (ID, SiteID, Name) VALUES (100, " + Site + ", 'Office')");
-					Db.Execute("INSERT INTO " + Db.Name + ".NS_GroupMembers (GroupID, Target, TargetTypeID) VALUES (100, 'WORKGROUP', 4)");
-					s_scan = ScanAndWait("100", 9);
-				}
-				return s_scan;
+				object scan = Db.Value("SELECT MAX(ScanID) FROM NS_ScanMembers WHERE Target = '100' AND TargetTypeID = 9");
+				if (!(scan is DBNull))
+					return Convert.ToInt64(scan);
+				Db.Execute("INSERT INTO " + Db.Name + ".NS_Groups (ID, SiteID, Name) VALUES (100, " + Site + ", 'Office')");
+				Db.Execute("INSERT INTO " + Db.Name + ".NS_GroupMembers (GroupID, Target, TargetTypeID) VALUES (100, 'WORKGROUP', 4)");
+				return ScanAndWait("100", 9);
 			}
 		}
 
