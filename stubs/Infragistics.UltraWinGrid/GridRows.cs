@@ -53,11 +53,13 @@ namespace Infragistics.Win.UltraWinGrid
 		public void ExpandAll()
 		{
 			Expanded = true;
+			if (IsGroupByRow) ((UltraGridGroupByRow)this).Rows.ExpandAll(true);
 			foreach (UltraGridChildBand cb in Grid.ChildrenOf(this)) cb.Rows.ExpandAll(true);
 		}
 		public void CollapseAll()
 		{
 			Expanded = false;
+			if (IsGroupByRow) ((UltraGridGroupByRow)this).Rows.CollapseAll(true);
 			foreach (UltraGridChildBand cb in Grid.ChildrenOf(this)) cb.Rows.CollapseAll(true);
 		}
 		public void Activate() { Grid.ActiveRow = this; }
