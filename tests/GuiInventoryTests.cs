@@ -162,8 +162,11 @@ namespace solvoDor.Tests
 			Assert.Equal("Failed, Verified, True", computers["PC02"]);
 			Assert.False(gui.Call(() => all.Checked || newOnly.Checked || page.HasUnappliedChanges()));
 
-			// delete a computer
+			// delete a computer, once one is chosen
 			UltraComboEditor delete = (UltraComboEditor)gui.Get(page, "cboDelete");
+			gui.Start(page, "picDeleteComputer_Click", null, EventArgs.Empty);
+			Assert.Equal("No computer selected: Please select a computer", gui.Answer(DialogResult.OK));
+			gui.Finish();
 			gui.Do(() => delete.SelectedItem = Array.Find(delete.Items.All, i => i.DisplayText == "WORKGROUP\\PC03"));
 			gui.Start(page, "picDeleteComputer_Click", null, EventArgs.Empty);
 			Assert.Equal("Computer deleted: Computer deleted successfully", gui.Answer(DialogResult.OK));
@@ -193,6 +196,10 @@ namespace solvoDor.Tests
 		[Fact]
 		public void SoftwareUsagePageShowsAnApplicationsUsageAndExportsIt()
 		{
+			// a computer that has usage rows but no archived usage, deleted later
+			TestDatabase db = m_service.Database;
+			db.Execute("INSERT INTO " + db.Name + ".NS_Machines (SiteID, Target, TargetTypeID) VALUES (1, 'WORKGROUP\\\\OLDPC', 5)");
+			db.Execute("INSERT INTO " + db.Name + ".NS_SoftwareUsage (SoftwareID, MachineID, SoftwareUsage) SELECT SoftwareID, " + Machine("OLDPC") + ", 3 FROM " + db.Name + ".NS_SoftwareUsage");
 			string file = Path.Combine(m_service.Host.Folder, "usage.xls");
 			Run("SoftwareUsageScript", file);
 			List<string> sheet = Sheet(file);
@@ -205,28 +212,46 @@ namespace solvoDor.Tests
 		{
 			GuiTests.Login(gui, "secret", null);
 			frmMain main = GuiTests.MainWindow(gui);
-			gui.Invoke(main, "ShowContent", "Inventory:SoftwareUsage");
+			// shown, left and shown again
+			foreach (string key in new string[] { "Inventory:SoftwareUsage", "Inventory:Computers", "Inventory:SoftwareUsage" })
+				gui.Invoke(main, "ShowContent", key);
 			ucSoftwareUsage page = gui.Call(() => main.SoftwareUsageControl);
 			Assert.Same(page, gui.Call(() => GuiTests.Page(main)));
 
-			// the computers with usage (PC01, chosen first) and its applications with usage
+			// the computers with usage (the first chosen) and the applications of the chosen one
 			UltraComboEditor computer = (UltraComboEditor)gui.Get(page, "cboComputer");
 			UltraComboEditor software = (UltraComboEditor)gui.Get(page, "cboSoftware");
-			Assert.Equal(new string[] { "WORKGROUP\\PC01" }, gui.Call(() => Array.ConvertAll(computer.Items.All, i => i.DisplayText)));
-			Assert.Equal("WORKGROUP\\PC01", gui.Call(() => computer.Text));
-			Assert.Equal(new string[] { "Microsoft Office Enterprise 2007" }, gui.Call(() => Array.ConvertAll(software.Items.All, i => i.DisplayText)));
-
-			// an application's usage per (weekly archived) scan, as grid and line chart
-			gui.Do(() => software.SelectedIndex = 0);
 			UltraGrid grid = (UltraGrid)gui.Get(page, "gridUsage");
 			Infragistics.Win.UltraWinChart.UltraChart chart = (Infragistics.Win.UltraWinChart.UltraChart)gui.Get(page, "chartUsage");
 			Control used = (Control)gui.Get(page, "lblUsed");
+			Assert.Equal(new string[] { "WORKGROUP\\OLDPC", "WORKGROUP\\PC01" }, gui.Call(() => Array.ConvertAll(computer.Items.All, i => i.DisplayText)));
+			Assert.Equal("WORKGROUP\\OLDPC", gui.Call(() => computer.Text));
+			Assert.Equal(new string[] { "Microsoft Office Enterprise 2007" }, gui.Call(() => Array.ConvertAll(software.Items.All, i => i.DisplayText)));
+
+			// no archived usage: neither grid nor chart
+			gui.Do(() => software.SelectedIndex = 0);
+			Assert.Equal("Microsoft Office Enterprise 2007 has not yet been used or usage information is not avaiable.", gui.Call(() => used.Text));
+			Assert.False(gui.Call(() => grid.Visible || chart.Visible));
+
+			// PC01's usage per (weekly archived) scan, as grid and line chart
+			gui.Do(() => computer.SelectedIndex = 1);
+			gui.Do(() => software.SelectedIndex = 0);
 			Assert.Equal("Microsoft Office Enterprise 2007 has been used 17 times.", gui.Call(() => used.Text));
 			Assert.Equal(17L, gui.Call(() => grid.Rows[0].Cells["Usage"].Value));
 			Assert.True(gui.Call(() => grid.Visible && chart.Visible && grid.Rows.Count == 1 && chart.DataSource == grid.DataSource));
 
 			gui.Start(page, "picExcel_Click", null, EventArgs.Empty);
 			SaveAs(gui, (FileDialog)gui.Get(page, "saveFileDialog1"), gui.Args[0]);
+
+			// a computer deleted on the computers page leaves the list
+			gui.Invoke(main, "ShowContent", "Inventory:Computers");
+			UltraComboEditor delete = (UltraComboEditor)gui.Get(main.ComputersControl, "cboDelete");
+			gui.Do(() => delete.SelectedItem = Array.Find(delete.Items.All, i => i.DisplayText == "WORKGROUP\\OLDPC"));
+			gui.Start(main.ComputersControl, "picDeleteComputer_Click", null, EventArgs.Empty);
+			Assert.Equal("Computer deleted: Computer deleted successfully", gui.Answer(DialogResult.OK));
+			gui.Finish();
+			gui.Invoke(main, "ShowContent", "Inventory:SoftwareUsage");
+			Assert.Equal(new string[] { "WORKGROUP\\PC01" }, gui.Call(() => Array.ConvertAll(computer.Items.All, i => i.DisplayText)));
 		}
 	}
 }

@@ -638,10 +638,11 @@ namespace solvoDor.iQNetScan.GUI
 
         internal override void BeforeDisplay()
         {
-            // A site change or a finished scan can change which computers have usage data, so the
-            // list is rebuilt every time; otherwise it is loaded only on first display.
+            // A site change, a finished scan or a deleted computer can change which computers have
+            // usage data, so the list is rebuilt every time; otherwise it is loaded only on first display.
             if (m_hashChanged.ContainsKey(DataChangeTypes.Site) ||
-                m_hashChanged.ContainsKey(DataChangeTypes.ScanComplete))
+                m_hashChanged.ContainsKey(DataChangeTypes.ScanComplete) ||
+                m_hashChanged.ContainsKey(DataChangeTypes.Computers))
             {
                 this.RefreshDetails();
             }
