@@ -145,11 +145,18 @@ namespace solvoDor.Tests
 			Assert.Equal(pc01, gui.Get(main.ComputerInfoControl, "m_lMachineID"));
 			gui.Invoke(main, "ShowContent", "Inventory:Computers");
 
-			// change management: all computers, then PC01 taken out by hand
+			// change management: new computers only, then all computers, then PC01 taken out by hand
 			CheckBox all = (CheckBox)gui.Get(page, "chkChangeManagement");
 			CheckBox newOnly = (CheckBox)gui.Get(page, "chkChangeManagementNew");
+			Assert.True(gui.Call(() => newOnly.Enabled && !all.Checked));
+			gui.Do(() => newOnly.Checked = true);
+			gui.Start(page, "btnApply_Click", null, EventArgs.Empty);
+			Assert.Equal("Settings saved: Computers saved successfully", gui.Answer(DialogResult.OK));
+			gui.Finish();
+			gui.Invoke(page, "btnReset_Click", null, EventArgs.Empty);
+			Assert.True(gui.Call(() => newOnly.Checked && newOnly.Enabled && !all.Checked));
 			gui.Do(() => all.Checked = true);
-			Assert.True(gui.Call(() => !newOnly.Enabled && Computers(grid)["PC02"].EndsWith("True")));
+			Assert.True(gui.Call(() => !newOnly.Checked && !newOnly.Enabled && Computers(grid)["PC02"].EndsWith("True")));
 			gui.Do(() => Row(grid, "PC01").Cells["Monitor"].Value = false);
 			gui.Invoke(page, "gridComputers_CellChange", grid, null);
 			Assert.False(gui.Call(() => all.Checked));

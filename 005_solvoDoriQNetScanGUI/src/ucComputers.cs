@@ -133,6 +133,8 @@ namespace solvoDor.iQNetScan.GUI
 					{
 						chkChangeManagementNew.CheckState = CheckState.Unchecked;
 					}
+					// "New computers only" can be picked only while "All computers" is off.
+					chkChangeManagementNew.Enabled = chkChangeManagement.CheckState != CheckState.Checked;
 
 					// Group-bys are cleared before the sort and group columns are added again
 					// further down, so repeated resets do not stack groupings.
