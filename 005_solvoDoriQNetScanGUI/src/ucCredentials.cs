@@ -84,11 +84,15 @@ namespace solvoDor.iQNetScan.GUI {
                 int iSelectedGroup = 0;
                 foreach (Group group in hashGroups.Values)
                 {
-                    if (group.ID == lGroupSelected)
-                    {
-                        iSelectedGroup = cboGroup.Items.Count;
-                    }
                     cboGroup.Items.Add(group.ID, group.Name);
+                }
+                // The combo sorts its items, so the index is found once they are all in.
+                for (int i = 0; i < cboGroup.Items.Count; i++)
+                {
+                    if (Utils.GetLong(cboGroup.Items[i].DataValue) == lGroupSelected)
+                    {
+                        iSelectedGroup = i;
+                    }
                 }
                 if (cboGroup.Enabled == true && cboGroup.Items.Count < 1)
                 {

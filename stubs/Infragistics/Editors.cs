@@ -106,7 +106,7 @@ namespace Infragistics.Win.UltraWinEditors
 		void System.ComponentModel.ISupportInitialize.EndInit() { }
 		readonly ValueListItemsCollection items = new ValueListItemsCollection();
 		readonly List<RadioButton> buttons = new List<RadioButton>();
-		int checkedIndex = -1;
+		int checkedIndex = -1, wantedIndex = -1; // an index set before its item exists (designer code) is taken when the items come
 		Appearance appearance, itemAppearance;
 		public event EventHandler ValueChanged;
 
@@ -129,6 +129,7 @@ namespace Infragistics.Win.UltraWinEditors
 			get { return checkedIndex; }
 			set
 			{
+				wantedIndex = value >= items.Count ? value : -1;
 				if (value < -1 || value >= items.Count) value = -1;
 				if (value == checkedIndex) return;
 				checkedIndex = value;
@@ -147,6 +148,7 @@ namespace Infragistics.Win.UltraWinEditors
 			foreach (RadioButton b in buttons) { Controls.Remove(b); b.Dispose(); }
 			buttons.Clear();
 			if (checkedIndex >= items.Count) checkedIndex = -1;
+			if (wantedIndex >= 0 && wantedIndex < items.Count) { checkedIndex = wantedIndex; wantedIndex = -1; }
 			for (int i = 0; i < items.Count; i++)
 			{
 				var b = new RadioButton { Text = items[i].DisplayText, AutoSize = true, Checked = i == checkedIndex, Tag = i };
