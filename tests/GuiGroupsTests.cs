@@ -188,5 +188,56 @@ namespace solvoDor.Tests
 				Assert.Equal("||", Shown(Row(Children(domain), "pc1")));
 			});
 		}
+
+		[Fact]
+		public void CredentialsWizardStepSavesWithNextRightOfBack()
+		{
+			Sql("DELETE FROM IQ_Credentials WHERE Target = 'DEFAULT'");
+			Run("CredentialsWizardScript");
+			Assert.Equal("wizard", Db.Value("SELECT Username FROM IQ_Credentials WHERE SiteID = 1 AND Target = 'DEFAULT'"));
+		}
+
+		/// <summary>The wizard buttons of the credentials page, left to right, and whether Next may be pressed.</summary>
+		static string Buttons(Control Page)
+		{
+			Control apply = Get<Control>(Page, "btnApply"), reset = Get<Control>(Page, "btnReset");
+			Control left = apply.Left < reset.Left ? apply : reset, right = left == apply ? reset : apply;
+			return (Get<Control>(Page, "btnCancel").Visible ? "Cancel " : "") + left.Text + " " + right.Text + (apply.Enabled ? "" : " (off)");
+		}
+
+		static void CredentialsWizardScript(Gui gui)
+		{
+			Control mail = Open(gui, "GettingStarted:Wizard");
+			frmMain main = (frmMain)gui.Call(() => mail.FindForm());
+			Func<Control> page = () => GuiTests.Page(main);
+			Assert.IsType<ucEmailAlerts>(mail);
+			gui.Invoke(mail, "btnApply_Click", null, EventArgs.Empty);
+			Control credentials = gui.Call(page);
+			Assert.IsType<ucCredentials>(credentials);
+			Assert.Equal("Cancel Back Next (off)", gui.Call(() => Buttons(credentials)));
+
+			// Next saves the default login and goes on; Back comes again to the same buttons
+			gui.Do(delegate
+			{
+				Get<Control>(credentials, "txtUsername").Text = "wizard";
+				Get<Control>(credentials, "txtPassword").Text = "pw";
+			});
+			gui.Invoke(credentials, "btnApply_Click", null, EventArgs.Empty);
+			Control complete = gui.Call(page);
+			Assert.IsType<ucWizardComplete>(complete);
+			gui.Invoke(complete, "btnBack_Click", null, EventArgs.Empty);
+			Assert.Same(credentials, gui.Call(page));
+			Assert.Equal("Cancel Back Next", gui.Call(() => Buttons(credentials)));
+			gui.Invoke(credentials, "btnReset_Click", null, EventArgs.Empty);
+			Assert.IsType<ucEmailAlerts>(gui.Call(page));
+			gui.Invoke(gui.Call(page), "btnApply_Click", null, EventArgs.Empty);
+			Assert.Equal("Cancel Back Next", gui.Call(() => Buttons(credentials)));
+
+			// Cancel leaves the wizard without asking; the page then has Apply and Reset again
+			gui.Invoke(credentials, "btnCancel_Click", null, EventArgs.Empty);
+			Assert.IsType<ucWelcome>(gui.Call(page));
+			gui.Invoke(main, "ShowContent", "Configuration:Credentials");
+			Assert.Equal("Apply Reset (off)", gui.Call(() => Buttons(credentials)));
+		}
 	}
 }

@@ -1391,6 +1391,9 @@ namespace solvoDor.iQNetScan.GUI {
 
 		private void btnCancel_Click(object sender, System.EventArgs e)
 		{
+			// Leaving the wizard drops this step, so the welcome page is shown without asking
+			// about the "Next" that AfterDisplay enabled.
+			btnApply.Enabled = false;
 			m_frmMain.CancelWizard();	
 		}
 
@@ -1421,7 +1424,7 @@ namespace solvoDor.iQNetScan.GUI {
 					btnReset.Left = leftApply;
 				}
 			}
-			else
+			else if (m_frmMain.IsInWizard == false)
 			{
 				int leftApply = btnReset.Left;
 				btnReset.Left = btnApply.Left;
