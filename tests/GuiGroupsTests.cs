@@ -239,5 +239,134 @@ namespace solvoDor.Tests
 			gui.Invoke(main, "ShowContent", "Configuration:Credentials");
 			Assert.Equal("Apply Reset (off)", gui.Call(() => Buttons(credentials)));
 		}
+
+		// ---- job 5: target computer groups ----
+
+		[Fact]
+		public void GroupsAreAddedWithMembersAndStandardsAndShownAgain()
+		{
+			Sql("INSERT INTO NS_Machines (ID, SiteID, Target, TargetTypeID) VALUES (9101, 1, 'GRPNET\\\\PC1', 3), (9102, 1, 'GRPNET\\\\PC2', 3), " +
+				"(9103, 1, 'OFFICE\\\\PC3', 5), (9104, 1, 'OFFICE\\\\PC4', 5);" +
+				"INSERT INTO NS_Standards (ID, SiteID, Name) VALUES (9101, 1, 'Std Alpha'), (9102, 1, 'Std Beta'), (9103, 1, 'Std Gamma')");
+			Run("GroupsScript");
+
+			long group = Convert.ToInt64(Db.Value("SELECT ID FROM NS_Groups WHERE Name = 'AAA Servers'"));
+			Assert.Null(Db.Value("SELECT ID FROM NS_Groups WHERE Name = 'Temp'"));
+			List<string> members = new List<string>();
+			foreach (DataRow row in Db.Query("SELECT Target, TargetTypeID FROM NS_GroupMembers WHERE GroupID = " + group + " ORDER BY Target").Rows)
+				members.Add(row[0] + "|" + row[1]);
+			Assert.Equal(new string[] { "127.0.5.1|6", "127.0.5.10-127.0.5.20|7", "127.0.6.0/255.255.255.0|8", "GRPNET\\PC2|3", "OFFICE|4" }, members.ToArray());
+			List<string> standards = new List<string>();
+			foreach (DataRow row in Db.Query("SELECT StandardID, `Rank` FROM NS_GroupStandards WHERE GroupID = " + group + " ORDER BY `Rank`").Rows)
+				standards.Add(row[0] + "|" + row[1]);
+			Assert.Equal(new string[] { "9103|1", "9101|2" }, standards.ToArray());
+		}
+
+		/// <summary>Ticks a node as the user does: selects it and presses the space bar.</summary>
+		static void Tick(Gui gui, UltraTree Tree, string Key)
+		{
+			gui.Do(() => Tree.SelectedNode = Tree.GetNodeByKey(Key));
+			gui.Invoke(Tree, "OnKeyDown", new KeyEventArgs(Keys.Space));
+		}
+
+		static string Ticks(UltraTree Tree, params string[] Keys)
+		{
+			return string.Join(",", Array.ConvertAll(Keys, k => Tree.GetNodeByKey(k).CheckedState.ToString()));
+		}
+
+		/// <summary>Enters an IP member of that kind box by box and adds it; returns the error shown, if any.</summary>
+		static string AddIP(Gui gui, Control Page, string Kind, string IP1, string IP2)
+		{
+			gui.Do(delegate
+			{
+				Get<UltraComboEditor>(Page, "cboIPType").Value = Kind;
+				Get<Control>(Page, "txtIP1").Focus();
+				Get<Control>(Page, "txtIP1").Text = IP1;
+				if (IP2 != null)
+				{
+					Get<Control>(Page, "txtIP2").Focus();
+					Get<Control>(Page, "txtIP2").Text = IP2;
+				}
+			});
+			gui.Invoke(Page, "picAddIP_Click", null, EventArgs.Empty);
+			return gui.Call(() => Get<ErrorProvider>(Page, "errorProvider1").GetError(Get<Control>(Page, "panIPError")));
+		}
+
+		static string[] Names(System.Collections.IEnumerable Items)
+		{
+			List<string> names = new List<string>();
+			foreach (object item in Items)
+				names.Add(item is UltraTreeNode ? ((UltraTreeNode)item).Text : item.ToString());
+			return names.ToArray();
+		}
+
+		static void GroupsScript(Gui gui)
+		{
+			Control page = Open(gui, "Inventory:TargetComputerGroups");
+			Assert.IsType<ucTargetComputerGroups>(page);
+			UltraComboEditor name = Get<UltraComboEditor>(page, "cboNew"), groups = Get<UltraComboEditor>(page, "cboGroup");
+
+			// groups added, a second of the same name refused, one deleted
+			foreach (string group in new string[] { "Temp", "AAA Servers" })
+			{
+				gui.Do(() => name.Text = group);
+				Assert.Equal("Group created: Group created successfully", Click(gui, page, "picAddGroup_Click"));
+			}
+			gui.Do(() => name.Text = "aaa servers");
+			Assert.Equal("Group exists: A group already exists with this name", Click(gui, page, "picAddGroup_Click"));
+			gui.Do(() => name.Text = "Temp");
+			Assert.Equal("Group deleted: Group deleted successfully", Click(gui, page, "picDeleteGroup_Click"));
+			gui.Do(() => name.Text = "Temp");
+			Assert.Equal("Group does not exist: A group does not exist with this name", Click(gui, page, "picDeleteGroup_Click"));
+			Assert.Equal("AAA Servers", gui.Call(() => groups.Text));
+			Assert.DoesNotContain("Temp", gui.Call(() => Array.ConvertAll(groups.Items.All, i => i.DisplayText)));
+
+			// members: a whole workgroup and one computer of a domain, ticked by the user
+			UltraTree tree = Get<UltraTree>(page, "treeTargets");
+			Tick(gui, tree, "office");
+			Tick(gui, tree, "grpnet\\pc2");
+			Assert.Equal("Checked,Indeterminate,Checked,Unchecked", gui.Call(() => Ticks(tree, "office", "grpnet", "grpnet\\pc2", "grpnet\\pc1")));
+
+			// an address, a range and a subnet; invalid ones and a duplicate refused
+			Assert.Equal("", AddIP(gui, page, "IP", "127.0.5.1", null));
+			Assert.Equal("", AddIP(gui, page, "RANGE", "127.0.5.10", "127.0.5.20"));
+			Assert.Equal("", AddIP(gui, page, "SUBNET", "127.0.6.0", null));
+			Assert.Equal("Please enter a valid IP address", AddIP(gui, page, "IP", "127.0.300.1", null));
+			Assert.Equal("Start and end IP must be in the same class C range", AddIP(gui, page, "RANGE", "127.0.5.30", "127.0.7.40"));
+			Assert.Equal("Please enter a valid subnet mask", AddIP(gui, page, "SUBNET", "127.0.6.0", "255.255"));
+			ListBox list = Get<ListBox>(page, "lstMembers");
+			gui.Do(delegate
+			{
+				Get<UltraComboEditor>(page, "cboIPType").Value = "IP";
+				Get<Control>(page, "txtIP1").Focus();
+				Get<Control>(page, "txtIP1").Text = "127.0.5.1";
+			});
+			gui.Start(page, "picAddIP_Click", null, EventArgs.Empty);
+			Assert.Equal("Duplicate detected: The specified member already exists", gui.Answer(DialogResult.OK));
+			gui.Finish();
+			string[] addresses = { "127.0.5.1", "127.0.5.10-127.0.5.20", "127.0.6.0/255.255.255.0" };
+			Assert.Equal(addresses, gui.Call(() => Names(list.Items)));
+
+			// applied standards: two moved over, the second raised above the first
+			UltraTree available = Get<UltraTree>(page, "treeStandards"), applied = Get<UltraTree>(page, "treeGroup");
+			foreach (string standard in new string[] { "9101", "9103" })
+			{
+				gui.Do(() => available.GetNodeByKey(standard).Selected = true);
+				gui.Invoke(page, "picRight_Click", null, EventArgs.Empty);
+			}
+			gui.Do(() => applied.GetNodeByKey("9103").Selected = true);
+			gui.Invoke(page, "picUp_Click", null, EventArgs.Empty);
+			Assert.Equal("Group saved: Group saved successfully", Click(gui, page, "btnApply_Click"));
+
+			// shown again after a refresh of the page and of the computers
+			foreach (string refresh in new string[] { "btnReset_Click", "picRefreshComputers_Click" })
+			{
+				gui.Invoke(page, refresh, null, EventArgs.Empty);
+				Assert.Equal("AAA Servers", gui.Call(() => groups.Text));
+				Assert.Equal("Checked,Indeterminate,Checked,Unchecked", gui.Call(() => Ticks(tree, "office", "grpnet", "grpnet\\pc2", "grpnet\\pc1")));
+				Assert.Equal(addresses, gui.Call(() => Names(list.Items)));
+				Assert.Equal(new string[] { "Std Gamma", "Std Alpha" }, gui.Call(() => Names(applied.Nodes)));
+			}
+		}
 	}
 }

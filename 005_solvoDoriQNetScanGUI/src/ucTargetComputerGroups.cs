@@ -1731,14 +1731,14 @@ namespace solvoDor.iQNetScan.GUI
                 txtIP2.Enabled = false;
                 picAddIP.Enabled = false;
                 picDeleteIP.Enabled = false;
+                LoadComputers();
                 if (cboGroup.Items.Count > 0)
                 {
-                    // Selecting the first group raises cboGroup_ValueChanged, which fills that
-                    // group's members before the computers are reloaded just below.
+                    // Selecting the first group raises cboGroup_ValueChanged, which ticks that
+                    // group's members in the computers just loaded.
                     cboGroup.SelectedIndex = 0;
                     treeTargets.Enabled = true;
                 }
-                LoadComputers();
                 btnApply.Enabled = false;
                 SetError(panIPError, "");
                 hashGroups.Clear();
@@ -1811,7 +1811,7 @@ namespace solvoDor.iQNetScan.GUI
                         }
                         nodeAddress = nodeName.Nodes.Add(m.Target.ToLower(), sHostname);
                         nodeAddress.Tag = m.TargetTypeID;
-                        nodeAddress.Override.NodeStyle = NodeStyle.Standard;
+                        nodeAddress.Override.NodeStyle = NodeStyle.CheckBox;
                         break;
                 }
             }
@@ -2026,6 +2026,8 @@ namespace solvoDor.iQNetScan.GUI
         private void picRefreshComputers_Click(object sender, EventArgs e)
         {
             LoadComputers();
+            // The selected group is loaded again, so its members are ticked in the new tree.
+            cboGroup_ValueChanged(sender, e);
         }
 
         /// <summary>
