@@ -368,5 +368,68 @@ namespace solvoDor.Tests
 				Assert.Equal(new string[] { "Std Gamma", "Std Alpha" }, gui.Call(() => Names(applied.Nodes)));
 			}
 		}
+
+		// ---- job 6: applied standards ----
+
+		[Fact]
+		public void AppliedStandardsAreMovedReorderedAppliedAndReset()
+		{
+			Sql("INSERT INTO NS_Standards (ID, SiteID, Name) VALUES (9201, 1, 'AS One'), (9202, 1, 'AS Two'), (9203, 1, 'AS Three');" +
+				"INSERT INTO NS_Groups (ID, SiteID, Name) VALUES (9201, 1, '0 Standards');" +
+				"INSERT INTO NS_GroupStandards (GroupID, SiteID, StandardID, `Rank`) VALUES (9201, 1, 9202, 1)");
+			Run("AppliedStandardsScript");
+
+			List<string> standards = new List<string>();
+			foreach (DataRow row in Db.Query("SELECT StandardID, `Rank` FROM NS_GroupStandards WHERE GroupID = 9201 ORDER BY `Rank`").Rows)
+				standards.Add(row[0] + "|" + row[1]);
+			Assert.Equal(new string[] { "9203|1", "9202|2", "9201|3" }, standards.ToArray());
+		}
+
+		static void Move(Gui gui, Control Page, UltraTree Tree, string Handler, params string[] Keys)
+		{
+			gui.Do(delegate
+			{
+				foreach (UltraTreeNode node in Tree.Nodes)
+					node.Selected = false;
+				foreach (string key in Keys)
+					Tree.GetNodeByKey(key).Selected = true;
+			});
+			gui.Invoke(Page, Handler, null, EventArgs.Empty);
+		}
+
+		static void AppliedStandardsScript(Gui gui)
+		{
+			Control page = Open(gui, "Inventory:AppliedStandards");
+			Assert.IsType<ucAppliedStandards>(page);
+			frmMain main = (frmMain)gui.Call(() => page.FindForm());
+			UltraTree available = Get<UltraTree>(page, "treeStandards"), applied = Get<UltraTree>(page, "treeGroup");
+			Assert.Equal("0 Standards", gui.Call(() => Get<UltraComboEditor>(page, "cboSelect").Text));
+			Assert.Equal(new string[] { "AS Two" }, gui.Call(() => Names(applied.Nodes)));
+
+			// two moved over, one raised to the top, one lowered, one moved back; applied
+			Move(gui, page, available, "picRight_Click", "9201", "9203");
+			Assert.Equal(new string[] { "AS Two", "AS One", "AS Three" }, gui.Call(() => Names(applied.Nodes)));
+			Move(gui, page, applied, "picUp_Click", "9203");
+			gui.Invoke(page, "picUp_Click", null, EventArgs.Empty);
+			Move(gui, page, applied, "picDown_Click", "9202");
+			Assert.Equal(new string[] { "AS Three", "AS One", "AS Two" }, gui.Call(() => Names(applied.Nodes)));
+			Move(gui, page, applied, "picLeft_Click", "9201");
+			Assert.Contains("AS One", gui.Call(() => Names(available.Nodes)));
+			Assert.Equal("Standards information saved: Standards information saved successfully", Click(gui, page, "btnApply_Click"));
+
+			// a change not applied is undone by Reset
+			Move(gui, page, applied, "picLeft_Click", "9203");
+			gui.Invoke(page, "btnReset_Click", null, EventArgs.Empty);
+			Assert.Equal(new string[] { "AS Three", "AS Two" }, gui.Call(() => Names(applied.Nodes)));
+
+			// standards the groups page applies to the group are shown here too
+			gui.Invoke(main, "ShowContent", "Inventory:TargetComputerGroups");
+			Control groups = gui.Call(() => GuiTests.Page(main));
+			Assert.Equal(new string[] { "AS Three", "AS Two" }, gui.Call(() => Names(Get<UltraTree>(groups, "treeGroup").Nodes)));
+			Move(gui, groups, Get<UltraTree>(groups, "treeStandards"), "picRight_Click", "9201");
+			Assert.Equal("Group saved: Group saved successfully", Click(gui, groups, "btnApply_Click"));
+			gui.Invoke(main, "ShowContent", "Inventory:AppliedStandards");
+			Assert.Equal(new string[] { "AS Three", "AS Two", "AS One" }, gui.Call(() => Names(applied.Nodes)));
+		}
 	}
 }

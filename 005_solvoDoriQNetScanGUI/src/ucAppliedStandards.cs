@@ -821,9 +821,10 @@ namespace solvoDor.iQNetScan.GUI
 
 		internal override void BeforeDisplay()
 		{	
-			// Reloads when group, standard or site data changed while the page was hidden. Any
-			// other change type doesn't affect this page.
+			// Reloads when group, standard, applied standard or site data changed while the page
+			// was hidden. Any other change type doesn't affect this page.
 			if(m_hashChanged.ContainsKey(DataChangeTypes.Site) ||
+				m_hashChanged.ContainsKey(DataChangeTypes.AppliedStandards) ||
 				m_hashChanged.ContainsKey(DataChangeTypes.Standards) || 
 				m_hashChanged.ContainsKey(DataChangeTypes.StandardsMembers) ||
 				m_hashChanged.ContainsKey(DataChangeTypes.Groups))

@@ -1830,8 +1830,8 @@ namespace solvoDor.iQNetScan.GUI
 
         /// <summary>
         /// Switches the labels between wizard mode (Skip/Back/Cancel, no standards tab) and normal
-        /// mode. It reloads only when sites, groups, members or computers have changed since the
-        /// last refresh.
+        /// mode. It reloads only when sites, groups, members, computers or standards have changed
+        /// since the last refresh.
         /// </summary>
         internal override void BeforeDisplay()
         {
@@ -1840,7 +1840,7 @@ namespace solvoDor.iQNetScan.GUI
             lblNotSaved.Text = (btnApply.Text == "Skip") ? "Please click 'Skip' to continue without creating a group" : "Changes have not yet been applied ";
             btnCancel.Visible = m_frmMain.IsInWizard;
             tabGroup.Tabs["STANDARDS"].Visible = !m_frmMain.IsInWizard;
-            if ((m_hashChanged.ContainsKey(DataChangeTypes.Site) || m_hashChanged.ContainsKey(DataChangeTypes.Groups) || m_hashChanged.ContainsKey(DataChangeTypes.GroupMembers) || m_hashChanged.ContainsKey(DataChangeTypes.Computers)))
+            if ((m_hashChanged.ContainsKey(DataChangeTypes.Site) || m_hashChanged.ContainsKey(DataChangeTypes.Groups) || m_hashChanged.ContainsKey(DataChangeTypes.GroupMembers) || m_hashChanged.ContainsKey(DataChangeTypes.Computers) || m_hashChanged.ContainsKey(DataChangeTypes.Standards) || m_hashChanged.ContainsKey(DataChangeTypes.AppliedStandards)))
             {
                 RefreshDetails();
             }

@@ -102,12 +102,10 @@ namespace Infragistics.Win.UltraWinTree
 		public void BringIntoView() { EnsureVisible(); }
 		public void CollapseAll() { foreach (UltraTreeNode c in Nodes) c.CollapseAll(); Collapse(); }
 
-		/// <summary>Moves the node into <paramref name="nodes"/> (at the end or at <paramref name="index"/>).</summary>
+		/// <summary>Moves the node into <paramref name="nodes"/> (at the end, or so that it stands at <paramref name="index"/>).</summary>
 		public void Reposition(TreeNodesCollection nodes) { Reposition(nodes, nodes.Count); }
 		public void Reposition(TreeNodesCollection nodes, int index)
 		{
-			bool same = nodes.inner == (base.Parent != null ? base.Parent.Nodes : TreeView != null ? TreeView.Nodes : null);
-			if (same && base.Index < index) index--;
 			Remove();
 			nodes.inner.Insert(Math.Max(0, Math.Min(index, nodes.Count)), this);
 		}
