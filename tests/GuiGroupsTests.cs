@@ -32,6 +32,12 @@ namespace solvoDor.Tests
 			Db.Query(Statements);
 		}
 
+		/// <summary>Drops the groups other tests made, so the test's own group is the first one.</summary>
+		void NoGroups()
+		{
+			Sql("DELETE FROM NS_GroupStandards; DELETE FROM NS_GroupMembers; DELETE FROM NS_Groups");
+		}
+
 		void Run(string Script, params string[] Args)
 		{
 			Gui.Run(m_service.Host.Folder, m_service.Host.Port, Script, Args);
@@ -135,6 +141,10 @@ namespace solvoDor.Tests
 			Assert.IsType<ucCredentials>(page);
 			UltraGrid grid = Get<UltraGrid>(page, "gridCredentials");
 
+			// nothing is saved without a default username
+			gui.Do(() => Get<Control>(page, "txtUsername").Text = "");
+			Assert.Equal("No default username: Please enter a default username", Click(gui, page, "btnApply_Click"));
+
 			// by domain: the default login, one for the domain and one for each of two computers
 			gui.Do(delegate
 			{
@@ -155,8 +165,9 @@ namespace solvoDor.Tests
 			// by group: the members of the group chosen, ranges and subnets one row per address
 			UltraComboEditor groups = Get<UltraComboEditor>(page, "cboGroup");
 			gui.Do(() => Get<UltraOptionSet>(page, "optCredentials").Value = "GROUP");
-			Assert.Equal(new string[] { "Lab_1", "LabA" }, gui.Call(() => Array.ConvertAll(groups.Items.All, i => i.DisplayText)));
-			gui.Do(() => groups.SelectedIndex = 1);
+			string[] names = gui.Call(() => Array.ConvertAll(groups.Items.All, i => i.DisplayText));
+			Assert.True(Array.IndexOf(names, "Lab_1") < Array.IndexOf(names, "LabA"));
+			gui.Do(() => groups.SelectedIndex = Array.IndexOf(names, "LabA"));
 			gui.Do(delegate
 			{
 				UltraGridRow range = Row(grid.Rows, "127.0.9.10-127.0.9.12");
@@ -248,6 +259,7 @@ namespace solvoDor.Tests
 			Sql("INSERT INTO NS_Machines (ID, SiteID, Target, TargetTypeID) VALUES (9101, 1, 'GRPNET\\\\PC1', 3), (9102, 1, 'GRPNET\\\\PC2', 3), " +
 				"(9103, 1, 'OFFICE\\\\PC3', 5), (9104, 1, 'OFFICE\\\\PC4', 5);" +
 				"INSERT INTO NS_Standards (ID, SiteID, Name) VALUES (9101, 1, 'Std Alpha'), (9102, 1, 'Std Beta'), (9103, 1, 'Std Gamma')");
+			NoGroups();
 			Run("GroupsScript");
 
 			long group = Convert.ToInt64(Db.Value("SELECT ID FROM NS_Groups WHERE Name = 'AAA Servers'"));
@@ -374,6 +386,7 @@ namespace solvoDor.Tests
 		[Fact]
 		public void AppliedStandardsAreMovedReorderedAppliedAndReset()
 		{
+			NoGroups();
 			Sql("INSERT INTO NS_Standards (ID, SiteID, Name) VALUES (9201, 1, 'AS One'), (9202, 1, 'AS Two'), (9203, 1, 'AS Three');" +
 				"INSERT INTO NS_Groups (ID, SiteID, Name) VALUES (9201, 1, '0 Standards');" +
 				"INSERT INTO NS_GroupStandards (GroupID, SiteID, StandardID, `Rank`) VALUES (9201, 1, 9202, 1)");
