@@ -84,11 +84,15 @@ namespace solvoDor.iQNetScan.GUI {
                 int iSelectedGroup = 0;
                 foreach (Group group in hashGroups.Values)
                 {
-                    if (group.ID == lGroupSelected)
-                    {
-                        iSelectedGroup = cboGroup.Items.Count;
-                    }
                     cboGroup.Items.Add(group.ID, group.Name);
+                }
+                // The combo sorts its items, so the index is found once they are all in.
+                for (int i = 0; i < cboGroup.Items.Count; i++)
+                {
+                    if (Utils.GetLong(cboGroup.Items[i].DataValue) == lGroupSelected)
+                    {
+                        iSelectedGroup = i;
+                    }
                 }
                 if (cboGroup.Enabled == true && cboGroup.Items.Count < 1)
                 {
@@ -1387,6 +1391,9 @@ namespace solvoDor.iQNetScan.GUI {
 
 		private void btnCancel_Click(object sender, System.EventArgs e)
 		{
+			// Leaving the wizard drops this step, so the welcome page is shown without asking
+			// about the "Next" that AfterDisplay enabled.
+			btnApply.Enabled = false;
 			m_frmMain.CancelWizard();	
 		}
 
@@ -1417,7 +1424,7 @@ namespace solvoDor.iQNetScan.GUI {
 					btnReset.Left = leftApply;
 				}
 			}
-			else
+			else if (m_frmMain.IsInWizard == false)
 			{
 				int leftApply = btnReset.Left;
 				btnReset.Left = btnApply.Left;

@@ -102,19 +102,11 @@ namespace Infragistics.Win.UltraWinEditors
 	/// <summary>A set of radio buttons made from Items; Value is the checked item's DataValue.</summary>
 	public class UltraOptionSet : Panel, System.ComponentModel.ISupportInitialize
 	{
-		/// <summary>Designer code sets CheckedIndex before it adds the items: the index is kept until EndInit.</summary>
-		void System.ComponentModel.ISupportInitialize.BeginInit() { initializing = true; }
-		void System.ComponentModel.ISupportInitialize.EndInit()
-		{
-			initializing = false;
-			if (initIndex < 0 || initIndex >= items.Count) return;
-			checkedIndex = initIndex;
-			for (int i = 0; i < buttons.Count; i++) buttons[i].Checked = i == checkedIndex;
-		}
+		void System.ComponentModel.ISupportInitialize.BeginInit() { }
+		void System.ComponentModel.ISupportInitialize.EndInit() { }
 		readonly ValueListItemsCollection items = new ValueListItemsCollection();
 		readonly List<RadioButton> buttons = new List<RadioButton>();
-		int checkedIndex = -1, initIndex = -1;
-		bool initializing;
+		int checkedIndex = -1, wantedIndex = -1; // an index set before its item exists (designer code) is taken when the items come
 		Appearance appearance, itemAppearance;
 		public event EventHandler ValueChanged;
 
@@ -137,7 +129,7 @@ namespace Infragistics.Win.UltraWinEditors
 			get { return checkedIndex; }
 			set
 			{
-				if (initializing) { initIndex = value; return; }
+				wantedIndex = value >= items.Count ? value : -1;
 				if (value < -1 || value >= items.Count) value = -1;
 				if (value == checkedIndex) return;
 				checkedIndex = value;
@@ -156,6 +148,7 @@ namespace Infragistics.Win.UltraWinEditors
 			foreach (RadioButton b in buttons) { Controls.Remove(b); b.Dispose(); }
 			buttons.Clear();
 			if (checkedIndex >= items.Count) checkedIndex = -1;
+			if (wantedIndex >= 0 && wantedIndex < items.Count) { checkedIndex = wantedIndex; wantedIndex = -1; }
 			for (int i = 0; i < items.Count; i++)
 			{
 				var b = new RadioButton { Text = items[i].DisplayText, AutoSize = true, Checked = i == checkedIndex, Tag = i };
