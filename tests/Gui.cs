@@ -49,9 +49,8 @@ namespace solvoDor.Tests
 			}
 			finally
 			{
-				// Mono's message loop in a second domain can outlive the GUI's last window; such a
-				// domain is left idle (its thread is a background one), as unloading it would abort
-				// the loop into MainApp's error box.
+				// A domain whose GUI thread could not be ended is left idle (its thread is a
+				// background one), as unloading it would abort the loop into MainApp's error box.
 				if (ended)
 					AppDomain.Unload(domain);
 			}
@@ -93,6 +92,18 @@ namespace solvoDor.Tests
 				else if (m_context != null)
 					m_context.Post(delegate { Application.ExitThread(); }, null);
 				m_ui.Join(500);
+			}
+			// A loop that outlived every window would be aborted when the process ends, into
+			// MainApp's error box that nobody closes: it is aborted now and the box closed.
+			if (m_ui.IsAlive)
+			{
+				Console.WriteLine(Script + ": the GUI's loop outlived its windows");
+				m_ui.Abort();
+				for (int i = 0; i < 20 && m_ui.IsAlive; i++)
+				{
+					try { if (Forms().Count > 0) Post(Application.Exit); } catch (Exception) { }
+					m_ui.Join(500);
+				}
 			}
 			return failure;
 		}
