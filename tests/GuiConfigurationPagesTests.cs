@@ -45,11 +45,7 @@ namespace solvoDor.Tests
 
 		static frmMain Open(Gui gui, string Page)
 		{
-			GuiTests.Login(gui, "secret", null);
-			frmMain main = GuiTests.MainWindow(gui);
-			if (Page != null)
-				gui.Invoke(main, "ShowContent", Page);
-			return main;
+			return GuiTests.Open(gui, Page);
 		}
 
 		static Control Page(Gui gui, frmMain main)

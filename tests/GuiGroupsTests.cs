@@ -45,9 +45,7 @@ namespace solvoDor.Tests
 		/// <summary>Logs in and shows the page of that key.</summary>
 		static Control Open(Gui gui, string Key)
 		{
-			GuiTests.Login(gui, "secret", null);
-			frmMain main = GuiTests.MainWindow(gui);
-			gui.Invoke(main, "ShowContent", Key);
+			frmMain main = GuiTests.Open(gui, Key);
 			return gui.Call(() => GuiTests.Page(main));
 		}
 

@@ -59,10 +59,7 @@ namespace solvoDor.Tests
 
 		static frmMain Open(Gui gui, string Key)
 		{
-			GuiTests.Login(gui, "secret", null);
-			frmMain main = GuiTests.MainWindow(gui);
-			gui.Invoke(main, "ShowContent", Key);
-			return main;
+			return GuiTests.Open(gui, Key);
 		}
 
 		static string Text(Gui gui, object Page, string Control)

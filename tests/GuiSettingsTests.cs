@@ -30,10 +30,7 @@ namespace solvoDor.Tests
 		/// <summary>Logs in and shows the page of Key.</summary>
 		static T Open<T>(Gui gui, out frmMain main, string Key) where T : Control
 		{
-			GuiTests.Login(gui, "secret", null);
-			main = GuiTests.MainWindow(gui);
-			gui.Invoke(main, "ShowContent", Key);
-			frmMain window = main;
+			frmMain window = main = GuiTests.Open(gui, Key);
 			return Assert.IsType<T>(gui.Call(() => GuiTests.Page(window)));
 		}
 

@@ -33,9 +33,7 @@ namespace solvoDor.Tests
 		/// <summary>The page a key shows, after login.</summary>
 		static Control Open(Gui gui, string Key)
 		{
-			GuiTests.Login(gui, "secret", null);
-			frmMain main = GuiTests.MainWindow(gui);
-			gui.Invoke(main, "ShowContent", Key);
+			frmMain main = GuiTests.Open(gui, Key);
 			return gui.Call(() => GuiTests.Page(main));
 		}
 

@@ -75,6 +75,16 @@ namespace solvoDor.Tests
 			return splash;
 		}
 
+		/// <summary>Logs in and shows the page of Key (none: the first page) in the main window.</summary>
+		internal static frmMain Open(Gui gui, string Key)
+		{
+			Login(gui, "secret", null);
+			frmMain main = MainWindow(gui);
+			if (Key != null)
+				gui.Invoke(main, "ShowContent", Key);
+			return main;
+		}
+
 		internal static frmMain MainWindow(Gui gui)
 		{
 			frmMain main = (frmMain)gui.WaitForm("frmMain");
