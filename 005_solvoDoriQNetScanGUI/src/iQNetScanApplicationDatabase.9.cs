@@ -540,7 +540,8 @@ namespace solvoDor.iQNetScan.GUI
                 {
 					new Parameter("FirstScanID",  System.Data.DbType.Int32, int.MaxValue, ParameterDirection.Input, ScanID1),
 					new Parameter("SecondScanID", System.Data.DbType.Int32, int.MaxValue, ParameterDirection.Input, ScanID2),
-					new Parameter("MachineID", System.Data.DbType.Int32, int.MaxValue, ParameterDirection.Input, MachineID > 0 ? (object)MachineID : DBNull.Value),
+					// The MySQL procedure names this parameter FilterMachineID, the SQL Server one MachineID.
+					new Parameter(isMySQL ? "FilterMachineID" : "MachineID", System.Data.DbType.Int32, int.MaxValue, ParameterDirection.Input, MachineID > 0 ? (object)MachineID : DBNull.Value),
 					new Parameter("OnlyMonitored", System.Data.DbType.Boolean, 1, ParameterDirection.Input, false)
 				};
 				ExecuteStoredProcedure("ChangeReportEx_se", oParams, results, "Table1");
