@@ -158,6 +158,7 @@ namespace solvoDor.Tests
 			Assert.Contains("ShowFailures: Y", shown);
 			Assert.Equal(gui.Args[2], string.Join("\n", Lines(shown, "Machines: ")));
 			Assert.Equal(gui.Args[3], string.Join("\n", Lines(shown, "Failures: ")));
+			Assert.Equal(Cursors.Default, gui.Call(() => main.Cursor));
 
 			Choose(gui, results, scan, "Software");
 			shown = Shown(gui, "frmReports");
@@ -371,11 +372,16 @@ namespace solvoDor.Tests
 			Assert.Equal(gui.Args[2], string.Join("\n", Lines(shown, "Summary: ")));
 			Assert.Equal("WORKGROUP\\PC01 | WinZip 11.1 | No", string.Join("\n", Lines(shown, "Computers: ")));
 
-			// restricted to no computer
+			// restricted to no computer, then to the whole workgroup
 			gui.Do(() => ((Infragistics.Win.UltraWinEditors.UltraCheckEditor)Gui.Member_(page, "chkRestrictComputers")).Checked = true);
 			gui.Start(page, "btnApply_Click", null, EventArgs.Empty);
 			Assert.Equal("No computers selected: No computers have been selected to use to restrict the report", gui.Answer(DialogResult.OK));
 			gui.Finish();
+			gui.Do(() => ((UltraTree)Gui.Member_(page, "treeComputers")).Nodes["workgroup"].CheckedState = CheckState.Checked);
+			gui.Start(page, "btnApply_Click", null, EventArgs.Empty);
+			shown = Shown(gui, "frmReports");
+			gui.Finish();
+			Assert.Equal("WORKGROUP\\PC01 | WinZip 11.1 | No", string.Join("\n", Lines(shown, "Computers: ")));
 		}
 	}
 }

@@ -980,7 +980,7 @@ namespace solvoDor.iQNetScan.GUI
                     }
                 }
 
-                this.m_frmMain.SetCursor(Cursors.WaitCursor);
+                this.m_frmMain.SetCursor(Cursors.Default);
             }
             catch (Exception ex)
             {
