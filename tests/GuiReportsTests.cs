@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinTree;
 using solvoDor.iQNetScan.GUI;
@@ -41,6 +42,7 @@ namespace solvoDor.Tests
 					Db.Execute("UPDATE " + Db.Name + ".NS_MachineScans ms JOIN " + Db.Name + ".NS_Machines m ON m.ID = ms.MachineID SET ms.SubStatusEnumID = 0, ms.Error = NULL WHERE ms.ScanID = " + s_second + " AND m.Target = 'WORKGROUP\\\\" + Environment.MachineName.ToUpper() + "'");
 					Db.Execute("INSERT INTO " + Db.Name + ".NS_RiskMembers (SoftwareID, RiskType) SELECT ID, 2 FROM " + Db.Name + ".NS_Software WHERE Name = 'Adobe Reader 9'");
 					Db.Execute("INSERT INTO " + Db.Name + ".NS_StandardsMembers (StandardID, SiteID, SoftwareID, Required) SELECT 0, 1, ID, 'N' FROM " + Db.Name + ".NS_Software WHERE Name = 'Adobe Reader 9'");
+					Db.Execute("INSERT INTO " + Db.Name + ".NS_SoftwareCategories (ID, Name) VALUES (50, 'Archivers'); UPDATE " + Db.Name + ".NS_Software SET SoftwareCategoryID = 50 WHERE Name = 'WinZip 11.1'");
 					Db.Execute("INSERT INTO " + Db.Name + ".NS_SoftwareLicensing (SoftwareID, SiteID, LicenseCount, CostPerLicense) SELECT ID, 1, IF(Name = 'WinZip 11.1', 0, 1), IF(Name = 'WinZip 11.1', 29.5, 400) FROM " + Db.Name + ".NS_Software WHERE Name IN ('WinZip 11.1', 'Microsoft Office Enterprise 2007')");
 					Db.Execute("INSERT INTO " + Db.Name + ".NS_AssignedLicenses (MachineID, SoftwareID) SELECT m.ID, s.ID FROM " + Db.Name + ".NS_Machines m, " + Db.Name + ".NS_Software s WHERE m.Target = 'WORKGROUP\\\\PC01' AND s.Name = 'Microsoft Office Enterprise 2007'");
 					s_scanned = Service;
@@ -139,10 +141,10 @@ namespace solvoDor.Tests
 			string installs = "FROM NS_Results r JOIN NS_ResultInstances i ON i.ID = r.ResultInstanceID JOIN NS_Software s ON s.Name = i.Instance WHERE r.ScanID = " + scan;
 			List<string> software = Rows("SELECT s.Name, COUNT(DISTINCT r.MachineID), (SELECT COUNT(DISTINCT r.MachineID) " + installs + "), (SELECT COUNT(*) FROM NS_AssignedLicenses a WHERE a.SoftwareID = s.ID), IF(s.Name = 'Adobe Reader 9', 'P', '') " + installs + " GROUP BY s.ID, s.Name");
 			Assert.Contains(failures, f => f.StartsWith("WORKGROUP\\PC02 | "));
-			Run("SummaryScript", scan, parameters, string.Join("\n", machines), string.Join("\n", failures), string.Join("\n", software), Rows("SELECT m.Target " + installs.Replace("WHERE", "JOIN NS_Machines m ON m.ID = r.MachineID WHERE") + " AND s.Name = 'Adobe Reader 9'")[0]);
+			Run("ReportsSummaryScript", scan, parameters, string.Join("\n", machines), string.Join("\n", failures), string.Join("\n", software), Rows("SELECT m.Target " + installs.Replace("WHERE", "JOIN NS_Machines m ON m.ID = r.MachineID WHERE") + " AND s.Name = 'Adobe Reader 9'")[0]);
 		}
 
-		static void SummaryScript(Gui gui)
+		static void ReportsSummaryScript(Gui gui)
 		{
 			long scan = long.Parse(gui.Args[0]);
 			frmMain main = GuiTests.Open(gui, "Reports:Results");
@@ -183,11 +185,11 @@ namespace solvoDor.Tests
 		{
 			string scan = s_second.ToString();
 			string pc01 = Db.Value("SELECT ID FROM NS_Machines WHERE Target = 'WORKGROUP\\\\PC01'").ToString();
-			Run("ResultsScript", scan, string.Join("\n", Rows("SELECT DISTINCT LOWER(m.Target) FROM NS_MachineScans ms JOIN NS_Machines m ON m.ID = ms.MachineID WHERE ms.ScanID = " + scan)), pc01,
+			Run("ReportsResultsScript", scan, string.Join("\n", Rows("SELECT DISTINCT LOWER(m.Target) FROM NS_MachineScans ms JOIN NS_Machines m ON m.ID = ms.MachineID WHERE ms.ScanID = " + scan)), pc01,
 				string.Join("\n", Results(scan, "m.ID = " + pc01 + " AND (p.ID < 592 OR p.ID > 604) AND p.ID NOT IN (664, 665, 666, 667, 668)")), string.Join("\n", Results(scan, "TRUE")));
 		}
 
-		static void ResultsScript(Gui gui)
+		static void ReportsResultsScript(Gui gui)
 		{
 			frmMain main = GuiTests.Open(gui, "Reports:Results");
 			Choose(gui, (ucResults)gui.Call(() => GuiTests.Page(main)), long.Parse(gui.Args[0]), "Results");
@@ -211,7 +213,7 @@ namespace solvoDor.Tests
 			Assert.Equal(gui.Args[3], string.Join("\n", Lines(shown, "Table1: ")));
 
 			// the whole domain, with the software
-			gui.Do(() => { tree.Nodes["workgroup"].CheckedState = CheckState.Checked; ((Infragistics.Win.UltraWinEditors.UltraCheckEditor)Gui.Member_(choice, "chkIncludeSoftware")).Checked = true; });
+			gui.Do(() => { tree.Nodes["workgroup"].CheckedState = CheckState.Checked; ((UltraCheckEditor)Gui.Member_(choice, "chkIncludeSoftware")).Checked = true; });
 			gui.Start(choice, "btnApply_Click", null, EventArgs.Empty);
 			shown = Shown(gui, "frmReports");
 			gui.Finish();
@@ -239,15 +241,15 @@ namespace solvoDor.Tests
 				.Select((r, i) => "ScheduledTime" + (i + 1) + ": " + Date(r[1]) + "|Outcome" + (i + 1) + ": " + r[2]));
 			// the computers the second scan read that the first did not
 			List<string> added = Rows("SELECT DISTINCT CONCAT(m.Target, ' | 0 | Not Compared | 0 | Not Present in Scan |  | Not Present | Present') FROM NS_Results r JOIN NS_Machines m ON m.ID = r.MachineID WHERE r.ScanID = " + s_second + " AND r.MachineID NOT IN (SELECT MachineID FROM NS_Results WHERE ScanID = " + s_first + ")");
-			Run("CompareScript", s_first.ToString(), s_second.ToString(), times, string.Join("\n", software), string.Join("\n", added), "WORKGROUP\\" + Environment.MachineName.ToUpper());
+			Run("ReportsCompareScript", s_first.ToString(), s_second.ToString(), times, string.Join("\n", software), string.Join("\n", added), "WORKGROUP\\" + Environment.MachineName.ToUpper());
 		}
 
-		static void CompareScript(Gui gui)
+		static void ReportsCompareScript(Gui gui)
 		{
 			frmMain main = GuiTests.Open(gui, "Reports:Results");
 			ucResults results = (ucResults)gui.Call(() => GuiTests.Page(main));
 			UltraGrid grid = (UltraGrid)gui.Get(results, "gridResults");
-			Infragistics.Win.UltraWinEditors.UltraComboEditor compare = (Infragistics.Win.UltraWinEditors.UltraComboEditor)gui.Get(results, "cboCompareReports");
+			UltraComboEditor compare = (UltraComboEditor)gui.Get(results, "cboCompareReports");
 			gui.Do(() => { Row(grid, long.Parse(gui.Args[0])).Cells["Check"].Value = true; Row(grid, long.Parse(gui.Args[1])).Cells["Check"].Value = true; compare.Text = "Software"; });
 			gui.Start(results, "picCompareScans_Click", null, EventArgs.Empty);
 			List<string> shown = Shown(gui, "frmReports");
@@ -285,10 +287,10 @@ namespace solvoDor.Tests
 			// installs without a licence assigned to their computer
 			List<string> unlicensed = Rows("SELECT m.Target, s.Name, l.CostPerLicense FROM NS_InstalledSoftware i JOIN NS_Machines m ON m.ID = i.MachineID JOIN NS_Software s ON s.ID = i.SoftwareID JOIN NS_SoftwareLicensing l ON l.SoftwareID = s.ID WHERE l.CostPerLicense >= 0.01 AND NOT EXISTS (SELECT * FROM NS_AssignedLicenses a WHERE a.MachineID = m.ID AND a.SoftwareID = s.ID)");
 			Assert.Equal(new string[] { "WORKGROUP\\PC01 | WinZip 11.1 | 29.5" }, unlicensed);
-			Run("FinancialScript", string.Join("\n", Costs("TRUE")), string.Join("\n", unlicensed), string.Join("\n", Costs("m.Target = '" + local.Replace("\\", "\\\\") + "'")), local.ToLower());
+			Run("ReportsFinancialScript", string.Join("\n", Costs("TRUE")), string.Join("\n", unlicensed), string.Join("\n", Costs("m.Target = '" + local.Replace("\\", "\\\\") + "'")), local.ToLower());
 		}
 
-		static void FinancialScript(Gui gui)
+		static void ReportsFinancialScript(Gui gui)
 		{
 			frmMain main = GuiTests.Open(gui, "Reports:Financial");
 			ucFinancialReport page = (ucFinancialReport)gui.Call(() => GuiTests.Page(main));
@@ -299,11 +301,27 @@ namespace solvoDor.Tests
 			Assert.Equal(gui.Args[1], string.Join("\n", Lines(shown, "Computers: ")));
 			Assert.Contains("ShowComputers: Y", shown);
 
+			// the titles of a category, Archivers: WinZip
+			UltraCheckEditor titles = (UltraCheckEditor)gui.Get(page, "chkRestrictApplications");
+			gui.Do(delegate
+			{
+				titles.Checked = true;
+				((UltraOptionSet)Gui.Member_(page, "optApplications")).Value = "CATEGORY";
+				UltraComboEditor category = (UltraComboEditor)Gui.Member_(page, "cboCategory");
+				category.SelectedItem = category.Items.Cast<Infragistics.Win.ValueListItem>().Single(i => i.DisplayText == "Archivers");
+			});
+			gui.Start(page, "btnApply_Click", null, EventArgs.Empty);
+			shown = Shown(gui, "frmReports");
+			gui.Finish();
+			Assert.Equal(gui.Args[0].Split('\n').Single(l => l.StartsWith("WinZip")), string.Join("\n", Lines(shown, "Summary: ")));
+			Assert.Equal(gui.Args[1], string.Join("\n", Lines(shown, "Computers: ")));
+			gui.Do(() => titles.Checked = false);
+
 			// the local machine only: every title that costs a licence, none installed there
 			UltraTree computers = (UltraTree)gui.Get(page, "treeComputers");
 			gui.Do(delegate
 			{
-				((Infragistics.Win.UltraWinEditors.UltraCheckEditor)Gui.Member_(page, "chkRestrictComputers")).Checked = true;
+				((UltraCheckEditor)Gui.Member_(page, "chkRestrictComputers")).Checked = true;
 				computers.Nodes["workgroup"].Nodes[gui.Args[3]].CheckedState = CheckState.Checked;
 			});
 			gui.Start(page, "btnApply_Click", null, EventArgs.Empty);
@@ -316,8 +334,8 @@ namespace solvoDor.Tests
 			// only the titles installed there: none
 			gui.Do(delegate
 			{
-				((Infragistics.Win.UltraWinEditors.UltraCheckEditor)Gui.Member_(page, "chkRestrictApplications")).Checked = true;
-				((Infragistics.Win.UltraWinEditors.UltraOptionSet)Gui.Member_(page, "optApplications")).Value = "INSTALLED";
+				titles.Checked = true;
+				((UltraOptionSet)Gui.Member_(page, "optApplications")).Value = "INSTALLED";
 			});
 			gui.Start(page, "btnApply_Click", null, EventArgs.Empty);
 			shown = Shown(gui, "frmReports");
@@ -330,7 +348,7 @@ namespace solvoDor.Tests
 			gui.Start(page, "btnApply_Click", null, EventArgs.Empty);
 			Assert.Equal("No applications selected: No applications have been selected to use to restrict the report", gui.Answer(DialogResult.OK));
 			gui.Finish();
-			gui.Do(() => ((Infragistics.Win.UltraWinEditors.UltraCheckEditor)Gui.Member_(page, "chkRestrictApplications")).Checked = false);
+			gui.Do(() => titles.Checked = false);
 			gui.Invoke(page, "btnClearComputers_Click", null, EventArgs.Empty);
 			gui.Start(page, "btnApply_Click", null, EventArgs.Empty);
 			Assert.Equal("No computers selected: No computers have been selected to use to restrict the report", gui.Answer(DialogResult.OK));
@@ -341,12 +359,12 @@ namespace solvoDor.Tests
 		public void SoftwareReportShowsTheInstallsOfTheChosenTitles()
 		{
 			string licensed = "FROM NS_SoftwareLicensing l JOIN NS_Software s ON s.ID = l.SoftwareID WHERE s.Name LIKE ";
-			Run("SoftwareScript", string.Join("\n", Rows("SELECT s.Name, l.LicenseCount, (SELECT COUNT(*) FROM NS_InstalledSoftware i WHERE i.SoftwareID = s.ID) " + licensed + "'%'")),
+			Run("ReportsSoftwareScript", string.Join("\n", Rows("SELECT s.Name, l.LicenseCount, (SELECT COUNT(*) FROM NS_InstalledSoftware i WHERE i.SoftwareID = s.ID) " + licensed + "'%'")),
 				string.Join("\n", Rows("SELECT m.Target, s.Name, IF(EXISTS (SELECT * FROM NS_AssignedLicenses a WHERE a.MachineID = m.ID AND a.SoftwareID = s.ID), 'Yes', 'No') FROM NS_InstalledSoftware i JOIN NS_Machines m ON m.ID = i.MachineID JOIN NS_Software s ON s.ID = i.SoftwareID JOIN NS_SoftwareLicensing l ON l.SoftwareID = s.ID")),
 				string.Join("\n", Rows("SELECT s.Name, l.LicenseCount, (SELECT COUNT(*) FROM NS_InstalledSoftware i WHERE i.SoftwareID = s.ID) " + licensed + "'WinZip%'")));
 		}
 
-		static void SoftwareScript(Gui gui)
+		static void ReportsSoftwareScript(Gui gui)
 		{
 			frmMain main = GuiTests.Open(gui, "Reports:Software");
 			ucSoftwareReport page = (ucSoftwareReport)gui.Call(() => GuiTests.Page(main));
@@ -360,8 +378,8 @@ namespace solvoDor.Tests
 			UltraTree titles = (UltraTree)gui.Get(page, "treeApplications");
 			gui.Do(delegate
 			{
-				((Infragistics.Win.UltraWinEditors.UltraCheckEditor)Gui.Member_(page, "chkRestrictApplications")).Checked = true;
-				((Infragistics.Win.UltraWinEditors.UltraOptionSet)Gui.Member_(page, "optApplications")).Value = "SELECTED";
+				((UltraCheckEditor)Gui.Member_(page, "chkRestrictApplications")).Checked = true;
+				((UltraOptionSet)Gui.Member_(page, "optApplications")).Value = "SELECTED";
 				foreach (UltraTreeNode letter in titles.Nodes)
 					foreach (UltraTreeNode title in letter.Nodes)
 						title.CheckedState = title.Text.StartsWith("WinZip") ? CheckState.Checked : CheckState.Unchecked;
@@ -373,7 +391,7 @@ namespace solvoDor.Tests
 			Assert.Equal("WORKGROUP\\PC01 | WinZip 11.1 | No", string.Join("\n", Lines(shown, "Computers: ")));
 
 			// restricted to no computer, then to the whole workgroup
-			gui.Do(() => ((Infragistics.Win.UltraWinEditors.UltraCheckEditor)Gui.Member_(page, "chkRestrictComputers")).Checked = true);
+			gui.Do(() => ((UltraCheckEditor)Gui.Member_(page, "chkRestrictComputers")).Checked = true);
 			gui.Start(page, "btnApply_Click", null, EventArgs.Empty);
 			Assert.Equal("No computers selected: No computers have been selected to use to restrict the report", gui.Answer(DialogResult.OK));
 			gui.Finish();
