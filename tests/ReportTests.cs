@@ -306,7 +306,7 @@ namespace solvoDor.Tests
 		/// Serves one file on loopback as the vendor's update server does: an attachment with its
 		/// name and length.
 		/// </summary>
-		class UpdateServer : IDisposable
+		internal class UpdateServer : IDisposable
 		{
 			HttpListener m_listener = new HttpListener();
 			public string Url;

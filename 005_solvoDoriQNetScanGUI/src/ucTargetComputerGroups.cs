@@ -943,7 +943,7 @@ namespace solvoDor.iQNetScan.GUI
 
 		private void lnkContents_Click(object sender, System.EventArgs e)
 		{
-			m_frmMain.RunTool("toolbarHelpContents");
+			m_frmMain.RunTool("Help:Contents");
 		}
 
 		private void picFAQ_Click(object sender, System.EventArgs e)
@@ -953,7 +953,7 @@ namespace solvoDor.iQNetScan.GUI
 
 		private void lnkFAQ_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
 		{
-			m_frmMain.RunTool("toolbarHelpFAQ");
+			m_frmMain.RunTool("Help:FAQ");
 		}
 
         /// <summary>

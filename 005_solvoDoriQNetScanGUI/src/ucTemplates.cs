@@ -581,7 +581,7 @@ namespace solvoDor.iQNetScan.GUI
     #region lnkContents_Click
     private void lnkContents_Click(object sender, System.EventArgs e)
     {
-      m_frmMain.RunTool("toolbarHelpContents");
+      m_frmMain.RunTool("Help:Contents");
     }
     #endregion
 
@@ -595,7 +595,7 @@ namespace solvoDor.iQNetScan.GUI
     #region lnkFAQ_LinkClicked
     private void lnkFAQ_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
     {
-      m_frmMain.RunTool("toolbarHelpFAQ");      
+      m_frmMain.RunTool("Help:FAQ");      
     }
     #endregion
     

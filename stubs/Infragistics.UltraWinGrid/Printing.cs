@@ -132,7 +132,8 @@ namespace Infragistics.Win.Printing
 
 		public new DialogResult ShowDialog() { return ShowDialog(null); }
 
-		/// <summary>With no printer installed the pages are drawn on bitmaps and shown in a plain scrolling form.</summary>
+		/// <summary>With no printer installed the pages are drawn on bitmaps and shown in a plain scrolling form,
+		/// whose Print button prints the document as the preview's does (Printing first; with no printer, a message says so).</summary>
 		public new DialogResult ShowDialog(IWin32Window owner)
 		{
 			var doc = Document as UltraPrintDocument;
@@ -141,8 +142,18 @@ namespace Infragistics.Win.Printing
 			{
 				var panel = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true, FlowDirection = FlowDirection.TopDown, WrapContents = false, BackColor = Color.Gray };
 				foreach (Bitmap b in doc.RenderPages()) panel.Controls.Add(new PictureBox { Image = b, Size = b.Size, BorderStyle = BorderStyle.FixedSingle });
+				var print = new Button { Name = "btnPrint", Text = "&Print", Dock = DockStyle.Top };
+				print.Click += delegate
+				{
+					try { doc.Print(); }
+					catch (InvalidPrinterException ex) { MessageBox.Show(f, ex.Message, Text); }
+				};
 				f.Controls.Add(panel);
-				return f.ShowDialog(owner);
+				f.Controls.Add(print);
+				hooked = doc;
+				doc.BeginPrint += DocumentBeginPrint;
+				try { return f.ShowDialog(owner); }
+				finally { doc.BeginPrint -= DocumentBeginPrint; hooked = null; }
 			}
 		}
 
