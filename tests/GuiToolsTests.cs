@@ -63,6 +63,7 @@ namespace solvoDor.Tests
 				texts.Add(gui.Call(() => box.Text + ": " + ((iQMessageBox)box).Message));
 				gui.Do(() => box.DialogResult = DialogResult.OK);
 			}
+			gui.WaitFor(() => answered.TrueForAll(f => !gui.Forms().Contains(f)), "the boxes to close");
 			return texts;
 		}
 
@@ -136,12 +137,16 @@ namespace solvoDor.Tests
 		[Fact]
 		public void RisksAndCategoriesUpdateFromTheWebRestoreFromAFileAndBackUp()
 		{
-			string folder = m_service.Host.Folder, feed = Path.Combine(folder, "feed.xml"), backup = Path.Combine(folder, "risks.dat");
-			using (ReportTests.UpdateServer server = new ReportTests.UpdateServer("risks.xml", "<Risks Version='1.00.1'><Risk Level='High'><Application>Tools App</Application></Risk></Risks>"))
+			string folder = m_service.Host.Folder, feed = Path.Combine(folder, "feed.xml"), backup = Path.Combine(folder, "backup.dat");
+			using (ReportTests.UpdateServer risks = new ReportTests.UpdateServer("risks.xml", "<Risks Version='1.00.1'><Risk Level='High'><Application>Tools App</Application></Risk></Risks>"))
+			using (ReportTests.UpdateServer categories = new ReportTests.UpdateServer("categories.xml", "<Categories Version='1.00.1'><Category Name='Games'><Application>Tools App</Application></Category></Categories>"))
 			{
-				// a risk update this user has not been given yet
-				File.WriteAllText(feed, "<Updates><Update Product='Risk Update' Version='" + DateTime.Now.Ticks + "' URL='" + server.Url + "'/></Updates>");
-				File.WriteAllText(Path.Combine(folder, "categories.dat"), "<Categories Version='1.00.1'><Category Name='Games'><Application>Tools App</Application></Category></Categories>");
+				// updates this user has not been given yet, and two backup files
+				string version = DateTime.Now.Ticks.ToString();
+				File.WriteAllText(feed, "<Updates><Update Product='Risk Update' Version='" + version + "' URL='" + risks.Url + "'/>" +
+					"<Update Product='Category Update' Version='" + version + "' URL='" + categories.Url + "'/></Updates>");
+				File.WriteAllText(Path.Combine(folder, "risks.dat"), "<Risks Version='1.00.1'><Risk Level='Low'><Application>Tools App 2</Application></Risk></Risks>");
+				File.WriteAllText(Path.Combine(folder, "categories.dat"), "<Categories Version='1.00.1'><Category Name='Utilities'><Application>Tools App 2</Application></Category></Categories>");
 				string config = Path.Combine(folder, "iQNetScan.exe.config");
 				XmlDocument xd = new XmlDocument();
 				xd.Load(config);
@@ -151,7 +156,7 @@ namespace solvoDor.Tests
 				add.SetAttribute("key", "Update Feed");
 				add.SetAttribute("value", feed);
 				xd.Save(config);
-				Run("ToolsRisksScript", Path.Combine(folder, "categories.dat"), backup);
+				Run("ToolsRisksScript", Path.Combine(folder, "risks.dat"), Path.Combine(folder, "categories.dat"), backup);
 			}
 			XmlDocument saved = new XmlDocument();
 			saved.Load(backup);
@@ -159,7 +164,8 @@ namespace solvoDor.Tests
 			Assert.Equal("N", m_service.Database.Value("SELECT ParamValue FROM NS_Settings WHERE ParamKey = 'RISK_OVERWRITE'"));
 		}
 
-		static string Row(Gui gui, frmMain main, string Column)
+		/// <summary>A column of an application's row on the licences page, shown anew.</summary>
+		static string Row(Gui gui, frmMain main, string Name, string Column)
 		{
 			gui.Invoke(main, "ShowContent", "GettingStarted:Welcome");
 			gui.Invoke(main, "ShowContent", "Inventory:Licenses");
@@ -167,62 +173,64 @@ namespace solvoDor.Tests
 			return gui.Call(delegate
 			{
 				foreach (UltraGridRow row in grid.Rows)
-					if ((string)row.Cells["Name"].Value == "Tools App")
+					if ((string)row.Cells["Name"].Value == Name)
 						return Convert.ToString(row.Cells[Column].Value);
 				return null;
 			});
+		}
+
+		/// <summary>Opens Risks &amp; Categories from the Tools menu.</summary>
+		static Form ImportExport(Gui gui, frmMain main)
+		{
+			gui.Start(main, "RunTool", "softwareClassification");
+			return gui.WaitForm("frmImportExport");
 		}
 
 		static void ToolsRisksScript(Gui gui)
 		{
 			frmMain main = GuiTests.Open(gui, "Inventory:Licenses");
 			gui.Do(() => ((UltraCheckEditor)Gui.Member_(GuiTests.Page(main), "chkInstalledOnly")).Checked = false);
-			gui.Start(main, "RunTool", "softwareClassification");
-			Form dialog = gui.WaitForm("frmImportExport");
-			// RISK_OVERWRITE (Y, as the service seeds it) shows, and Start saves it
-			UltraCheckEditor overwrite = (UltraCheckEditor)gui.Get(dialog, "chkOverwrite");
-			Assert.True(gui.Call(() => overwrite.Checked));
-			gui.Do(() => overwrite.Checked = false);
-
-			// from the web: the service fetches the new update; its completion refreshes the licences
-			for (int i = 0; i < 2; i++)
+			// from the web (the feed's new updates, fetched by the service), then from the backup
+			// files; each completion is told and refreshes the licences page
+			string[][] updates = {
+				new string[] { "web", "Risks", "Risk Management: Risks are currently", "Risk Management: The software risks update has completed.", "Tools App", "Risk Level", "High Risk" },
+				new string[] { "web", "Categories", "Category Management: Categories are currently", "Software Management: The software categories update has completed.", "Tools App", "Category Name", "Games" },
+				new string[] { "backup", gui.Args[0], "Software Management: Risks are currently", "Risk Management: The software risks update has completed.", "Tools App 2", "Risk Level", "Low Risk" },
+				new string[] { "backup", gui.Args[1], "Software Management: Categories are currently", "Software Management: The software categories update has completed.", "Tools App 2", "Category Name", "Utilities" } };
+			foreach (string[] update in updates)
 			{
-				gui.Start(dialog, "btnStart_Click", null, EventArgs.Empty);
-				Assert.StartsWith("Software classifications: Currently there are over 8000 applications", gui.Answer(DialogResult.Yes));
-				if (i == 0)
+				Form dialog = ImportExport(gui, main);
+				// RISK_OVERWRITE shows (Y as the service seeds it, then N as Start saved it)
+				UltraCheckEditor overwrite = (UltraCheckEditor)gui.Get(dialog, "chkOverwrite");
+				Assert.Equal(update == updates[0], gui.Call(() => overwrite.Checked));
+				gui.Do(delegate
 				{
-					List<string> boxes = Answers(gui, 2);
-					Assert.Contains("Risk Management: Risks are currently being updated. You will be notified when the update is complete.", boxes);
-					Assert.Contains("Risk Management: The software risks update has completed.", boxes);
-				}
-				else // the same update again is not taken without overwriting
-					Assert.Equal("Risk Management: Risk classifications have not been updated. Your risk classifications are up-to-date", gui.Answer(DialogResult.OK));
+					overwrite.Checked = false;
+					((UltraOptionSet)Gui.Member_(dialog, "optMethods")).Value = update[0];
+					((UltraOptionSet)Gui.Member_(dialog, "optUpdateType")).Value = update[1];
+					((TextBox)Gui.Member_(dialog, "txtPath")).Text = update[1];
+				});
+				gui.Start(dialog, "btnStart_Click", null, EventArgs.Empty);
+				if (update[0] == "web")
+					Assert.StartsWith("Software classifications: Currently there are over 8000 applications", gui.Answer(DialogResult.Yes));
+				List<string> boxes = Answers(gui, 2);
+				Assert.Contains(boxes, b => b.StartsWith(update[2]));
+				Assert.Contains(update[3], boxes);
 				gui.Finish();
+				Assert.Equal(update[6], Row(gui, main, update[4], update[5]));
 			}
-			Assert.Equal("High Risk", Row(gui, main, "Risk Level"));
 
-			// restored from a backup file: categories
-			gui.Start(main, "RunTool", "softwareClassification");
-			dialog = gui.WaitForm("frmImportExport");
-			gui.Do(delegate
-			{
-				((UltraOptionSet)Gui.Member_(dialog, "optMethods")).Value = "backup";
-				((TextBox)Gui.Member_(dialog, "txtPath")).Text = gui.Args[0];
-			});
-			gui.Start(dialog, "btnStart_Click", null, EventArgs.Empty);
-			Assert.StartsWith("Software Management: Categories are currently being updated.", gui.Answer(DialogResult.OK));
-			Assert.Equal("Software Management: The software categories update has completed.", gui.Answer(DialogResult.OK));
+			// the same update again is not taken without overwriting; a backup of the risks
+			Form tools = ImportExport(gui, main);
+			gui.Start(tools, "btnStart_Click", null, EventArgs.Empty);
+			gui.Answer(DialogResult.Yes);
+			Assert.Equal("Risk Management: Risk classifications have not been updated. Your risk classifications are up-to-date", gui.Answer(DialogResult.OK));
 			gui.Finish();
-			Assert.Equal("Games", Row(gui, main, "Category Name"));
-
-			// backed up to a file: the risks
-			gui.Start(main, "RunTool", "softwareClassification");
-			dialog = gui.WaitForm("frmImportExport");
-			gui.Do(() => ((TextBox)Gui.Member_(dialog, "txtSavePath")).Text = gui.Args[1]);
-			gui.Start(dialog, "btnBackup_Click", null, EventArgs.Empty);
+			gui.Do(() => ((TextBox)Gui.Member_(tools, "txtSavePath")).Text = gui.Args[2]);
+			gui.Start(tools, "btnBackup_Click", null, EventArgs.Empty);
 			Assert.Equal("Completed: Export completed", gui.Answer(DialogResult.OK));
 			gui.Finish();
-			gui.Do(dialog.Close);
+			gui.Do(tools.Close);
 		}
 
 		// ---------------------------------------------------------------- Print preview
