@@ -35,8 +35,9 @@ namespace solvoDor.Tests
 
 		public void Dispose()
 		{
-			// A service the GUI started runs from the same folder.
-			ServiceHost.Run("pkill", "-f " + Host.Folder);
+			// A service the GUI started runs from the same folder; killed at once, as one stopping on
+			// SIGTERM would still write to the folder removed next and hang.
+			ServiceHost.Run("pkill", "-KILL -f " + Host.Folder);
 			Host.Dispose();
 			Database.Dispose();
 		}
