@@ -71,6 +71,60 @@ namespace solvoDor.galteNex
         }
 
 
+        /// <summary>
+        /// Get the licence details from the service (request 14, answered by 15)
+        /// </summary>
+        /// <returns>true if the details were read</returns>
+        internal static bool GetLicense(out string Name, out string Company, out solvoDor.Activation.LicenseType LicenseType, out string LicenseKey, out DateTime Expiration,
+            out int ProductLimit, out int ProductLimitDays, out string ProductType, out string BillingContact, out string TechnicalContact, out string AccountsContact)
+        {
+            bool result = false;
+            Name = Company = LicenseKey = ProductType = BillingContact = TechnicalContact = AccountsContact = "";
+            LicenseType = solvoDor.Activation.LicenseType.Invalid;
+            Expiration = DateTime.MinValue;
+            ProductLimit = ProductLimitDays = 0;
+
+            ServiceConnection conn = ServiceConnection.GetConnection();
+            try
+            {
+                Trace.WriteLineIf(galteNex.LogTrace.TraceVerbose, "Requesting License...");
+                conn.m_writer.Write((byte)14);
+                conn.m_writer.Flush();
+
+                if (conn.m_reader.ReadByte() != 15)
+                {
+                    Trace.WriteLineIf(galteNex.LogTrace.TraceWarning, "Unexpected response from server");
+                }
+                else
+                {
+                    Name = conn.m_reader.ReadString();
+                    Company = conn.m_reader.ReadString();
+                    LicenseType = (solvoDor.Activation.LicenseType)conn.m_reader.ReadByte();
+                    LicenseKey = conn.m_reader.ReadString();
+                    Expiration = new DateTime(conn.m_reader.ReadInt32(), conn.m_reader.ReadInt32(), conn.m_reader.ReadInt32(),
+                        conn.m_reader.ReadInt32(), conn.m_reader.ReadInt32(), conn.m_reader.ReadInt32());
+                    ProductLimit = conn.m_reader.ReadInt32();
+                    ProductLimitDays = conn.m_reader.ReadInt32();
+                    ProductType = conn.m_reader.ReadString();
+                    BillingContact = conn.m_reader.ReadString();
+                    TechnicalContact = conn.m_reader.ReadString();
+                    AccountsContact = conn.m_reader.ReadString();
+                    result = true;
+                }
+            }
+            catch (Exception e)
+            {
+                System.Diagnostics.Trace.WriteLineIf(galteNex.LogTrace.TraceError, e);
+            }
+            finally
+            {
+                if (conn != null)
+                    conn.Close();
+            }
+            return result;
+        }
+
+
         private class ServiceConnection
         {
             internal TcpClient m_tcp = null;

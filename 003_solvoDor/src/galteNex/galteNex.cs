@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Collections;
+using solvoDor.iQNetScan;
 
 namespace solvoDor.galteNex
 {
@@ -60,7 +61,7 @@ namespace solvoDor.galteNex
 		internal bool										m_bReady = false;
 		private System.Threading.Thread						m_threadInit = null;
 		private System.Threading.Thread						m_threadDBInit = null;
-        private solvoDor.Activation.LicenseType               m_licenseType = solvoDor.Activation.LicenseType.None;
+        private solvoDor.Activation.LicenseType               m_licenseType = solvoDor.Activation.LicenseType.Invalid;
 
 
 		public galteNex()
@@ -76,11 +77,13 @@ namespace solvoDor.galteNex
 			m_threadDBInit.Priority = System.Threading.ThreadPriority.BelowNormal;
 			m_threadDBInit.Start();
 
-			// Spins until InitDatabase sets the flag; if the connection fails the flag is never
-			// set and this loop never ends.
-			while (m_bInitialised == false)
+			// Waits until InitDatabase ends; when it could not set up the database the flag stays
+			// unset, the message is shown here and the plug-in is not loaded.
+			m_threadDBInit.Join();
+			if (m_bInitialised == false)
 			{
-				System.Threading.Thread.Sleep(200);
+				iQMessageBox.Show("Unable to connect to the iQNetScan 6 service, please check the service is running", "Could not connect", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				throw new ApplicationException("galteNex could not set up its database");
 			}
 			m_ucNavigation = new ucNavigation(this);
 			m_ucDetails = new ucDetails(this);
@@ -185,7 +188,7 @@ namespace solvoDor.galteNex
 
             // The license is requested only while no type is known, so a failed lookup is tried
             // again on each caption request.
-            if (m_licenseType == solvoDor.Activation.LicenseType.None && GetLicense() == false)
+            if (m_licenseType == solvoDor.Activation.LicenseType.Invalid && GetLicense() == false)
             {
                 System.Diagnostics.Trace.WriteLineIf(m_switchLogging.TraceError, "Unable to retrieve license information from service");
             }
@@ -331,7 +334,6 @@ namespace solvoDor.galteNex
                     catch (Exception e)
                     {
                         System.Diagnostics.Trace.WriteLineIf(LogTrace.TraceError, e);
-                        iQMessageBox.Show("Unable to connect to the iQNetScan 6 service, please check the service is running", "Could not connect", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
                 }
                 else

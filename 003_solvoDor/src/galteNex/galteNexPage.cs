@@ -11,7 +11,7 @@ using System.Text;
 using iQNetScan.DAL;
 using solvoDor.iQNetScan;
 
-using obsaVik;
+using solvoDor.obsaVik;
 
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
@@ -48,6 +48,15 @@ namespace solvoDor.galteNex
 
 
     internal galteNex m_iqf = null;
+
+    /// <summary>
+    /// The plug-in's logging switch, for the pages' trace lines.
+    /// </summary>
+    internal static System.Diagnostics.TraceSwitch LogTrace
+    {
+      get { return galteNex.LogTrace; }
+    }
+
     internal virtual void BeforeDisplay()
     {
     }

@@ -8,6 +8,7 @@ namespace solvoDor.galteNex
   using Infragistics.Win.Misc;
 	using Infragistics.Win.UltraWinEditors;
   using Infragistics.Win.UltraWinGrid;
+  using solvoDor.iQNetScan;
 
   /// <summary>
 	/// Page for adding an asset or importing iQNetScan assets.

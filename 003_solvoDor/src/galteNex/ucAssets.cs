@@ -13,6 +13,7 @@ using Microsoft.Win32;
 using solvoDor;
 using solvoDor.Collections;
 using iQNetScan.DAL;
+using solvoDor.iQNetScan;
 
 namespace solvoDor.galteNex
 {

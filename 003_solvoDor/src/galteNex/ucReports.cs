@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using Infragistics.Win.UltraWinTree;
 using iQNetScan.DAL;
+using solvoDor.iQNetScan;
 
 namespace solvoDor.galteNex
 {

@@ -1,3 +1,5 @@
+using solvoDor.iQNetScan;
+
 namespace solvoDor.galteNex
 {
 	/// <summary>
