@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using solvoDor.galteNex;
 using solvoDor.iQNetScan.GUI;
@@ -98,6 +99,87 @@ namespace solvoDor.Tests
 			frmMain main = GuiTests.MainWindow(gui);
 			object plugIns = gui.Get(main, "m_ucPlugIns");
 			Assert.False(((System.Collections.Hashtable)gui.Get(plugIns, "m_hashPlugIns")).ContainsKey("galteNex"));
+		}
+	
+		/// <summary>Presses a button of a page and returns the message box it shows ("caption: text").</summary>
+		internal static string Click(Gui gui, Control Page, string Handler)
+		{
+			gui.Start(Page, Handler, null, EventArgs.Empty);
+			string text = gui.Answer(DialogResult.OK);
+			gui.Finish();
+			return text;
+		}
+
+		internal static void Set(Gui gui, Control Page, string Name, object Value)
+		{
+			gui.Do(delegate
+			{
+				object control = Gui.Member_(Page, Name);
+				if (control is Infragistics.Win.UltraWinEditors.UltraNumericEditor)
+					((Infragistics.Win.UltraWinEditors.UltraNumericEditor)control).Value = Value;
+				else if (Value is string)
+					((Control)control).Text = (string)Value;
+				else
+					((Infragistics.Win.UltraWinEditors.UltraComboEditor)control).Value = Value;
+			});
+		}
+
+		/// <summary>The value of an editor of a page, as text.</summary>
+		internal static string Value(Gui gui, Control Page, string Name)
+		{
+			return gui.Call(() => Convert.ToString(Gui.Member_(Gui.Member_(Page, Name), "Value")));
+		}
+
+		// ---------------------------------------------------------------- Job 2: Setup
+
+		[Fact]
+		public void SetupAddsAndDeletesLookupsAndCategories()
+		{
+			Run("SetupScript");
+			foreach (string table in new[] { "Locations", "CostCentres", "Departments", "Suppliers", "Owners" })
+				Assert.Equal("Unknown,Leeds", Names("IQF_" + table));
+			Assert.Equal("Unknown", Names("IQF_Categories"));
+		}
+
+		string Names(string Table)
+		{
+			return string.Join(",", m_service.Database.Query("select Name from " + Table + " order by ID").Rows.Cast<System.Data.DataRow>().Select(r => (string)r[0]));
+		}
+
+		static void SetupScript(Gui gui)
+		{
+			ucSetup page = Show<ucSetup>(gui, Open(gui), "Setup");
+			foreach (string[] kind in new[] { new[] { "Location", "Location" }, new[] { "CostCentre", "Cost Center" }, new[] { "Department", "Department" }, new[] { "Supplier", "Supplier" }, new[] { "Owner", "Owner" } })
+			{
+				Set(gui, page, "cbo" + kind[0], "York");
+				Assert.StartsWith(kind[1] + " created: ", Click(gui, page, "picAdd" + kind[0] + "_Click"));
+				Set(gui, page, "cbo" + kind[0], " Leeds ");
+				Assert.StartsWith(kind[1] + " created: ", Click(gui, page, "picAdd" + kind[0] + "_Click"));
+				Set(gui, page, "cbo" + kind[0], "LEEDS");
+				Assert.StartsWith(kind[1] + " exists: ", Click(gui, page, "picAdd" + kind[0] + "_Click"));
+				Set(gui, page, "cbo" + kind[0], "unknown");
+				Assert.StartsWith("Unknown " + kind[1] + ": Cannot delete", Click(gui, page, "picDelete" + kind[0] + "_Click"));
+				Set(gui, page, "cbo" + kind[0], "york");
+				Assert.StartsWith(kind[1] + " deleted: ", Click(gui, page, "picDelete" + kind[0] + "_Click"));
+			}
+
+			// a category with its defaults and period; the same name again modifies it
+			long leeds = gui.Call(() => galteNex.galteNex.Database.GetLocationsKeyedByName().Values.Cast<galteNexDatabase.Location>().First(l => l.Name == "Leeds").ID);
+			Set(gui, page, "cboCategory", "Laptops");
+			Set(gui, page, "cboDefaultLocation", leeds);
+			Set(gui, page, "numYears", 3);
+			Set(gui, page, "numMonths", 6);
+			Assert.Equal("Category created: Category created successfully", Click(gui, page, "picAddCategory_Click"));
+			// read back and shown again when the new name is selected
+			Assert.Equal(new[] { leeds.ToString(), "3", "6" }, new[] { "cboDefaultLocation", "numYears", "numMonths" }.Select(n => Value(gui, page, n)));
+			Set(gui, page, "numYears", 2);
+			Assert.Equal("Category modified: Category modified successfully", Click(gui, page, "picAddCategory_Click"));
+			galteNexDatabase.Category laptops = gui.Call(() => (galteNexDatabase.Category)galteNex.galteNex.Database.GetCategoriesKeyedByName()["LAPTOPS"]);
+			Assert.Equal(new long[] { 30, leeds, 0 }, new long[] { laptops.DepreciationMonths, laptops.DefaultLocationID, laptops.DefaultOwnerID });
+			Set(gui, page, "cboCategory", "Unknown");
+			Assert.Equal("Unknown Category: Cannot delete the 'Unknown' category", Click(gui, page, "picDeleteCategory_Click"));
+			Set(gui, page, "cboCategory", "laptops");
+			Assert.Equal("Category deleted: Category deleted successfully", Click(gui, page, "picDeleteCategory_Click"));
 		}
 	}
 }
