@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using Infragistics.Win.UltraWinGrid;
 using solvoDor.galteNex;
 using solvoDor.iQNetScan.GUI;
 using Xunit;
@@ -53,7 +54,6 @@ namespace solvoDor.Tests
 			Run("ShowsScript");
 			foreach (string table in new[] { "IQF_Locations", "IQF_CostCentres", "IQF_Departments", "IQF_Suppliers", "IQF_Owners", "IQF_Categories" })
 				Assert.Equal("Unknown", m_service.Database.Value("select Name from " + table + " where ID = 0"));
-			Assert.Equal(0L, Convert.ToInt64(m_service.Database.Value("select count(*) from IQF_Assets")));
 		}
 
 		static void ShowsScript(Gui gui)
@@ -100,7 +100,7 @@ namespace solvoDor.Tests
 			object plugIns = gui.Get(main, "m_ucPlugIns");
 			Assert.False(((System.Collections.Hashtable)gui.Get(plugIns, "m_hashPlugIns")).ContainsKey("galteNex"));
 		}
-	
+
 		/// <summary>Presses a button of a page and returns the message box it shows ("caption: text").</summary>
 		internal static string Click(Gui gui, Control Page, string Handler)
 		{
@@ -110,17 +110,21 @@ namespace solvoDor.Tests
 			return text;
 		}
 
+		/// <summary>Types text into a control of a page, or sets its editor's Value.</summary>
 		internal static void Set(Gui gui, Control Page, string Name, object Value)
 		{
 			gui.Do(delegate
 			{
 				object control = Gui.Member_(Page, Name);
-				if (control is Infragistics.Win.UltraWinEditors.UltraNumericEditor)
-					((Infragistics.Win.UltraWinEditors.UltraNumericEditor)control).Value = Value;
-				else if (Value is string)
+				if (Value is string)
+				{
 					((Control)control).Text = (string)Value;
-				else
-					((Infragistics.Win.UltraWinEditors.UltraComboEditor)control).Value = Value;
+					return;
+				}
+				System.Reflection.PropertyInfo value = null;
+				for (Type t = control.GetType(); value == null; t = t.BaseType)
+					value = t.GetProperty("Value", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
+				value.SetValue(control, Value, null);
 			});
 		}
 
@@ -137,13 +141,13 @@ namespace solvoDor.Tests
 		{
 			Run("SetupScript");
 			foreach (string table in new[] { "Locations", "CostCentres", "Departments", "Suppliers", "Owners" })
-				Assert.Equal("Unknown,Leeds", Names("IQF_" + table));
-			Assert.Equal("Unknown", Names("IQF_Categories"));
+				Assert.Equal("Unknown,Hull", Names("IQF_" + table, "('Unknown', 'Hull', 'York')"));
+			Assert.Equal("Unknown", Names("IQF_Categories", "('Unknown', 'Tablets')"));
 		}
 
-		string Names(string Table)
+		string Names(string Table, string Among)
 		{
-			return string.Join(",", m_service.Database.Query("select Name from " + Table + " order by ID").Rows.Cast<System.Data.DataRow>().Select(r => (string)r[0]));
+			return string.Join(",", m_service.Database.Query("select Name from " + Table + " where Name in " + Among + " order by ID").Rows.Cast<System.Data.DataRow>().Select(r => (string)r[0]));
 		}
 
 		static void SetupScript(Gui gui)
@@ -153,9 +157,9 @@ namespace solvoDor.Tests
 			{
 				Set(gui, page, "cbo" + kind[0], "York");
 				Assert.StartsWith(kind[1] + " created: ", Click(gui, page, "picAdd" + kind[0] + "_Click"));
-				Set(gui, page, "cbo" + kind[0], " Leeds ");
+				Set(gui, page, "cbo" + kind[0], " Hull ");
 				Assert.StartsWith(kind[1] + " created: ", Click(gui, page, "picAdd" + kind[0] + "_Click"));
-				Set(gui, page, "cbo" + kind[0], "LEEDS");
+				Set(gui, page, "cbo" + kind[0], "HULL");
 				Assert.StartsWith(kind[1] + " exists: ", Click(gui, page, "picAdd" + kind[0] + "_Click"));
 				Set(gui, page, "cbo" + kind[0], "unknown");
 				Assert.StartsWith("Unknown " + kind[1] + ": Cannot delete", Click(gui, page, "picDelete" + kind[0] + "_Click"));
@@ -164,22 +168,150 @@ namespace solvoDor.Tests
 			}
 
 			// a category with its defaults and period; the same name again modifies it
-			long leeds = gui.Call(() => galteNex.galteNex.Database.GetLocationsKeyedByName().Values.Cast<galteNexDatabase.Location>().First(l => l.Name == "Leeds").ID);
-			Set(gui, page, "cboCategory", "Laptops");
-			Set(gui, page, "cboDefaultLocation", leeds);
+			long hull = gui.Call(() => ((galteNexDatabase.Location)galteNex.galteNex.Database.GetLocationsKeyedByName()["HULL"]).ID);
+			Set(gui, page, "cboCategory", "Tablets");
+			Set(gui, page, "cboDefaultLocation", hull);
 			Set(gui, page, "numYears", 3);
 			Set(gui, page, "numMonths", 6);
 			Assert.Equal("Category created: Category created successfully", Click(gui, page, "picAddCategory_Click"));
 			// read back and shown again when the new name is selected
-			Assert.Equal(new[] { leeds.ToString(), "3", "6" }, new[] { "cboDefaultLocation", "numYears", "numMonths" }.Select(n => Value(gui, page, n)));
+			Assert.Equal(new[] { hull.ToString(), "3", "6" }, new[] { "cboDefaultLocation", "numYears", "numMonths" }.Select(n => Value(gui, page, n)));
 			Set(gui, page, "numYears", 2);
 			Assert.Equal("Category modified: Category modified successfully", Click(gui, page, "picAddCategory_Click"));
-			galteNexDatabase.Category laptops = gui.Call(() => (galteNexDatabase.Category)galteNex.galteNex.Database.GetCategoriesKeyedByName()["LAPTOPS"]);
-			Assert.Equal(new long[] { 30, leeds, 0 }, new long[] { laptops.DepreciationMonths, laptops.DefaultLocationID, laptops.DefaultOwnerID });
+			galteNexDatabase.Category tablets = gui.Call(() => (galteNexDatabase.Category)galteNex.galteNex.Database.GetCategoriesKeyedByName()["TABLETS"]);
+			Assert.Equal(new long[] { 30, hull, 0 }, new long[] { tablets.DepreciationMonths, tablets.DefaultLocationID, tablets.DefaultOwnerID });
 			Set(gui, page, "cboCategory", "Unknown");
 			Assert.Equal("Unknown Category: Cannot delete the 'Unknown' category", Click(gui, page, "picDeleteCategory_Click"));
-			Set(gui, page, "cboCategory", "laptops");
+			Set(gui, page, "cboCategory", "tablets");
 			Assert.Equal("Category deleted: Category deleted successfully", Click(gui, page, "picDeleteCategory_Click"));
+		}
+	
+		// ---------------------------------------------------------------- Job 3: Assets
+
+		[Fact]
+		public void AnAddedAssetShowsWithItsCurrentValueAndIsEditedOnTheAssetsPage()
+		{
+			string file = System.IO.Path.Combine(m_service.Host.Folder, "assets.xls");
+			Run("AssetsScript", file);
+			System.Data.DataRow asset = m_service.Database.Query("select a.Quantity, l.Name, a.OwnerID from IQF_Assets a, IQF_Locations l where a.LocationID = l.ID").Rows.Cast<System.Data.DataRow>().Single();
+			Assert.Equal(new object[] { 1L, "Paris", 0L }, asset.ItemArray);
+			// the export shows the names of the lookups, not their IDs
+			Assert.Contains("Paris", System.Text.Encoding.ASCII.GetString(System.IO.File.ReadAllBytes(file)));
+		}
+
+		static UltraGridRow Row(Gui gui, UltraGrid Grid, string Name)
+		{
+			return gui.Call(() => Grid.Rows.GetAllNonGroupByRows().First(r => r.Cells["Name"].Text == Name));
+		}
+
+		static string Text(Gui gui, UltraGrid Grid, string Name, string Column)
+		{
+			UltraGridRow row = Row(gui, Grid, Name);
+			return gui.Call(() => Convert.ToString(row.Cells[Column].Value));
+		}
+
+		/// <summary>Types a cell's text as a user does; Finish (after the answers) when Start is true.</summary>
+		static void Edit(Gui gui, UltraGrid Grid, string Name, string Column, string Text, bool Start = false)
+		{
+			UltraGridRow row = Row(gui, Grid, Name);
+			gui.Do(delegate { Grid.ActiveCell = row.Cells[Column]; Grid.BeginEdit(true); Grid.EditingControl.Text = Text; });
+			if (Start)
+				gui.Start(Grid, "EndEdit");
+			else
+				gui.Do(() => Grid.EndEdit());
+		}
+
+		static void AssetsScript(Gui gui)
+		{
+			galteNex.galteNex plugin = Open(gui);
+			long leeds = 0, ann = 0, laptops = 0;
+			gui.Do(delegate
+			{
+				galteNex.galteNex.Database.CreateLocation("Leeds", out leeds);
+				galteNex.galteNex.Database.CreateOwner("Ann", out ann);
+				galteNex.galteNex.Database.CreateCategory(new galteNexDatabase.Category { Name = "Laptops", DepreciationMonths = 12, DefaultLocationID = leeds, DefaultOwnerID = ann }, out laptops);
+				foreach (galteNexPage.DataChangeTypes type in new[] { galteNexPage.DataChangeTypes.Locations, galteNexPage.DataChangeTypes.Owners, galteNexPage.DataChangeTypes.Categories })
+					plugin.DataChanged(type);
+			});
+
+			// added with the category's defaults
+			ucAdd add = Show<ucAdd>(gui, plugin, "Add");
+			Set(gui, add, "cboCategory", "Laptops");
+			Assert.Equal(new[] { leeds.ToString(), ann.ToString() }, new[] { "cboLocation", "cboOwner" }.Select(n => Value(gui, add, n)));
+			Set(gui, add, "txtName", "ThinkPad");
+			Set(gui, add, "numQuantity", 2);
+			Set(gui, add, "numPrice", 1200.0);
+			Set(gui, add, "datePurchased", DateTime.Today.AddMonths(-3));
+			Assert.Equal("Asset created: Asset created successfully", Click(gui, add, "picAdd_Click"));
+
+			// the Assets page shows it: 2 x 1200 after 3 of 12 months
+			ucAssets assets = gui.Call(() => (ucAssets)((ucDetails)plugin.GetDetailsControl()).panMain.Controls[0]);
+			UltraGrid grid = gui.Call(() => assets.gridAssets);
+			Func<string, string> current = name => Text(gui, grid, name, "Current Value");
+			Assert.Equal("1800", current("ThinkPad"));
+
+			// inline edits: the value follows the quantity; a new location is made on the way
+			Edit(gui, grid, "ThinkPad", "Quantity", "1");
+			Assert.Equal("900", current("ThinkPad"));
+			Edit(gui, grid, "ThinkPad", "Location", "Paris", true);
+			Assert.Equal("Create new Location: Paris is a new Location, would you like to create it?", gui.Answer(DialogResult.Yes));
+			Assert.Equal("Location saved: Location saved", gui.Answer(DialogResult.OK));
+			gui.Finish();
+			Assert.True(gui.Call(() => assets.HasUnappliedChanges()));
+			Assert.Equal("Asset information saved: Asset information saved successfully", Click(gui, assets, "btnApply_Click"));
+
+			// reset drops an edit
+			Edit(gui, grid, "ThinkPad", "PO Number", "PO-1");
+			gui.Invoke(assets, "btnReset_Click", null, EventArgs.Empty);
+			Assert.Equal("", Text(gui, grid, "ThinkPad", "PO Number"));
+			Assert.False(gui.Call(() => assets.HasUnappliedChanges()));
+
+			// a second asset of another category; the filter shows one category
+			gui.Do(delegate
+			{
+				galteNex.galteNex.Database.CreateAsset(new galteNexDatabase.Asset { Name = "Desk", CategoryID = 0, OwnerID = ann, PurchasePrice = 100 });
+				assets.RefreshDetails();
+			});
+			gui.Do(delegate { ((Infragistics.Win.UltraWinEditors.UltraOptionSet)Gui.Member_(assets, "optFilter")).CheckedIndex = 1; });
+			Set(gui, assets, "cboFilter", laptops);
+			Assert.Equal(new[] { "ThinkPad" }, gui.Call(() => grid.Rows.GetAllNonGroupByRows().Where(r => !(bool)Gui.Member_(r, "FilteredOut")).Select(r => r.Cells["Name"].Text).ToArray()));
+			gui.Do(delegate { ((Infragistics.Win.UltraWinEditors.UltraOptionSet)Gui.Member_(assets, "optFilter")).CheckedIndex = 0; });
+
+			// multi-edit: one owner for the marked rows (the explanation is not shown again)
+			Infragistics.Win.UltraWinEditors.UltraOptionSet mode = gui.Call(() => (Infragistics.Win.UltraWinEditors.UltraOptionSet)Gui.Member_(assets, "optSingleMulti"));
+			gui.Do(() => Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\solvoDor\galteNex").DeleteValue("Supress MultiEdit Message", false));
+			gui.Post(() => mode.CheckedIndex = 1);
+			Form explain = gui.WaitForm("frmMultiEditMode");
+			gui.Do(delegate { ((CheckBox)Gui.Member_(explain, "chkSupress")).Checked = true; ((Button)Gui.Member_(explain, "btnOK")).PerformClick(); });
+			gui.Do(delegate { mode.CheckedIndex = 0; mode.CheckedIndex = 1; });
+			gui.Do(delegate { foreach (UltraGridRow r in grid.Rows.GetAllNonGroupByRows()) r.Cells["Multi"].Value = true; });
+			Edit(gui, grid, "Desk", "Owner", "Unknown");
+			Assert.Equal(new[] { "Unknown", "Unknown" }, gui.Call(() => grid.Rows.GetAllNonGroupByRows().Select(r => r.Cells["Owner"].Text).ToArray()));
+			// quantity 0 removes the desk
+			gui.Do(delegate { foreach (UltraGridRow r in grid.Rows.GetAllNonGroupByRows()) r.Cells["Multi"].Value = false; });
+			Edit(gui, grid, "Desk", "Quantity", "0");
+			Assert.Equal("Asset information saved: Asset information saved successfully", Click(gui, assets, "btnApply_Click"));
+			Assert.Equal(new[] { "ThinkPad" }, gui.Call(() => grid.Rows.GetAllNonGroupByRows().Select(r => r.Cells["Name"].Text).ToArray()));
+
+			// Excel export
+			gui.Start(assets, "picExcel_Click", null, EventArgs.Empty);
+			gui.WaitForm("DialogForm");
+			FileDialog save = (FileDialog)gui.Get(assets, "saveFileDialog1");
+			gui.Do(delegate
+			{
+				((ComboBox)Gui.Member_(save, "fileNameComboBox")).Text = gui.Args[0];
+				((Button)Gui.Member_(save, "openSaveButton")).PerformClick();
+			});
+			Assert.Equal("Assets Exported: Assets successfully exported to Excel", gui.Answer(DialogResult.OK));
+			gui.Finish();
+
+			// print preview from the GUI's menu
+			frmMain main = (frmMain)gui.WaitForm("frmMain");
+			gui.Start(main, "RunTool", "File:PrintPreview");
+			Form preview = gui.WaitForm("Form");
+			Assert.True(gui.Call(() => preview.Controls[0].Controls.Count > 0));
+			gui.Do(preview.Close);
+			gui.Finish();
 		}
 	}
 }

@@ -158,6 +158,8 @@ namespace Infragistics.Win.UltraWinGrid
 		}
 		public void AddRange(object[] columns) { foreach (object c in columns) Add((UltraGridColumn)c); }
 		public override void Remove(UltraGridColumn column) { band.SortedColumns.Remove(column); base.Remove(column); }
+		/// <summary>Puts a column at an index (bound columns take the data's order, as Infragistics binds them).</summary>
+		internal void MoveTo(UltraGridColumn column, int index) { items.Remove(column); items.Insert(index, column); }
 		protected override string KeyOf(UltraGridColumn c) { return c.Key; }
 	}
 

@@ -70,7 +70,21 @@ namespace Infragistics.Win.Printing
 		public PageSection PageBody { get; } = new PageSection();
 		int pageNumber;
 
-		protected override void OnBeginPrint(PrintEventArgs e) { pageNumber = 0; base.OnBeginPrint(e); }
+		/// <summary>Orientation and margins of the pages. Mono's own page settings throw on every use while no
+		/// printer is installed, so they are kept here and handed to a printer's settings when printing.</summary>
+		public new DocumentPageSettings DefaultPageSettings { get; } = new DocumentPageSettings();
+		public class DocumentPageSettings
+		{
+			public bool Landscape;
+			public Margins Margins = new Margins(50, 50, 50, 50);
+		}
+
+		protected override void OnBeginPrint(PrintEventArgs e)
+		{
+			pageNumber = 0;
+			try { base.DefaultPageSettings.Landscape = DefaultPageSettings.Landscape; base.DefaultPageSettings.Margins = DefaultPageSettings.Margins; } catch (InvalidPrinterException) { }
+			base.OnBeginPrint(e);
+		}
 
 		protected override void OnPrintPage(PrintPageEventArgs e)
 		{
@@ -91,9 +105,8 @@ namespace Infragistics.Win.Printing
 		internal List<Bitmap> RenderPages()
 		{
 			var pages = new List<Bitmap>();
-			bool landscape = false;
-			Margins m = new Margins(50, 50, 50, 50);
-			try { landscape = DefaultPageSettings.Landscape; m = DefaultPageSettings.Margins; } catch (InvalidPrinterException) { }
+			bool landscape = DefaultPageSettings.Landscape;
+			Margins m = DefaultPageSettings.Margins;
 			var bounds = landscape ? new Rectangle(0, 0, 1100, 850) : new Rectangle(0, 0, 850, 1100);
 			var inner = new Rectangle(m.Left, m.Top, bounds.Width - m.Left - m.Right, bounds.Height - m.Top - m.Bottom);
 			OnBeginPrint(new PrintEventArgs());

@@ -159,15 +159,18 @@ namespace Infragistics.Win.UltraWinGrid
 			}
 		}
 
-		/// <summary>Designer columns with a data column's key (any case) bind to it; the others stay unbound.</summary>
+		/// <summary>Designer columns with a data column's key (any case) bind to it; the others stay unbound
+		/// and follow the bound ones, which take the data's order.</summary>
 		static void BindColumns(UltraGridBand band, List<KeyValuePair<string, Type>> data, IEnumerable<string> chapters)
 		{
 			foreach (UltraGridColumn c in band.Columns) c.Bound = c.IsChapter = false;
+			int position = 0;
 			foreach (var d in data)
 			{
 				int i = band.Columns.IndexOf(d.Key);
 				UltraGridColumn c = i >= 0 ? band.Columns[i] : new UltraGridColumn(d.Key);
 				if (i < 0) band.Columns.Add(c);
+				band.Columns.MoveTo(c, position++);
 				c.Bound = true;
 				c.DataType = d.Value;
 			}

@@ -100,6 +100,8 @@ namespace solvoDor.galteNex
 				this.RefreshDepartments();
 			if(m_hashChanged.ContainsKey(DataChangeTypes.Suppliers) == true)
 				this.RefreshSuppliers();
+			if(m_hashChanged.ContainsKey(DataChangeTypes.Owners) == true)
+				this.RefreshOwners();
 		}
 
 		override internal bool HasUnappliedChanges()

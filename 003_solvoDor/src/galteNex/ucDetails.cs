@@ -6,8 +6,9 @@ namespace solvoDor.galteNex
 {
 	/// <summary>
 	/// The plug-in's details area: a title bar with the version and the panel the pages are shown in.
+	/// The GUI's print commands reach the page shown through it.
 	/// </summary>
-	internal class ucDetails : UserControl
+	internal class ucDetails : UserControl, solvoDor.iQNetScan.IQNSPrintable
 	{
 		internal Label lblVersion;
 		internal Panel panMain;
@@ -42,6 +43,16 @@ namespace solvoDor.galteNex
 			this.Controls.Add(this.panTop);
 			this.Name = "ucDetails";
 			this.Dock = DockStyle.Fill;
+		}
+
+		public bool IsPrintable()
+		{
+			return panMain.Controls.Count > 0 && panMain.Controls[0] is galteNexPage && ((galteNexPage)panMain.Controls[0]).IsPrintable();
+		}
+
+		public void Print()
+		{
+			((galteNexPage)panMain.Controls[0]).Print();
 		}
 	}
 }
