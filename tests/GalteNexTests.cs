@@ -152,7 +152,8 @@ namespace solvoDor.Tests
 
 		static void SetupScript(Gui gui)
 		{
-			ucSetup page = Show<ucSetup>(gui, Open(gui), "Setup");
+			galteNex.galteNex plugin = Open(gui);
+			ucSetup page = Show<ucSetup>(gui, plugin, "Setup");
 			foreach (string[] kind in new[] { new[] { "Location", "Location" }, new[] { "CostCentre", "Cost Center" }, new[] { "Department", "Department" }, new[] { "Supplier", "Supplier" }, new[] { "Owner", "Owner" } })
 			{
 				Set(gui, page, "cbo" + kind[0], "York");
@@ -184,6 +185,14 @@ namespace solvoDor.Tests
 			Assert.Equal("Unknown Category: Cannot delete the 'Unknown' category", Click(gui, page, "picDeleteCategory_Click"));
 			Set(gui, page, "cboCategory", "tablets");
 			Assert.Equal("Category deleted: Category deleted successfully", Click(gui, page, "picDeleteCategory_Click"));
+
+			// the Assets page, shown before, hears of a new owner
+			Show<ucAssets>(gui, plugin, "Assets");
+			Show<ucSetup>(gui, plugin, "Setup");
+			Set(gui, page, "cboOwner", "Bea");
+			Assert.Equal("Owner created: Owner created successfully", Click(gui, page, "picAddOwner_Click"));
+			ucAssets assets = Show<ucAssets>(gui, plugin, "Assets");
+			Assert.Contains("Bea", gui.Call(() => ((Infragistics.Win.UltraWinEditors.UltraComboEditor)Gui.Member_(assets, "cboOwner")).Items.Cast<Infragistics.Win.ValueListItem>().Select(i => i.DisplayText).ToArray()));
 		}
 	
 		// ---------------------------------------------------------------- Job 3: Assets
@@ -194,7 +203,7 @@ namespace solvoDor.Tests
 			string file = System.IO.Path.Combine(m_service.Host.Folder, "assets.xls");
 			Run("AssetsScript", file);
 			System.Data.DataRow asset = m_service.Database.Query("select a.Quantity, l.Name, a.OwnerID from IQF_Assets a, IQF_Locations l where a.LocationID = l.ID").Rows.Cast<System.Data.DataRow>().Single();
-			Assert.Equal(new object[] { 1L, "Paris", 0L }, asset.ItemArray);
+			Assert.Equal(new object[] { 1L, "Unknown", 0L }, asset.ItemArray);
 			// the export shows the names of the lookups, not their IDs
 			Assert.Contains("Paris", System.Text.Encoding.ASCII.GetString(System.IO.File.ReadAllBytes(file)));
 		}
@@ -312,6 +321,11 @@ namespace solvoDor.Tests
 			Assert.True(gui.Call(() => preview.Controls[0].Controls.Count > 0));
 			gui.Do(preview.Close);
 			gui.Finish();
+
+			// a location deleted in Setup leaves its assets at 'Unknown'
+			ucSetup setup = Show<ucSetup>(gui, plugin, "Setup");
+			Set(gui, setup, "cboLocation", "Paris");
+			Assert.Equal("Location deleted: Location deleted successfully", Click(gui, setup, "picDeleteLocation_Click"));
 		}
 	}
 }
