@@ -13,6 +13,7 @@ using Microsoft.Win32;
 using solvoDor;
 using solvoDor.Collections;
 using iQNetScan.DAL;
+using solvoDor.iQNetScan;
 
 namespace solvoDor.galteNex
 {
@@ -99,6 +100,8 @@ namespace solvoDor.galteNex
 				this.RefreshDepartments();
 			if(m_hashChanged.ContainsKey(DataChangeTypes.Suppliers) == true)
 				this.RefreshSuppliers();
+			if(m_hashChanged.ContainsKey(DataChangeTypes.Owners) == true)
+				this.RefreshOwners();
 		}
 
 		override internal bool HasUnappliedChanges()
