@@ -163,7 +163,7 @@ namespace Infragistics.Win
 		public int IndexOf(ValueListItem item) { return items.IndexOf(item); }
 		public int IndexOfDataValue(object value)
 		{
-			for (int i = 0; i < items.Count; i++) if (Equals(items[i].DataValue, value) || (items[i].DataValue != null && value != null && items[i].DataValue.ToString() == value.ToString())) return i;
+			for (int i = 0; i < items.Count; i++) if (Equals(items[i].DataValue, value) || (items[i].DataValue is IConvertible && value is IConvertible && items[i].DataValue.ToString() == value.ToString())) return i;
 			return -1;
 		}
 		public ValueListItem[] All { get { return items.ToArray(); } }

@@ -404,6 +404,48 @@ namespace solvoDor.galteNex
 		}
 		#endregion
 
+		#region iQNetScan inventory
+		/// <summary>
+		/// The computers of a site (ID, Target, SerialNumber) with the model their last scan found
+		/// (Win32_ComputerSystem.Model, WMI property 85) as Model.
+		/// </summary>
+		internal DataTable GetInventoryComputers(long SiteID)
+		{
+			DataSet ds = new DataSet();
+			FillDataset(FormatSQL("SELECT m.ID, m.Target, m.SerialNumber, v.ResultValue AS Model FROM NS_Machines m "
+				+ "LEFT JOIN NS_Results r ON r.MachineID = m.ID AND r.WMIPropertyID = 85 AND r.ScanID = (SELECT MAX(r2.ScanID) FROM NS_Results r2 WHERE r2.MachineID = m.ID AND r2.WMIPropertyID = 85) "
+				+ "LEFT JOIN NS_ResultValues v ON v.ID = r.ResultValueID WHERE m.SiteID = {0} ORDER BY m.Target", SiteID), ds, "Computers");
+			return ds.Tables["Computers"];
+		}
+
+		/// <summary>
+		/// The software installed on the computers of a site, one row per installation (Name,
+		/// MachineID, Target, CostPerLicense at the site) ordered by name; with Versions also the
+		/// version the machine's last scan found (DisplayVersion 665 or Version 604) as Version.
+		/// </summary>
+		internal DataTable GetInventorySoftware(long SiteID, bool Versions)
+		{
+			DataSet ds = new DataSet();
+			FillDataset(FormatSQL("SELECT s.Name, m.ID AS MachineID, m.Target, sl.CostPerLicense FROM NS_InstalledSoftware i "
+				+ "INNER JOIN NS_Software s ON s.ID = i.SoftwareID INNER JOIN NS_Machines m ON m.ID = i.MachineID "
+				+ "LEFT JOIN NS_SoftwareLicensing sl ON sl.SoftwareID = s.ID AND sl.SiteID = m.SiteID WHERE m.SiteID = {0} ORDER BY s.Name, m.Target", SiteID), ds, "Software");
+			DataTable software = ds.Tables["Software"];
+			software.Columns.Add("Version", typeof(string));
+			if (Versions)
+			{
+				// the later scans' values overwrite the earlier ones
+				Hashtable versions = new Hashtable();
+				FillDataset(FormatSQL("SELECT r.MachineID, i.Instance, v.ResultValue FROM NS_Results r, NS_ResultInstances i, NS_ResultValues v, NS_Machines m "
+					+ "WHERE m.SiteID = {0} AND r.MachineID = m.ID AND r.WMIPropertyID IN (604, 665) AND i.ID = r.ResultInstanceID AND v.ID = r.ResultValueID ORDER BY r.ScanID", SiteID), ds, "Versions");
+				foreach (DataRow row in ds.Tables["Versions"].Rows)
+					versions[Utils.GetLong(row["MachineID"]) + "\n" + Utils.GetString(row["Instance"]).Trim()] = Utils.GetString(row["ResultValue"]);
+				foreach (DataRow row in software.Rows)
+					row["Version"] = Utils.GetString(versions[Utils.GetLong(row["MachineID"]) + "\n" + Utils.GetString(row["Name"]).Trim()]);
+			}
+			return software;
+		}
+		#endregion
+
 		/// <summary>
 		/// An input parameter typed after its value.
 		/// </summary>
