@@ -155,15 +155,18 @@ namespace solvoDor.galteNex
 							if (!Held(held, Key(SoftwareCategory.ID, name, AssignOwner ? asset.OwnerID.ToString() : null)))
 								db.CreateAsset(asset);
 						}
-						else if (products[name.ToUpper()] == null)
+						else
 						{
-							galteNexDatabase.Asset asset = NewAsset(SoftwareCategory, name);
-							asset.PurchasePrice = Utils.GetDouble(row["CostPerLicense"]);
-							asset.Quantity = 0;
-							products[name.ToUpper()] = asset;
+							galteNexDatabase.Asset product = (galteNexDatabase.Asset)products[name.ToUpper()];
+							if (product == null)
+							{
+								product = NewAsset(SoftwareCategory, name);
+								product.PurchasePrice = Utils.GetDouble(row["CostPerLicense"]);
+								product.Quantity = 0;
+								products[name.ToUpper()] = product;
+							}
+							product.Quantity++;
 						}
-						if (!SplitSoftware)
-							((galteNexDatabase.Asset)products[name.ToUpper()]).Quantity++;
 						form.Progress(null, 0);
 					}
 
