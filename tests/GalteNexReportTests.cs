@@ -1,9 +1,9 @@
 using System;
 using System.Data;
-using System.Threading;
-using System.Windows.Forms;
 using System.Drawing;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinTree;
