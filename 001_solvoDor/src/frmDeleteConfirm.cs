@@ -417,7 +417,7 @@ namespace solvoDor
 						{
 							// The error box is owned by this dialog, so it stays above it while
 							// the confirmation dialog remains open.
-							solvoDor.iQMessageBox.Show(this, "The confirmation text is incorrect", "Delete Confirmation", MessageBoxButtons.OK, MessageBoxIcon.Information);
+							solvoDor.iQNetScan.iQMessageBox.Show(this, "The confirmation text is incorrect", "Delete Confirmation", MessageBoxButtons.OK, MessageBoxIcon.Information);
 							return;
 						}
 						break;

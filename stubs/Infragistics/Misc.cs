@@ -22,14 +22,18 @@ namespace Infragistics.Win.Misc
 		}
 	}
 
-	public class UltraGroupBox : GroupBox
+	public class UltraGroupBox : GroupBox, System.ComponentModel.ISupportInitialize
 	{
+		void System.ComponentModel.ISupportInitialize.BeginInit() { }
+		void System.ComponentModel.ISupportInitialize.EndInit() { }
 		public bool SupportThemes { get; set; }
 	}
 
 	/// <summary>Group box whose caption row folds its panel away.</summary>
-	public class UltraExpandableGroupBox : GroupBox
+	public class UltraExpandableGroupBox : GroupBox, System.ComponentModel.ISupportInitialize
 	{
+		void System.ComponentModel.ISupportInitialize.BeginInit() { }
+		void System.ComponentModel.ISupportInitialize.EndInit() { }
 		const int HeaderHeight = 21;
 		bool expanded = true;
 		Size expandedSize;

@@ -13,6 +13,7 @@ using Infragistics.Win;
 
 using solvoDor.iQNetScan.GUI;
 using solvoDor.iQFileScan.DataClasses;
+using iQMessageBox = solvoDor.iQNetScan.iQMessageBox;
 
 using iQNetScan.DAL;
 

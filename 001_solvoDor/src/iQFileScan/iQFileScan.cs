@@ -11,8 +11,6 @@ using System.Timers;
 
 using solvoDor.iQNetScan.GUI;
 
-// solvoDor common utilities
-using Utility;
 
 namespace solvoDor.iQFileScan
 {
@@ -56,7 +54,7 @@ namespace solvoDor.iQFileScan
         private Version m_ver = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
 
         // for licensing
-        Activation.LicenseType m_licenseType = Activation.LicenseType.Unlicenced;
+        Activation.LicenseType m_licenseType = Activation.LicenseType.Unlicensed;
         private bool GetLicense()
         {
             string Email;
@@ -184,7 +182,7 @@ namespace solvoDor.iQFileScan
             string strCaption = "iQFileScan";
 
             // we need to determine if the plugin is licensed
-            if ((m_licenseType == Activation.LicenseType.Unlicenced) && (!GetLicense()))
+            if ((m_licenseType == Activation.LicenseType.Unlicensed) && (!GetLicense()))
                 Trace.WriteLineIf(LogTrace.TraceError, "Unable to retrieve license information from service");
 
             return strCaption;
@@ -249,12 +247,12 @@ namespace solvoDor.iQFileScan
         public bool IsLicensed()
         {
 
-            if ((m_licenseType == Activation.LicenseType.Unlicenced) && (!GetLicense()))
+            if ((m_licenseType == Activation.LicenseType.Unlicensed) && (!GetLicense()))
                 Trace.WriteLineIf(LogTrace.TraceError, "Unable to retrieve license information from service");
 
             switch (m_licenseType)
             {
-                case Activation.LicenseType.Unlicenced:
+                case Activation.LicenseType.Unlicensed:
                 case Activation.LicenseType.Expired:
                 case Activation.LicenseType.Demo:
                     return false;
@@ -754,6 +752,63 @@ namespace solvoDor.iQFileScan
             }
     
             return ver;
+        }
+
+        /// <summary>
+        /// Reads the licence of the service: false when the service could not be asked.
+        /// </summary>
+        internal static bool GetLicense(out string Email, out string CDKey, out Activation.LicenseType LicenseType, out string ActivationCode,
+                                        out DateTime Expiration, out int ProductLimit, out int ProductLimitDays, out string ProxyServer,
+                                        out string ProxyPort, out string ProxyUser, out string ProxyPassword)
+        {
+            bool result = false;
+            Email = CDKey = ActivationCode = ProxyServer = ProxyPort = ProxyUser = ProxyPassword = "";
+            LicenseType = Activation.LicenseType.Unlicensed;
+            Expiration = DateTime.MinValue;
+            ProductLimit = ProductLimitDays = 0;
+            ServiceConnection ServiceConn = ServiceConnection.GetConnection();
+            try 
+            {
+                if (ServiceConn == null)
+                    return false;
+
+                Trace.WriteLineIf(iQFileScan.LogTrace.TraceVerbose, "Requesting License...");
+                ServiceConn.m_writer.Write((byte)Command.GetLicense);
+                ServiceConn.m_writer.Flush();
+                
+                Trace.WriteLineIf(iQFileScan.LogTrace.TraceVerbose, "Checking response...");
+                Response response = (Response)ServiceConn.m_reader.ReadByte();
+                if (response != Response.License) 
+                {
+                    Trace.WriteLineIf(iQFileScan.LogTrace.TraceWarning, "Unexpected response from server");
+                    return false;
+                }
+
+                Email = ServiceConn.m_reader.ReadString();
+                CDKey = ServiceConn.m_reader.ReadString();
+                LicenseType = (Activation.LicenseType)ServiceConn.m_reader.ReadByte();
+                ActivationCode = ServiceConn.m_reader.ReadString();
+                Expiration = new DateTime(ServiceConn.m_reader.ReadInt32(), ServiceConn.m_reader.ReadInt32(), ServiceConn.m_reader.ReadInt32(),
+                                          ServiceConn.m_reader.ReadInt32(), ServiceConn.m_reader.ReadInt32(), ServiceConn.m_reader.ReadInt32());
+                ProductLimit = ServiceConn.m_reader.ReadInt32();
+                ProductLimitDays = ServiceConn.m_reader.ReadInt32();
+                ProxyServer = ServiceConn.m_reader.ReadString();
+                ProxyPort = ServiceConn.m_reader.ReadString();
+                ProxyUser = ServiceConn.m_reader.ReadString();
+                ProxyPassword = ServiceConn.m_reader.ReadString();
+                result = true;
+            }
+            catch (Exception exc)
+            {
+                Trace.WriteLineIf(iQFileScan.LogTrace.TraceError,exc);
+            }
+            finally
+            {
+                if (ServiceConn != null)
+                    ServiceConn.Close();
+            }
+    
+            return result;
         }
 
         static string m_strInstallationID = null;

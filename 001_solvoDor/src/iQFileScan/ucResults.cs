@@ -11,7 +11,6 @@ using ColumnStyle = Infragistics.Win.UltraWinGrid.ColumnStyle;
 
 using solvoDor.iQNetScan;
 using solvoDor.iQNetScan.GUI;
-using solvoDor.iQNetScan.Gateways.Base;
 
 using solvoDor.iQFileScan.DataClasses;
 
@@ -437,7 +436,7 @@ namespace solvoDor.iQFileScan
 
 				string recStr = "";
 
-				if(Scan.RecurrenceType != global::iQNetScan.DAL.iQDatabase.Recurrence.OneTime)
+				if(Scan.RecurrenceType != global::iQNetScan.DAL.iQDatabase.Recurrence.None)
 					recStr = " [" + Scan.RecurrenceType.ToString().Substring(0, 1) + "]";
 
 				nRow["Status"] = "Pending" + recStr;

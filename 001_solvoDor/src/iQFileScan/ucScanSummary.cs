@@ -14,7 +14,7 @@ using Infragistics.Win.UltraWinTree;
 using Infragistics.Excel;
 using Infragistics.Shared;
 using solvoDor.iQFileScan.DataClasses;
-using solvoDor.Tools;
+using iQMessageBox = solvoDor.iQNetScan.iQMessageBox;
 using iQNetScan.DAL;
 using solvoDor.iQNetScan.GUI;
 

@@ -5,9 +5,8 @@ using System.Windows.Forms;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.Misc;
 using solvoDor.iQNetScan.GUI;
-using solvoDor.iQNetScan.DAT;
-using solvoDor.iQNetScan.ENT;
 using solvoDor.iQFileScan.DataClasses;
+using iQMessageBox = solvoDor.iQNetScan.iQMessageBox;
 
 namespace solvoDor.iQFileScan
 {

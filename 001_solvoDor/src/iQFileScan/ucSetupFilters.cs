@@ -10,9 +10,9 @@ namespace solvoDor.iQFileScan
 	using System.Data.SqlClient;
 	using System.Resources;
 	using solvoDor.iQFileScan.DataClasses;
+	using iQMessageBox = solvoDor.iQNetScan.iQMessageBox;
 	using obsaVik;
 	using System.Collections.Generic;
-	using obsaVikLib.Messages;
 
 	/// <summary>
 	/// Wizard page for scan filters. It reads and writes the ScanTemplate given through

@@ -4,8 +4,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinTree;
-using solvoDorTools;
 using solvoDor.iQFileScan.DataClasses;
+using iQMessageBox = solvoDor.iQNetScan.iQMessageBox;
 
 namespace solvoDor.iQFileScan {
 

@@ -457,7 +457,7 @@ namespace solvoDor.iQFileScan
 		private void btnDeleteTemplate_Click(object sender, System.EventArgs e)
 		{
 			DialogResult result =
-				iQNetScan.utility.iQMessageBox.Show(this,
+				iQNetScan.iQMessageBox.Show(this,
 				"Are you sure you want to delete the '"+this.cboTemplateName.SelectedItem.DisplayText+"' template",
 				"Delete Template",
 				MessageBoxButtons.YesNo,
@@ -489,7 +489,7 @@ namespace solvoDor.iQFileScan
 			{
 				if (this.txtTemplateName.Text.Trim().Length == 0)
 				{
-					iQNetScan.utility.iQMessageBox.Show(
+					iQNetScan.iQMessageBox.Show(
 						"Please enter a template name",
 						"No Template Name Found",
 						MessageBoxButtons.OK,
@@ -504,7 +504,7 @@ namespace solvoDor.iQFileScan
 						// The name match is exact and case-sensitive, on the untrimmed text.
 						if (this.txtTemplateName.Text.Equals(template.Name))
 						{
-							iQNetScan.utility.iQMessageBox.Show(
+							iQNetScan.iQMessageBox.Show(
 								"That template name is already used. Please select another one",
 								"Template Name Already Used",
 								MessageBoxButtons.OK,

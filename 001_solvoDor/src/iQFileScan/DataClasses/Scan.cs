@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Data.Common;
-using iQNetScan.DAL.iQDatabase;
+using static iQNetScan.DAL.iQDatabase;
 
 namespace solvoDor.iQFileScan.DataClasses
 {
