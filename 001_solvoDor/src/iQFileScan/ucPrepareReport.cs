@@ -1149,7 +1149,7 @@ namespace solvoDor.iQFileScan
             long lngBadFolderCount, lngBadFileCount;
 			m_db.GetNumberOfBadWordsToClassify( m_params , out lngBadFolderCount, out lngBadFileCount);
 			// The progress window is hidden while the Yes/No question is shown and brought back
-			// only if the operator continues.
+			// before the callback returns, so the wait in frmProgress can end.
 			frmProgress.HideProgress();
 			if (lngBadFolderCount+lngBadFileCount > 0)
 			{
@@ -1172,6 +1172,7 @@ namespace solvoDor.iQFileScan
 				if (dlgResult == DialogResult.No)
 				{
 					m_cancelReport = true;
+					frmProgress.UnhideProgress();
 					return null;
 				}
 
@@ -1206,6 +1207,7 @@ namespace solvoDor.iQFileScan
 				// Both tables are written together after every name has been searched.
 				m_db.ClassifyBadWords(badFolderNames, badFileNames);
 			}
+			frmProgress.UnhideProgress();
 			return null;
 		}
 		#endregion // Button Events
