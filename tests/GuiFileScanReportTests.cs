@@ -35,7 +35,7 @@ namespace solvoDor.Tests
 		static void Scan(GuiService Service)
 		{
 			TestDatabase db = Service.Database;
-			s_folder = Path.Combine(Path.GetTempPath(), "fsreport_" + Guid.NewGuid().ToString("N").Substring(0, 8));
+			s_folder = Path.Combine(Service.Host.Folder, "found");
 			Directory.CreateDirectory(Path.Combine(s_folder, "sub"));
 			File.WriteAllText(Path.Combine(s_folder, "a.txt"), "aaaa");
 			File.WriteAllText(Path.Combine(s_folder, "warez list.txt"), "w");
@@ -208,7 +208,12 @@ namespace solvoDor.Tests
 		{
 			string target = Path.Combine(Path.GetTempPath(), "fscopy_" + Guid.NewGuid().ToString("N").Substring(0, 8));
 			Directory.CreateDirectory(target);
-			Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\solvoDor\\iQFileScan").SetValue("CopyMoveMRU", target);
+			// the folder last used for a copy or move, as the GUI's domain reads it
+			using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\solvoDor\\iQFileScan"))
+			{
+				key.SetValue("CopyMoveMRU", target);
+				key.Flush();
+			}
 			try
 			{
 				Run("ReportScript", s_scan.ToString(), s_folder, Path.Combine(target, "report.xls"));
@@ -266,6 +271,7 @@ namespace solvoDor.Tests
 			Dictionary<string, UltraGridRow> files = gui.Call(() => Files(grid));
 			Assert.Equal(new string[] { "a.txt", "c.txt", "b.log" }, new List<string>(files.Keys).ToArray());
 
+			gui.Invoke(report, "ExpandAll_Click", null, EventArgs.Empty);
 			// open the file and its folder (nothing here opens them), copy its path
 			string folder = gui.Args[1], a = Path.Combine(folder, "a.txt");
 			Select(gui, report, files["a.txt"]);
@@ -273,13 +279,16 @@ namespace solvoDor.Tests
 			gui.Start(report, "OpenFileOption", null, EventArgs.Empty);
 			Assert.Equal("Unable to open file: Unable to open " + a, gui.Answer(DialogResult.OK));
 			gui.Finish();
+			Select(gui, report, files["a.txt"]);
 			gui.Start(report, "OpenPathOption", null, EventArgs.Empty);
 			Assert.Equal("Unable to open folder: Unable to open " + folder, gui.Answer(DialogResult.OK));
 			gui.Finish();
+			Select(gui, report, files["a.txt"]);
 			gui.Invoke(report, "CopyClipboardOption", null, EventArgs.Empty);
 			Assert.Equal(a, gui.Call(() => Clipboard.GetText()));
 
 			// copy, move (into the folder last used) and delete through the service
+			Select(gui, report, files["a.txt"]);
 			FileOperation(gui, report, "mnuCopy", null);
 			Select(gui, report, files["b.log"]);
 			FileOperation(gui, report, "mnuMove", null);
@@ -308,7 +317,7 @@ namespace solvoDor.Tests
 		{
 			Form main = gui.WaitForm("frmMain");
 			gui.Start(main, "RunTool", "File:PrintPreview");
-			Form preview = gui.WaitForm("UltraPrintPreviewDialog");
+			Form preview = gui.WaitForm("Form");
 			Assert.True(gui.Call(() => preview.Controls[0].Controls.Count > 0));
 			gui.Do(preview.Close);
 			gui.Finish();
@@ -318,18 +327,12 @@ namespace solvoDor.Tests
 		{
 			gui.Do(delegate
 			{
-				UltraGrid grid = (UltraGrid)Gui.Member_(Report, "gridReport");
-				foreach (UltraGridRow row in new List<UltraGridRow>(Cast(grid.Selected.Rows)))
-					row.Selected = false;
+				DataGridView grid = (UltraGrid)Gui.Member_(Report, "gridReport");
+				grid.ClearSelection();
 				Row.Selected = true;
+				grid.CurrentCell = grid.SelectedRows[0].Cells[1];
 			});
 			gui.Invoke(Report, "gridContext_Popup", null, EventArgs.Empty);
-		}
-
-		static IEnumerable<UltraGridRow> Cast(IEnumerable Rows)
-		{
-			foreach (UltraGridRow row in Rows)
-				yield return row;
 		}
 
 		/// <summary>Runs the menu's operation on the selected file, confirming Question and
