@@ -220,12 +220,10 @@ namespace solvoDor.Tests
 				string[] copied = Directory.GetFiles(target, "*", SearchOption.AllDirectories);
 				Array.Sort(copied);
 				Assert.Equal(new string[] { "a.txt", "b.log", "report.xls" }, Array.ConvertAll(copied, Path.GetFileName));
-				Assert.True(File.Exists(Path.Combine(s_folder, "a.txt")));
-				Assert.False(File.Exists(Path.Combine(s_folder, "sub", "b.log")));
-				Assert.False(File.Exists(Path.Combine(s_folder, "c.txt")));
+				Assert.Equal(new string[] { "warez list.txt" }, Array.ConvertAll(Directory.GetFiles(s_folder, "*", SearchOption.AllDirectories), Path.GetFileName));
 				TestDatabase db = m_service.Database;
-				Assert.Equal("Copy a.txt, Delete c.txt, Move b.log", db.Value("SELECT GROUP_CONCAT(a.Operation, ' ', f.FileName ORDER BY a.Operation SEPARATOR ', ') FROM FS_FileAudit a INNER JOIN FS_ResultFileNames f ON f.ID = a.FileNameID"));
-				Assert.Equal(1L, Convert.ToInt64(db.Value("SELECT COUNT(*) FROM FS_Results WHERE DeletedDate IS NOT NULL AND ScanID = " + s_scan)));
+				Assert.Equal("Copy a.txt, Delete a.txt, Delete c.txt, Move b.log", db.Value("SELECT GROUP_CONCAT(a.Operation, ' ', f.FileName ORDER BY a.Operation, f.FileName SEPARATOR ', ') FROM FS_FileAudit a INNER JOIN FS_ResultFileNames f ON f.ID = a.FileNameID"));
+				Assert.Equal(2L, Convert.ToInt64(db.Value("SELECT COUNT(*) FROM FS_Results WHERE DeletedDate IS NOT NULL AND ScanID = " + s_scan)));
 			}
 			finally
 			{
@@ -297,6 +295,9 @@ namespace solvoDor.Tests
 			Assert.True(gui.Call(() => files["b.log"].Appearance.ForeColor == System.Drawing.Color.Gray && files["c.txt"].Appearance.ForeColor == System.Drawing.Color.Gray));
 			gui.Invoke(report, "gridContext_Popup", null, EventArgs.Empty);
 			Assert.False(gui.Call(() => ((MenuItem)Gui.Member_(report, "mnuDelete")).Enabled));
+			// the machine's files left (a.txt) are deleted once the count is typed
+			Select(gui, report, gui.Call(() => grid.Rows[0]));
+			FileOperation(gui, report, "mnuDelete", "DELETE1-1");
 
 			// Excel export
 			gui.Start(report, "picExcel_Click", null, EventArgs.Empty);
@@ -335,12 +336,25 @@ namespace solvoDor.Tests
 			gui.Invoke(Report, "gridContext_Popup", null, EventArgs.Empty);
 		}
 
+		static void Type(Gui gui, Form Confirm, string Word)
+		{
+			gui.Do(() => ((Control)Gui.Member_(Confirm, "txtDeleteConfirm")).Text = Word);
+			gui.Post(((Button)Gui.Member_(Confirm, "btnYes")).PerformClick);
+		}
+
 		/// <summary>Runs the menu's operation on the selected file, confirming Question and
 		/// accepting the folder offered; the result dialog says it succeeded.</summary>
 		static void FileOperation(Gui gui, object Report, string Menu, string Question)
 		{
 			gui.Start(Report, "CopyMoveDeleteMenuOption", gui.Get(Report, Menu), EventArgs.Empty);
-			if (Question != null)
+			if (Question != null && Question.StartsWith("DELETE"))
+			{
+				Form confirm = gui.WaitForm("frmDeleteConfirm");
+				Type(gui, confirm, "DELETE");
+				Assert.Equal("Delete Confirmation: The confirmation text is incorrect", gui.Answer(DialogResult.OK));
+				Type(gui, confirm, Question.ToLower());
+			}
+			else if (Question != null)
 				Assert.Equal(Question, gui.Answer(DialogResult.Yes));
 			else
 			{
