@@ -220,6 +220,14 @@ namespace solvoDor.Tests
 				string[] copied = Directory.GetFiles(target, "*", SearchOption.AllDirectories);
 				Array.Sort(copied);
 				Assert.Equal(new string[] { "a.txt", "b.log", "report.xls" }, Array.ConvertAll(copied, Path.GetFileName));
+				// the export holds the machine and its files
+				string sheet = "";
+				using (FileStream xls = File.OpenRead(Path.Combine(target, "report.xls")))
+					foreach (NPOI.SS.UserModel.IRow row in new NPOI.HSSF.UserModel.HSSFWorkbook(xls).GetSheetAt(0))
+						foreach (NPOI.SS.UserModel.ICell cell in row.Cells)
+							sheet += cell + "|";
+				foreach (string text in new string[] { "WORKGROUP\\" + Environment.MachineName.ToUpper() + "|", "|a.txt|", "|c.txt|", "|b.log|" })
+					Assert.Contains(text, sheet);
 				Assert.Equal(new string[] { "warez list.txt" }, Array.ConvertAll(Directory.GetFiles(s_folder, "*", SearchOption.AllDirectories), Path.GetFileName));
 				TestDatabase db = m_service.Database;
 				Assert.Equal("Copy a.txt, Delete a.txt, Delete c.txt, Move b.log", db.Value("SELECT GROUP_CONCAT(a.Operation, ' ', f.FileName ORDER BY a.Operation, f.FileName SEPARATOR ', ') FROM FS_FileAudit a INNER JOIN FS_ResultFileNames f ON f.ID = a.FileNameID"));
