@@ -184,7 +184,7 @@ namespace solvoDor.Tests
 			Assert.Equal("Bad Words to Classify: There are 2 bad folder names and 4 bad file names that need to be classified before this report can be generated\nThis could possibly take a while.  Do you want to continue?", gui.Answer(DialogResult.No));
 			gui.Finish();
 			Assert.Same(prepare, GuiFileScanTests.Page(gui, (Control)gui.Get(fs, "m_ucDetails")));
-			Assert.False(gui.Call(() => frmProgressInUse()));
+			Assert.False(gui.Call(() => solvoDor.iQNetScan.GUI.frmProgress.InUse));
 
 			gui.Start(prepare, "btnGenerate_Click", null, EventArgs.Empty);
 			gui.Answer(DialogResult.Yes);
@@ -196,11 +196,6 @@ namespace solvoDor.Tests
 			gui.Invoke(report, "btnBack_Click", null, EventArgs.Empty);
 			gui.Invoke(prepare, "btnGenerate_Click", null, EventArgs.Empty);
 			Assert.Same(report, GuiFileScanTests.Page(gui, (Control)gui.Get(fs, "m_ucDetails")));
-		}
-
-		static bool frmProgressInUse()
-		{
-			return solvoDor.iQNetScan.GUI.frmProgress.InUse;
 		}
 
 		[Fact]
@@ -319,11 +314,6 @@ namespace solvoDor.Tests
 			gui.Finish();
 
 			// the main window's print preview reaches the report
-			frmMainPreview(gui);
-		}
-
-		static void frmMainPreview(Gui gui)
-		{
 			Form main = gui.WaitForm("frmMain");
 			gui.Start(main, "RunTool", "File:PrintPreview");
 			Form preview = gui.WaitForm("Form");
