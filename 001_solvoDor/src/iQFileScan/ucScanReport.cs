@@ -1540,15 +1540,15 @@ namespace solvoDor.iQFileScan
                         {
                             // Rows with an error flag, or already greyed out, get no job and no
                             // result line. Every queued job has exactly one matching result row,
-                            // added before the job so that UpdateResults finds it.
+                            // which starts as DBNull and is filled in by UpdateResults.
                             if (file.Cells["Error"].Text == "N" && file.Appearance.ForeColor != DELETED_COLOUR)
                             {
+                                pool.AddJob(method, new object[] { file, targetLocation, resultForm });
                                 results.Tables["Results"].Rows.Add(new object[] {
                                                                                     file.Cells["Target"].Text,
                                                                                     file.Cells["Path"].Text,
                                                                                     file.Cells["FileName"].Text,
                                                                                     System.DBNull.Value});
-                                pool.AddJob(method, new object[] { file, targetLocation, resultForm });
                             }
 
                         }
@@ -1561,12 +1561,12 @@ namespace solvoDor.iQFileScan
                     {
                         if (row.Cells["Error"].Text == "N" && row.Appearance.ForeColor != DELETED_COLOUR)
                         {
+                            pool.AddJob(method, new object[] { row, targetLocation, resultForm });
                             results.Tables["Results"].Rows.Add(new object[] {
                                                                                 row.Cells["Target"].Text,
                                                                                 row.Cells["Path"].Text,
                                                                                 row.Cells["FileName"].Text,
                                                                                 System.DBNull.Value});
-                            pool.AddJob(method, new object[] { row, targetLocation, resultForm });
                         }
 
                     }
