@@ -2,7 +2,9 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Windows.Forms;
+using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinToolbars;
+using Infragistics.Win.UltraWinTree;
 using solvoDor.iQNetScan.GUI;
 using Xunit;
 
@@ -75,6 +77,13 @@ namespace solvoDor.Tests
 			Assert.Equal("Scans the network for the existance of diffent files and file types.", gui.Get(plugIn, "Description"));
 			foreach (string image in new string[] { "Image16x16", "Image32x32", "Image32x32Disabled", "Image32x32MouseOver", "Image32x32MouseDown" })
 				Assert.NotNull(gui.Get(plugIn, image));
+			// on exit the plug-in is unloaded: its event listener stops
+			Type listener = details.GetType().Assembly.GetType("solvoDor.iQFileScan.UDPListener");
+			Assert.NotNull(Gui.Member_(listener, "m_threadUDP"));
+			gui.Start(main, "RunTool", "File:Exit");
+			for (int i = 0; i < 100 && Gui.Member_(listener, "m_threadUDP") != null; i++)
+				System.Threading.Thread.Sleep(100);
+			Assert.Null(Gui.Member_(listener, "m_threadUDP"));
 		}
 
 		static void NoPlugInScript(Gui gui)
@@ -88,14 +97,18 @@ namespace solvoDor.Tests
 		{
 			Run("TemplateScript");
 			TestDatabase db = m_service.Database;
-			Assert.Equal(0L, Convert.ToInt64(db.Value("SELECT COUNT(*) FROM " + db.Name + ".FS_Templates")));
+			Assert.Equal(0L, Convert.ToInt64(db.Value("SELECT COUNT(*) FROM " + db.Name + ".FS_Templates WHERE Name = 'Documents'")));
 		}
 
 		/// <summary>Sets a member of a page (a control's property) on the GUI's thread.</summary>
 		static void Set(Gui gui, Control Page, string Control, string Property, object Value)
 		{
 			object control = gui.Get(Page, Control);
-			gui.Do(() => control.GetType().GetProperty(Property).SetValue(control, Value, null));
+			// the most derived property of that name (a stand-in's Value hides its base's)
+			Type type = control.GetType();
+			while (type.GetProperty(Property, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly) == null)
+				type = type.BaseType;
+			gui.Do(() => type.GetProperty(Property, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly).SetValue(control, Value, null));
 		}
 
 		static void TemplateScript(Gui gui)
@@ -143,6 +156,7 @@ namespace solvoDor.Tests
 			gui.Invoke(m_fs(welcome), "Display", "Template");
 			page = Page(gui, details);
 			Set(gui, page, "optTemplate", "CheckedIndex", 1);
+			SelectTemplate(gui, page, "Documents");
 			Assert.Equal("/srv/a, /srv/b", gui.Get(gui.Get(page, "txtSpecificPath"), "Text"));
 			gui.Invoke(page, "btnNext_Click", null, EventArgs.Empty);
 			page = Page(gui, details);
@@ -164,17 +178,134 @@ namespace solvoDor.Tests
 			gui.Invoke(m_fs(welcome), "Display", "Template");
 			page = Page(gui, details);
 			Set(gui, page, "optTemplate", "CheckedIndex", 1);
+			SelectTemplate(gui, page, "Documents");
 			gui.Start(page, "btnDeleteTemplate_Click", null, EventArgs.Empty);
 			Assert.Equal("Delete Template: Are you sure you want to delete the 'Documents' template", gui.Answer(DialogResult.Yes));
 			gui.Finish();
 		}
 
-		/// <summary>The only template of the site, as the plug-in's database reads it.</summary>
+		[Fact]
+		public void ScansSetUpRunPendingRunningDoneAreCancelledAndDeleted()
+		{
+			TestDatabase db = m_service.Database;
+			string site = Convert.ToString(db.Value("SELECT ID FROM " + db.Name + ".IQ_Sites"));
+			string machine = "WORKGROUP\\\\" + Environment.MachineName.ToUpper(); // as SQL writes it
+			string folder = Path.Combine(Path.GetTempPath(), "fsgui_" + Guid.NewGuid().ToString("N").Substring(0, 8));
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "found.txt"), "x");
+			ServiceHost.Run("mkfifo", Path.Combine(folder, "held.txt"));
+			// a quick template, and one whose scan waits on reading a pipe
+			db.Execute("USE " + db.Name + "; INSERT INTO FS_Templates (SiteID, Name, DeleteDays, BadFilename, BadTextInside, AlertSettings, AlertFiles, TextInside) VALUES " +
+				"(" + site + ", 'Quick', 14, 'N', 'N', -1, -1, NULL), (" + site + ", 'Held', 14, 'N', 'N', -1, -1, 'x'); " +
+				"INSERT INTO FS_TemplateLocations (TemplateID, Location, IsRecursive) SELECT ID, '" + folder + "', 'N' FROM FS_Templates WHERE Name IN ('Quick', 'Held'); " +
+				"INSERT INTO FS_TemplateFilenames (TemplateID, Filename) SELECT ID, IF(Name = 'Quick', 'found.txt', 'held.txt') FROM FS_Templates WHERE Name IN ('Quick', 'Held'); " +
+				"INSERT INTO NS_Machines (ID, SiteID, Target, TargetTypeID) SELECT 9501, " + site + ", '" + machine + "', 5 FROM DUAL WHERE NOT EXISTS (SELECT * FROM NS_Machines WHERE Target = '" + machine + "')");
+			try
+			{
+				Run("ScanScript", Path.Combine(folder, "held.txt"));
+				Assert.False(File.Exists(Path.Combine(folder, "found.txt")));
+				// both scans are deleted; the weekly one is queued again a week on
+				Assert.Equal("Held|3", db.Value("SELECT CONCAT(t.Name, '|', s.RecurrenceTypeID) FROM " + db.Name + ".FS_Scans s INNER JOIN " + db.Name + ".FS_Templates t ON t.ID = s.TemplateID WHERE s.StartTime IS NULL"));
+				Assert.Equal(1L, Convert.ToInt64(db.Value("SELECT COUNT(*) FROM " + db.Name + ".FS_Scans")));
+			}
+			finally
+			{
+				Directory.Delete(folder, true);
+			}
+		}
+
+		/// <summary>Picks the template of that name on the page.</summary>
+		static void SelectTemplate(Gui gui, Control Page, string Template)
+		{
+			Infragistics.Win.UltraWinEditors.UltraComboEditor templates = (Infragistics.Win.UltraWinEditors.UltraComboEditor)gui.Get(Page, "cboTemplateName");
+			gui.Do(delegate
+			{
+				foreach (Infragistics.Win.ValueListItem item in templates.Items)
+					if (item.DisplayText == Template)
+						templates.SelectedItem = item;
+			});
+		}
+
+		/// <summary>Sets up a scan of the local machine with the template on the scan page.</summary>
+		static void SetupScan(Gui gui, Control Details, string Template, bool Now)
+		{
+			gui.Invoke(m_fs(Page(gui, Details)), "Display", "SetupScan");
+			Control page = Page(gui, Details);
+			UltraTree targets = (UltraTree)gui.Get(page, "treeTargets");
+			SelectTemplate(gui, page, Template);
+			gui.Do(() => targets.GetNodeByKey(("WORKGROUP\\" + Environment.MachineName).ToLower()).CheckedState = CheckState.Checked);
+			Assert.Equal(CheckState.Indeterminate, gui.Call(() => targets.GetNodeByKey("workgroup").CheckedState));
+			if (Now)
+			{
+				// the found files are deleted without warning, once the user agrees
+				CheckBox delete = (CheckBox)gui.Get(page, "chkDeleteResults");
+				gui.Post(() => delete.Checked = true);
+				Assert.StartsWith("Delete without warning: This will delete any files", gui.Answer(DialogResult.Yes));
+			}
+			else
+			{
+				Set(gui, page, "optSchedule", "CheckedIndex", 1);
+				Set(gui, page, "timeScheduled", "Value", DateTime.Now);
+				Set(gui, page, "cboRecurrence", "SelectedIndex", 2);
+			}
+			gui.Start(page, "btnSave_Click", null, EventArgs.Empty);
+			Assert.Equal("Scan Saved: Scan Saved Successfully", gui.Answer(DialogResult.OK));
+			gui.Finish();
+		}
+
+		/// <summary>The status of the scan of that template on the results page.</summary>
+		static string Status(UltraGrid Grid, string Template)
+		{
+			foreach (UltraGridRow row in Grid.Rows)
+				if (row.Cells["Template"].Value.Equals(Template))
+					return row.Cells["Status"].Value.ToString();
+			return null;
+		}
+
+		static void ScanScript(Gui gui)
+		{
+			// a scan now, shown pending, then run by the service: the events show it done
+			Control details = Open(gui);
+			SetupScan(gui, details, "Quick", true);
+			Control results = Page(gui, details);
+			UltraGrid grid = (UltraGrid)gui.Get(results, "gridResults");
+			Assert.Equal("Pending", gui.Call(() => Status(grid, "Quick")));
+			gui.WaitFor(() => Status(grid, "Quick") == "Completed", "the scan done", 180);
+
+			// a weekly scan, running until cancelled
+			SetupScan(gui, details, "Held", false);
+			Assert.Equal("Completed", gui.Call(() => Status(grid, "Quick")));
+			Assert.Equal("Pending [W]", gui.Call(() => Status(grid, "Held")));
+			gui.WaitFor(() => Status(grid, "Held") == "Running [W]", "the scan running", 120);
+			UltraGridCell cancel = gui.Call(() => { foreach (UltraGridRow row in grid.Rows) if (row.Cells["Template"].Value.Equals("Held")) return row.Cells["Action"]; return null; });
+			Assert.Equal("Cancel", gui.Call(() => cancel.Value));
+			gui.Invoke(results, "gridResults_ClickCellButton", grid, new CellEventArgs(cancel));
+			Assert.Equal("Cancelling", gui.Call(() => Status(grid, "Held")));
+			File.OpenWrite(gui.Args[0]).Close();
+			gui.WaitFor(() => Status(grid, "Held") == "Cancelled by User", "the cancelled scan", 60);
+
+			// both are deleted
+			gui.Do(delegate { foreach (UltraGridRow row in grid.Rows) row.Cells["Check"].Value = true; });
+			gui.Start(results, "btnDelete_Click", null, EventArgs.Empty);
+			Assert.Equal("Are you sure?: Are you sure you wish to delete these scans along with their results?", gui.Answer(DialogResult.Yes));
+			gui.Finish();
+			Assert.Equal(0, gui.Call(() => grid.Rows.Count));
+		}
+
+		/// <summary>The template "Documents", as the plug-in's database reads it.</summary>
 		static object Template(Gui gui, Control Page)
 		{
 			Hashtable templates = (Hashtable)gui.Invoke(Gui.Member_(Page, "m_db"), "GetScanTemplates");
-			Assert.Equal(1, templates.Count);
-			return gui.Call(() => new ArrayList(templates.Values)[0]);
+			ArrayList named = gui.Call(delegate
+			{
+				ArrayList found = new ArrayList();
+				foreach (object t in templates.Values)
+					if ((string)Gui.Member_(t, "Name") == "Documents")
+						found.Add(t);
+				return found;
+			});
+			Assert.Equal(1, named.Count);
+			return named[0];
 		}
 
 		/// <summary>The plug-in object of a page.</summary>
