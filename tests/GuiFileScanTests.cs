@@ -77,6 +77,10 @@ namespace solvoDor.Tests
 			Assert.Equal("Scans the network for the existance of diffent files and file types.", gui.Get(plugIn, "Description"));
 			foreach (string image in new string[] { "Image16x16", "Image32x32", "Image32x32Disabled", "Image32x32MouseOver", "Image32x32MouseDown" })
 				Assert.NotNull(gui.Get(plugIn, image));
+			// its licence, read from the service, on the activation page
+			gui.Invoke(main, "ShowContent", "Configuration:Activation");
+			ListViewItem licence = gui.Call(() => ((ListView)Gui.Member_(GuiTests.Page(main), "lstPlugIns")).Items[0]);
+			Assert.Equal("iQFileScan 2|Evaluation", gui.Call(() => licence.Text + "|" + licence.SubItems[3].Text));
 			// on exit the plug-in is unloaded: its event listener stops
 			Type listener = details.GetType().Assembly.GetType("solvoDor.iQFileScan.UDPListener");
 			Assert.NotNull(Gui.Member_(listener, "m_threadUDP"));
@@ -124,6 +128,9 @@ namespace solvoDor.Tests
 
 			// a new template: two folders, the documents and *.log, larger than 2 KB, no alerts
 			Control page = Page(gui, details);
+			gui.Start(page, "btnNext_Click", null, EventArgs.Empty);
+			Assert.Equal("No Template Name Found: Please enter a template name", gui.Answer(DialogResult.OK));
+			gui.Finish();
 			Set(gui, page, "txtTemplateName", "Text", "Documents");
 			Set(gui, page, "txtSpecificPath", "Text", "/srv/a, /srv/b");
 			Set(gui, page, "chkRecursive", "Checked", true);
@@ -155,6 +162,10 @@ namespace solvoDor.Tests
 			// edited: the template's options come back; all files, no size filter
 			gui.Invoke(m_fs(welcome), "Display", "Template");
 			page = Page(gui, details);
+			Set(gui, page, "txtTemplateName", "Text", "Documents");
+			gui.Start(page, "btnNext_Click", null, EventArgs.Empty);
+			Assert.Equal("Template Name Already Used: That template name is already used. Please select another one", gui.Answer(DialogResult.OK));
+			gui.Finish();
 			Set(gui, page, "optTemplate", "CheckedIndex", 1);
 			SelectTemplate(gui, page, "Documents");
 			Assert.Equal("/srv/a, /srv/b", gui.Get(gui.Get(page, "txtSpecificPath"), "Text"));
@@ -231,6 +242,12 @@ namespace solvoDor.Tests
 		{
 			gui.Invoke(m_fs(Page(gui, Details)), "Display", "SetupScan");
 			Control page = Page(gui, Details);
+			if (Now)
+			{
+				gui.Start(page, "btnSave_Click", null, EventArgs.Empty);
+				Assert.Equal("Nothing to scan: Please select either groups or machines to scan", gui.Answer(DialogResult.OK));
+				gui.Finish();
+			}
 			UltraTree targets = (UltraTree)gui.Get(page, "treeTargets");
 			SelectTemplate(gui, page, Template);
 			gui.Do(() => targets.GetNodeByKey(("WORKGROUP\\" + Environment.MachineName).ToLower()).CheckedState = CheckState.Checked);

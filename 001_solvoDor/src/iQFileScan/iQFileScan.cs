@@ -255,6 +255,10 @@ namespace solvoDor.iQFileScan
                 case Activation.LicenseType.Unlicensed:
                 case Activation.LicenseType.Expired:
                 case Activation.LicenseType.Demo:
+                case Activation.LicenseType.Invalid:
+                case Activation.LicenseType.NotCustomer:
+                case Activation.LicenseType.DemoExpired:
+                case Activation.LicenseType.OverActivated:
                     return false;
                 default:
                     return true;
