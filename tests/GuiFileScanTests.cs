@@ -210,6 +210,7 @@ namespace solvoDor.Tests
 				"(" + site + ", 'Quick', 14, 'N', 'N', -1, -1, NULL), (" + site + ", 'Held', 14, 'N', 'N', -1, -1, 'x'); " +
 				"INSERT INTO FS_TemplateLocations (TemplateID, Location, IsRecursive) SELECT ID, '" + folder + "', 'N' FROM FS_Templates WHERE Name IN ('Quick', 'Held'); " +
 				"INSERT INTO FS_TemplateFilenames (TemplateID, Filename) SELECT ID, IF(Name = 'Quick', 'found.txt', 'held.txt') FROM FS_Templates WHERE Name IN ('Quick', 'Held'); " +
+				"INSERT INTO NS_Groups (ID, SiteID, Name) VALUES (9501, " + site + ", 'Office'); " +
 				"INSERT INTO NS_Machines (ID, SiteID, Target, TargetTypeID) SELECT 9501, " + site + ", '" + machine + "', 5 FROM DUAL WHERE NOT EXISTS (SELECT * FROM NS_Machines WHERE Target = '" + machine + "')");
 			try
 			{
@@ -240,7 +241,9 @@ namespace solvoDor.Tests
 		/// <summary>Sets up a scan of the local machine with the template on the scan page.</summary>
 		static void SetupScan(Gui gui, Control Details, string Template, bool Now)
 		{
-			gui.Invoke(m_fs(Page(gui, Details)), "Display", "SetupScan");
+			// through the plug-in's navigation
+			Control navigation = (Control)gui.Get(m_fs(Page(gui, Details)), "m_ucNavigation");
+			gui.Invoke(navigation, "LinkClicked", gui.Get(navigation, "lnkSetupScan"), EventArgs.Empty);
 			Control page = Page(gui, Details);
 			if (Now)
 			{
@@ -261,6 +264,9 @@ namespace solvoDor.Tests
 			}
 			else
 			{
+				// and a group
+				UltraTree groups = (UltraTree)gui.Get(page, "clbGroups");
+				gui.Do(() => groups.GetNodeByKey("9501").CheckedState = CheckState.Checked);
 				Set(gui, page, "optSchedule", "CheckedIndex", 1);
 				Set(gui, page, "timeScheduled", "Value", DateTime.Now);
 				Set(gui, page, "cboRecurrence", "SelectedIndex", 2);
@@ -273,9 +279,15 @@ namespace solvoDor.Tests
 		/// <summary>The status of the scan of that template on the results page.</summary>
 		static string Status(UltraGrid Grid, string Template)
 		{
+			UltraGridRow row = Row(Grid, Template);
+			return row == null ? null : row.Cells["Status"].Value.ToString();
+		}
+
+		static UltraGridRow Row(UltraGrid Grid, string Template)
+		{
 			foreach (UltraGridRow row in Grid.Rows)
 				if (row.Cells["Template"].Value.Equals(Template))
-					return row.Cells["Status"].Value.ToString();
+					return row;
 			return null;
 		}
 
@@ -293,8 +305,9 @@ namespace solvoDor.Tests
 			SetupScan(gui, details, "Held", false);
 			Assert.Equal("Completed", gui.Call(() => Status(grid, "Quick")));
 			Assert.Equal("Pending [W]", gui.Call(() => Status(grid, "Held")));
+			Assert.Equal("Office", gui.Call(() => Row(grid, "Held").Cells["Group"].Value));
 			gui.WaitFor(() => Status(grid, "Held") == "Running [W]", "the scan running", 120);
-			UltraGridCell cancel = gui.Call(() => { foreach (UltraGridRow row in grid.Rows) if (row.Cells["Template"].Value.Equals("Held")) return row.Cells["Action"]; return null; });
+			UltraGridCell cancel = gui.Call(() => Row(grid, "Held").Cells["Action"]);
 			Assert.Equal("Cancel", gui.Call(() => cancel.Value));
 			gui.Invoke(results, "gridResults_ClickCellButton", grid, new CellEventArgs(cancel));
 			Assert.Equal("Cancelling", gui.Call(() => Status(grid, "Held")));
