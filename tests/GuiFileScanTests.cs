@@ -307,11 +307,13 @@ namespace solvoDor.Tests
 			Assert.Equal("Pending [W]", gui.Call(() => Status(grid, "Held")));
 			Assert.Equal("Office", gui.Call(() => Row(grid, "Held").Cells["Group"].Value));
 			gui.WaitFor(() => Status(grid, "Held") == "Running [W]", "the scan running", 120);
+			System.Threading.Thread.Sleep(3000); // until it reads the pipe
 			UltraGridCell cancel = gui.Call(() => Row(grid, "Held").Cells["Action"]);
 			Assert.Equal("Cancel", gui.Call(() => cancel.Value));
 			gui.Invoke(results, "gridResults_ClickCellButton", grid, new CellEventArgs(cancel));
 			Assert.Equal("Cancelling", gui.Call(() => Status(grid, "Held")));
-			File.OpenWrite(gui.Args[0]).Close();
+			// the pipe is opened for reading and writing, which never waits for the scan to read it
+			new FileStream(gui.Args[0], FileMode.Open, FileAccess.ReadWrite).Close();
 			gui.WaitFor(() => Status(grid, "Held") == "Cancelled by User", "the cancelled scan", 60);
 
 			// both are deleted
