@@ -19,7 +19,6 @@ namespace CrystalDecisions.Windows.Forms
 		object m_source;
 		ReportDocument m_report;
 		int m_zoom = 100;
-		int m_activeView = -1;
 
 		public CrystalReportViewer()
 		{
@@ -46,7 +45,6 @@ namespace CrystalDecisions.Windows.Forms
 				if (report == null && value != null) throw new ArgumentException("Not a report: " + value.GetType().FullName, "value");
 				m_source = value;
 				m_report = report;
-				m_activeView = report == null ? -1 : 0;
 				ShowReport();
 			}
 		}
@@ -59,17 +57,6 @@ namespace CrystalDecisions.Windows.Forms
 			set { m_tree.Visible = value; }
 		}
 
-		// The report has one view (index 0); -1 while there is no report.
-		[DefaultValue(-1)]
-		public int ActiveViewIndex
-		{
-			get { return m_activeView; }
-			set
-			{
-				if (value < -1 || value > (m_report == null ? -1 : 0)) throw new ArgumentOutOfRangeException("value");
-				m_activeView = value;
-			}
-		}
 
 		// 1 (page width) and 2 (whole page) show the report at its normal size; other values are percentages.
 		public void Zoom(int zoomLevel)

@@ -87,7 +87,7 @@ namespace Infragistics.Win.UltraWinGrid
 		public RowFilterMode RowFilterMode;
 		public SelectType SelectTypeCell, SelectTypeCol, SelectTypeRow;
 		public UIElementBorderStyle BorderStyleCell, BorderStyleRow;
-		public int MinRowHeight, CellPadding, DefaultRowHeight;
+		public int MinRowHeight, CellPadding;
 		public string GroupByRowDescriptionMask;
 		public Appearance ActiveCellAppearance, ActiveRowAppearance, CardAreaAppearance, CellAppearance, GroupByRowAppearance,
 			HeaderAppearance, RowAlternateAppearance, RowAppearance, RowSelectorAppearance, SelectedCellAppearance,
@@ -227,7 +227,7 @@ namespace Infragistics.Win.UltraWinGrid
 	public class RowLayoutColumnInfo
 	{
 		public int OriginX, OriginY, SpanX, SpanY;
-		public Size PreferredCellSize, PreferredLabelSize;
+		public Size PreferredCellSize;
 	}
 
 	/// <summary>The column's cell editor: ends the grid's edit mode.</summary>

@@ -16,7 +16,6 @@ namespace Infragistics.Win.UltraWinExplorerBar
 	public class GroupSettings
 	{
 		public GroupStyle Style;
-		public int ContainerHeight;
 		public readonly Margins ItemAreaOuterMargins = new Margins();
 		public readonly GroupAppearances AppearancesSmall = new GroupAppearances(), AppearancesLarge = new GroupAppearances();
 	}

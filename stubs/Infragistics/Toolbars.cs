@@ -116,7 +116,6 @@ namespace Infragistics.Win.UltraWinToolbars
 		public bool Visible { get; set; } = true;
 		public DockedPosition DockedPosition { get; set; }
 		public int DockedRow { get; set; }
-		public int DockedColumn { get; set; }
 		public ToolsCollection Tools { get; private set; }
 	}
 

@@ -56,13 +56,12 @@ namespace Infragistics.Win
 		public Appearance(string key) { Key = key; }
 		public string Key;
 		public Color BackColor, BackColor2, BackColorDisabled, BackColorDisabled2, ForeColor, ForeColorDisabled, BorderColor;
-		public Alpha BackColorAlpha, ThemedElementAlpha, ImageAlpha;
+		public Alpha BackColorAlpha, ThemedElementAlpha;
 		public GradientStyle BackGradientStyle;
 		public GradientAlignment BackGradientAlignment;
 		public Cursor Cursor;
 		/// <summary>An Image, or an index/key into the owner's image list.</summary>
 		public object Image;
-		public Image ImageBackground;
 		public HAlign TextHAlign, ImageHAlign;
 		public VAlign TextVAlign, ImageVAlign;
 		public TextTrimming TextTrimming;
@@ -95,12 +94,6 @@ namespace Infragistics.Win
 			int col = h == HAlign.Center ? 1 : h == HAlign.Right ? 2 : 0, row = v == VAlign.Top ? 0 : v == VAlign.Bottom ? 2 : 1;
 			return (ContentAlignment)(1 << (row * 4 + col));
 		}
-	}
-
-	public class AppearancesCollection : KeyedList<Appearance>
-	{
-		public Appearance Add(string key) { var a = new Appearance(key); Add(a); return a; }
-		protected override string KeyOf(Appearance a) { return a.Key; }
 	}
 
 	/// <summary>A list whose items are also found by key, ignoring case.</summary>
@@ -227,7 +220,6 @@ namespace Infragistics.Win
 	{
 		readonly object[] contexts;
 		public UIElement(params object[] contexts) { this.contexts = contexts ?? new object[0]; }
-		public Rectangle Rect;
 		public virtual UIElement ElementFromPoint(Point point) { return null; }
 		public virtual object GetContext(Type type)
 		{
