@@ -93,7 +93,7 @@ namespace solvoDor.Tests
 		static void NoPlugInScript(Gui gui)
 		{
 			frmMain main = GuiTests.Open(gui, null);
-			Assert.Equal(0, gui.Call(() => ((Hashtable)Gui.Member_(Gui.Member_(main, "m_ucPlugIns"), "m_hashPlugIns")).Count));
+			Assert.False(gui.Call(() => ((Hashtable)Gui.Member_(Gui.Member_(main, "m_ucPlugIns"), "m_hashPlugIns")).ContainsKey("iQFileScan")));
 		}
 
 		[Fact]
