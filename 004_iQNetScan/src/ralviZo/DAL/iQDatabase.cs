@@ -178,10 +178,20 @@ namespace iQNetScan.DAL
             FillDataset(SQL, DS, TableName, 60);
         }
 
+        public void FillDataset(string SQL, DataSet DS, string TableName, Parameter[] Parameters)
+        {
+            FillDataset(SQL, DS, TableName, 60, Parameters);
+        }
+
+        public void FillDataset(string SQL, DataSet DS, string TableName, int TimeOut)
+        {
+            FillDataset(SQL, DS, TableName, TimeOut, new Parameter[0]);
+        }
+
         /// <summary>
         /// Errors are logged, not thrown.
         /// </summary>
-        public void FillDataset(string SQL, DataSet DS, string TableName, int TimeOut)
+        public void FillDataset(string SQL, DataSet DS, string TableName, int TimeOut, Parameter[] Parameters)
         {
             try
             {
@@ -215,6 +225,20 @@ namespace iQNetScan.DAL
                     dbAdapter.SelectCommand = m_dbConnection.CreateCommand();
                     dbAdapter.SelectCommand.CommandText = SQL;
                     dbAdapter.SelectCommand.CommandTimeout = TimeOut;
+
+                    foreach (Parameter param in Parameters)
+                    {
+                        IDbDataParameter parm = dbAdapter.SelectCommand.CreateParameter();
+                        parm.ParameterName = isMySQL ? param.ParameterName : "@" + param.ParameterName;
+                        parm.Direction = param.Direction;
+                        parm.DbType = param.DbType;
+                        parm.SourceColumn = param.SourceColumn;
+                        parm.SourceVersion = param.SourceVersion;
+                        parm.Value = param.Value;
+                        parm.Precision = param.Precision;
+                        parm.Scale = param.Scale;
+                        dbAdapter.SelectCommand.Parameters.Add(parm);
+                    }
 
                     if (m_transaction != null)
                     {
@@ -258,10 +282,15 @@ namespace iQNetScan.DAL
             }
         }
 
+		public object GetValue(string SQL)
+		{
+			return GetValue(SQL, new Parameter[0]);
+		}
+
 		/// <summary>
 		/// Returns null both when the query fails and when it yields no value.
 		/// </summary>
-		public object GetValue(string SQL)
+		public object GetValue(string SQL, Parameter[] Parameters)
 		{
 			object result = null;
 
@@ -287,6 +316,20 @@ namespace iQNetScan.DAL
 					if (m_transaction != null)
 					{
 						dbCommand.Transaction = m_transaction;
+					}
+
+					foreach (Parameter param in Parameters)
+					{
+						IDbDataParameter parm = dbCommand.CreateParameter();
+						parm.ParameterName = isMySQL ? param.ParameterName : "@" + param.ParameterName;
+						parm.Direction = param.Direction;
+						parm.DbType = param.DbType;
+						parm.SourceColumn = param.SourceColumn;
+						parm.SourceVersion = param.SourceVersion;
+						parm.Value = param.Value;
+						parm.Precision = param.Precision;
+						parm.Scale = param.Scale;
+						dbCommand.Parameters.Add(parm);
 					}
 
 					dbCommand.CommandText = SQL;
