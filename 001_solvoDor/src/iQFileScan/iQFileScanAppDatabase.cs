@@ -24,17 +24,17 @@ namespace solvoDor.iQFileScan
 		/// </summary>
 		internal Hashtable GetScanTemplates()
 		{
-			return LoadTemplates(FormatSQL("SELECT * FROM FS_Templates WHERE SiteID = {0} ORDER BY Name", iQFileScan.SiteID));
+			return LoadTemplates("SELECT * FROM FS_Templates WHERE SiteID = @SiteID ORDER BY Name", Param("SiteID", iQFileScan.SiteID));
 		}
 
-		private Hashtable LoadTemplates(string sql)
+		private Hashtable LoadTemplates(string sql, Parameter Key)
 		{
 			Trace.WriteLineIf(iQFileScan.LogTrace.TraceVerbose, "DB.LoadTemplates()");
 			Hashtable templates = new Hashtable();
 			try
 			{
 				DataSet ds = new DataSet();
-				FillDataset(sql, ds, "Templates");
+				FillDataset(sql, ds, "Templates", new Parameter[] { Key });
 				foreach (DataRow r in ds.Tables["Templates"].Rows)
 				{
 					ScanTemplate t = new ScanTemplate();
@@ -54,13 +54,13 @@ namespace solvoDor.iQFileScan
 					t.AlertFiles = r["AlertFiles"] is DBNull ? -1 : DAL.Utils.GetLong(r["AlertFiles"]);
 
 					DataSet dsLists = new DataSet();
-					FillDataset(FormatSQL("SELECT Header FROM FS_TemplateHeaders WHERE TemplateID = {0}", t.ID), dsLists, "Headers");
+					FillDataset("SELECT Header FROM FS_TemplateHeaders WHERE TemplateID = @TemplateID", dsLists, "Headers", new Parameter[] { Param("TemplateID", t.ID) });
 					foreach (DataRow h in dsLists.Tables["Headers"].Rows)
 						t.Headers.Add(DAL.Utils.GetString(h["Header"]));
-					FillDataset(FormatSQL("SELECT Filename FROM FS_TemplateFilenames WHERE TemplateID = {0}", t.ID), dsLists, "Filenames");
+					FillDataset("SELECT Filename FROM FS_TemplateFilenames WHERE TemplateID = @TemplateID", dsLists, "Filenames", new Parameter[] { Param("TemplateID", t.ID) });
 					foreach (DataRow f in dsLists.Tables["Filenames"].Rows)
 						t.Filenames.Add(DAL.Utils.GetString(f["Filename"]));
-					FillDataset(FormatSQL("SELECT Location, IsRecursive FROM FS_TemplateLocations WHERE TemplateID = {0}", t.ID), dsLists, "Locations");
+					FillDataset("SELECT Location, IsRecursive FROM FS_TemplateLocations WHERE TemplateID = @TemplateID", dsLists, "Locations", new Parameter[] { Param("TemplateID", t.ID) });
 					foreach (DataRow l in dsLists.Tables["Locations"].Rows)
 						t.Locations.Add(new ScanLocation(DAL.Utils.GetString(l["Location"]), DAL.Utils.GetBool(l["IsRecursive"])));
 
@@ -80,55 +80,108 @@ namespace solvoDor.iQFileScan
 		internal void CreateTemplate(ScanTemplate Template)
 		{
 			ArrayList sql = new ArrayList();
-			sql.Add(FormatSQL("INSERT INTO FS_Templates (SiteID, Name, DeleteDays, BadFilename, CreationLow, CreationHigh, ModifiedLow, ModifiedHigh, SizeLow, SizeHigh, TextInside, BadTextInside, AlertSettings, AlertFiles) VALUES ({0}, {1}, {2}, {3}, {4}, {5}, {6}, {7}, {8}, {9}, {10}, {11}, {12}, {13})",
-				iQFileScan.SiteID, Template.Name, Template.DeleteDays, Template.BadFilename, DateOrNull(Template.CreationLow), DateOrNull(Template.CreationHigh),
-				DateOrNull(Template.ModifiedLow), DateOrNull(Template.ModifiedHigh), Template.SizeLow, Template.SizeHigh, Template.TextInside, Template.BadTextInside,
-				Template.AlertSettings, Template.AlertFiles));
+			sql.Add(Statement("INSERT INTO FS_Templates (SiteID, Name, DeleteDays, BadFilename, CreationLow, CreationHigh, ModifiedLow, ModifiedHigh, SizeLow, SizeHigh, TextInside, BadTextInside, AlertSettings, AlertFiles) VALUES (@SiteID, @Name, @DeleteDays, @BadFilename, @CreationLow, @CreationHigh, @ModifiedLow, @ModifiedHigh, @SizeLow, @SizeHigh, @TextInside, @BadTextInside, @AlertSettings, @AlertFiles)",
+				TemplateParameters(Template, Param("SiteID", iQFileScan.SiteID))));
 			// The lists' rows take the new template's ID; their tables generate no IDs of their own.
 			AddTemplateLists(sql, "LAST_INSERT_ID()", Template);
-			ExecuteNonQuery(sql);
-			Template.ID = DAL.Utils.GetLong(GetValue(FormatSQL("SELECT MAX(ID) FROM FS_Templates WHERE SiteID = {0} AND Name = {1}", iQFileScan.SiteID, Template.Name)));
+			ExecuteStatements(sql);
+			Template.ID = DAL.Utils.GetLong(GetValue("SELECT MAX(ID) FROM FS_Templates WHERE SiteID = @SiteID AND Name = @Name", new Parameter[] { Param("SiteID", iQFileScan.SiteID), Param("Name", Template.Name) }));
 		}
 
 		internal void UpdateTemplate(ScanTemplate Template)
 		{
 			ArrayList sql = new ArrayList();
-			sql.Add(FormatSQL("UPDATE FS_Templates SET Name = {0}, DeleteDays = {1}, BadFilename = {2}, CreationLow = {3}, CreationHigh = {4}, ModifiedLow = {5}, ModifiedHigh = {6}, SizeLow = {7}, SizeHigh = {8}, TextInside = {9}, BadTextInside = {10}, AlertSettings = {11}, AlertFiles = {12} WHERE ID = {13}",
-				Template.Name, Template.DeleteDays, Template.BadFilename, DateOrNull(Template.CreationLow), DateOrNull(Template.CreationHigh),
-				DateOrNull(Template.ModifiedLow), DateOrNull(Template.ModifiedHigh), Template.SizeLow, Template.SizeHigh, Template.TextInside, Template.BadTextInside,
-				Template.AlertSettings, Template.AlertFiles, Template.ID));
-			sql.Add(FormatSQL("DELETE FROM FS_TemplateHeaders WHERE TemplateID = {0}", Template.ID));
-			sql.Add(FormatSQL("DELETE FROM FS_TemplateFilenames WHERE TemplateID = {0}", Template.ID));
-			sql.Add(FormatSQL("DELETE FROM FS_TemplateLocations WHERE TemplateID = {0}", Template.ID));
+			sql.Add(Statement("UPDATE FS_Templates SET Name = @Name, DeleteDays = @DeleteDays, BadFilename = @BadFilename, CreationLow = @CreationLow, CreationHigh = @CreationHigh, ModifiedLow = @ModifiedLow, ModifiedHigh = @ModifiedHigh, SizeLow = @SizeLow, SizeHigh = @SizeHigh, TextInside = @TextInside, BadTextInside = @BadTextInside, AlertSettings = @AlertSettings, AlertFiles = @AlertFiles WHERE ID = @ID",
+				TemplateParameters(Template, Param("ID", Template.ID))));
+			sql.Add(Statement("DELETE FROM FS_TemplateHeaders WHERE TemplateID = @ID", Param("ID", Template.ID)));
+			sql.Add(Statement("DELETE FROM FS_TemplateFilenames WHERE TemplateID = @ID", Param("ID", Template.ID)));
+			sql.Add(Statement("DELETE FROM FS_TemplateLocations WHERE TemplateID = @ID", Param("ID", Template.ID)));
 			AddTemplateLists(sql, Template.ID.ToString(), Template);
-			ExecuteNonQuery(sql);
+			ExecuteStatements(sql);
+		}
+
+		/// <summary>
+		/// The template's own columns, and Key (its site or its ID).
+		/// </summary>
+		private static Parameter[] TemplateParameters(ScanTemplate Template, Parameter Key)
+		{
+			return new Parameter[] { Key, Param("Name", Template.Name), Param("DeleteDays", Template.DeleteDays), Param("BadFilename", Template.BadFilename),
+				Param("CreationLow", DateOrNull(Template.CreationLow)), Param("CreationHigh", DateOrNull(Template.CreationHigh)), Param("ModifiedLow", DateOrNull(Template.ModifiedLow)),
+				Param("ModifiedHigh", DateOrNull(Template.ModifiedHigh)), Param("SizeLow", Template.SizeLow), Param("SizeHigh", Template.SizeHigh), Param("TextInside", Template.TextInside),
+				Param("BadTextInside", Template.BadTextInside), Param("AlertSettings", Template.AlertSettings), Param("AlertFiles", Template.AlertFiles) };
 		}
 
 		private void AddTemplateLists(ArrayList sql, string TemplateID, ScanTemplate Template)
 		{
 			if (Template.Headers != null)
 				foreach (string header in Template.Headers)
-					sql.Add(FormatSQL("INSERT INTO FS_TemplateHeaders (TemplateID, Header) VALUES (" + TemplateID + ", {0})", header));
+					sql.Add(Statement("INSERT INTO FS_TemplateHeaders (TemplateID, Header) VALUES (" + TemplateID + ", @Header)", Param("Header", header)));
 			if (Template.Filenames != null)
 				foreach (string filename in Template.Filenames)
-					sql.Add(FormatSQL("INSERT INTO FS_TemplateFilenames (TemplateID, Filename) VALUES (" + TemplateID + ", {0})", filename));
+					sql.Add(Statement("INSERT INTO FS_TemplateFilenames (TemplateID, Filename) VALUES (" + TemplateID + ", @Filename)", Param("Filename", filename)));
 			if (Template.Locations != null)
 				foreach (ScanLocation location in Template.Locations)
-					sql.Add(FormatSQL("INSERT INTO FS_TemplateLocations (TemplateID, Location, IsRecursive) VALUES (" + TemplateID + ", {0}, {1})", location.Location, location.Recursive));
+					sql.Add(Statement("INSERT INTO FS_TemplateLocations (TemplateID, Location, IsRecursive) VALUES (" + TemplateID + ", @Location, @IsRecursive)", Param("Location", location.Location), Param("IsRecursive", location.Recursive)));
 		}
 
 		internal void DeleteTemplate(long TemplateID)
 		{
-			ExecuteNonQuery(new string[] {
-				FormatSQL("DELETE FROM FS_TemplateHeaders WHERE TemplateID = {0}", TemplateID),
-				FormatSQL("DELETE FROM FS_TemplateFilenames WHERE TemplateID = {0}", TemplateID),
-				FormatSQL("DELETE FROM FS_TemplateLocations WHERE TemplateID = {0}", TemplateID),
-				FormatSQL("DELETE FROM FS_Templates WHERE ID = {0}", TemplateID) });
+			ExecuteStatements(new ArrayList(new object[] {
+				Statement("DELETE FROM FS_TemplateHeaders WHERE TemplateID = @ID", Param("ID", TemplateID)),
+				Statement("DELETE FROM FS_TemplateFilenames WHERE TemplateID = @ID", Param("ID", TemplateID)),
+				Statement("DELETE FROM FS_TemplateLocations WHERE TemplateID = @ID", Param("ID", TemplateID)),
+				Statement("DELETE FROM FS_Templates WHERE ID = @ID", Param("ID", TemplateID)) }));
 		}
 
 		private static object DateOrNull(DateTime Value)
 		{
 			return Value == DateTime.MinValue ? null : (object)Value;
+		}
+
+		/// <summary>
+		/// An input parameter holding the value as FormatSQL wrote it: a bool as 'Y' or 'N', null
+		/// as NULL, a date to the second.
+		/// </summary>
+		private static Parameter Param(string Name, object Value)
+		{
+			DbType type = DbType.String;
+			if (Value == null) Value = DBNull.Value;
+			else if (Value is bool) Value = (bool)Value ? "Y" : "N";
+			else if (Value is long) type = DbType.Int64;
+			else if (Value is int) type = DbType.Int32;
+			else if (Value is DateTime)
+			{
+				type = DbType.DateTime;
+				Value = ((DateTime)Value).AddTicks(-(((DateTime)Value).Ticks % TimeSpan.TicksPerSecond));
+			}
+			return new Parameter(Name, type, 0, ParameterDirection.Input, Value);
+		}
+
+		private static object[] Statement(string SQL, params Parameter[] Parameters)
+		{
+			return new object[] { SQL, Parameters };
+		}
+
+		/// <summary>
+		/// Runs the statements (SQL and parameters) in order on one open connection, as
+		/// ExecuteNonQuery(ArrayList) does: LAST_INSERT_ID() holds from one to the next, and the
+		/// first failure stops the batch and is thrown.
+		/// </summary>
+		private void ExecuteStatements(ArrayList Statements)
+		{
+			lock (m_objLock)
+			{
+				OpenConnection();
+				try
+				{
+					foreach (object[] statement in Statements)
+						ExecuteNonQuery((string)statement[0], (Parameter[])statement[1]);
+				}
+				finally
+				{
+					CloseConnection();
+				}
+			}
 		}
 		#endregion
 
@@ -140,11 +193,12 @@ namespace solvoDor.iQFileScan
 		internal void SaveScan(Scan NewScan)
 		{
 			ArrayList sql = new ArrayList();
-			sql.Add(FormatSQL("INSERT INTO FS_Scans (SiteID, ScannerID, TemplateID, RecurrenceTypeID, ScheduledTime, DeleteResults, DeleteDays) VALUES ({0}, {1}, {2}, {3}, {4}, {5}, {6})",
-				NewScan.SiteID, NewScan.ScannerID, NewScan.Details.ID, (int)NewScan.RecurrenceType, NewScan.ScheduledTime, NewScan.DeleteResults, NewScan.Details.DeleteDays));
+			sql.Add(Statement("INSERT INTO FS_Scans (SiteID, ScannerID, TemplateID, RecurrenceTypeID, ScheduledTime, DeleteResults, DeleteDays) VALUES (@SiteID, @ScannerID, @TemplateID, @RecurrenceTypeID, @ScheduledTime, @DeleteResults, @DeleteDays)",
+				Param("SiteID", NewScan.SiteID), Param("ScannerID", NewScan.ScannerID), Param("TemplateID", NewScan.Details.ID), Param("RecurrenceTypeID", (int)NewScan.RecurrenceType),
+				Param("ScheduledTime", NewScan.ScheduledTime), Param("DeleteResults", NewScan.DeleteResults), Param("DeleteDays", NewScan.Details.DeleteDays)));
 			foreach (ScanMember member in NewScan.Members)
-				sql.Add(FormatSQL("INSERT INTO FS_ScanMembers (ScanID, Target, TargetTypeID) VALUES (LAST_INSERT_ID(), {0}, {1})", member.Target, member.TargetTypeID));
-			ExecuteNonQuery(sql);
+				sql.Add(Statement("INSERT INTO FS_ScanMembers (ScanID, Target, TargetTypeID) VALUES (LAST_INSERT_ID(), @Target, @TargetTypeID)", Param("Target", member.Target), Param("TargetTypeID", member.TargetTypeID)));
+			ExecuteStatements(sql);
 		}
 
 		/// <summary>
@@ -152,12 +206,12 @@ namespace solvoDor.iQFileScan
 		/// </summary>
 		internal Hashtable GetScans()
 		{
-			return LoadScans(FormatSQL("SELECT * FROM FS_Scans WHERE SiteID = {0}", iQFileScan.SiteID));
+			return LoadScans("SELECT * FROM FS_Scans WHERE SiteID = @SiteID", Param("SiteID", iQFileScan.SiteID));
 		}
 
 		internal Scan GetScan(long ScanID)
 		{
-			foreach (Scan scan in LoadScans(FormatSQL("SELECT * FROM FS_Scans WHERE ID = {0}", ScanID)).Values)
+			foreach (Scan scan in LoadScans("SELECT * FROM FS_Scans WHERE ID = @ID", Param("ID", ScanID)).Values)
 				return scan;
 			return null;
 		}
@@ -166,25 +220,25 @@ namespace solvoDor.iQFileScan
 		/// Each scan gets its own copy of its template, holding the scan's own retention; a scan
 		/// whose template was deleted gets an empty one.
 		/// </summary>
-		private Hashtable LoadScans(string sql)
+		private Hashtable LoadScans(string sql, Parameter Key)
 		{
 			Hashtable scans = new Hashtable();
 			try
 			{
 				DataSet ds = new DataSet();
-				FillDataset(sql, ds, "Scans");
+				FillDataset(sql, ds, "Scans", new Parameter[] { Key });
 				foreach (DataRow r in ds.Tables["Scans"].Rows)
 				{
 					long id = DAL.Utils.GetLong(r["ID"]);
 					ScanTemplate details = null;
-					foreach (ScanTemplate t in LoadTemplates(FormatSQL("SELECT * FROM FS_Templates WHERE ID = {0}", DAL.Utils.GetLong(r["TemplateID"]))).Values)
+					foreach (ScanTemplate t in LoadTemplates("SELECT * FROM FS_Templates WHERE ID = @ID", Param("ID", DAL.Utils.GetLong(r["TemplateID"]))).Values)
 						details = t;
 					if (details == null)
 						details = new ScanTemplate();
 					details.DeleteDays = r["DeleteDays"] is DBNull ? details.DeleteDays : DAL.Utils.GetInt(r["DeleteDays"]);
 
 					ArrayList members = new ArrayList();
-					FillDataset(FormatSQL("SELECT Target, TargetTypeID FROM FS_ScanMembers WHERE ScanID = {0}", id), ds, "Members");
+					FillDataset("SELECT Target, TargetTypeID FROM FS_ScanMembers WHERE ScanID = @ID", ds, "Members", new Parameter[] { Param("ID", id) });
 					foreach (DataRow m in ds.Tables["Members"].Rows)
 						members.Add(new ScanMember(id, DAL.Utils.GetString(m["Target"]), DAL.Utils.GetLong(m["TargetTypeID"])));
 					ds.Tables["Members"].Clear();
@@ -203,11 +257,11 @@ namespace solvoDor.iQFileScan
 
 		internal void DeleteScan(long ScanID)
 		{
-			ExecuteNonQuery(new string[] {
-				FormatSQL("DELETE FROM FS_Results WHERE ScanID = {0}", ScanID),
-				FormatSQL("DELETE FROM FS_ScanMembers WHERE ScanID = {0}", ScanID),
-				FormatSQL("DELETE FROM IQ_ScanFailures WHERE PluginID = 2 AND ScanID = {0}", ScanID),
-				FormatSQL("DELETE FROM FS_Scans WHERE ID = {0}", ScanID) });
+			ExecuteStatements(new ArrayList(new object[] {
+				Statement("DELETE FROM FS_Results WHERE ScanID = @ID", Param("ID", ScanID)),
+				Statement("DELETE FROM FS_ScanMembers WHERE ScanID = @ID", Param("ID", ScanID)),
+				Statement("DELETE FROM IQ_ScanFailures WHERE PluginID = 2 AND ScanID = @ID", Param("ID", ScanID)),
+				Statement("DELETE FROM FS_Scans WHERE ID = @ID", Param("ID", ScanID)) }));
 		}
 
 		/// <summary>
@@ -215,7 +269,7 @@ namespace solvoDor.iQFileScan
 		/// </summary>
 		internal void KeepScan(long ScanID)
 		{
-			ExecuteNonQuery(FormatSQL("UPDATE FS_Scans SET DeleteDays = -1 WHERE ID = {0}", ScanID));
+			ExecuteNonQuery("UPDATE FS_Scans SET DeleteDays = -1 WHERE ID = @ID", new Parameter[] { Param("ID", ScanID) });
 		}
 
 		/// <summary>
@@ -223,13 +277,13 @@ namespace solvoDor.iQFileScan
 		/// </summary>
 		internal string GetScanOutcome(long ScanID)
 		{
-			object outcome = GetValue(FormatSQL("SELECT Outcome FROM FS_Scans WHERE ID = {0}", ScanID));
+			object outcome = GetValue("SELECT Outcome FROM FS_Scans WHERE ID = @ID", new Parameter[] { Param("ID", ScanID) });
 			return outcome == null || outcome is DBNull ? null : outcome.ToString();
 		}
 
 		internal string GetScanTemplateName(long ScanID)
 		{
-			object name = GetValue(FormatSQL("SELECT t.Name FROM FS_Scans s INNER JOIN FS_Templates t ON t.ID = s.TemplateID WHERE s.ID = {0}", ScanID));
+			object name = GetValue("SELECT t.Name FROM FS_Scans s INNER JOIN FS_Templates t ON t.ID = s.TemplateID WHERE s.ID = @ID", new Parameter[] { Param("ID", ScanID) });
 			return name == null || name is DBNull ? null : name.ToString();
 		}
 
@@ -272,26 +326,37 @@ namespace solvoDor.iQFileScan
 			if (Params.BadFileNames)
 				filter += " AND (p.BadWord = 'Y' OR f.BadWord = 'Y')";
 			if (Params.Filename != null)
-				filter += FormatSQL(" AND f.FileName LIKE {0}", "%" + Params.Filename + "%");
+				filter += " AND f.FileName LIKE @Filename";
 			if (Params.CreationLow != DateTime.MinValue)
-				filter += FormatSQL(" AND r.CreationDate >= {0}", Params.CreationLow);
+				filter += " AND r.CreationDate >= @CreationLow";
 			if (Params.CreationHigh != DateTime.MinValue)
-				filter += FormatSQL(" AND r.CreationDate <= {0}", Params.CreationHigh);
+				filter += " AND r.CreationDate <= @CreationHigh";
 			if (Params.ModifiedLow != DateTime.MinValue)
-				filter += FormatSQL(" AND r.ModifiedDate >= {0}", Params.ModifiedLow);
+				filter += " AND r.ModifiedDate >= @ModifiedLow";
 			if (Params.ModifiedHigh != DateTime.MinValue)
-				filter += FormatSQL(" AND r.ModifiedDate <= {0}", Params.ModifiedHigh);
+				filter += " AND r.ModifiedDate <= @ModifiedHigh";
 			if (Params.SizeLow != -1)
-				filter += FormatSQL(" AND r.FileSize >= {0}", Params.SizeLow);
+				filter += " AND r.FileSize >= @SizeLow";
 			if (Params.SizeHigh != -1)
-				filter += FormatSQL(" AND r.FileSize <= {0}", Params.SizeHigh);
+				filter += " AND r.FileSize <= @SizeHigh";
 			if (Params.MachineName != null)
-				filter += FormatSQL(" AND m.Target LIKE {0}", "%" + Params.MachineName + "%");
+				filter += " AND m.Target LIKE @MachineName";
 			if (Params.MachineID != -1)
-				filter += FormatSQL(" AND r.MachineID = {0}", Params.MachineID);
+				filter += " AND r.MachineID = @MachineID";
 
 			Params.SQLFilter = filter;
 			return filter;
+		}
+
+		/// <summary>
+		/// The values of the filter's conditions, and Low (from which deletions are shown); a
+		/// value whose condition the filter leaves out goes unused.
+		/// </summary>
+		private static Parameter[] FilterParameters(ReportParams Params, DateTime Low)
+		{
+			return new Parameter[] { Param("Filename", "%" + Params.Filename + "%"), Param("CreationLow", Params.CreationLow), Param("CreationHigh", Params.CreationHigh),
+				Param("ModifiedLow", Params.ModifiedLow), Param("ModifiedHigh", Params.ModifiedHigh), Param("SizeLow", Params.SizeLow), Param("SizeHigh", Params.SizeHigh),
+				Param("MachineName", "%" + Params.MachineName + "%"), Param("MachineID", Params.MachineID), Param("Low", Low) };
 		}
 
 		/// <summary>
@@ -306,7 +371,7 @@ namespace solvoDor.iQFileScan
 		internal void GetResultTotals(ref ReportParams Params, out long Files, out long Bytes)
 		{
 			DataSet ds = new DataSet();
-			FillDataset("SELECT COUNT(r.ID) AS Files, SUM(r.FileSize) AS Bytes" + RESULTS_FROM + GetFilter(ref Params) + " AND r.Error = 'N'", ds, "Totals");
+			FillDataset("SELECT COUNT(r.ID) AS Files, SUM(r.FileSize) AS Bytes" + RESULTS_FROM + GetFilter(ref Params) + " AND r.Error = 'N'", ds, "Totals", FilterParameters(Params, DateTime.MinValue));
 			Files = Bytes = 0;
 			if (ds.Tables["Totals"].Rows.Count > 0)
 			{
@@ -326,7 +391,7 @@ namespace solvoDor.iQFileScan
 				return GetResults(ref all, false, Low);
 
 			DataSet ds = new DataSet();
-			FillDataset("SELECT m.Target, COUNT(r.ID) AS NumFiles, SUM(r.FileSize) AS TotalSize" + RESULTS_FROM + GetFilter(ref all) + " AND r.Error = 'N' GROUP BY m.Target ORDER BY m.Target", ds, "Machines");
+			FillDataset("SELECT m.Target, COUNT(r.ID) AS NumFiles, SUM(r.FileSize) AS TotalSize" + RESULTS_FROM + GetFilter(ref all) + " AND r.Error = 'N' GROUP BY m.Target ORDER BY m.Target", ds, "Machines", FilterParameters(all, Low));
 			return ds;
 		}
 
@@ -340,9 +405,9 @@ namespace solvoDor.iQFileScan
 		{
 			DataSet ds = new DataSet();
 			string filter = GetFilter(ref Params);
-			FillDataset("SELECT m.Target, SUM(CASE WHEN r.Error = 'N' THEN 1 ELSE 0 END) AS NumFiles, SUM(CASE WHEN r.Error = 'N' THEN r.FileSize ELSE 0 END) AS TotalSize" + RESULTS_FROM + filter + " GROUP BY m.Target ORDER BY m.Target", ds, "Machines");
+			FillDataset("SELECT m.Target, SUM(CASE WHEN r.Error = 'N' THEN 1 ELSE 0 END) AS NumFiles, SUM(CASE WHEN r.Error = 'N' THEN r.FileSize ELSE 0 END) AS TotalSize" + RESULTS_FROM + filter + " GROUP BY m.Target ORDER BY m.Target", ds, "Machines", FilterParameters(Params, Low));
 			FillDataset("SELECT m.Target, p.Path, f.FileName AS Filename, '' AS Type, r.CreationDate, r.ModifiedDate, r.FileSize, x.TextInside AS Text, r.Error, " +
-				FormatSQL("CASE WHEN r.DeletedDate >= {0} THEN r.DeletedDate ELSE NULL END AS DeletedDate, r.ID AS Counter", Low) + RESULTS_FROM + filter + (Hide ? " AND 1 = 0" : "") + " ORDER BY m.Target, p.Path, f.FileName", ds, "FilesTable");
+				"CASE WHEN r.DeletedDate >= @Low THEN r.DeletedDate ELSE NULL END AS DeletedDate, r.ID AS Counter" + RESULTS_FROM + filter + (Hide ? " AND 1 = 0" : "") + " ORDER BY m.Target, p.Path, f.FileName", ds, "FilesTable", FilterParameters(Params, Low));
 
 			// The type is the file's extension.
 			ds.Tables["FilesTable"].Columns["Type"].ReadOnly = false;
@@ -359,7 +424,7 @@ namespace solvoDor.iQFileScan
 		internal DataSet GetScanErrors(long ScanID)
 		{
 			DataSet ds = new DataSet();
-			FillDataset(FormatSQL("SELECT m.Target, p.Path AS Error FROM FS_Results r INNER JOIN NS_Machines m ON m.ID = r.MachineID INNER JOIN FS_ResultPaths p ON p.ID = r.PathID WHERE r.ScanID = {0} AND r.FileNameID IS NULL ORDER BY m.Target", ScanID), ds, "Unsuccessful");
+			FillDataset("SELECT m.Target, p.Path AS Error FROM FS_Results r INNER JOIN NS_Machines m ON m.ID = r.MachineID INNER JOIN FS_ResultPaths p ON p.ID = r.PathID WHERE r.ScanID = @ID AND r.FileNameID IS NULL ORDER BY m.Target", ds, "Unsuccessful", new Parameter[] { Param("ID", ScanID) });
 			return ds;
 		}
 
@@ -370,7 +435,7 @@ namespace solvoDor.iQFileScan
 		{
 			Hashtable failures = new Hashtable();
 			DataSet ds = new DataSet();
-			FillDataset(FormatSQL("SELECT Target, ScanError FROM IQ_ScanFailures WHERE PluginID = 2 AND ScanID = {0}", ScanID), ds, "Failures");
+			FillDataset("SELECT Target, ScanError FROM IQ_ScanFailures WHERE PluginID = 2 AND ScanID = @ID", ds, "Failures", new Parameter[] { Param("ID", ScanID) });
 			foreach (DataRow r in ds.Tables["Failures"].Rows)
 				failures[DAL.Utils.GetString(r["Target"])] = DAL.Utils.GetString(r["ScanError"]);
 			return failures;
@@ -394,8 +459,9 @@ namespace solvoDor.iQFileScan
 		/// </summary>
 		internal void RecordFileOperation(string Target, string Path, string FileName, string Operation)
 		{
-			ExecuteNonQuery(FormatSQL("INSERT INTO FS_FileAudit (MachineID, PathID, FileNameID, Operation, OperationDate, OperationUser) SELECT m.ID, p.ID, f.ID, {0}, {1}, {2} FROM NS_Machines m, FS_ResultPaths p, FS_ResultFileNames f WHERE m.Target = {3} AND m.SiteID = {4} AND p.Path = {5} AND f.FileName = {6}",
-				Operation, DateTime.Now, Environment.UserName, Target.ToUpper(), iQFileScan.SiteID, Path, FileName));
+			ExecuteNonQuery("INSERT INTO FS_FileAudit (MachineID, PathID, FileNameID, Operation, OperationDate, OperationUser) SELECT m.ID, p.ID, f.ID, @Operation, @OperationDate, @OperationUser FROM NS_Machines m, FS_ResultPaths p, FS_ResultFileNames f WHERE m.Target = @Target AND m.SiteID = @SiteID AND p.Path = @Path AND f.FileName = @FileName",
+				new Parameter[] { Param("Operation", Operation), Param("OperationDate", DateTime.Now), Param("OperationUser", Environment.UserName), Param("Target", Target.ToUpper()),
+				Param("SiteID", iQFileScan.SiteID), Param("Path", Path), Param("FileName", FileName) });
 		}
 		#endregion
 
@@ -433,41 +499,41 @@ namespace solvoDor.iQFileScan
 		{
 			ArrayList sql = new ArrayList();
 			foreach (long id in Folders.Keys)
-				sql.Add(FormatSQL("UPDATE FS_ResultPaths SET BadWord = {0} WHERE ID = {1}", (bool)Folders[id], id));
+				sql.Add(Statement("UPDATE FS_ResultPaths SET BadWord = @BadWord WHERE ID = @ID", Param("BadWord", (bool)Folders[id]), Param("ID", id)));
 			foreach (long id in Files.Keys)
-				sql.Add(FormatSQL("UPDATE FS_ResultFileNames SET BadWord = {0} WHERE ID = {1}", (bool)Files[id], id));
+				sql.Add(Statement("UPDATE FS_ResultFileNames SET BadWord = @BadWord WHERE ID = @ID", Param("BadWord", (bool)Files[id]), Param("ID", id)));
 			if (sql.Count > 0)
-				ExecuteNonQuery(sql);
+				ExecuteStatements(sql);
 		}
 		#endregion
 
 		#region Site: machines, groups, credentials, servers, settings
 		internal Hashtable GetMachines()
 		{
-			return LoadMachines(FormatSQL("SELECT * FROM NS_Machines WHERE SiteID = {0} ORDER BY Target", iQFileScan.SiteID));
+			return LoadMachines("SELECT * FROM NS_Machines WHERE SiteID = @SiteID ORDER BY Target", Param("SiteID", iQFileScan.SiteID));
 		}
 
 		internal Machine GetMachine(string Target)
 		{
-			foreach (Machine m in LoadMachines(FormatSQL("SELECT * FROM NS_Machines WHERE SiteID = {0} AND Target = {1}", iQFileScan.SiteID, Target.ToUpper())).Values)
+			foreach (Machine m in LoadMachines("SELECT * FROM NS_Machines WHERE SiteID = @SiteID AND Target = @Target", Param("SiteID", iQFileScan.SiteID), Param("Target", Target.ToUpper())).Values)
 				return m;
 			return null;
 		}
 
 		internal Machine GetMachine(long ID)
 		{
-			foreach (Machine m in LoadMachines(FormatSQL("SELECT * FROM NS_Machines WHERE SiteID = {0} AND ID = {1}", iQFileScan.SiteID, ID)).Values)
+			foreach (Machine m in LoadMachines("SELECT * FROM NS_Machines WHERE SiteID = @SiteID AND ID = @ID", Param("SiteID", iQFileScan.SiteID), Param("ID", ID)).Values)
 				return m;
 			return null;
 		}
 
-		private Hashtable LoadMachines(string sql)
+		private Hashtable LoadMachines(string sql, params Parameter[] Parameters)
 		{
 			Hashtable machines = new Hashtable();
 			try
 			{
 				DataSet ds = new DataSet();
-				FillDataset(sql, ds, "Machines");
+				FillDataset(sql, ds, "Machines", Parameters);
 				foreach (DataRow r in ds.Tables["Machines"].Rows)
 				{
 					Machine m = new Machine(DAL.Utils.GetLong(r["ID"]), DAL.Utils.GetString(r["Target"]), DAL.Utils.GetLong(r["TargetTypeID"]), DAL.Utils.GetDateTime(r["LastSeen"]));
@@ -487,7 +553,7 @@ namespace solvoDor.iQFileScan
 			try
 			{
 				DataSet ds = new DataSet();
-				FillDataset(FormatSQL("SELECT ID, Name FROM NS_Groups WHERE SiteID = {0} ORDER BY Name", iQFileScan.SiteID), ds, "Groups");
+				FillDataset("SELECT ID, Name FROM NS_Groups WHERE SiteID = @SiteID ORDER BY Name", ds, "Groups", new Parameter[] { Param("SiteID", iQFileScan.SiteID) });
 				foreach (DataRow r in ds.Tables["Groups"].Rows)
 					groups[DAL.Utils.GetLong(r["ID"])] = new Group(DAL.Utils.GetLong(r["ID"]), DAL.Utils.GetString(r["Name"]));
 			}
@@ -506,7 +572,7 @@ namespace solvoDor.iQFileScan
 		{
 			Hashtable credentials = new Hashtable();
 			DataSet ds = new DataSet();
-			FillDataset(FormatSQL("SELECT * FROM IQ_Credentials WHERE SiteID = {0}", iQFileScan.SiteID), ds, "Credentials");
+			FillDataset("SELECT * FROM IQ_Credentials WHERE SiteID = @SiteID", ds, "Credentials", new Parameter[] { Param("SiteID", iQFileScan.SiteID) });
 			foreach (DataRow r in ds.Tables["Credentials"].Rows)
 				credentials[DAL.Utils.GetString(r["Target"]).ToUpper()] = new Credentials(DAL.Utils.GetString(r["Target"]), DAL.Utils.GetLong(r["TargetTypeID"]),
 					DAL.Utils.GetString(r["Domain"]), DAL.Utils.GetString(r["Username"]), Encryption.Decrypt(DAL.Utils.GetString(r["Passwd"])));
@@ -515,7 +581,7 @@ namespace solvoDor.iQFileScan
 
 		internal bool HasDefaultCredentials()
 		{
-			return DAL.Utils.GetLong(GetValue(FormatSQL("SELECT COUNT(Target) FROM IQ_Credentials WHERE SiteID = {0} AND Target = 'DEFAULT'", iQFileScan.SiteID))) > 0;
+			return DAL.Utils.GetLong(GetValue("SELECT COUNT(Target) FROM IQ_Credentials WHERE SiteID = @SiteID AND Target = 'DEFAULT'", new Parameter[] { Param("SiteID", iQFileScan.SiteID) })) > 0;
 		}
 
 		/// <summary>
@@ -525,7 +591,7 @@ namespace solvoDor.iQFileScan
 		{
 			Hashtable servers = new Hashtable();
 			DataSet ds = new DataSet();
-			FillDataset(FormatSQL("SELECT s.ScannerID, s.ServerAlias FROM IQ_Servers s, IQ_ServerSites c WHERE c.SiteID = {0} AND c.ScannerID = s.ScannerID", iQFileScan.SiteID), ds, "Servers");
+			FillDataset("SELECT s.ScannerID, s.ServerAlias FROM IQ_Servers s, IQ_ServerSites c WHERE c.SiteID = @SiteID AND c.ScannerID = s.ScannerID", ds, "Servers", new Parameter[] { Param("SiteID", iQFileScan.SiteID) });
 			foreach (DataRow r in ds.Tables["Servers"].Rows)
 				servers[DAL.Utils.GetString(r["ScannerID"])] = DAL.Utils.GetString(r["ServerAlias"]);
 			return servers;
@@ -536,8 +602,8 @@ namespace solvoDor.iQFileScan
 		/// </summary>
 		internal bool EmailSettingsConfigured()
 		{
-			return DAL.Utils.GetLong(GetValue(FormatSQL("SELECT COUNT(*) FROM NS_Settings WHERE SiteID = {0} AND ParamKey = 'EMAIL_SERVER' AND ParamValue <> ''", iQFileScan.SiteID))) > 0
-				&& DAL.Utils.GetLong(GetValue(FormatSQL("SELECT COUNT(*) FROM NS_Settings WHERE SiteID = {0} AND ParamKey = 'EMAIL_RECIPIENT' AND ParamValue <> ''", iQFileScan.SiteID))) > 0;
+			return DAL.Utils.GetLong(GetValue("SELECT COUNT(*) FROM NS_Settings WHERE SiteID = @SiteID AND ParamKey = 'EMAIL_SERVER' AND ParamValue <> ''", new Parameter[] { Param("SiteID", iQFileScan.SiteID) })) > 0
+				&& DAL.Utils.GetLong(GetValue("SELECT COUNT(*) FROM NS_Settings WHERE SiteID = @SiteID AND ParamKey = 'EMAIL_RECIPIENT' AND ParamValue <> ''", new Parameter[] { Param("SiteID", iQFileScan.SiteID) })) > 0;
 		}
 		#endregion
 	}

@@ -110,7 +110,7 @@ namespace solvoDor.galteNex
 
 			foreach (string table in new string[] { "IQF_Locations", "IQF_CostCentres", "IQF_Departments", "IQF_Suppliers", "IQF_Owners", "IQF_Categories", "IQF_Assets" })
 			{
-				if (Utils.GetLong(GetValue(FormatSQL("SELECT COUNT(*) FROM NS_Sequences WHERE Name = {0}", table))) == 0)
+				if (Utils.GetLong(GetValue("SELECT COUNT(*) FROM NS_Sequences WHERE Name = @Name", new Parameter[] { Param("Name", table) })) == 0)
 				{
 					ExecuteNonQuery("INSERT INTO NS_Sequences (Name, CurrentValue) VALUES (@Name, 0)", new Parameter[] { Param("Name", table) });
 				}
@@ -412,9 +412,9 @@ namespace solvoDor.galteNex
 		internal DataTable GetInventoryComputers(long SiteID)
 		{
 			DataSet ds = new DataSet();
-			FillDataset(FormatSQL("SELECT m.ID, m.Target, m.SerialNumber, v.ResultValue AS Model FROM NS_Machines m "
+			FillDataset("SELECT m.ID, m.Target, m.SerialNumber, v.ResultValue AS Model FROM NS_Machines m "
 				+ "LEFT JOIN NS_Results r ON r.MachineID = m.ID AND r.WMIPropertyID = 85 AND r.ScanID = (SELECT MAX(r2.ScanID) FROM NS_Results r2 WHERE r2.MachineID = m.ID AND r2.WMIPropertyID = 85) "
-				+ "LEFT JOIN NS_ResultValues v ON v.ID = r.ResultValueID WHERE m.SiteID = {0} ORDER BY m.Target", SiteID), ds, "Computers");
+				+ "LEFT JOIN NS_ResultValues v ON v.ID = r.ResultValueID WHERE m.SiteID = @SiteID ORDER BY m.Target", ds, "Computers", new Parameter[] { Param("SiteID", SiteID) });
 			return ds.Tables["Computers"];
 		}
 
@@ -426,17 +426,17 @@ namespace solvoDor.galteNex
 		internal DataTable GetInventorySoftware(long SiteID, bool Versions)
 		{
 			DataSet ds = new DataSet();
-			FillDataset(FormatSQL("SELECT s.Name, m.ID AS MachineID, m.Target, sl.CostPerLicense FROM NS_InstalledSoftware i "
+			FillDataset("SELECT s.Name, m.ID AS MachineID, m.Target, sl.CostPerLicense FROM NS_InstalledSoftware i "
 				+ "INNER JOIN NS_Software s ON s.ID = i.SoftwareID INNER JOIN NS_Machines m ON m.ID = i.MachineID "
-				+ "LEFT JOIN NS_SoftwareLicensing sl ON sl.SoftwareID = s.ID AND sl.SiteID = m.SiteID WHERE m.SiteID = {0} ORDER BY s.Name, m.Target", SiteID), ds, "Software");
+				+ "LEFT JOIN NS_SoftwareLicensing sl ON sl.SoftwareID = s.ID AND sl.SiteID = m.SiteID WHERE m.SiteID = @SiteID ORDER BY s.Name, m.Target", ds, "Software", new Parameter[] { Param("SiteID", SiteID) });
 			DataTable software = ds.Tables["Software"];
 			software.Columns.Add("Version", typeof(string));
 			if (Versions)
 			{
 				// the later scans' values overwrite the earlier ones
 				Hashtable versions = new Hashtable();
-				FillDataset(FormatSQL("SELECT r.MachineID, i.Instance, v.ResultValue FROM NS_Results r, NS_ResultInstances i, NS_ResultValues v, NS_Machines m "
-					+ "WHERE m.SiteID = {0} AND r.MachineID = m.ID AND r.WMIPropertyID IN (604, 665) AND i.ID = r.ResultInstanceID AND v.ID = r.ResultValueID ORDER BY r.ScanID", SiteID), ds, "Versions");
+				FillDataset("SELECT r.MachineID, i.Instance, v.ResultValue FROM NS_Results r, NS_ResultInstances i, NS_ResultValues v, NS_Machines m "
+					+ "WHERE m.SiteID = @SiteID AND r.MachineID = m.ID AND r.WMIPropertyID IN (604, 665) AND i.ID = r.ResultInstanceID AND v.ID = r.ResultValueID ORDER BY r.ScanID", ds, "Versions", new Parameter[] { Param("SiteID", SiteID) });
 				foreach (DataRow row in ds.Tables["Versions"].Rows)
 					versions[Utils.GetLong(row["MachineID"]) + "\n" + Utils.GetString(row["Instance"]).Trim()] = Utils.GetString(row["ResultValue"]);
 				foreach (DataRow row in software.Rows)
