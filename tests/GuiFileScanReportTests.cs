@@ -211,7 +211,7 @@ namespace solvoDor.Tests
 			}
 			try
 			{
-				Run("ReportScript", s_scan.ToString(), s_folder, Path.Combine(target, "report.xls"));
+				Run("FileScanReportScript", s_scan.ToString(), s_folder, Path.Combine(target, "report.xls"));
 				string[] copied = Directory.GetFiles(target, "*", SearchOption.AllDirectories);
 				Array.Sort(copied);
 				Assert.Equal(new string[] { "a.txt", "b.log", "report.xls" }, Array.ConvertAll(copied, Path.GetFileName));
@@ -234,7 +234,7 @@ namespace solvoDor.Tests
 			}
 		}
 
-		static void ReportScript(Gui gui)
+		static void FileScanReportScript(Gui gui)
 		{
 			object fs = Results(gui);
 			object prepare = Prepare(gui, fs);

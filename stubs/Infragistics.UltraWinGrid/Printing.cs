@@ -70,8 +70,8 @@ namespace Infragistics.Win.Printing
 		public PageSection PageBody { get; } = new PageSection();
 		int pageNumber;
 
-		/// <summary>Orientation and margins of the pages. Mono's own page settings throw on every use while no
-		/// printer is installed, so they are kept here and handed to a printer's settings when printing.</summary>
+		/// <summary>Orientation and margins of the drawn pages. Mono's own page settings throw on every use while no
+		/// printer is installed, so they are kept here.</summary>
 		public new DocumentPageSettings DefaultPageSettings { get; } = new DocumentPageSettings();
 		public class DocumentPageSettings
 		{
@@ -79,12 +79,7 @@ namespace Infragistics.Win.Printing
 			public Margins Margins = new Margins(50, 50, 50, 50);
 		}
 
-		protected override void OnBeginPrint(PrintEventArgs e)
-		{
-			pageNumber = 0;
-			try { base.DefaultPageSettings.Landscape = DefaultPageSettings.Landscape; base.DefaultPageSettings.Margins = DefaultPageSettings.Margins; } catch (InvalidPrinterException) { }
-			base.OnBeginPrint(e);
-		}
+		protected override void OnBeginPrint(PrintEventArgs e) { pageNumber = 0; base.OnBeginPrint(e); }
 
 		protected override void OnPrintPage(PrintPageEventArgs e)
 		{
