@@ -226,19 +226,7 @@ namespace iQNetScan.DAL
                     dbAdapter.SelectCommand.CommandText = SQL;
                     dbAdapter.SelectCommand.CommandTimeout = TimeOut;
 
-                    foreach (Parameter param in Parameters)
-                    {
-                        IDbDataParameter parm = dbAdapter.SelectCommand.CreateParameter();
-                        parm.ParameterName = isMySQL ? param.ParameterName : "@" + param.ParameterName;
-                        parm.Direction = param.Direction;
-                        parm.DbType = param.DbType;
-                        parm.SourceColumn = param.SourceColumn;
-                        parm.SourceVersion = param.SourceVersion;
-                        parm.Value = param.Value;
-                        parm.Precision = param.Precision;
-                        parm.Scale = param.Scale;
-                        dbAdapter.SelectCommand.Parameters.Add(parm);
-                    }
+                    AddParameters(dbAdapter.SelectCommand, Parameters);
 
                     if (m_transaction != null)
                     {
@@ -318,19 +306,7 @@ namespace iQNetScan.DAL
 						dbCommand.Transaction = m_transaction;
 					}
 
-					foreach (Parameter param in Parameters)
-					{
-						IDbDataParameter parm = dbCommand.CreateParameter();
-						parm.ParameterName = isMySQL ? param.ParameterName : "@" + param.ParameterName;
-						parm.Direction = param.Direction;
-						parm.DbType = param.DbType;
-						parm.SourceColumn = param.SourceColumn;
-						parm.SourceVersion = param.SourceVersion;
-						parm.Value = param.Value;
-						parm.Precision = param.Precision;
-						parm.Scale = param.Scale;
-						dbCommand.Parameters.Add(parm);
-					}
+					AddParameters(dbCommand, Parameters);
 
 					dbCommand.CommandText = SQL;
 					result = dbCommand.ExecuteScalar();
@@ -678,19 +654,7 @@ namespace iQNetScan.DAL
                     dbCommand.CommandTimeout = _commandTimeout;
 
                     // Parameters must not be null here, because it is enumerated without a check.
-                    foreach (Parameter param in Parameters)
-                    {
-                        IDbDataParameter parm = dbCommand.CreateParameter();
-                        parm.ParameterName = isMySQL ? param.ParameterName : "@" + param.ParameterName;
-                        parm.Direction = param.Direction;
-                        parm.DbType = param.DbType;
-                        parm.SourceColumn = param.SourceColumn;
-                        parm.SourceVersion = param.SourceVersion;
-                        parm.Value = param.Value;
-                        parm.Precision = param.Precision;
-                        parm.Scale = param.Scale;
-                        dbCommand.Parameters.Add(parm);
-                    }
+                    AddParameters(dbCommand, Parameters);
 
                     Trace.WriteLineIf(m_switchSQLTrace.Enabled, SQL);
 
@@ -826,6 +790,26 @@ namespace iQNetScan.DAL
         }
 
 		#region SQL Helper Methods
+
+        /// <summary>
+        /// Adds the parameters to the command: MySQL names as given, the others with "@" before them.
+        /// </summary>
+        private void AddParameters(IDbCommand Command, Parameter[] Parameters)
+        {
+            foreach (Parameter param in Parameters)
+            {
+                IDbDataParameter parm = Command.CreateParameter();
+                parm.ParameterName = isMySQL ? param.ParameterName : "@" + param.ParameterName;
+                parm.Direction = param.Direction;
+                parm.DbType = param.DbType;
+                parm.SourceColumn = param.SourceColumn;
+                parm.SourceVersion = param.SourceVersion;
+                parm.Value = param.Value;
+                parm.Precision = param.Precision;
+                parm.Scale = param.Scale;
+                Command.Parameters.Add(parm);
+            }
+        }
 
         /// <summary>
         /// Builds literal SQL by substituting Args into {n} placeholders. Strings have single
