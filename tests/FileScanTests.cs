@@ -144,7 +144,8 @@ namespace solvoDor.Tests
 					client.Reader.ReadString();
 					Assert.Equal((byte)Activation.LicenseType.Demo, client.Reader.ReadByte());
 					client.Reader.ReadString();
-					Assert.True(new DateTime(client.Reader.ReadInt32(), client.Reader.ReadInt32(), client.Reader.ReadInt32()) > DateTime.Now.AddDays(13));
+					// fourteen days from the first run, which may lie before midnight
+					Assert.True(new DateTime(client.Reader.ReadInt32(), client.Reader.ReadInt32(), client.Reader.ReadInt32()) > DateTime.Now.AddDays(12));
 					client.Reader.ReadInt32();
 					client.Reader.ReadInt32();
 					client.Reader.ReadInt32();

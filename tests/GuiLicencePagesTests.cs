@@ -93,7 +93,8 @@ namespace solvoDor.Tests
 			Assert.Equal("Evaluation", Text(gui, page, "lblLicenseType"));
 			Assert.Equal("10", Text(gui, page, "lblProductLimit"));
 			Assert.Equal(Activation.GetInstallationID(), Text(gui, page, "txtInstallationID"));
-			Assert.Equal(DateTime.Now.AddDays(14).ToLongDateString(), Text(gui, page, "lblExpires"));
+			// fourteen days from the first run, which may lie before midnight
+			Assert.Contains(Text(gui, page, "lblExpires"), new string[] { DateTime.Now.AddDays(14).ToLongDateString(), DateTime.Now.AddDays(13).ToLongDateString() });
 
 			SetText(gui, page, "txtEmail", "someone@example.com");
 			SetText(gui, page, "txtCDKey", "CD-1234");

@@ -138,51 +138,6 @@ namespace solvoDor.iQFileScan
 			return Value == DateTime.MinValue ? null : (object)Value;
 		}
 
-		/// <summary>
-		/// An input parameter holding the value as FormatSQL wrote it: a bool as 'Y' or 'N', null
-		/// as NULL, a date to the second.
-		/// </summary>
-		private static Parameter Param(string Name, object Value)
-		{
-			DbType type = DbType.String;
-			if (Value == null) Value = DBNull.Value;
-			else if (Value is bool) Value = (bool)Value ? "Y" : "N";
-			else if (Value is long) type = DbType.Int64;
-			else if (Value is int) type = DbType.Int32;
-			else if (Value is DateTime)
-			{
-				type = DbType.DateTime;
-				Value = ((DateTime)Value).AddTicks(-(((DateTime)Value).Ticks % TimeSpan.TicksPerSecond));
-			}
-			return new Parameter(Name, type, 0, ParameterDirection.Input, Value);
-		}
-
-		private static object[] Statement(string SQL, params Parameter[] Parameters)
-		{
-			return new object[] { SQL, Parameters };
-		}
-
-		/// <summary>
-		/// Runs the statements (SQL and parameters) in order on one open connection, as
-		/// ExecuteNonQuery(ArrayList) does: LAST_INSERT_ID() holds from one to the next, and the
-		/// first failure stops the batch and is thrown.
-		/// </summary>
-		private void ExecuteStatements(ArrayList Statements)
-		{
-			lock (m_objLock)
-			{
-				OpenConnection();
-				try
-				{
-					foreach (object[] statement in Statements)
-						ExecuteNonQuery((string)statement[0], (Parameter[])statement[1]);
-				}
-				finally
-				{
-					CloseConnection();
-				}
-			}
-		}
 		#endregion
 
 		#region Scans

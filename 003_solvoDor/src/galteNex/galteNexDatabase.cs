@@ -445,18 +445,5 @@ namespace solvoDor.galteNex
 			return software;
 		}
 		#endregion
-
-		/// <summary>
-		/// An input parameter typed after its value.
-		/// </summary>
-		private static Parameter Param(string Name, object Value)
-		{
-			DbType type = DbType.String;
-			if (Value is long) type = DbType.Int64;
-			else if (Value is int) type = DbType.Int32;
-			else if (Value is double) type = DbType.Double;
-			else if (Value is DateTime) type = DbType.DateTime;
-			return new Parameter(Name, type, 0, ParameterDirection.Input, Value);
-		}
 	}
 }

@@ -28,7 +28,7 @@ namespace solvoDor.Service.iQFileScan
 		internal Scan GetNextScan()
 		{
 			DataSet ds = new DataSet();
-			FillDataset(FormatSQL("SELECT s.ID, s.SiteID, s.ScannerID, s.ScheduledTime, s.RecurrenceTypeID, s.DeleteResults, t.ID AS TemplateID, t.BadFilename, t.CreationLow, t.CreationHigh, t.ModifiedLow, t.ModifiedHigh, t.SizeLow, t.SizeHigh, t.TextInside, t.BadTextInside, t.AlertSettings, t.AlertFiles FROM FS_Scans s INNER JOIN FS_Templates t ON t.ID = s.TemplateID WHERE s.ScannerID = {0} AND s.StartTime IS NULL AND s.ScheduledTime <= {1} ORDER BY s.ScheduledTime, s.ID", Activation.GetInstallationID(), DateTime.Now), ds, "Scans");
+			FillDataset("SELECT s.ID, s.SiteID, s.ScannerID, s.ScheduledTime, s.RecurrenceTypeID, s.DeleteResults, t.ID AS TemplateID, t.BadFilename, t.CreationLow, t.CreationHigh, t.ModifiedLow, t.ModifiedHigh, t.SizeLow, t.SizeHigh, t.TextInside, t.BadTextInside, t.AlertSettings, t.AlertFiles FROM FS_Scans s INNER JOIN FS_Templates t ON t.ID = s.TemplateID WHERE s.ScannerID = @ScannerID AND s.StartTime IS NULL AND s.ScheduledTime <= @Now ORDER BY s.ScheduledTime, s.ID", ds, "Scans", new Parameter[] { Param("ScannerID", Activation.GetInstallationID()), Param("Now", DateTime.Now) });
 			if (ds.Tables["Scans"].Rows.Count == 0)
 				return null;
 
@@ -49,16 +49,17 @@ namespace solvoDor.Service.iQFileScan
 			scan.AlertFiles = row["AlertFiles"] is DBNull ? -1 : Utils.GetLong(row["AlertFiles"]);
 
 			long templateID = Utils.GetLong(row["TemplateID"]);
-			FillDataset(FormatSQL("SELECT Header FROM FS_TemplateHeaders WHERE TemplateID = {0}", templateID), ds, "Headers");
+			Parameter[] template = new Parameter[] { Param("TemplateID", templateID) };
+			FillDataset("SELECT Header FROM FS_TemplateHeaders WHERE TemplateID = @TemplateID", ds, "Headers", template);
 			foreach (DataRow header in ds.Tables["Headers"].Rows)
 				scan.Headers.Add(Utils.GetString(header["Header"]).ToUpper());
-			FillDataset(FormatSQL("SELECT Filename FROM FS_TemplateFilenames WHERE TemplateID = {0}", templateID), ds, "Filenames");
+			FillDataset("SELECT Filename FROM FS_TemplateFilenames WHERE TemplateID = @TemplateID", ds, "Filenames", template);
 			foreach (DataRow filename in ds.Tables["Filenames"].Rows)
 				scan.Filenames.Add(Utils.GetString(filename["Filename"]));
-			FillDataset(FormatSQL("SELECT Location, IsRecursive FROM FS_TemplateLocations WHERE TemplateID = {0}", templateID), ds, "Locations");
+			FillDataset("SELECT Location, IsRecursive FROM FS_TemplateLocations WHERE TemplateID = @TemplateID", ds, "Locations", template);
 			foreach (DataRow location in ds.Tables["Locations"].Rows)
 				scan.Locations.Add(new Scan.locationDetails(Utils.GetString(location["Location"]), Utils.GetBool(location["IsRecursive"])));
-			FillDataset(FormatSQL("SELECT Target, TargetTypeID FROM FS_ScanMembers WHERE ScanID = {0}", scan.ID), ds, "Members");
+			FillDataset("SELECT Target, TargetTypeID FROM FS_ScanMembers WHERE ScanID = @ScanID", ds, "Members", new Parameter[] { Param("ScanID", scan.ID) });
 			foreach (DataRow member in ds.Tables["Members"].Rows)
 				scan.ScanMembers.Add(new ScanMember(scan.ID, Utils.GetString(member["Target"]), Utils.GetLong(member["TargetTypeID"])));
 			return scan;
@@ -66,12 +67,12 @@ namespace solvoDor.Service.iQFileScan
 
 		internal void StartScan(long ScanID, DateTime StartTime)
 		{
-			ExecuteNonQuery(FormatSQL("UPDATE FS_Scans SET StartTime = {0}, EndTime = NULL, Outcome = NULL WHERE ID = {1}", StartTime, ScanID));
+			ExecuteNonQuery("UPDATE FS_Scans SET StartTime = @StartTime, EndTime = NULL, Outcome = NULL WHERE ID = @ID", new Parameter[] { Param("StartTime", StartTime), Param("ID", ScanID) });
 		}
 
 		internal void EndScan(long ScanID, DateTime EndTime, string Outcome)
 		{
-			ExecuteNonQuery(FormatSQL("UPDATE FS_Scans SET EndTime = {0}, Outcome = {1} WHERE ID = {2}", EndTime, Outcome, ScanID));
+			ExecuteNonQuery("UPDATE FS_Scans SET EndTime = @EndTime, Outcome = @Outcome WHERE ID = @ID", new Parameter[] { Param("EndTime", EndTime), Param("Outcome", Outcome), Param("ID", ScanID) });
 		}
 
 		/// <summary>
@@ -79,18 +80,18 @@ namespace solvoDor.Service.iQFileScan
 		/// </summary>
 		internal void RepeatScan(DateTime NextTime, Scan RepeatedScan)
 		{
-			ExecuteNonQuery(new string[] {
-				FormatSQL("INSERT INTO FS_Scans (SiteID, ScannerID, TemplateID, RecurrenceTypeID, ScheduledTime, DeleteResults, DeleteDays) SELECT SiteID, ScannerID, TemplateID, RecurrenceTypeID, {0}, DeleteResults, DeleteDays FROM FS_Scans WHERE ID = {1}", NextTime, RepeatedScan.ID),
-				FormatSQL("INSERT INTO FS_ScanMembers (ScanID, Target, TargetTypeID) SELECT LAST_INSERT_ID(), Target, TargetTypeID FROM FS_ScanMembers WHERE ScanID = {0}", RepeatedScan.ID) });
+			ExecuteStatements(new ArrayList(new object[] {
+				Statement("INSERT INTO FS_Scans (SiteID, ScannerID, TemplateID, RecurrenceTypeID, ScheduledTime, DeleteResults, DeleteDays) SELECT SiteID, ScannerID, TemplateID, RecurrenceTypeID, @NextTime, DeleteResults, DeleteDays FROM FS_Scans WHERE ID = @ID", Param("NextTime", NextTime), Param("ID", RepeatedScan.ID)),
+				Statement("INSERT INTO FS_ScanMembers (ScanID, Target, TargetTypeID) SELECT LAST_INSERT_ID(), Target, TargetTypeID FROM FS_ScanMembers WHERE ScanID = @ID", Param("ID", RepeatedScan.ID)) }));
 		}
 
 		internal void DeleteScan(long ScanID)
 		{
-			ExecuteNonQuery(new string[] {
-				FormatSQL("DELETE FROM FS_Results WHERE ScanID = {0}", ScanID),
-				FormatSQL("DELETE FROM FS_ScanMembers WHERE ScanID = {0}", ScanID),
-				FormatSQL("DELETE FROM IQ_ScanFailures WHERE PluginID = 2 AND ScanID = {0}", ScanID),
-				FormatSQL("DELETE FROM FS_Scans WHERE ID = {0}", ScanID) });
+			ExecuteStatements(new ArrayList(new object[] {
+				Statement("DELETE FROM FS_Results WHERE ScanID = @ID", Param("ID", ScanID)),
+				Statement("DELETE FROM FS_ScanMembers WHERE ScanID = @ID", Param("ID", ScanID)),
+				Statement("DELETE FROM IQ_ScanFailures WHERE PluginID = 2 AND ScanID = @ID", Param("ID", ScanID)),
+				Statement("DELETE FROM FS_Scans WHERE ID = @ID", Param("ID", ScanID)) }));
 		}
 
 		/// <summary>
@@ -99,7 +100,7 @@ namespace solvoDor.Service.iQFileScan
 		internal void DeleteOldScans()
 		{
 			DataSet ds = new DataSet();
-			FillDataset(FormatSQL("SELECT ID, EndTime, DeleteDays FROM FS_Scans WHERE ScannerID = {0} AND EndTime IS NOT NULL AND DeleteDays >= 0", Activation.GetInstallationID()), ds, "Scans");
+			FillDataset("SELECT ID, EndTime, DeleteDays FROM FS_Scans WHERE ScannerID = @ScannerID AND EndTime IS NOT NULL AND DeleteDays >= 0", ds, "Scans", new Parameter[] { Param("ScannerID", Activation.GetInstallationID()) });
 			foreach (DataRow row in ds.Tables["Scans"].Rows)
 			{
 				if (Utils.GetDateTime(row["EndTime"]).AddDays(Utils.GetInt(row["DeleteDays"])) < DateTime.Now)
@@ -116,12 +117,12 @@ namespace solvoDor.Service.iQFileScan
 		/// </summary>
 		internal void ClearActiveScanResults()
 		{
-			ExecuteNonQuery(FormatSQL("UPDATE FS_Scans SET EndTime = {0}, Outcome = {1} WHERE ScannerID = {2} AND StartTime IS NOT NULL AND EndTime IS NULL", DateTime.Now, "Interrupted", Activation.GetInstallationID()));
+			ExecuteNonQuery("UPDATE FS_Scans SET EndTime = @EndTime, Outcome = 'Interrupted' WHERE ScannerID = @ScannerID AND StartTime IS NOT NULL AND EndTime IS NULL", new Parameter[] { Param("EndTime", DateTime.Now), Param("ScannerID", Activation.GetInstallationID()) });
 		}
 
 		internal string GetScanTemplateName(long ScanID)
 		{
-			return Utils.GetString(GetValue(FormatSQL("SELECT t.Name FROM FS_Scans s INNER JOIN FS_Templates t ON t.ID = s.TemplateID WHERE s.ID = {0}", ScanID)));
+			return Utils.GetString(GetValue("SELECT t.Name FROM FS_Scans s INNER JOIN FS_Templates t ON t.ID = s.TemplateID WHERE s.ID = @ID", new Parameter[] { Param("ID", ScanID) }));
 		}
 
 		/// <summary>
@@ -130,7 +131,7 @@ namespace solvoDor.Service.iQFileScan
 		internal DataTable GetScanSummary(long ScanID)
 		{
 			DataSet ds = new DataSet();
-			FillDataset(FormatSQL("SELECT m.Target, COUNT(r.ID) AS FileCount, SUM(r.FileSize) AS FileSize FROM FS_Results r INNER JOIN NS_Machines m ON m.ID = r.MachineID WHERE r.ScanID = {0} AND r.Error = 'N' AND r.FileNameID IS NOT NULL GROUP BY m.Target ORDER BY m.Target", ScanID), ds, "Summary");
+			FillDataset("SELECT m.Target, COUNT(r.ID) AS FileCount, SUM(r.FileSize) AS FileSize FROM FS_Results r INNER JOIN NS_Machines m ON m.ID = r.MachineID WHERE r.ScanID = @ID AND r.Error = 'N' AND r.FileNameID IS NOT NULL GROUP BY m.Target ORDER BY m.Target", ds, "Summary", new Parameter[] { Param("ID", ScanID) });
 			return ds.Tables["Summary"];
 		}
 
@@ -140,7 +141,8 @@ namespace solvoDor.Service.iQFileScan
 			{
 				string error = Utils.GetString(Failures[target]);
 				if (error.Length > 0)
-					ExecuteNonQuery(FormatSQL("INSERT INTO IQ_ScanFailures (PluginID, ScanID, SiteID, Target, ScanError, ScanDate) VALUES ({0}, {1}, {2}, {3}, {4}, {5})", PluginID, ScanID, SiteID, target, error, ScanDate));
+					ExecuteNonQuery("INSERT INTO IQ_ScanFailures (PluginID, ScanID, SiteID, Target, ScanError, ScanDate) VALUES (@PluginID, @ScanID, @SiteID, @Target, @ScanError, @ScanDate)",
+						new Parameter[] { Param("PluginID", PluginID), Param("ScanID", ScanID), Param("SiteID", SiteID), Param("Target", target), Param("ScanError", error), Param("ScanDate", ScanDate) });
 			}
 		}
 		#endregion
@@ -156,12 +158,12 @@ namespace solvoDor.Service.iQFileScan
 		/// </summary>
 		internal int GetNumberOfScannedMachines()
 		{
-			return Utils.GetInt(GetValue(FormatSQL("SELECT COUNT(DISTINCT r.MachineID) FROM FS_Results r INNER JOIN FS_Scans s ON s.ID = r.ScanID WHERE s.ScannerID = {0}", Activation.GetInstallationID())));
+			return Utils.GetInt(GetValue("SELECT COUNT(DISTINCT r.MachineID) FROM FS_Results r INNER JOIN FS_Scans s ON s.ID = r.ScanID WHERE s.ScannerID = @ScannerID", new Parameter[] { Param("ScannerID", Activation.GetInstallationID()) }));
 		}
 
 		internal bool HasMachineBeenScanned(string Machine)
 		{
-			return Utils.GetLong(GetValue(FormatSQL("SELECT COUNT(*) FROM FS_Results r INNER JOIN FS_Scans s ON s.ID = r.ScanID INNER JOIN NS_Machines m ON m.ID = r.MachineID WHERE s.ScannerID = {0} AND m.Target = {1}", Activation.GetInstallationID(), Machine.ToUpper()))) > 0;
+			return Utils.GetLong(GetValue("SELECT COUNT(*) FROM FS_Results r INNER JOIN FS_Scans s ON s.ID = r.ScanID INNER JOIN NS_Machines m ON m.ID = r.MachineID WHERE s.ScannerID = @ScannerID AND m.Target = @Target", new Parameter[] { Param("ScannerID", Activation.GetInstallationID()), Param("Target", Machine.ToUpper()) })) > 0;
 		}
 		#endregion
 
@@ -172,7 +174,7 @@ namespace solvoDor.Service.iQFileScan
 		internal void LoadCache(long SiteID)
 		{
 			DataSet ds = new DataSet();
-			FillDataset(FormatSQL("SELECT ID, Target FROM NS_Machines WHERE SiteID = {0}", SiteID), ds, "Machines");
+			FillDataset("SELECT ID, Target FROM NS_Machines WHERE SiteID = @SiteID", ds, "Machines", new Parameter[] { Param("SiteID", SiteID) });
 			foreach (DataRow row in ds.Tables["Machines"].Rows)
 				m_htCache["NS_Machines|" + SiteID + "|" + Utils.GetString(row["Target"])] = Utils.GetLong(row["ID"]);
 		}
@@ -191,11 +193,12 @@ namespace solvoDor.Service.iQFileScan
 			{
 				if (GetMachineID(Machine, SiteID) > 0)
 				{
-					ExecuteNonQuery(FormatSQL("UPDATE NS_Machines SET LastSeen = {0} WHERE Target = {1} AND SiteID = {2}", DateTime.Now, Machine.ToUpper(), SiteID));
+					ExecuteNonQuery("UPDATE NS_Machines SET LastSeen = @LastSeen WHERE Target = @Target AND SiteID = @SiteID", new Parameter[] { Param("LastSeen", DateTime.Now), Param("Target", Machine.ToUpper()), Param("SiteID", SiteID) });
 					return;
 				}
 				long machineID = GetNextSequenceValue("MachineID");
-				ExecuteNonQuery(FormatSQL("INSERT INTO NS_Machines (ID, SiteID, Target, TargetTypeID, LastSeen, Monitor) VALUES ({0}, {1}, {2}, {3}, {4}, {5})", machineID, SiteID, Machine.ToUpper(), TargetTypeID, DateTime.Now, false));
+				ExecuteNonQuery("INSERT INTO NS_Machines (ID, SiteID, Target, TargetTypeID, LastSeen, Monitor) VALUES (@ID, @SiteID, @Target, @TargetTypeID, @LastSeen, 'N')",
+					new Parameter[] { Param("ID", machineID), Param("SiteID", SiteID), Param("Target", Machine.ToUpper()), Param("TargetTypeID", TargetTypeID), Param("LastSeen", DateTime.Now) });
 				m_htCache["NS_Machines|" + SiteID + "|" + Machine.ToUpper()] = machineID;
 			}
 		}
@@ -205,7 +208,7 @@ namespace solvoDor.Service.iQFileScan
 			string key = "NS_Machines|" + SiteID + "|" + Machine.ToUpper();
 			if (!m_htCache.Contains(key))
 			{
-				object id = GetValue(FormatSQL("SELECT ID FROM NS_Machines WHERE Target = {0} AND SiteID = {1}", Machine.ToUpper(), SiteID));
+				object id = GetValue("SELECT ID FROM NS_Machines WHERE Target = @Target AND SiteID = @SiteID", new Parameter[] { Param("Target", Machine.ToUpper()), Param("SiteID", SiteID) });
 				if (id == null)
 					return 0;
 				m_htCache[key] = Utils.GetLong(id);
@@ -223,12 +226,13 @@ namespace solvoDor.Service.iQFileScan
 			{
 				if (!m_htCache.Contains(key))
 				{
-					string select = FormatSQL("SELECT ID FROM " + Table + " WHERE " + Column + " = {0}", Value);
-					object id = GetValue(select);
+					Parameter[] value = new Parameter[] { Param("Value", Value) };
+					string select = "SELECT ID FROM " + Table + " WHERE " + Column + " = @Value";
+					object id = GetValue(select, value);
 					if (id == null)
 					{
-						ExecuteNonQuery(FormatSQL("INSERT INTO " + Table + " (" + Column + ") VALUES ({0})", Value));
-						id = GetValue(select);
+						ExecuteNonQuery("INSERT INTO " + Table + " (" + Column + ") VALUES (@Value)", value);
+						id = GetValue(select, value);
 					}
 					m_htCache[key] = Utils.GetLong(id);
 				}
@@ -240,7 +244,7 @@ namespace solvoDor.Service.iQFileScan
 		{
 			ArrayList members = new ArrayList();
 			DataSet ds = new DataSet();
-			FillDataset(FormatSQL("SELECT GroupID, Target, TargetTypeID FROM NS_GroupMembers WHERE GroupID = {0}", GroupID), ds, "GroupMembers");
+			FillDataset("SELECT GroupID, Target, TargetTypeID FROM NS_GroupMembers WHERE GroupID = @GroupID", ds, "GroupMembers", new Parameter[] { Param("GroupID", GroupID) });
 			foreach (DataRow row in ds.Tables["GroupMembers"].Rows)
 				members.Add(new GroupMember(Utils.GetLong(row["GroupID"]), Utils.GetString(row["Target"]), Utils.GetLong(row["TargetTypeID"])));
 			return members;
@@ -254,7 +258,7 @@ namespace solvoDor.Service.iQFileScan
 		{
 			Hashtable credentials = new Hashtable();
 			DataSet ds = new DataSet();
-			FillDataset(FormatSQL("SELECT * FROM IQ_Credentials WHERE SiteID = {0}", SiteID), ds, "Credentials");
+			FillDataset("SELECT * FROM IQ_Credentials WHERE SiteID = @SiteID", ds, "Credentials", new Parameter[] { Param("SiteID", SiteID) });
 			foreach (DataRow row in ds.Tables["Credentials"].Rows)
 			{
 				Credentials credential = new Credentials(Utils.GetString(row["Target"]).ToUpper(), Utils.GetLong(row["TargetTypeID"]), Utils.GetString(row["Domain"]), Utils.GetString(row["Username"]), Encryption.Decrypt(Utils.GetString(row["Passwd"])));
@@ -271,7 +275,7 @@ namespace solvoDor.Service.iQFileScan
 			Hashtable settings = new Hashtable();
 			settings["EMAIL_RECIPIENT"] = new ArrayList();
 			DataSet ds = new DataSet();
-			FillDataset(FormatSQL("SELECT ParamKey, ParamValue FROM NS_Settings WHERE SiteID = {0}", SiteID), ds, "Settings");
+			FillDataset("SELECT ParamKey, ParamValue FROM NS_Settings WHERE SiteID = @SiteID", ds, "Settings", new Parameter[] { Param("SiteID", SiteID) });
 			foreach (DataRow row in ds.Tables["Settings"].Rows)
 			{
 				if (Utils.GetString(row["ParamKey"]) == "EMAIL_RECIPIENT")
@@ -299,13 +303,14 @@ namespace solvoDor.Service.iQFileScan
 					long pathID = GetTextID("FS_ResultPaths", "Path", result.Path == null ? "" : result.Path);
 					object fileNameID = result.FileName == null ? null : (object)GetTextID("FS_ResultFileNames", "FileName", result.FileName);
 					object textInsideID = result.TextFound == null ? null : (object)GetTextID("FS_ResultTextInside", "TextInside", result.TextFound);
-					ExecuteNonQuery(FormatSQL("INSERT INTO FS_Results (ScanID, MachineID, PathID, FileNameID, CreationDate, ModifiedDate, FileSize, TextInsideID, Error) VALUES ({0}, {1}, {2}, {3}, {4}, {5}, {6}, {7}, {8})",
-						result.ScanID, machineID, pathID, fileNameID, result.CreatedDate == DateTime.MinValue ? null : (object)result.CreatedDate,
-						result.ModifiedDate == DateTime.MinValue ? null : (object)result.ModifiedDate, result.Size, textInsideID, result.Error));
+					ExecuteNonQuery("INSERT INTO FS_Results (ScanID, MachineID, PathID, FileNameID, CreationDate, ModifiedDate, FileSize, TextInsideID, Error) VALUES (@ScanID, @MachineID, @PathID, @FileNameID, @CreationDate, @ModifiedDate, @FileSize, @TextInsideID, @Error)",
+						new Parameter[] { Param("ScanID", result.ScanID), Param("MachineID", machineID), Param("PathID", pathID), Param("FileNameID", fileNameID),
+						Param("CreationDate", result.CreatedDate == DateTime.MinValue ? null : (object)result.CreatedDate), Param("ModifiedDate", result.ModifiedDate == DateTime.MinValue ? null : (object)result.ModifiedDate),
+						Param("FileSize", result.Size), Param("TextInsideID", textInsideID), Param("Error", result.Error) });
 					if (result.BadPathFileValid)
 					{
-						ExecuteNonQuery(FormatSQL("UPDATE FS_ResultPaths SET BadWord = {0} WHERE ID = {1}", result.BadPath, pathID));
-						ExecuteNonQuery(FormatSQL("UPDATE FS_ResultFileNames SET BadWord = {0} WHERE ID = {1}", result.BadFile, fileNameID));
+						ExecuteNonQuery("UPDATE FS_ResultPaths SET BadWord = @BadWord WHERE ID = @ID", new Parameter[] { Param("BadWord", result.BadPath), Param("ID", pathID) });
+						ExecuteNonQuery("UPDATE FS_ResultFileNames SET BadWord = @BadWord WHERE ID = @ID", new Parameter[] { Param("BadWord", result.BadFile), Param("ID", fileNameID) });
 					}
 				}
 				catch (Exception e)
@@ -325,8 +330,9 @@ namespace solvoDor.Service.iQFileScan
 			long pathID = GetTextID("FS_ResultPaths", "Path", LocalPath.Substring(0, Math.Max(split, 0)));
 			long fileNameID = GetTextID("FS_ResultFileNames", "FileName", LocalPath.Substring(split + 1));
 			DateTime now = DateTime.Now;
-			ExecuteNonQuery(FormatSQL("INSERT INTO FS_FileAudit (MachineID, PathID, FileNameID, Operation, OperationDate, OperationUser) VALUES ({0}, {1}, {2}, {3}, {4}, {5})", machineID, pathID, fileNameID, "Delete", now, User));
-			ExecuteNonQuery(FormatSQL("UPDATE FS_Results SET DeletedDate = {0} WHERE MachineID = {1} AND PathID = {2} AND FileNameID = {3}", now, machineID, pathID, fileNameID));
+			Parameter[] file = new Parameter[] { Param("Now", now), Param("MachineID", machineID), Param("PathID", pathID), Param("FileNameID", fileNameID), Param("User", User) };
+			ExecuteNonQuery("INSERT INTO FS_FileAudit (MachineID, PathID, FileNameID, Operation, OperationDate, OperationUser) VALUES (@MachineID, @PathID, @FileNameID, 'Delete', @Now, @User)", file);
+			ExecuteNonQuery("UPDATE FS_Results SET DeletedDate = @Now WHERE MachineID = @MachineID AND PathID = @PathID AND FileNameID = @FileNameID", file);
 		}
 		#endregion
 	}
