@@ -169,6 +169,8 @@ namespace solvoDor.Tests
 			Db.Execute("INSERT INTO " + Db.Name + ".NS_Machines (ID, SiteID, Target, TargetTypeID) VALUES (950, 50, 'OTHER\\\\PC50', 5)");
 			Db.Execute("INSERT INTO " + Db.Name + ".NS_InstalledSoftware (MachineID, SoftwareID) VALUES (950, " + id + ")");
 			Db.Execute("INSERT INTO " + Db.Name + ".NS_AssignedLicenses (MachineID, SoftwareID) VALUES (950, " + id + ")");
+			// scanned, so that the service's data expiry after a scan does not take it for an orphan
+			Db.Execute("INSERT INTO " + Db.Name + ".NS_MachineScans (MachineID, ScanID, StatusEnumID, SubStatusEnumID) VALUES (950, " + Db.Value("CALL Scan_cr(50, 'OTHER', 0, NOW(), 1)") + ", 1, 0)");
 			long machine = Convert.ToInt64(Db.Value("SELECT MIN(MachineID) FROM NS_InstalledSoftware WHERE MachineID < 950 AND SoftwareID = " + id));
 			Db.Execute("INSERT INTO " + Db.Name + ".NS_MachineScans (MachineID, ScanID, StatusEnumID, SubStatusEnumID) VALUES (" + machine + ", " + ScanTests.SaveScan(Db, "OTHER", 1, -60) + ", 1, 0)");
 
