@@ -217,6 +217,9 @@ namespace solvoDor.Tests
 				Assert.Contains(boxes, b => b.StartsWith(update[2]));
 				Assert.Contains(update[3], boxes);
 				gui.Finish();
+				// read anew until the update shows (seen once to lag behind its completion box)
+				for (int i = 0; i < 20 && Row(gui, main, update[4], update[5]) != update[6]; i++)
+					System.Threading.Thread.Sleep(500);
 				Assert.Equal(update[6], Row(gui, main, update[4], update[5]));
 			}
 

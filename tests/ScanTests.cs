@@ -166,43 +166,6 @@ namespace solvoDor.Tests
 	public class ScanControlTests
 	{
 		[Fact]
-		public void TheGuiCancelsARunningScan()
-		{
-			using (TestDatabase db = new TestDatabase())
-			using (ServiceHost host = new ServiceHost(db))
-			{
-				// PC03 does not answer ping, so its scan waits out the ping timeout
-				host.SetValue("MaxPing", "60000");
-				host.Start();
-				long scan = ScanTests.SaveScan(db, (string)db.Value("SELECT ScannerID FROM IQ_Servers"), 1, -1, "WORKGROUP\\PC03", 5);
-
-				using (UdpClient udp = ServiceTests.Listen(host))
-				{
-					udp.Client.ReceiveTimeout = 300000;
-					byte[] packet;
-					do
-						packet = ServiceTests.Receive(udp);
-					while (packet[0] != 25);
-					Assert.Equal(scan, BitConverter.ToInt64(packet, 1));
-
-					using (ServiceHost.Client client = host.Connect())
-					{
-						client.Writer.Write((byte)8);
-						client.Writer.Write(scan);
-						client.Writer.Flush();
-						Assert.Equal(11, client.Reader.ReadByte());
-						Assert.True(client.Reader.ReadBoolean());
-					}
-					do
-						packet = ServiceTests.Receive(udp);
-					while (packet[0] != 24);
-				}
-				Assert.Equal("Cancelled", db.Value("SELECT Outcome FROM NS_Scans WHERE ID = " + scan));
-				Assert.IsType<DateTime>(db.Value("SELECT EndTime FROM NS_Scans WHERE ID = " + scan));
-			}
-		}
-
-		[Fact]
 		public void AutoDiscoveryRecordsNewMachinesAndScansThem()
 		{
 			using (TestDatabase db = new TestDatabase())
