@@ -218,9 +218,10 @@ namespace solvoDor.Tests
 				Assert.Contains(update[3], boxes);
 				gui.Finish();
 				// read anew until the update shows (seen once to lag behind its completion box)
-				for (int i = 0; i < 20 && Row(gui, main, update[4], update[5]) != update[6]; i++)
+				string shown;
+				for (int i = 0; (shown = Row(gui, main, update[4], update[5])) != update[6] && i < 20; i++)
 					System.Threading.Thread.Sleep(500);
-				Assert.Equal(update[6], Row(gui, main, update[4], update[5]));
+				Assert.Equal(update[6], shown);
 			}
 
 			// the same update again is not taken without overwriting; a backup of the risks
