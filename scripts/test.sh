@@ -9,11 +9,12 @@ export MONO_IOMAP=all
 set +e
 
 # Runs the runner on a display from Display up into Output (a file, not a pipe: a service a
-# test started may outlive the run holding the pipe open), each test shown with its time.
+# test started may outlive the run holding the pipe open), each test shown with its time. A run
+# is ended after an hour: Mono's crash report can hang after a native crash.
 run() {
 	output=$1 display=$2
 	shift 2
-	xvfb-run -a -n $display mono "$runner" tests/bin/solvoDor.Tests.dll -noshadow -parallel none -verbose "$@" > $output 2>&1
+	timeout -k 10 60m xvfb-run -a -n $display mono "$runner" tests/bin/solvoDor.Tests.dll -noshadow -parallel none -verbose "$@" > $output 2>&1
 }
 
 if [ $# -gt 0 ]; then

@@ -124,16 +124,20 @@ namespace solvoDor.iQFileScan
                         switch (commandByte)
                         {
                             case (int)udpCommands.scanStarted:
-                                if(null!=m_fs.m_ucResults)
+                                if(null!=m_fs.m_ucResults && m_fs.m_ucResults.IsHandleCreated)
                                 {
-                                    m_fs.m_ucResults.ScanStarted(sr.ReadInt64());
+                                    // The page is changed on its own thread, not on the listener's.
+                                    long id = sr.ReadInt64();
+                                    m_fs.m_ucResults.BeginInvoke((MethodInvoker)delegate { m_fs.m_ucResults.ScanStarted(id); });
                                 }
                                 break;
 
                             case (int)udpCommands.scanComplete:
-                                if(null!=m_fs.m_ucResults)
+                                if(null!=m_fs.m_ucResults && m_fs.m_ucResults.IsHandleCreated)
                                 {
-                                    m_fs.m_ucResults.ScanComplete(sr.ReadInt64());
+                                    // The page is changed on its own thread, not on the listener's.
+                                    long id = sr.ReadInt64();
+                                    m_fs.m_ucResults.BeginInvoke((MethodInvoker)delegate { m_fs.m_ucResults.ScanComplete(id); });
                                 }
                                 break;
 
