@@ -432,9 +432,10 @@ namespace solvoDor.iQNetScan.GUI
 				Application.DoEvents();
 
 			// hidden is set before Close so that, when ShowDialog returns, the wait loop pumps
-			// messages instead of reopening the form.
+			// messages instead of reopening the form. The form is closed on its own thread, and
+			// the close is waited for, so the flag is cleared only once the shown form is closed.
 			progressForm.hidden.Set();
-			progressForm.Close();
+			progressForm.Invoke(new VoidDelegate(progressForm.Close));
 			// Cleared so later SetText calls wait for HandleCreated to fire again.
 			handleReady = false;
 		

@@ -347,7 +347,8 @@ namespace Infragistics.Win.UltraWinGrid
 			BeginInvoke((MethodInvoker)delegate { scheduled = false; if (displayDirty) RefreshDisplay(); });
 		}
 
-		internal void Repaint() { if (IsHandleCreated) Invalidate(); }
+		/// <summary>Invalidated on the grid's own thread: the code changes rows' appearance from its worker threads.</summary>
+		internal void Repaint() { if (!IsHandleCreated) return; if (InvokeRequired) BeginInvoke((MethodInvoker)Invalidate); else Invalidate(); }
 
 		internal List<UltraGridColumn> ColumnsOf(UltraGridBand band)
 		{

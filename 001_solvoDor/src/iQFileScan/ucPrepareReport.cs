@@ -1168,7 +1168,8 @@ namespace solvoDor.iQFileScan
 				}
 
 				strMessage += " that need to be classified before this report can be generated\nThis could possibly take a while.  Do you want to continue?";
-				DialogResult dlgResult = iQMessageBox.Show(this, strMessage, "Bad Words to Classify", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation );
+				// Asked on the page's thread: this callback runs on the progress thread, which draws no window.
+				DialogResult dlgResult = (DialogResult)Invoke(new frmProgress.LoadingCallback(delegate { return iQMessageBox.Show(this, strMessage, "Bad Words to Classify", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation ); }));
 				if (dlgResult == DialogResult.No)
 				{
 					m_cancelReport = true;
