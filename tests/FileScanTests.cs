@@ -27,9 +27,7 @@ namespace solvoDor.Tests
 		static void Start(ServiceHost host)
 		{
 			host.Start();
-			for (int i = 0; i < 240 && !host.Log.Contains("[iQFileScan] iQFileScan Service Started"); i++)
-				Thread.Sleep(500);
-			Assert.True(host.Log.Contains("[iQFileScan] iQFileScan Service Started"), host.Log);
+			host.WaitForLog("[iQFileScan] iQFileScan Service Started", 1);
 		}
 
 		static long Insert(TestDatabase db, string Sql)
@@ -72,14 +70,9 @@ namespace solvoDor.Tests
 
 		static string WaitForOutcome(TestDatabase db, long Scan)
 		{
-			for (int i = 0; i < 180; i++)
-			{
-				object outcome = db.Value("SELECT Outcome FROM FS_Scans WHERE EndTime IS NOT NULL AND ID = " + Scan);
-				if (outcome != null)
-					return Convert.ToString(outcome);
-				Thread.Sleep(500);
-			}
-			throw new TimeoutException("Scan " + Scan + " did not end");
+			object outcome = null;
+			ServiceHost.WaitFor(() => (outcome = db.Value("SELECT Outcome FROM FS_Scans WHERE EndTime IS NOT NULL AND ID = " + Scan)) != null, "scan " + Scan + " to end");
+			return Convert.ToString(outcome);
 		}
 
 		/// <summary>
@@ -97,7 +90,7 @@ namespace solvoDor.Tests
 		static UdpClient Listen(ServiceHost host)
 		{
 			UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
-			udp.Client.ReceiveTimeout = 90000;
+			udp.Client.ReceiveTimeout = (int)ServiceHost.Patience.TotalMilliseconds;
 			using (ServiceHost.Client client = host.Connect(Plugin))
 			{
 				client.Writer.Write((byte)29);
@@ -262,8 +255,7 @@ namespace solvoDor.Tests
 					// alert when more than one file is found
 					long scan = SaveScan(db, SaveTemplate(db, "Alerting", f, true, "*.txt", "", "AlertSettings = 1, AlertFiles = 1"), 1, "127.0.0.1:6");
 					Assert.Equal("Completed", WaitForOutcome(db, scan));
-					for (int i = 0; i < 20 && smtp.Messages.Count == 0; i++)
-						Thread.Sleep(500);
+					ServiceHost.WaitFor(() => smtp.Messages.Count > 0, "the alert mail");
 
 					string mail = Assert.Single(smtp.Messages);
 					Assert.Contains("To: <admin@example.com>", mail);
@@ -359,7 +351,7 @@ namespace solvoDor.Tests
 					{
 						long scan = SaveScan(db, SaveTemplate(db, "Pipe", f, false, "pipe.txt", "", "TextInside = 'x'"), 1, "127.0.0.1:6");
 						Assert.Equal("25:" + scan, Receive(udp));
-						Thread.Sleep(3000);
+						ServiceHost.WaitForPipeReader(host.ProcessId);
 						foreach (long id in new long[] { scan + 1, scan })
 							using (ServiceHost.Client client = host.Connect(Plugin))
 							{
@@ -373,9 +365,11 @@ namespace solvoDor.Tests
 						{
 							client.Writer.Write((byte)31);
 							client.Writer.Write(((IPEndPoint)udp.Client.LocalEndPoint).Port);
+							// a connection's requests are handled in turn: the next one answered, the listener is gone
+							client.Writer.Write((byte)0);
 							client.Writer.Flush();
+							Assert.Equal(1, client.Reader.ReadByte());
 						}
-						Thread.Sleep(1000);
 						File.OpenWrite(pipe).Close();
 						Assert.Equal("Cancelled by User", WaitForOutcome(db, scan));
 						udp.Client.ReceiveTimeout = 3000;
@@ -391,7 +385,8 @@ namespace solvoDor.Tests
 						Assert.Equal(17, client.Reader.ReadByte());
 						Assert.True(client.Reader.ReadBoolean());
 					}
-					for (int i = 0; i < 20; i++)
+					ServiceHost.WaitFor(delegate
+					{
 						using (ServiceHost.Client client = host.Connect(Plugin))
 						{
 							client.Writer.Write((byte)14);
@@ -399,11 +394,9 @@ namespace solvoDor.Tests
 							Assert.Equal(15, client.Reader.ReadByte());
 							Assert.Equal("someone@example.com", client.Reader.ReadString());
 							Assert.Equal("Company", client.Reader.ReadString());
-							if (client.Reader.ReadByte() == (byte)Activation.LicenseType.Invalid)
-								break;
-							Assert.NotEqual(19, i);
-							Thread.Sleep(500);
+							return client.Reader.ReadByte() == (byte)Activation.LicenseType.Invalid;
 						}
+					}, "the licence refused");
 					using (ServiceHost.Client client = host.Connect(Plugin))
 					{
 						client.Writer.Write((byte)4);

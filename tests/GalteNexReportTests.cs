@@ -43,8 +43,7 @@ namespace solvoDor.Tests
 			if (Convert.ToInt64(db.Value("SELECT COUNT(*) FROM NS_Scans")) > 0)
 				return;
 			long scan = ScanTests.SaveScan(db, (string)db.Value("SELECT ScannerID FROM IQ_Servers"), 1, 0, "WORKGROUP", 4);
-			for (int i = 0; i < 3600 && !"Completed".Equals(db.Value("SELECT Outcome FROM NS_Scans WHERE ID = " + scan)); i++)
-				Thread.Sleep(100);
+			ServiceHost.WaitFor(() => "Completed".Equals(db.Value("SELECT Outcome FROM NS_Scans WHERE ID = " + scan)), "the workgroup's scan");
 			db.Execute("INSERT INTO " + db.Name + ".NS_SoftwareLicensing (SoftwareID, SiteID, LicenseCount, CostPerLicense) SELECT ID, 1, 5, 29.5 FROM " + db.Name + ".NS_Software WHERE Name = 'WinZip 11.1'");
 		}
 

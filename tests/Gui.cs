@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
+using solvoDor.iQNetScan;
 
 namespace solvoDor.Tests
 {
@@ -85,7 +87,7 @@ namespace solvoDor.Tests
 			}
 			// Whatever is still open is closed, so the GUI's Main returns; a message loop left
 			// without a window is ended through the thread's context.
-			for (int i = 0; i < 20 && m_ui.IsAlive; i++)
+			for (Stopwatch watch = Stopwatch.StartNew(); m_ui.IsAlive && watch.Elapsed < ServiceHost.Patience; )
 			{
 				if (Forms().Count > 0)
 					try { Boxes(); Post(Application.Exit); } catch (Exception) { }
@@ -130,7 +132,7 @@ namespace solvoDor.Tests
 		/// <summary>Waits for an open form of that type name (or control name).</summary>
 		public Form WaitForm(string Name)
 		{
-			for (int i = 0; i < 1200; i++)
+			for (Stopwatch watch = Stopwatch.StartNew(); watch.Elapsed < ServiceHost.Patience; )
 			{
 				foreach (Form form in Forms())
 					if ((form.GetType().Name == Name || form.Name == Name) && form.IsHandleCreated && form.Visible)
@@ -147,7 +149,7 @@ namespace solvoDor.Tests
 		{
 			Form anchor = Anchor();
 			IAsyncResult call = anchor.BeginInvoke(Action);
-			if (!call.AsyncWaitHandle.WaitOne(120000))
+			if (!call.AsyncWaitHandle.WaitOne(ServiceHost.Patience))
 			{
 				// a dialog nobody expected holds the GUI's thread
 				throw new TimeoutException("The GUI did not answer; " + Boxes());
@@ -184,7 +186,7 @@ namespace solvoDor.Tests
 
 		Form Anchor()
 		{
-			for (int i = 0; i < 600; i++)
+			for (Stopwatch watch = Stopwatch.StartNew(); watch.Elapsed < ServiceHost.Patience; )
 			{
 				foreach (Form form in Forms())
 					if (form.IsHandleCreated && !form.IsDisposed)
@@ -199,8 +201,8 @@ namespace solvoDor.Tests
 		}
 
 		/// <summary>
-		/// Waits for a message box, returns its caption and text ("caption: text") and closes it
-		/// with Answer.
+		/// Waits for a message box, returns its caption and text ("caption: text"), closes it
+		/// with Answer and waits until it has gone.
 		/// </summary>
 		public string Answer(DialogResult Answer)
 		{
@@ -214,9 +216,28 @@ namespace solvoDor.Tests
 						if (button is Button && ((Button)button).DialogResult == Answer)
 							((Button)button).PerformClick();
 			});
-			for (int i = 0; i < 100 && Forms().Contains(box); i++)
-				Thread.Sleep(50);
+			ServiceHost.WaitFor(() => !Forms().Contains(box), "the box answered to go: " + text);
 			return text;
+		}
+
+		/// <summary>
+		/// Answers Count message boxes, the newest first (a service event may open one over
+		/// another, which closes only after it), and returns what they said.
+		/// </summary>
+		public List<string> Answers(int Count)
+		{
+			List<string> texts = new List<string>();
+			List<Form> answered = new List<Form>();
+			while (texts.Count < Count)
+			{
+				Form box = null;
+				WaitFor(() => (box = Forms().FindLast(f => f is iQMessageBox && f.Visible && !answered.Contains(f))) != null, "a message box after " + string.Join(" | ", texts));
+				answered.Add(box);
+				texts.Add(Call(() => box.Text + ": " + ((iQMessageBox)box).Message));
+				Do(() => box.DialogResult = DialogResult.OK);
+			}
+			WaitFor(() => answered.TrueForAll(f => !Forms().Contains(f)), "the boxes to close");
+			return texts;
 		}
 
 		/// <summary>Calls a member (handler, method) of an object on the GUI's thread.</summary>
@@ -236,7 +257,7 @@ namespace solvoDor.Tests
 		/// <summary>Waits until the member Start called has returned.</summary>
 		public void Finish()
 		{
-			if (!m_started.AsyncWaitHandle.WaitOne(120000))
+			if (!m_started.AsyncWaitHandle.WaitOne(ServiceHost.Patience))
 				throw new TimeoutException("The GUI did not finish; " + Boxes());
 		}
 
@@ -274,17 +295,9 @@ namespace solvoDor.Tests
 		/// <summary>Waits until Condition (run on the GUI's thread) holds.</summary>
 		public void WaitFor(Func<bool> Condition, string What)
 		{
-			WaitFor(Condition, What, 120);
-		}
-
-		public void WaitFor(Func<bool> Condition, string What, int Seconds)
-		{
-			for (int i = 0; i < Seconds * 10; i++)
-			{
+			for (Stopwatch watch = Stopwatch.StartNew(); watch.Elapsed < ServiceHost.Patience; Thread.Sleep(100))
 				if (Call(Condition))
 					return;
-				Thread.Sleep(100);
-			}
 			throw new TimeoutException("Waited in vain for " + What + "; " + Boxes());
 		}
 	}

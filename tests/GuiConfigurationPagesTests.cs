@@ -309,7 +309,6 @@ namespace solvoDor.Tests
 			TestDatabase db = m_service.Database;
 			using (UdpClient udp = ServiceTests.Listen(m_service.Host))
 			{
-				udp.Client.ReceiveTimeout = 360000;
 				long scan = ScanTests.SaveScan(db, (string)db.Value("SELECT ScannerID FROM IQ_Servers"), 1, 0, "WORKGROUP\\" + Environment.MachineName.ToUpper(), 5);
 				byte[] packet;
 				do packet = ServiceTests.Receive(udp);

@@ -41,16 +41,14 @@ namespace solvoDor.Tests
 			File.WriteAllText(Path.Combine(s_folder, "warez list.txt"), "w");
 			File.WriteAllText(Path.Combine(s_folder, "c.txt"), "cc");
 			File.WriteAllText(Path.Combine(s_folder, "sub", "b.log"), "bbbbbbbb");
-			for (int i = 0; i < 240 && !Service.Host.Log.Contains("[iQFileScan] iQFileScan Service Started"); i++)
-				Thread.Sleep(500);
+			Service.Host.WaitForLog("[iQFileScan] iQFileScan Service Started", 1);
 			string site = Convert.ToString(db.Value("SELECT ID FROM IQ_Sites"));
 			long template = Convert.ToInt64(db.Value("INSERT INTO FS_Templates (SiteID, Name, DeleteDays, BadFilename, BadTextInside, AlertSettings, AlertFiles) VALUES (" + site + ", 'Report', 14, 'N', 'N', -1, -1); SELECT LAST_INSERT_ID()"));
 			db.Query("INSERT INTO FS_TemplateLocations (TemplateID, Location, IsRecursive) VALUES (" + template + ", '" + s_folder + "', 'Y'); INSERT INTO FS_TemplateFilenames (TemplateID, Filename) VALUES (" + template + ", '*.*')");
 			s_scan = Convert.ToInt64(db.Value("INSERT INTO FS_Scans (SiteID, ScannerID, TemplateID, RecurrenceTypeID, ScheduledTime, DeleteResults, DeleteDays) VALUES (" + site + ", '" + db.Value("SELECT ScannerID FROM IQ_Servers") + "', " + template + ", 1, NOW() - INTERVAL 1 MINUTE, 'N', 14); SELECT LAST_INSERT_ID()"));
 			db.Query("INSERT INTO IQ_Credentials (Target, TargetTypeID, SiteID, Domain, Username, Passwd) SELECT 'DEFAULT', 1, 1, '', 'admin', '' FROM DUAL WHERE NOT EXISTS (SELECT * FROM IQ_Credentials WHERE Target = 'DEFAULT')");
 			db.Query("INSERT INTO FS_ScanMembers (ScanID, Target, TargetTypeID) VALUES (" + s_scan + ", '127.0.0.1', 6), (" + s_scan + ", '127.0.0.250', 6)");
-			for (int i = 0; i < 240 && db.Value("SELECT Outcome FROM FS_Scans WHERE EndTime IS NOT NULL AND ID = " + s_scan) == null; i++)
-				Thread.Sleep(500);
+			ServiceHost.WaitFor(() => db.Value("SELECT Outcome FROM FS_Scans WHERE EndTime IS NOT NULL AND ID = " + s_scan) != null, "the file scan to end");
 			Assert.Equal("Completed", db.Value("SELECT Outcome FROM FS_Scans WHERE ID = " + s_scan));
 			s_database = db.Name;
 		}

@@ -85,9 +85,7 @@ namespace solvoDor.Tests
 			Type listener = details.GetType().Assembly.GetType("solvoDor.iQFileScan.UDPListener");
 			Assert.NotNull(Gui.Member_(listener, "m_threadUDP"));
 			gui.Start(main, "RunTool", "File:Exit");
-			for (int i = 0; i < 100 && Gui.Member_(listener, "m_threadUDP") != null; i++)
-				System.Threading.Thread.Sleep(100);
-			Assert.Null(Gui.Member_(listener, "m_threadUDP"));
+			ServiceHost.WaitFor(() => Gui.Member_(listener, "m_threadUDP") == null, "the plug-in's listener to stop");
 		}
 
 		static void NoPlugInScript(Gui gui)
@@ -214,7 +212,7 @@ namespace solvoDor.Tests
 				"INSERT INTO NS_Machines (ID, SiteID, Target, TargetTypeID) SELECT 9501, " + site + ", '" + machine + "', 5 FROM DUAL WHERE NOT EXISTS (SELECT * FROM NS_Machines WHERE Target = '" + machine + "')");
 			try
 			{
-				Run("ScanScript", Path.Combine(folder, "held.txt"));
+				Run("ScanScript", Path.Combine(folder, "held.txt"), m_service.Host.ProcessId.ToString());
 				Assert.False(File.Exists(Path.Combine(folder, "found.txt")));
 				// both scans are deleted; the weekly one is queued again a week on
 				Assert.Equal("Held|3", db.Value("SELECT CONCAT(t.Name, '|', s.RecurrenceTypeID) FROM " + db.Name + ".FS_Scans s INNER JOIN " + db.Name + ".FS_Templates t ON t.ID = s.TemplateID WHERE s.StartTime IS NULL"));
@@ -299,22 +297,22 @@ namespace solvoDor.Tests
 			Control results = Page(gui, details);
 			UltraGrid grid = (UltraGrid)gui.Get(results, "gridResults");
 			Assert.Equal("Pending", gui.Call(() => Status(grid, "Quick")));
-			gui.WaitFor(() => Status(grid, "Quick") == "Completed", "the scan done", 180);
+			gui.WaitFor(() => Status(grid, "Quick") == "Completed", "the scan done");
 
 			// a weekly scan, running until cancelled
 			SetupScan(gui, details, "Held", false);
 			Assert.Equal("Completed", gui.Call(() => Status(grid, "Quick")));
 			Assert.Equal("Pending [W]", gui.Call(() => Status(grid, "Held")));
 			Assert.Equal("Office", gui.Call(() => Row(grid, "Held").Cells["Group"].Value));
-			gui.WaitFor(() => Status(grid, "Held") == "Running [W]", "the scan running", 120);
-			System.Threading.Thread.Sleep(3000); // until it reads the pipe
+			gui.WaitFor(() => Status(grid, "Held") == "Running [W]", "the scan running");
+			ServiceHost.WaitForPipeReader(int.Parse(gui.Args[1]));
 			UltraGridCell cancel = gui.Call(() => Row(grid, "Held").Cells["Action"]);
 			Assert.Equal("Cancel", gui.Call(() => cancel.Value));
 			gui.Invoke(results, "gridResults_ClickCellButton", grid, new CellEventArgs(cancel));
 			Assert.Equal("Cancelling", gui.Call(() => Status(grid, "Held")));
 			// the pipe is opened for reading and writing, which never waits for the scan to read it
 			new FileStream(gui.Args[0], FileMode.Open, FileAccess.ReadWrite).Close();
-			gui.WaitFor(() => Status(grid, "Held") == "Cancelled by User", "the cancelled scan", 60);
+			gui.WaitFor(() => Status(grid, "Held") == "Cancelled by User", "the cancelled scan");
 
 			// both are deleted
 			gui.Do(delegate { foreach (UltraGridRow row in grid.Rows) row.Cells["Check"].Value = true; });

@@ -32,9 +32,7 @@ namespace solvoDor.Tests
 				{
 					TestDatabase db = Service.Database;
 					long scan = ScanTests.SaveScan(db, (string)db.Value("SELECT ScannerID FROM IQ_Servers"), 1, 0, "WORKGROUP", 4);
-					for (int i = 0; i < 3600 && !"Completed".Equals(db.Value("SELECT Outcome FROM NS_Scans WHERE ID = " + scan)); i++)
-						Thread.Sleep(100);
-					Assert.Equal("Completed", db.Value("SELECT Outcome FROM NS_Scans WHERE ID = " + scan));
+					ServiceHost.WaitFor(() => "Completed".Equals(db.Value("SELECT Outcome FROM NS_Scans WHERE ID = " + scan)), "the workgroup's scan");
 					s_scanned = Service;
 				}
 		}

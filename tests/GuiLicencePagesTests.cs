@@ -37,9 +37,7 @@ namespace solvoDor.Tests
 		long ScanAndWait(string Target, int Type)
 		{
 			long scan = ScanTests.SaveScan(Db, (string)Db.Value("SELECT ScannerID FROM IQ_Servers"), 1, 0, Target, Type);
-			for (int i = 0; i < 3600 && !"Completed".Equals(Db.Value("SELECT Outcome FROM NS_Scans WHERE ID = " + scan)); i++)
-				Thread.Sleep(100);
-			Assert.Equal("Completed", Db.Value("SELECT Outcome FROM NS_Scans WHERE ID = " + scan));
+			ServiceHost.WaitFor(() => "Completed".Equals(Db.Value("SELECT Outcome FROM NS_Scans WHERE ID = " + scan)), "the scan of " + Target);
 			return scan;
 		}
 

@@ -35,8 +35,7 @@ namespace solvoDor.Tests
 					s_first = ScanTests.SaveScan(Db, scanner, 1, -2, "WORKGROUP\\PC01", 5);
 					Db.Execute("INSERT INTO " + Db.Name + ".NS_Groups (ID, SiteID, Name) VALUES (300, 1, 'Workgroup'); INSERT INTO " + Db.Name + ".NS_GroupMembers (GroupID, Target, TargetTypeID) VALUES (300, 'WORKGROUP', 4)");
 					s_second = ScanTests.SaveScan(Db, scanner, 1, -1, "300", 9);
-					for (int i = 0; i < 4800 && !"Completed".Equals(Db.Value("SELECT Outcome FROM NS_Scans WHERE ID = " + s_second)); i++)
-						Thread.Sleep(100);
+					ServiceHost.WaitFor(() => "Completed".Equals(Db.Value("SELECT Outcome FROM NS_Scans WHERE ID = " + s_second)), "the group's scan");
 					Assert.Equal("Completed Completed", Db.Value("SELECT GROUP_CONCAT(Outcome ORDER BY ID SEPARATOR ' ') FROM NS_Scans WHERE ID IN (" + s_first + ", " + s_second + ")"));
 					// the local machine read in full by the second scan
 					Db.Execute("UPDATE " + Db.Name + ".NS_MachineScans ms JOIN " + Db.Name + ".NS_Machines m ON m.ID = ms.MachineID SET ms.SubStatusEnumID = 0, ms.Error = NULL WHERE ms.ScanID = " + s_second + " AND m.Target = 'WORKGROUP\\\\" + Environment.MachineName.ToUpper() + "'");

@@ -87,7 +87,6 @@ namespace solvoDor.Tests
 		/// <summary>Closes a report window once it is shown.</summary>
 		static void Close(Gui gui, Form Window)
 		{
-			System.Threading.Thread.Sleep(1000);
 			gui.Do(Window.Close);
 		}
 
@@ -179,7 +178,7 @@ namespace solvoDor.Tests
 			Assert.Equal("Office Audit Weekly Pending Edit", gui.Call(() => string.Join(" ", new object[] { pending.Cells["Target"].Value, pending.Cells["Template"].Value, pending.Cells["Recurrence"].Value, pending.Cells["Status"].Value, pending.Cells["Action"].Value })));
 
 			// the service runs the first one and the page follows it to its end
-			gui.WaitFor(() => Row(grid, scan) != null && Row(grid, scan).Cells["Status"].Value.ToString().StartsWith("Completed"), "the completed scan", 400);
+			gui.WaitFor(() => Row(grid, scan) != null && Row(grid, scan).Cells["Status"].Value.ToString().StartsWith("Completed"), "the completed scan");
 			Assert.Equal("Select Report", gui.Call(() => Row(grid, scan).Cells["Action"].Text));
 		}
 
@@ -360,14 +359,14 @@ namespace solvoDor.Tests
 			Assert.Equal("Pending", gui.Call(() => Row(grid, scan).Cells["Status"].Value));
 
 			// the start shows without a refresh, with the Cancel button that asks the service
-			gui.WaitFor(() => Row(grid, scan).Cells["Status"].Value.Equals("Running"), "the running scan", 300);
+			gui.WaitFor(() => Row(grid, scan).Cells["Status"].Value.Equals("Running"), "the running scan");
 			Assert.True(gui.Call(() => (bool)Gui.Member_(results, "lblScanning").GetType().GetProperty("Visible").GetValue(Gui.Member_(results, "lblScanning"), null)));
 			UltraGridCell cancel = gui.Call(() => Row(grid, scan).Cells["Action"]);
 			Assert.Equal("Cancel", gui.Call(() => cancel.Text));
 			gui.Start(results, "gridResults_ClickCellButton", grid, new CellEventArgs(cancel));
 			Assert.Equal("Cancel scan: Scan cancellation request accepted", gui.Answer(DialogResult.OK));
 			gui.Finish();
-			gui.WaitFor(() => Row(grid, scan).Cells["Status"].Value.Equals("Cancelled"), "the cancelled scan", 120);
+			gui.WaitFor(() => Row(grid, scan).Cells["Status"].Value.Equals("Cancelled"), "the cancelled scan");
 			Assert.Equal("Select Report", gui.Call(() => Row(grid, scan).Cells["Action"].Text));
 		}
 	}

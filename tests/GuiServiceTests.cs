@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinGrid;
@@ -66,14 +67,15 @@ namespace solvoDor.Tests
 					if (Convert.ToInt64(row.Cells["ID"].Value) == scan)
 						return row.Cells["Status"].Value.ToString().StartsWith("Completed");
 				return false;
-			}, "the completed scan on the results page", 360);
+			}, "the completed scan on the results page");
 			Hashtable changed = (Hashtable)gui.Get(main.ComputersControl, "m_hashChanged");
 			Assert.True(gui.Call(() => changed.ContainsKey(NetScanPage.DataChangeTypes.ScanStarted) && changed.ContainsKey(NetScanPage.DataChangeTypes.ScanComplete)));
 
-			// an HTML export asked for and its completion told
+			// an HTML export asked for and its completion told, which may open over the first box
 			gui.Start(main, "ExportHTML", null, EventArgs.Empty);
-			Assert.StartsWith("Export HTML: The iQNetScan server will now export", gui.Answer(DialogResult.OK));
-			Assert.Equal("HTML Reports: The HTML export has been completed.", gui.Answer(DialogResult.OK));
+			List<string> boxes = gui.Answers(2);
+			Assert.Contains(boxes, b => b.StartsWith("Export HTML: The iQNetScan server will now export"));
+			Assert.Contains("HTML Reports: The HTML export has been completed.", boxes);
 
 			// a licence the service refuses: every page but About sends the user to Activation
 			Assert.True(ServiceCommunications.SetLicense("someone@example.com", "Company", "KEY-1234", "", "", "", ""));

@@ -38,6 +38,7 @@ namespace solvoDor.Tests
 			// A service the GUI started runs from the same folder; killed at once, as one stopping on
 			// SIGTERM would still write to the folder removed next and hang.
 			ServiceHost.Run("pkill", "-KILL -f " + Host.Folder);
+			ServiceHost.WaitFor(() => ServiceHost.Run("pkill", "-0 -f " + Host.Folder) != 0, "the killed services to end");
 			Host.Dispose();
 			Database.Dispose();
 		}
@@ -284,8 +285,7 @@ namespace solvoDor.Tests
 					bar.Groups["PlugIns"].Visible = false;
 				});
 				gui.Start(main, "RunTool", "File:Exit");
-				for (int i = 0; i < 100 && gui.Forms().Count > 0; i++)
-					System.Threading.Thread.Sleep(100);
+				ServiceHost.WaitFor(() => gui.Forms().Count == 0, "the windows to close");
 				return;
 			}
 			Assert.Equal(new System.Drawing.Rectangle(40, 30, 900, 700), gui.Call(() => main.Bounds));

@@ -47,26 +47,6 @@ namespace solvoDor.Tests
 			return text;
 		}
 
-		/// <summary>
-		/// Answers Count message boxes, the newest first (a service event may open one over
-		/// another), and returns what they said.
-		/// </summary>
-		static List<string> Answers(Gui gui, int Count)
-		{
-			List<string> texts = new List<string>();
-			List<Form> answered = new List<Form>();
-			while (texts.Count < Count)
-			{
-				Form box = null;
-				gui.WaitFor(() => (box = gui.Forms().FindLast(f => f is iQMessageBox && f.Visible && !answered.Contains(f))) != null, "a message box after " + string.Join(" | ", texts));
-				answered.Add(box);
-				texts.Add(gui.Call(() => box.Text + ": " + ((iQMessageBox)box).Message));
-				gui.Do(() => box.DialogResult = DialogResult.OK);
-			}
-			gui.WaitFor(() => answered.TrueForAll(f => !gui.Forms().Contains(f)), "the boxes to close");
-			return texts;
-		}
-
 		/// <summary>What the GUI traces from now on, at every level.</summary>
 		static StringWriter Log(Gui gui)
 		{
@@ -213,15 +193,12 @@ namespace solvoDor.Tests
 				gui.Start(dialog, "btnStart_Click", null, EventArgs.Empty);
 				if (update[0] == "web")
 					Assert.StartsWith("Software classifications: Currently there are over 8000 applications", gui.Answer(DialogResult.Yes));
-				List<string> boxes = Answers(gui, 2);
+				List<string> boxes = gui.Answers(2);
 				Assert.Contains(boxes, b => b.StartsWith(update[2]));
 				Assert.Contains(update[3], boxes);
 				gui.Finish();
 				// read anew until the update shows (seen once to lag behind its completion box)
-				string shown;
-				for (int i = 0; (shown = Row(gui, main, update[4], update[5])) != update[6] && i < 20; i++)
-					System.Threading.Thread.Sleep(500);
-				Assert.Equal(update[6], shown);
+				ServiceHost.WaitFor(() => Row(gui, main, update[4], update[5]) == update[6], update[6] + " on the page");
 			}
 
 			// the same update again is not taken without overwriting; a backup of the risks

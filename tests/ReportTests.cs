@@ -119,7 +119,6 @@ namespace solvoDor.Tests
 		/// </summary>
 		static void WaitFor(UdpClient udp, byte Type, long ID)
 		{
-			udp.Client.ReceiveTimeout = 300000;
 			byte[] packet;
 			do
 				packet = ServiceTests.Receive(udp);
@@ -410,8 +409,7 @@ namespace solvoDor.Tests
 				client.Writer.Flush();
 			}
 			// no reply: the request is done when the log says so
-			for (int i = 0; i < 120 && !m_scan.Host.Log.Contains("RSoP information for " + m_scan.Site); i++)
-				Thread.Sleep(500);
+			m_scan.Host.WaitForLog("RSoP information for " + m_scan.Site, 1);
 			string store = Path.Combine(m_scan.Folder, "ffrstore");
 			foreach (string host in new string[] { "PC01", "PC02", Environment.MachineName.ToUpper() })
 				Assert.True(File.Exists(Path.Combine(store, host + ".html")), host);
@@ -450,18 +448,18 @@ namespace solvoDor.Tests
 			m_ftp = Start("vsftpd", m_folder + "/vsftpd.conf");
 			m_ssh = Start("/usr/sbin/sshd", "-D -e -f " + m_folder + "/sshd_config");
 			foreach (int port in new int[] { FtpPort, SftpPort })
-				for (int i = 0; ; i++)
+				ServiceHost.WaitFor(delegate
+				{
 					try
 					{
 						new TcpClient("127.0.0.1", port).Close();
-						break;
+						return true;
 					}
 					catch (SocketException)
 					{
-						if (i == 50)
-							throw;
-						Thread.Sleep(200);
+						return false;
 					}
+				}, "the server on port " + port);
 		}
 
 		static int Shell(string Command)

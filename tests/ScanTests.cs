@@ -55,7 +55,6 @@ namespace solvoDor.Tests
 
 				using (UdpClient udp = ServiceTests.Listen(Host))
 				{
-					udp.Client.ReceiveTimeout = 300000;
 					while (!Events.Exists(e => e[0] == 24 && BitConverter.ToInt64(e, 1) == PastLimit))
 						Events.Add(ServiceTests.Receive(udp));
 
@@ -172,8 +171,7 @@ namespace solvoDor.Tests
 			using (ServiceHost host = new ServiceHost(db))
 			{
 				host.Start();
-				for (int i = 0; i < 60 && !host.Log.Contains("Discovery complete"); i++)
-					Thread.Sleep(500);
+				host.WaitForLog("Discovery complete", 1);
 				Assert.Equal(1L, Convert.ToInt64(db.Value("SELECT COUNT(*) FROM NS_Machines WHERE Target = 'CORP\\\\SRV01'")));
 				Assert.Equal(1L, Convert.ToInt64(db.Value("SELECT COUNT(*) FROM NS_Machines WHERE Target = 'WORKGROUP\\\\PC02'")));
 
@@ -183,12 +181,7 @@ namespace solvoDor.Tests
 				File.WriteAllText(Path.Combine(host.Folder, "network", "PC04.host"), "[host]\nname=PC04\ndomain=WORKGROUP\nip=127.0.0.8\n");
 
 				object scan = null;
-				for (int i = 0; i < 100 && scan == null; i++)
-				{
-					Thread.Sleep(2000);
-					scan = db.Value("SELECT s.ID FROM NS_Scans s JOIN NS_ScanMembers m ON m.ScanID = s.ID WHERE s.TemplateID = 5 AND m.Target = 'WORKGROUP\\\\PC04'");
-				}
-				Assert.NotNull(scan);
+				ServiceHost.WaitFor(() => (scan = db.Value("SELECT s.ID FROM NS_Scans s JOIN NS_ScanMembers m ON m.ScanID = s.ID WHERE s.TemplateID = 5 AND m.Target = 'WORKGROUP\\\\PC04'")) != null, "the new machine's scan");
 				Assert.Equal(1L, Convert.ToInt64(db.Value("SELECT COUNT(*) FROM NS_Machines WHERE Target = 'WORKGROUP\\\\PC04'")));
 			}
 		}

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -82,7 +83,7 @@ namespace solvoDor.Tests
 			psi.EnvironmentVariables["MONO_EVENTLOG_TYPE"] = "local:" + EventLogFolder;
 			m_process = Process.Start(psi);
 
-			for (int i = 0; i < 120; i++)
+			for (Stopwatch watch = Stopwatch.StartNew(); watch.Elapsed < Patience; )
 			{
 				try
 				{
@@ -110,18 +111,46 @@ namespace solvoDor.Tests
 		public bool Stop()
 		{
 			Run("kill", "-TERM " + m_process.Id);
-			return m_process.WaitForExit(120000);
+			return m_process.WaitForExit((int)Patience.TotalMilliseconds);
 		}
 
 		public bool HasExited { get { return m_process.HasExited; } }
+
+		public int ProcessId { get { return m_process.Id; } }
+
+		/// <summary>
+		/// Waits until a thread of the service process is held opening a pipe (a FIFO) that nobody
+		/// writes to yet, as a scan reading it is.
+		/// </summary>
+		public static void WaitForPipeReader(int Process)
+		{
+			WaitFor(() => Array.Exists(Directory.GetDirectories("/proc/" + Process + "/task"), delegate (string task)
+			{
+				try { return File.ReadAllText(Path.Combine(task, "wchan")) == "wait_for_partner"; }
+				catch (IOException) { return false; } // a thread that has ended
+			}), "a reader of the pipe");
+		}
 
 		/// <summary>
 		/// Waits until the log holds Text Count times.
 		/// </summary>
 		public void WaitForLog(string Text, int Count)
 		{
-			for (int i = 0; i < 240 && (Log.Length - Log.Replace(Text, "").Length) / Text.Length < Count; i++)
-				Thread.Sleep(500);
+			WaitFor(() => (Log.Length - Log.Replace(Text, "").Length) / Text.Length >= Count, Text + " in the log");
+		}
+
+		/// <summary>
+		/// How long a test waits for a state before it fails: no figure is stable on a shared, loaded
+		/// machine, so only one that no working run comes near.
+		/// </summary>
+		public static readonly TimeSpan Patience = TimeSpan.FromMinutes(10);
+
+		/// <summary>Waits until Condition holds; fails the test when it does not within Patience.</summary>
+		public static void WaitFor(Func<bool> Condition, string What)
+		{
+			for (Stopwatch watch = Stopwatch.StartNew(); !Condition(); Thread.Sleep(200))
+				if (watch.Elapsed > Patience)
+					throw new TimeoutException("Waited in vain for " + What);
 		}
 
 		public Client Connect()
@@ -134,18 +163,30 @@ namespace solvoDor.Tests
 			return new Client(Port, Plugin);
 		}
 
-		public static void Run(string File, string Arguments)
+		/// <summary>Runs a program to its end and returns its exit code.</summary>
+		public static int Run(string File, string Arguments)
 		{
 			ProcessStartInfo psi = new ProcessStartInfo(File, Arguments);
 			psi.UseShellExecute = false;
-			Process.Start(psi).WaitForExit();
+			using (Process process = Process.Start(psi))
+			{
+				process.WaitForExit();
+				return process.ExitCode;
+			}
 		}
 
 		public void Dispose()
 		{
-			if (m_process != null && !m_process.HasExited)
+			if (m_process != null)
 			{
-				m_process.Kill();
+				// one killed just before (a GUI test's pkill) may have ended unreaped: Kill finds it gone
+				try
+				{
+					if (!m_process.HasExited)
+						m_process.Kill();
+				}
+				catch (Win32Exception) { }
+				catch (InvalidOperationException) { }
 				m_process.WaitForExit();
 			}
 			Run("rm", "-rf " + Folder);
@@ -163,7 +204,7 @@ namespace solvoDor.Tests
 			public Client(int Port, string Plugin)
 			{
 				m_tcp = new TcpClient("127.0.0.1", Port);
-				m_tcp.ReceiveTimeout = 60000;
+				m_tcp.ReceiveTimeout = (int)Patience.TotalMilliseconds;
 				NetworkStream stream = m_tcp.GetStream();
 				Reader = new BinaryReader(stream);
 				Writer = new BinaryWriter(stream);

@@ -40,7 +40,7 @@ namespace solvoDor.Tests
 		internal static UdpClient Listen(ServiceHost host)
 		{
 			UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
-			udp.Client.ReceiveTimeout = 30000;
+			udp.Client.ReceiveTimeout = (int)ServiceHost.Patience.TotalMilliseconds;
 			using (ServiceHost.Client client = host.Connect())
 			{
 				client.Writer.Write((byte)29);
@@ -285,9 +285,7 @@ namespace solvoDor.Tests
 				Assert.Equal("old@example.com", host.GetValue("Email"));
 				Assert.Equal(host.Port.ToString(), host.GetValue("Listening Port"));
 				// Mono writes a changed registry key to disk a few seconds later
-				for (int i = 0; i < 20 && RegistryValue(@"SOFTWARE\solvoDor\iQNetScan", "Listening Port") != null; i++)
-					System.Threading.Thread.Sleep(500);
-				Assert.Null(RegistryValue(@"SOFTWARE\solvoDor\iQNetScan", "Listening Port"));
+				ServiceHost.WaitFor(() => RegistryValue(@"SOFTWARE\solvoDor\iQNetScan", "Listening Port") == null, "the old key moved");
 				Assert.Null(RegistryValue(@"SOFTWARE\solvoDor", "MaxPing"));
 				Assert.Null(RegistryValue(@"SOFTWARE\solvoDor\License", "Email"));
 				Assert.Null(RegistryValue(@"SOFTWARE\solvoDor\iQNetScanService", null));
