@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace solvoDor.galteNex
 {
 	/// <summary>
-	/// Holds the plug-in's icons for the host (blank placeholder images).
+	/// Holds the plug-in's icons for the host (blank placeholder tiles from frmPictures.resx).
 	/// </summary>
 	internal class frmPictures : Form
 	{
@@ -31,7 +31,7 @@ namespace solvoDor.galteNex
 			PictureBox pic = new PictureBox();
 			pic.Name = Name;
 			pic.Size = new Size(Size, Size);
-			pic.Image = new Bitmap(Size, Size);
+			pic.Image = (Image)new System.Resources.ResourceManager(typeof(frmPictures)).GetObject(Name + ".Image");
 			this.Controls.Add(pic);
 			return pic;
 		}
