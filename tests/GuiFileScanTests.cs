@@ -75,8 +75,9 @@ namespace solvoDor.Tests
 			Hashtable plugIns = (Hashtable)gui.Get(gui.Get(main, "m_ucPlugIns"), "m_hashPlugIns");
 			object plugIn = gui.Call(() => plugIns["iQFileScan"]);
 			Assert.Equal("Scans the network for the existance of diffent files and file types.", gui.Get(plugIn, "Description"));
+			// its icons can be seen (their edge is not transparent)
 			foreach (string image in new string[] { "Image16x16", "Image32x32", "Image32x32Disabled", "Image32x32MouseOver", "Image32x32MouseDown" })
-				Assert.NotNull(gui.Get(plugIn, image));
+				Assert.Equal(255, gui.Call(() => ((System.Drawing.Bitmap)Gui.Member_(plugIn, image)).GetPixel(0, 0).A));
 			// its licence, read from the service, on the activation page
 			gui.Invoke(main, "ShowContent", "Configuration:Activation");
 			ListViewItem licence = gui.Call(() => ((ListView)Gui.Member_(GuiTests.Page(main), "lstPlugIns")).Items[0]);

@@ -176,6 +176,8 @@ namespace solvoDor.Tests
 			}
 			gui.Finish();
 			Assert.Equal(page, gui.Call(() => Page(main)).GetType());
+			// its picture buttons show their pictures
+			Assert.Empty(gui.Call(() => Blank(Page(main))));
 			if (Key == "GettingStarted:Wizard")
 			{
 				// the wizard's first step, with its panel instead of the explorer bar; Cancel leaves it
@@ -183,6 +185,19 @@ namespace solvoDor.Tests
 				gui.Invoke(gui.Call(() => Page(main)), "btnCancel_Click", null, EventArgs.Empty);
 				Assert.IsType<ucWelcome>(gui.Call(() => Page(main)));
 			}
+		}
+
+		/// <summary>The picture buttons on Parent and inside its controls that show no picture.</summary>
+		static List<string> Blank(Control Parent)
+		{
+			List<string> blank = new List<string>();
+			foreach (Control control in Parent.Controls)
+			{
+				if (control is solvoDor.iQNetScan.PictureButton && ((solvoDor.iQNetScan.PictureButton)control).Image == null)
+					blank.Add(control.Name);
+				blank.AddRange(Blank(control));
+			}
+			return blank;
 		}
 
 		[Fact]
