@@ -282,6 +282,8 @@ namespace solvoDor.Tests
 			frmMain main = Open(gui, "GettingStarted");
 			gui.Start(main, "ShowContent", "Help:About");
 			Form about = gui.WaitForm("frmAbout");
+			// the dialog takes the size of the page it shows (its width scaled with the font, as every form's)
+			Assert.Equal(456, gui.Call(() => main.AboutControl.Height));
 			Assert.Equal("Evaluation", Text(gui, main.AboutControl, "lblLicenseType"));
 			Assert.Equal("10", Text(gui, main.AboutControl, "lblProductLimit"));
 			Assert.NotEqual("", Text(gui, main.AboutControl, "lblServiceVersion"));
@@ -292,6 +294,7 @@ namespace solvoDor.Tests
 			gui.Start(main, "ShowContent", "Service:ServerSettings");
 			Form settings = gui.WaitForm("frmAbout");
 			ucServerSettings page = main.ServerSettings;
+			Assert.Equal(272, gui.Call(() => page.Height));
 			gui.Do(delegate
 			{
 				((NumericUpDown)Gui.Member_(page, "numMaxThreads")).Value = 6;

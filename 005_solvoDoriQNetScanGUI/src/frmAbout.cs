@@ -30,10 +30,10 @@ namespace solvoDor.iQNetScan.GUI
 			InitializeComponent();
 
 			m_ctlContent = Content;
+			// The page's own size, read before docking it into the panel resizes it.
+			this.ClientSize = new Size(m_ctlContent.Width, m_ctlContent.Height + panButtons.Height);
 			m_ctlContent.Dock = DockStyle.Fill;
 			panContent.Controls.Add(m_ctlContent);
-
-			this.ClientSize = new Size(m_ctlContent.Width, m_ctlContent.Height + panButtons.Height);
 		}
 
 		#endregion Constructor
