@@ -220,6 +220,10 @@ namespace solvoDor.Tests
 			gui.Finish();
 			gui.Invoke(assigned, "btnAutoAssign_Click", null, EventArgs.Empty);
 			Assert.Equal("Installed: " + gui.Args[2] + "     Licenses: 3     Assigned: " + Math.Min(3, int.Parse(gui.Args[2])), Text(gui, assigned, "lblTotals"));
+			// and the licence page counts them at once
+			gui.Invoke(main, "ShowContent", "Inventory:Licenses");
+			row = Row(gui, licences, "gridSoftware", "ID", gui.Args[0]);
+			Assert.Equal(Math.Min(3, int.Parse(gui.Args[2])).ToString(), gui.Call(() => Convert.ToString(row.Cells["Assigned"].Value)));
 		}
 
 		[Fact]

@@ -315,6 +315,7 @@ namespace solvoDor.iQNetScan.GUI
 				|| m_hashChanged.ContainsKey(DataChangeTypes.Site)
 				|| m_hashChanged.ContainsKey(DataChangeTypes.Software)
 				|| m_hashChanged.ContainsKey(DataChangeTypes.SoftwareLicenses)
+				|| m_hashChanged.ContainsKey(DataChangeTypes.AssignedLicenses)
 				|| m_hashChanged.ContainsKey(DataChangeTypes.SoftwareCategories)
 				|| m_hashChanged.ContainsKey(DataChangeTypes.RiskMembers)
 				|| m_hashChanged.ContainsKey(DataChangeTypes.Risks)
