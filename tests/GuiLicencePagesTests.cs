@@ -106,8 +106,10 @@ namespace solvoDor.Tests
 			Assert.Equal("Invalid licence", Text(gui, page, "lblLicenseType"));
 			Assert.Equal("CD-1234", Text(gui, page, "txtCDKey"));
 			Assert.Equal("proxy.example", Text(gui, page, "txtProxyServer"));
+			// the code the service holds, so that a save keeps it
+			Assert.Equal("ACT-5678", Text(gui, page, "txtActivationCode"));
 
-			foreach (string box in new string[] { "txtEmail", "txtCDKey", "txtProxyServer" })
+			foreach (string box in new string[] { "txtEmail", "txtCDKey", "txtActivationCode", "txtProxyServer" })
 				SetText(gui, page, box, "");
 			gui.Start(page, "btnApply_Click", null, EventArgs.Empty);
 			Assert.StartsWith("Activation Refused: The details were saved, but the activation was refused.\n\nLicence: Evaluation", gui.Answer(DialogResult.OK));

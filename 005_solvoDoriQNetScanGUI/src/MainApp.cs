@@ -31,6 +31,7 @@ namespace solvoDor.iQNetScan.GUI {
         private static Activation.LicenseType m_typeLicense;
         private static string m_strLicensedEmail;
         private static string m_strCDKey;
+        private static string m_strActivationCode;
         private static DateTime m_dtLicenseExpiration;
         private static int m_iProductLimit;
         private static int m_iProductLimitDays;
@@ -439,7 +440,7 @@ namespace solvoDor.iQNetScan.GUI {
 
         /// <summary>
         /// Refreshes all license and proxy fields from the service in one call. The plug-in names
-        /// are taken from the raw license text, which is not stored.
+        /// are taken from the raw license text, the activation code the activation page shows.
         /// </summary>
         internal static void ReloadLicense() {
             string strLicense;
@@ -458,6 +459,7 @@ namespace solvoDor.iQNetScan.GUI {
 
             InstallationID = ServiceCommunications.GetInstallationID();
 
+            m_strActivationCode = strLicense;
             m_alLicensedPlugInNames = Activation.GetPlugIns(strLicense);
         }
 
@@ -599,6 +601,10 @@ namespace solvoDor.iQNetScan.GUI {
 			get {return m_strCDKey;}
 			set {m_strCDKey = value;}
 		}
+
+        internal static string ActivationCode {
+            get {return m_strActivationCode;}
+        }
 
         internal static DateTime LicenseExpiration {
             get {return m_dtLicenseExpiration;}

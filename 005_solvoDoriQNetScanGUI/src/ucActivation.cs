@@ -543,9 +543,7 @@ namespace solvoDor.iQNetScan.GUI
 			{
 				txtEmail.Text = MainApp.LicensedEmail;
 				txtCDKey.Text = MainApp.CDKey;
-				// The service keeps the code it activated with; it is not sent back, so the box
-				// starts empty.
-				txtActivationCode.Text = "";
+				txtActivationCode.Text = MainApp.ActivationCode;
 				txtProxyServer.Text = MainApp.ProxyServer;
 				txtProxyPort.Text = MainApp.ProxyPort;
 				txtProxyUser.Text = MainApp.ProxyUser;
