@@ -300,6 +300,9 @@ namespace solvoDor.Tests
 			UltraGrid grid = (UltraGrid)gui.Get(results, "gridResults");
 			Assert.Equal("Pending", gui.Call(() => Status(grid, "Quick")));
 			gui.WaitFor(() => Status(grid, "Quick") == "Completed", "the scan done", 180);
+			// its results show the file it deleted deleted
+			System.Data.DataTable files = ((System.Data.DataSet)gui.Invoke(gui.Get(results, "m_db"), "GetResults", gui.Call(() => Convert.ToInt64(Row(grid, "Quick").Cells["ID"].Value)), false, DateTime.MinValue)).Tables["FilesTable"];
+			Assert.Equal("found.txt|True", files.Rows[0]["Filename"] + "|" + (files.Rows[0]["DeletedDate"] is DateTime));
 
 			// a weekly scan, running until cancelled
 			SetupScan(gui, details, "Held", false);

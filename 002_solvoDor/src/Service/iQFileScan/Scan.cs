@@ -158,6 +158,7 @@ namespace solvoDor.Service.iQFileScan
 			public bool BadPathFileValid;
 			public bool BadFile;
 			public bool BadPath;
+			public DateTime DeletedDate;
 
 			public bool Equals(ScanResult other) {
 				return ScanID.Equals(other.ScanID) &&
@@ -1185,7 +1186,7 @@ namespace solvoDor.Service.iQFileScan
 							// target is expected in DOMAIN\MACHINE form, so the split yields the
 							// domain and the machine name.
 							string[] separator = target.Split('\\');
-							m_db.DeleteFile(separator[0], separator[1], Path.Combine(entry.Path, entry.FileName), "Auto Deleted by Scan " + ID, SiteID);
+							entry.DeletedDate = m_db.DeleteFile(separator[0], separator[1], Path.Combine(entry.Path, entry.FileName), "Auto Deleted by Scan " + ID, SiteID);
 						} catch (Exception e) {
 							Trace.WriteLineIf(m_switchLogging.TraceError, "Error Deleting File " + pathDetails.Name + "\nError: " + e.Message);
 						}

@@ -303,10 +303,10 @@ namespace solvoDor.Service.iQFileScan
 					long pathID = GetTextID("FS_ResultPaths", "Path", result.Path == null ? "" : result.Path);
 					object fileNameID = result.FileName == null ? null : (object)GetTextID("FS_ResultFileNames", "FileName", result.FileName);
 					object textInsideID = result.TextFound == null ? null : (object)GetTextID("FS_ResultTextInside", "TextInside", result.TextFound);
-					ExecuteNonQuery("INSERT INTO FS_Results (ScanID, MachineID, PathID, FileNameID, CreationDate, ModifiedDate, FileSize, TextInsideID, Error) VALUES (@ScanID, @MachineID, @PathID, @FileNameID, @CreationDate, @ModifiedDate, @FileSize, @TextInsideID, @Error)",
+					ExecuteNonQuery("INSERT INTO FS_Results (ScanID, MachineID, PathID, FileNameID, CreationDate, ModifiedDate, FileSize, TextInsideID, Error, DeletedDate) VALUES (@ScanID, @MachineID, @PathID, @FileNameID, @CreationDate, @ModifiedDate, @FileSize, @TextInsideID, @Error, @DeletedDate)",
 						new Parameter[] { Param("ScanID", result.ScanID), Param("MachineID", machineID), Param("PathID", pathID), Param("FileNameID", fileNameID),
 						Param("CreationDate", result.CreatedDate == DateTime.MinValue ? null : (object)result.CreatedDate), Param("ModifiedDate", result.ModifiedDate == DateTime.MinValue ? null : (object)result.ModifiedDate),
-						Param("FileSize", result.Size), Param("TextInsideID", textInsideID), Param("Error", result.Error) });
+						Param("FileSize", result.Size), Param("TextInsideID", textInsideID), Param("Error", result.Error), Param("DeletedDate", result.DeletedDate == DateTime.MinValue ? null : (object)result.DeletedDate) });
 					if (result.BadPathFileValid)
 					{
 						ExecuteNonQuery("UPDATE FS_ResultPaths SET BadWord = @BadWord WHERE ID = @ID", new Parameter[] { Param("BadWord", result.BadPath), Param("ID", pathID) });
@@ -321,9 +321,10 @@ namespace solvoDor.Service.iQFileScan
 		}
 
 		/// <summary>
-		/// Records that a found file was deleted: an audit row, and the results' DeletedDate.
+		/// Records that a found file was deleted: an audit row, and the results' DeletedDate; returns
+		/// that date, for a result not yet saved.
 		/// </summary>
-		internal void DeleteFile(string Domain, string Machine, string LocalPath, string User, long SiteID)
+		internal DateTime DeleteFile(string Domain, string Machine, string LocalPath, string User, long SiteID)
 		{
 			int split = LocalPath.LastIndexOfAny(new char[] { '\\', '/' });
 			long machineID = GetMachineID(Domain + "\\" + Machine, SiteID);
@@ -333,6 +334,7 @@ namespace solvoDor.Service.iQFileScan
 			Parameter[] file = new Parameter[] { Param("Now", now), Param("MachineID", machineID), Param("PathID", pathID), Param("FileNameID", fileNameID), Param("User", User) };
 			ExecuteNonQuery("INSERT INTO FS_FileAudit (MachineID, PathID, FileNameID, Operation, OperationDate, OperationUser) VALUES (@MachineID, @PathID, @FileNameID, 'Delete', @Now, @User)", file);
 			ExecuteNonQuery("UPDATE FS_Results SET DeletedDate = @Now WHERE MachineID = @MachineID AND PathID = @PathID AND FileNameID = @FileNameID", file);
+			return now;
 		}
 		#endregion
 	}
