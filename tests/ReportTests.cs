@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
@@ -181,6 +182,9 @@ namespace solvoDor.Tests
 			Assert.Contains("Adobe Reader 9", Read(report + "LicensingReport.html"));
 			Assert.Contains(report.Split('/').Reverse().Skip(1).First() + "/index.html", Read(site + "current.html"));
 			Assert.DoesNotContain("<iQ>", Read(report + "SoftwareReport.html"));
+			// each row closed once
+			string software = Read(report + "SoftwareReport.html");
+			Assert.Equal(Regex.Matches(software, "<tr[ >]").Count, Regex.Matches(software, "</tr>").Count);
 		}
 
 		[Fact]

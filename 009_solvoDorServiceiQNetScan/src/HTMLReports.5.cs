@@ -128,12 +128,11 @@ namespace solvoDor.Service.iQNetScan
                          catch
                          {
                          }
-                         sbCategoryTable.Append("              </tr\n");
+                         sbCategoryTable.Append("              </tr>\n");
                      } // while Categories
 
                      // Closes the category table, which the main page and every category page
                      // embed.
-                     sbCategoryTable.Append("              </tr>\n");
                      sbCategoryTable.Append("            </table>\n");
 
                      sb.Append("              <tr>\n");
