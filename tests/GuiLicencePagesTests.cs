@@ -104,8 +104,10 @@ namespace solvoDor.Tests
 			Assert.Equal("Invalid licence", Text(gui, page, "lblLicenseType"));
 			Assert.Equal("CD-1234", Text(gui, page, "txtCDKey"));
 			Assert.Equal("proxy.example", Text(gui, page, "txtProxyServer"));
+			// the code the service holds, so that a save keeps it
+			Assert.Equal("ACT-5678", Text(gui, page, "txtActivationCode"));
 
-			foreach (string box in new string[] { "txtEmail", "txtCDKey", "txtProxyServer" })
+			foreach (string box in new string[] { "txtEmail", "txtCDKey", "txtActivationCode", "txtProxyServer" })
 				SetText(gui, page, box, "");
 			gui.Start(page, "btnApply_Click", null, EventArgs.Empty);
 			Assert.StartsWith("Activation Refused: The details were saved, but the activation was refused.\n\nLicence: Evaluation", gui.Answer(DialogResult.OK));
@@ -218,6 +220,10 @@ namespace solvoDor.Tests
 			gui.Finish();
 			gui.Invoke(assigned, "btnAutoAssign_Click", null, EventArgs.Empty);
 			Assert.Equal("Installed: " + gui.Args[2] + "     Licenses: 3     Assigned: " + Math.Min(3, int.Parse(gui.Args[2])), Text(gui, assigned, "lblTotals"));
+			// and the licence page counts them at once
+			gui.Invoke(main, "ShowContent", "Inventory:Licenses");
+			row = Row(gui, licences, "gridSoftware", "ID", gui.Args[0]);
+			Assert.Equal(Math.Min(3, int.Parse(gui.Args[2])).ToString(), gui.Call(() => Convert.ToString(row.Cells["Assigned"].Value)));
 		}
 
 		[Fact]
@@ -280,6 +286,8 @@ namespace solvoDor.Tests
 			frmMain main = Open(gui, "GettingStarted");
 			gui.Start(main, "ShowContent", "Help:About");
 			Form about = gui.WaitForm("frmAbout");
+			// the dialog takes the size of the page it shows (its width scaled with the font, as every form's)
+			Assert.Equal(456, gui.Call(() => main.AboutControl.Height));
 			Assert.Equal("Evaluation", Text(gui, main.AboutControl, "lblLicenseType"));
 			Assert.Equal("10", Text(gui, main.AboutControl, "lblProductLimit"));
 			Assert.NotEqual("", Text(gui, main.AboutControl, "lblServiceVersion"));
@@ -290,6 +298,7 @@ namespace solvoDor.Tests
 			gui.Start(main, "ShowContent", "Service:ServerSettings");
 			Form settings = gui.WaitForm("frmAbout");
 			ucServerSettings page = main.ServerSettings;
+			Assert.Equal(272, gui.Call(() => page.Height));
 			gui.Do(delegate
 			{
 				((NumericUpDown)Gui.Member_(page, "numMaxThreads")).Value = 6;
