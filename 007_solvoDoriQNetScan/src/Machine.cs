@@ -3,7 +3,7 @@ using System.Text;
 using System.IO;
 
 #if PocketPC
-using System.Data;
+using System17.Data;
 #else
 using System.Data.Common;
 #endif

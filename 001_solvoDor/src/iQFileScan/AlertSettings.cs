@@ -1,15 +1,17 @@
+using System.Windows.Forms;
+using System.Timers;
+using System.Security.Cryptography;
+
+using solvoDor.iQNetScan.GUI;
+
+
 namespace solvoDor.iQFileScan
 {
-    /// <summary>
-    /// A template's alert rule: one of the send modes, OnlyIfSave (kept results only when a mail
-    /// went out) as a flag bit on top, or DontSend.
-    /// </summary>
-    public enum AlertOptions
+    public enum AlertSettings
     {
-        DontSend = -1,
-        SendAlways = 0,
-        SendIfMore = 1,
-        SendIfFewer = 2,
-        OnlyIfSave = 0x80
+        Always = 0,
+        FileCountGreater = 1,
+        FileCountLess = 2,
+        DeleteIfNoEmail = 0x80
     }
 }

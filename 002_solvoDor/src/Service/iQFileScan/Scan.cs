@@ -192,7 +192,7 @@ namespace solvoDor.Service.iQFileScan
 			ScanMembers = new ArrayList();
 			CreationLow = CreationHigh = ModifiedLow = ModifiedHigh = DateTime.MinValue;
 			SizeLow = SizeHigh = AlertFiles = -1;
-			AlertSetting = (int) solvoDor.iQFileScan.AlertSettings.DontSend;
+			AlertSetting = -1;
 			Hashtable settings = m_db.GetSettings(SiteID);
 			_log_rpc_errors = Utils.GetBool(settings["LOGRPCERRORS"]);
 			_log_ping_failures = Utils.GetBool(settings["LOGPINGERRORS"]);
@@ -422,17 +422,17 @@ namespace solvoDor.Service.iQFileScan
 			m_db.EndScan(ID, EndTime, Outcome);
       ClientListeners.ScanComplete(ID);
 			m_db.CreateScanFailureEntries(_hashScanFailures, 2, ID, SiteID, StartTime);
-			if (AlertSetting != (int) solvoDor.iQFileScan.AlertSettings.DontSend) {
+			if (AlertSetting != -1) {
 				// Bit 128 is the delete flag, and the remaining value selects the alert rule. For
 				// example, 129 means alert when more files are found than the threshold, and
 				// delete otherwise. -1 turns off both alerts and deletion.
-				int alertType = AlertSetting & ~(int) solvoDor.iQFileScan.AlertSettings.DeleteIfNoEmail; //Clear Delete Bit
-				if (alertType == (int) solvoDor.iQFileScan.AlertSettings.Always || //Alert Always Set
-					(alertType == (int) solvoDor.iQFileScan.AlertSettings.FileCountGreater && filesFound > AlertFiles) || //Alert Choice set, and files found > threshold
-					(alertType == (int) solvoDor.iQFileScan.AlertSettings.FileCountLess && filesFound < AlertFiles)) { //Alert Choice set, and files found < threshold
+				int alertType = AlertSetting & ~128; //Clear Delete Bit
+				if (alertType == 0 || //Alert Always Set
+					(alertType == 1 && filesFound > AlertFiles) || //Alert Choice set, and files found > threshold
+					(alertType == 2 && filesFound < AlertFiles)) { //Alert Choice set, and files found < threshold
 					Trace.WriteLineIf(m_switchLogging.TraceInfo, "[iQFilescan] Sending Alert Email, ScanID: " + ID);
 					EmailAlert.SendEmail(this);
-				} else if ((AlertSetting & (int) solvoDor.iQFileScan.AlertSettings.DeleteIfNoEmail) != 0) {//Alert never and delete bit is set, so we need to delete the results
+				} else if ((AlertSetting & 128) != 0) {//Alert never and delete bit is set, so we need to delete the results
 					deleteScan = true;
 				}
 			}
