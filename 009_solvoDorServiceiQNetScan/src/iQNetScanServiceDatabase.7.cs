@@ -19,7 +19,7 @@ namespace solvoDor.Service.iQNetScan
 			Hashtable htScans = new Hashtable();
 			Hashtable htMachines = GetMachinesOrderedByID(SiteID);
 			DataSet ds = new DataSet();
-			FillDataset(FormatSQL("SELECT ms.MachineID, MAX(ms.ScanID) AS ScanID FROM NS_MachineScans ms INNER JOIN NS_Scans s ON s.ID = ms.ScanID WHERE s.SiteID = {0} AND s.ScanTypeEnumID = 0 GROUP BY ms.MachineID", SiteID), ds, "Scans");
+			FillDataset("SELECT ms.MachineID, MAX(ms.ScanID) AS ScanID FROM NS_MachineScans ms INNER JOIN NS_Scans s ON s.ID = ms.ScanID WHERE s.SiteID = @SiteID AND s.ScanTypeEnumID = 0 GROUP BY ms.MachineID", ds, "Scans", new Parameter[] { Param("SiteID", SiteID) });
 
 			foreach (DataRow dr in ds.Tables["Scans"].Rows)
 			{
@@ -40,7 +40,7 @@ namespace solvoDor.Service.iQNetScan
 		internal string GetMachineScanError(long MachineID, long ScanID)
 		{
 			DataSet ds = new DataSet();
-			FillDataset(FormatSQL("SELECT Error FROM NS_MachineScans WHERE MachineID={0} AND ScanID={1}", MachineID, ScanID), ds, "Error");
+			FillDataset("SELECT Error FROM NS_MachineScans WHERE MachineID=@MachineID AND ScanID=@ScanID", ds, "Error", new Parameter[] { Param("MachineID", MachineID), Param("ScanID", ScanID) });
 			return ds.Tables["Error"].Rows.Count == 0 ? "" : Utils.GetString(ds.Tables["Error"].Rows[0]["Error"]);
 		}
 
@@ -74,8 +74,8 @@ namespace solvoDor.Service.iQNetScan
 		{
 			foreach (iQNetScan.MachineScanClass objClass in ScanClasses)
 			{
-				ExecuteNonQuery(FormatSQL("INSERT INTO NS_MachineScanClasses (MachineID, ScanID, WMIClassID, WMIClassStatusEnumID) VALUES ({0}, {1}, {2}, {3})",
-					MachineID, ScanID, objClass.WMIClassID, (int)objClass.StatusEnumID));
+				ExecuteNonQuery("INSERT INTO NS_MachineScanClasses (MachineID, ScanID, WMIClassID, WMIClassStatusEnumID) VALUES (@MachineID, @ScanID, @WMIClassID, @WMIClassStatusEnumID)",
+					new Parameter[] { Param("MachineID", MachineID), Param("ScanID", ScanID), Param("WMIClassID", objClass.WMIClassID), Param("WMIClassStatusEnumID", (int)objClass.StatusEnumID) });
 			}
 		}
 
@@ -87,7 +87,7 @@ namespace solvoDor.Service.iQNetScan
 		{
 			High = 0; Low = 0; Medium = 0; Acceptable = 0;
 			DataSet ds = new DataSet();
-			FillDataset(FormatSQL("SELECT r.RiskType AS RiskTypeID, COUNT(r.RiskType) AS InstallCount FROM NS_MachineScans AS ms INNER JOIN NS_InstalledSoftware AS s ON s.MachineID = ms.MachineID INNER JOIN NS_RiskMembers AS r ON r.SoftwareID = s.SoftwareID WHERE ms.ScanID = {0} AND ms.SubStatusEnumID = 0 AND r.RiskType <> 4 GROUP BY r.RiskType", ScanID), ds, "Totals");
+			FillDataset("SELECT r.RiskType AS RiskTypeID, COUNT(r.RiskType) AS InstallCount FROM NS_MachineScans AS ms INNER JOIN NS_InstalledSoftware AS s ON s.MachineID = ms.MachineID INNER JOIN NS_RiskMembers AS r ON r.SoftwareID = s.SoftwareID WHERE ms.ScanID = @ScanID AND ms.SubStatusEnumID = 0 AND r.RiskType <> 4 GROUP BY r.RiskType", ds, "Totals", new Parameter[] { Param("ScanID", ScanID) });
 
 			foreach (DataRow dr in ds.Tables["Totals"].Rows)
 			{
