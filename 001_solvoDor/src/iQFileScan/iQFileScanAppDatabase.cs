@@ -96,7 +96,7 @@ namespace solvoDor.iQFileScan
 			sql.Add(Statement("DELETE FROM FS_TemplateHeaders WHERE TemplateID = @ID", Param("ID", Template.ID)));
 			sql.Add(Statement("DELETE FROM FS_TemplateFilenames WHERE TemplateID = @ID", Param("ID", Template.ID)));
 			sql.Add(Statement("DELETE FROM FS_TemplateLocations WHERE TemplateID = @ID", Param("ID", Template.ID)));
-			AddTemplateLists(sql, Template.ID.ToString(), Template);
+			AddTemplateLists(sql, "@TemplateID", Template);
 			ExecuteStatements(sql);
 		}
 
@@ -111,17 +111,20 @@ namespace solvoDor.iQFileScan
 				Param("BadTextInside", Template.BadTextInside), Param("AlertSettings", Template.AlertSettings), Param("AlertFiles", Template.AlertFiles) };
 		}
 
+		/// <summary>
+		/// TemplateID is the SQL of the rows' template: LAST_INSERT_ID() or @TemplateID (the template's ID).
+		/// </summary>
 		private void AddTemplateLists(ArrayList sql, string TemplateID, ScanTemplate Template)
 		{
 			if (Template.Headers != null)
 				foreach (string header in Template.Headers)
-					sql.Add(Statement("INSERT INTO FS_TemplateHeaders (TemplateID, Header) VALUES (" + TemplateID + ", @Header)", Param("Header", header)));
+					sql.Add(Statement("INSERT INTO FS_TemplateHeaders (TemplateID, Header) VALUES (" + TemplateID + ", @Header)", Param("TemplateID", Template.ID), Param("Header", header)));
 			if (Template.Filenames != null)
 				foreach (string filename in Template.Filenames)
-					sql.Add(Statement("INSERT INTO FS_TemplateFilenames (TemplateID, Filename) VALUES (" + TemplateID + ", @Filename)", Param("Filename", filename)));
+					sql.Add(Statement("INSERT INTO FS_TemplateFilenames (TemplateID, Filename) VALUES (" + TemplateID + ", @Filename)", Param("TemplateID", Template.ID), Param("Filename", filename)));
 			if (Template.Locations != null)
 				foreach (ScanLocation location in Template.Locations)
-					sql.Add(Statement("INSERT INTO FS_TemplateLocations (TemplateID, Location, IsRecursive) VALUES (" + TemplateID + ", @Location, @IsRecursive)", Param("Location", location.Location), Param("IsRecursive", location.Recursive)));
+					sql.Add(Statement("INSERT INTO FS_TemplateLocations (TemplateID, Location, IsRecursive) VALUES (" + TemplateID + ", @Location, @IsRecursive)", Param("TemplateID", Template.ID), Param("Location", location.Location), Param("IsRecursive", location.Recursive)));
 		}
 
 		internal void DeleteTemplate(long TemplateID)
@@ -248,7 +251,7 @@ namespace solvoDor.iQFileScan
 		internal void GetResultTimes(long[] ScanIDs, out DateTime Low, out DateTime High)
 		{
 			DataSet ds = new DataSet();
-			FillDataset("SELECT MIN(StartTime) AS Low, MAX(EndTime) AS High FROM FS_Scans WHERE ID IN (" + IDList(ScanIDs) + ")", ds, "Times");
+			FillDataset("SELECT MIN(StartTime) AS Low, MAX(EndTime) AS High FROM FS_Scans WHERE ID IN (" + IDList(ScanIDs) + ")", ds, "Times", IDParameters(ScanIDs));
 			Low = High = DateTime.MinValue;
 			if (ds.Tables["Times"].Rows.Count > 0)
 			{
@@ -257,12 +260,27 @@ namespace solvoDor.iQFileScan
 			}
 		}
 
+		/// <summary>
+		/// The names of the scans' parameters (IDParameters), one for each ID.
+		/// </summary>
 		private static string IDList(long[] IDs)
 		{
 			string[] ids = new string[IDs.Length];
 			for (int i = 0; i < IDs.Length; i++)
-				ids[i] = IDs[i].ToString();
+				ids[i] = "@ScanID" + i;
 			return IDs.Length == 0 ? "-1" : string.Join(", ", ids);
+		}
+
+		/// <summary>
+		/// A parameter for each of the IDs that IDList names, then the others.
+		/// </summary>
+		private static Parameter[] IDParameters(long[] IDs, params Parameter[] Others)
+		{
+			Parameter[] parameters = new Parameter[IDs.Length + Others.Length];
+			for (int i = 0; i < IDs.Length; i++)
+				parameters[i] = Param("ScanID" + i, IDs[i]);
+			Others.CopyTo(parameters, IDs.Length);
+			return parameters;
 		}
 		#endregion
 
@@ -309,9 +327,9 @@ namespace solvoDor.iQFileScan
 		/// </summary>
 		private static Parameter[] FilterParameters(ReportParams Params, DateTime Low)
 		{
-			return new Parameter[] { Param("Filename", "%" + Params.Filename + "%"), Param("CreationLow", Params.CreationLow), Param("CreationHigh", Params.CreationHigh),
+			return IDParameters(Params.ScanIDs, Param("Filename", "%" + Params.Filename + "%"), Param("CreationLow", Params.CreationLow), Param("CreationHigh", Params.CreationHigh),
 				Param("ModifiedLow", Params.ModifiedLow), Param("ModifiedHigh", Params.ModifiedHigh), Param("SizeLow", Params.SizeLow), Param("SizeHigh", Params.SizeHigh),
-				Param("MachineName", "%" + Params.MachineName + "%"), Param("MachineID", Params.MachineID), Param("Low", Low) };
+				Param("MachineName", "%" + Params.MachineName + "%"), Param("MachineID", Params.MachineID), Param("Low", Low));
 		}
 
 		/// <summary>
@@ -403,7 +421,7 @@ namespace solvoDor.iQFileScan
 		{
 			Hashtable machines = new Hashtable();
 			DataSet ds = new DataSet();
-			FillDataset("SELECT DISTINCT m.ID, m.Target FROM FS_Results r INNER JOIN NS_Machines m ON m.ID = r.MachineID WHERE r.ScanID IN (" + IDList(ScanIDs) + ")", ds, "Machines");
+			FillDataset("SELECT DISTINCT m.ID, m.Target FROM FS_Results r INNER JOIN NS_Machines m ON m.ID = r.MachineID WHERE r.ScanID IN (" + IDList(ScanIDs) + ")", ds, "Machines", IDParameters(ScanIDs));
 			foreach (DataRow r in ds.Tables["Machines"].Rows)
 				machines[DAL.Utils.GetLong(r["ID"])] = DAL.Utils.GetString(r["Target"]);
 			return machines;
@@ -429,8 +447,8 @@ namespace solvoDor.iQFileScan
 		internal void GetNumberOfBadWordsToClassify(ReportParams Params, out long Folders, out long Files)
 		{
 			string from = string.Format(UNCLASSIFIED_FROM, IDList(Params.ScanIDs));
-			Folders = DAL.Utils.GetLong(GetValue("SELECT COUNT(DISTINCT p.ID)" + from + "p.BadWord IS NULL"));
-			Files = DAL.Utils.GetLong(GetValue("SELECT COUNT(DISTINCT f.ID)" + from + "f.BadWord IS NULL"));
+			Folders = DAL.Utils.GetLong(GetValue("SELECT COUNT(DISTINCT p.ID)" + from + "p.BadWord IS NULL", IDParameters(Params.ScanIDs)));
+			Files = DAL.Utils.GetLong(GetValue("SELECT COUNT(DISTINCT f.ID)" + from + "f.BadWord IS NULL", IDParameters(Params.ScanIDs)));
 		}
 
 		internal void GetBadWordsToClassify(ReportParams Params, out Hashtable Folders, out Hashtable Files)
@@ -439,10 +457,10 @@ namespace solvoDor.iQFileScan
 			Folders = new Hashtable();
 			Files = new Hashtable();
 			DataSet ds = new DataSet();
-			FillDataset("SELECT DISTINCT p.ID, p.Path" + from + "p.BadWord IS NULL", ds, "Folders");
+			FillDataset("SELECT DISTINCT p.ID, p.Path" + from + "p.BadWord IS NULL", ds, "Folders", IDParameters(Params.ScanIDs));
 			foreach (DataRow r in ds.Tables["Folders"].Rows)
 				Folders[DAL.Utils.GetLong(r["ID"])] = DAL.Utils.GetString(r["Path"]);
-			FillDataset("SELECT DISTINCT f.ID, f.FileName" + from + "f.BadWord IS NULL", ds, "Files");
+			FillDataset("SELECT DISTINCT f.ID, f.FileName" + from + "f.BadWord IS NULL", ds, "Files", IDParameters(Params.ScanIDs));
 			foreach (DataRow r in ds.Tables["Files"].Rows)
 				Files[DAL.Utils.GetLong(r["ID"])] = DAL.Utils.GetString(r["FileName"]);
 		}
