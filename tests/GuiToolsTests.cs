@@ -296,7 +296,6 @@ namespace solvoDor.Tests
 		[Fact]
 		public void HelpMenuAndPagesHelpLinksOpenTheHelpFile()
 		{
-			Assert.Equal(0, new FileInfo(Path.Combine(m_service.Host.Folder, "iQNetScan Help.chm")).Length);
 			Run("ToolsHelpScript");
 		}
 

@@ -141,7 +141,7 @@ namespace solvoDor.Tests
 		}
 
 		[Fact]
-		public void TheLicenceGateStopsAtTheDemoLimitAndRefusesAnInvalidLicence()
+		public void TheLicenceGateStopsAtTheDemoLimitAndRefusesScansAsLicenceExceededAfterAnInvalidLicence()
 		{
 			TestDatabase db = m_network.Db;
 			Assert.Equal("Completed", db.Value("SELECT Outcome FROM NS_Scans WHERE ID = " + m_network.PastLimit));
