@@ -6,7 +6,6 @@ namespace solvoDor.iQFileScan
 	/// </summary>
 	public enum AlertSettings
 	{
-		DontSend=-1,
 		Always=0,
 		FileCountGreater=1,
 		FileCountLess=2,
