@@ -319,7 +319,7 @@ namespace solvoDor.Tests
 			gui.Start(main, "RunTool", "File:PrintPreview");
 			Form preview = gui.WaitForm("Form");
 			Assert.True(gui.Call(() => preview.Controls[0].Controls.Count > 0));
-			gui.Do(preview.Close);
+			gui.Close(preview);
 			gui.Finish();
 
 			// a location deleted in Setup leaves its assets at 'Unknown'

@@ -86,8 +86,9 @@ namespace solvoDor.Tests
 				Console.WriteLine(failure);
 			}
 			// Whatever is still open is closed, so the GUI's Main returns; a message loop left
-			// without a window is ended through the thread's context.
-			for (Stopwatch watch = Stopwatch.StartNew(); m_ui.IsAlive && watch.Elapsed < ServiceHost.Patience; )
+			// without a window is ended through the thread's context. No test needs this end: a
+			// loop that still runs after these tries has lost its quit message and is aborted.
+			for (int i = 0; i < 20 && m_ui.IsAlive; i++)
 			{
 				if (Forms().Count > 0)
 					try { Boxes(); Post(Application.Exit); } catch (Exception) { }
@@ -216,8 +217,24 @@ namespace solvoDor.Tests
 						if (button is Button && ((Button)button).DialogResult == Answer)
 							((Button)button).PerformClick();
 			});
-			ServiceHost.WaitFor(() => !Forms().Contains(box), "the box answered to go: " + text);
+			WaitGone(box, "the box answered: " + text);
 			return text;
+		}
+
+		/// <summary>Closes a form and waits until it has gone.</summary>
+		public void Close(Form Window)
+		{
+			Do(Window.Close);
+			WaitGone(Window, "the window closed: " + Window.Name);
+		}
+
+		/// <summary>
+		/// Waits until a closed form has gone and, for a dialog, its loop has ended (Mono marks it
+		/// no longer modal last): a call posted before that end would run inside the loop.
+		/// </summary>
+		void WaitGone(Form Window, string What)
+		{
+			ServiceHost.WaitFor(() => !Forms().Contains(Window) && !Window.Modal, What);
 		}
 
 		/// <summary>
@@ -236,7 +253,7 @@ namespace solvoDor.Tests
 				texts.Add(Call(() => box.Text + ": " + ((iQMessageBox)box).Message));
 				Do(() => box.DialogResult = DialogResult.OK);
 			}
-			WaitFor(() => answered.TrueForAll(f => !Forms().Contains(f)), "the boxes to close");
+			answered.ForEach(f => WaitGone(f, "the boxes answered: " + string.Join(" | ", texts)));
 			return texts;
 		}
 

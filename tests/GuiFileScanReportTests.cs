@@ -316,7 +316,7 @@ namespace solvoDor.Tests
 			gui.Start(main, "RunTool", "File:PrintPreview");
 			Form preview = gui.WaitForm("Form");
 			Assert.True(gui.Call(() => preview.Controls[0].Controls.Count > 0));
-			gui.Do(preview.Close);
+			gui.Close(preview);
 			gui.Finish();
 		}
 
@@ -361,7 +361,7 @@ namespace solvoDor.Tests
 			DataGridView grid = (DataGridView)gui.Get(result, "gridResults");
 			gui.WaitFor(() => grid.Rows.Count == 1 && Convert.ToString(grid.Rows[0].Cells["Result"].Value) != "", Menu + "'s result");
 			Assert.Equal("Success", gui.Call(() => Convert.ToString(grid.Rows[0].Cells["Result"].Value)));
-			gui.Do(result.Close);
+			gui.Close(result);
 			gui.Finish();
 		}
 	}

@@ -292,7 +292,7 @@ namespace solvoDor.Tests
 			Assert.Equal("10", Text(gui, main.AboutControl, "lblProductLimit"));
 			Assert.NotEqual("", Text(gui, main.AboutControl, "lblServiceVersion"));
 			Assert.True(gui.Call(() => ((DataGridView)Gui.Member_(main.AboutControl, "gridCounts")).Rows.Count > 0));
-			gui.Do(about.Close);
+			gui.Close(about);
 			gui.Finish();
 
 			gui.Start(main, "ShowContent", "Service:ServerSettings");
@@ -308,13 +308,13 @@ namespace solvoDor.Tests
 			gui.Start(page, "btnApply_Click", null, EventArgs.Empty);
 			Assert.Equal("Service settings saved: Service settings saved successfully", gui.Answer(DialogResult.OK));
 			gui.Finish();
-			gui.Do(settings.Close);
+			gui.Close(settings);
 
 			// shown again when the dialog opens next
 			gui.Start(main, "ShowContent", "Service:ServerSettings");
 			settings = gui.WaitForm("frmAbout");
 			Assert.Equal("6|3|False", gui.Call(() => ((NumericUpDown)Gui.Member_(page, "numMaxThreads")).Value + "|" + ((NumericUpDown)Gui.Member_(page, "numInitialThreads")).Value + "|" + ((CheckBox)Gui.Member_(page, "chkThreadManager")).Checked));
-			gui.Do(settings.Close);
+			gui.Close(settings);
 			gui.Finish();
 		}
 

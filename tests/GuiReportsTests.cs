@@ -90,7 +90,7 @@ namespace solvoDor.Tests
 				}
 				return shown;
 			});
-			gui.Do(window.Close);
+			gui.Close(window);
 			return lines;
 		}
 
@@ -219,7 +219,7 @@ namespace solvoDor.Tests
 			Assert.Contains("Description: This report details results for " + gui.Args[1].Split('\n').Length + " computers.", shown);
 			Assert.Contains("All software has been included", shown);
 			Assert.Equal(gui.Args[4], string.Join("\n", Lines(shown, "Table1: ")));
-			gui.Do(choice.Close);
+			gui.Close(choice);
 		}
 
 		/// <summary>Each title of a scan with the number of computers it is on.</summary>

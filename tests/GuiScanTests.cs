@@ -84,12 +84,6 @@ namespace solvoDor.Tests
 			throw new Exception("The row is not shown");
 		}
 
-		/// <summary>Closes a report window once it is shown.</summary>
-		static void Close(Gui gui, Form Window)
-		{
-			gui.Do(Window.Close);
-		}
-
 		static void Select(UltraComboEditor combo, object Value)
 		{
 			foreach (ValueListItem item in combo.Items)
@@ -316,7 +310,7 @@ namespace solvoDor.Tests
 				UltraGridCell action = gui.Call(() => Row(grid, a).Cells["Action"]);
 				gui.Do(() => action.Value = choice[0]);
 				gui.Start(results, "gridResults_AfterCellListCloseUp", grid, new CellEventArgs(action));
-				Close(gui, gui.WaitForm(choice[1]));
+				gui.Close(gui.WaitForm(choice[1]));
 				gui.Finish();
 				Assert.Equal("Select Report", gui.Call(() => action.Text));
 			}
@@ -328,7 +322,7 @@ namespace solvoDor.Tests
 			{
 				gui.Do(() => compare.Text = report);
 				gui.Start(results, "picCompareScans_Click", null, EventArgs.Empty);
-				Close(gui, gui.WaitForm("frmReports"));
+				gui.Close(gui.WaitForm("frmReports"));
 				gui.Finish();
 			}
 			gui.Start(results, "picDeleteScans_Click", null, EventArgs.Empty);

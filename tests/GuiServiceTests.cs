@@ -85,7 +85,7 @@ namespace solvoDor.Tests
 			gui.Finish();
 			Assert.IsType<ucActivation>(gui.Call(() => GuiTests.Page(main)));
 			gui.Start(main, "RunTool", "Help:About");
-			gui.Do(gui.WaitForm("frmAbout").Close);
+			gui.Close(gui.WaitForm("frmAbout"));
 		}
 	}
 }

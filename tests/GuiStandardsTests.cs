@@ -169,7 +169,7 @@ namespace solvoDor.Tests
 			gui.Start(main, "RunTool", "File:PrintPreview");
 			Form preview = gui.WaitForm("Form");
 			Assert.True(gui.Call(() => preview.Controls[0].Controls.Count) > 0);
-			gui.Do(preview.Close);
+			gui.Close(preview);
 			gui.Finish();
 		}
 

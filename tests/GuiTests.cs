@@ -260,7 +260,7 @@ namespace solvoDor.Tests
 				Form dialog = gui.WaitForm(tool == "HelpSupport" ? "frmSupport" : tool == "SoftwareClassification" ? "frmImportExport" : "frmAbout");
 				if (tool == "ServiceSettings")
 					Assert.Equal("Service Settings", gui.Call(() => dialog.Text));
-				gui.Do(dialog.Close);
+				gui.Close(dialog);
 			}
 			gui.Start(main, "RunTool", "File:PrintPreview");
 			Assert.Equal("Printing: This screen cannot be printed", gui.Answer(DialogResult.OK));

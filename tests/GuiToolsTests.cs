@@ -211,7 +211,7 @@ namespace solvoDor.Tests
 			gui.Start(tools, "btnBackup_Click", null, EventArgs.Empty);
 			Assert.Equal("Completed: Export completed", gui.Answer(DialogResult.OK));
 			gui.Finish();
-			gui.Do(tools.Close);
+			gui.Close(tools);
 		}
 
 		// ---------------------------------------------------------------- Print preview
@@ -239,8 +239,8 @@ namespace solvoDor.Tests
 			Form message = null;
 			gui.WaitFor(() => (message = gui.Forms().Find(f => f.GetType().Name == "MessageBoxForm")) != null, "the message");
 			Assert.Equal("No printers are installed.", gui.Get(message, "msgbox_text"));
-			gui.Do(message.Close);
-			gui.Do(preview.Close);
+			gui.Close(message);
+			gui.Close(preview);
 			gui.Finish();
 		}
 
