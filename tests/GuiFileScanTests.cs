@@ -115,6 +115,21 @@ namespace solvoDor.Tests
 			gui.Do(() => type.GetProperty(Property, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly).SetValue(control, Value, null));
 		}
 
+		/// <summary>Clicks the item of an option set where the set shows it.</summary>
+		static void Pick(Gui gui, Control Page, string OptionSet, string Item)
+		{
+			Control set = (Control)gui.Get(Page, OptionSet);
+			gui.Do(delegate
+			{
+				foreach (Control item in set.Controls)
+					if (item.Text == Item)
+					{
+						Assert.True(set.ClientRectangle.Contains(item.Left + item.Width / 2, item.Top + item.Height / 2), Item + " shows outside its option set");
+						((RadioButton)item).PerformClick();
+					}
+			});
+		}
+
 		static void TemplateScript(Gui gui)
 		{
 			Control details = Open(gui);
@@ -145,6 +160,11 @@ namespace solvoDor.Tests
 			Set(gui, page, "chkFileLarger", "Checked", true);
 			Set(gui, page, "numFileLarger", "Value", 2m);
 			Set(gui, page, "mulFileLarger", "SelectedIndex", 1);
+			// the files' contents searched for bad words, the option clicked where it shows
+			CheckBox inside = (CheckBox)gui.Get(page, "chkInsideEnabled");
+			gui.Post(() => inside.Checked = true);
+			Assert.Equal("Long Search time: This type of search can dramatically increase search times.", gui.Answer(DialogResult.OK));
+			Pick(gui, page, "optInsideType", "Search for 'bad' words");
 			gui.Invoke(page, "btnSave_Click", null, EventArgs.Empty);
 			page = Page(gui, details);
 			Assert.Equal("ucSetupAlerts", page.GetType().Name);
@@ -158,6 +178,7 @@ namespace solvoDor.Tests
 			Assert.True(((IList)gui.Get(saved, "Filenames")).Contains("*.log"));
 			Assert.True(((IList)gui.Get(saved, "Filenames")).Contains("*.doc"));
 			Assert.Equal(2, ((ArrayList)gui.Get(saved, "Locations")).Count);
+			Assert.True((bool)gui.Get(saved, "BadTextInside"));
 
 			// edited: the template's options come back; all files, no size filter
 			gui.Invoke(m_fs(welcome), "Display", "Template");

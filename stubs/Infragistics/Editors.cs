@@ -165,11 +165,11 @@ namespace Infragistics.Win.UltraWinEditors
 		protected override void OnLayout(LayoutEventArgs e)
 		{
 			base.OnLayout(e);
-			int x = 2, y = 2, colWidth = 0;
+			int x = 2, y = 0, colWidth = 0;
 			foreach (RadioButton b in buttons)
 			{
 				Size s = b.GetPreferredSize(Size.Empty);
-				if (y > 2 && y + s.Height > ClientSize.Height) { x += colWidth + ItemSpacingHorizontal + 4; y = 2; colWidth = 0; }
+				if (y > 0 && y + s.Height > ClientSize.Height) { x += colWidth + ItemSpacingHorizontal + 4; y = 0; colWidth = 0; }
 				b.SetBounds(x, y, s.Width, s.Height);
 				y += s.Height + ItemSpacingVertical;
 				colWidth = Math.Max(colWidth, s.Width);
