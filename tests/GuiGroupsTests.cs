@@ -88,12 +88,21 @@ namespace solvoDor.Tests
 			return Children(Row).ConvertAll(r => (string)r.Cells["Target"].Value).ToArray();
 		}
 
+		/// <summary>Types into the row's cells shown under those headers, as the user does.</summary>
 		static void Enter(UltraGridRow Row, string Domain, string Username, string Password)
 		{
-			if (Domain != null)
-				Row.Cells["Domain"].Value = Domain;
-			Row.Cells["Username"].Value = Username;
-			Row.Cells["Password"].Value = Password;
+			UltraGrid grid = (UltraGrid)Gui.Member_(Row, "Grid");
+			foreach (string[] typed in new string[][] { new string[] { "Domain", Domain }, new string[] { "Username", Username }, new string[] { "Password", Password } })
+				if (typed[1] != null)
+				{
+					grid.ActiveRow = Row;
+					foreach (DataGridViewColumn column in grid.Columns)
+						if (column.HeaderText == typed[0])
+							grid.CurrentCell = grid[column.Index, grid.CurrentCellAddress.Y];
+					grid.BeginEdit(true);
+					grid.EditingControl.Text = typed[1];
+					grid.EndEdit();
+				}
 		}
 
 		static string Shown(UltraGridRow Row)

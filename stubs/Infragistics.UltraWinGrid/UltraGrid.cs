@@ -152,7 +152,7 @@ namespace Infragistics.Win.UltraWinGrid
 			foreach (DataRelation r in table.ChildRelations)
 			{
 				UltraGridBand child = designed.Find(b => string.Equals(b.Key, r.RelationName, StringComparison.OrdinalIgnoreCase))
-					?? designed.Find(b => b.ParentIndex == index) ?? new UltraGridBand(r.RelationName, index);
+					?? new UltraGridBand(r.RelationName, index);
 				child.Parent = band;
 				band.ChildBandList.Add(child);
 				BindTable(child, r.ChildTable, r, designed, bands);
