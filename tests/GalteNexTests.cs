@@ -275,6 +275,15 @@ namespace solvoDor.Tests
 			Assert.Equal("", Text(gui, grid, "ThinkPad", "PO Number"));
 			Assert.False(gui.Call(() => assets.HasUnappliedChanges()));
 
+			// an owner picked from the list of its cell clicked twice is the one saved, once another cell is clicked
+			GuiTests.ClickCell(gui, grid, "ThinkPad", "Owner");
+			GuiTests.ClickCell(gui, grid, "ThinkPad", "Owner");
+			GuiTests.PickFromList(gui, "Unknown");
+			GuiTests.ClickCell(gui, grid, "ThinkPad", "Name");
+			Assert.Equal("Asset information saved: Asset information saved successfully", Click(gui, assets, "btnApply_Click"));
+			UltraGridRow thinkPad = Row(gui, grid, "ThinkPad");
+			Assert.Equal("Unknown", gui.Call(() => thinkPad.Cells["Owner"].Text));
+
 			// a second asset of another category; the filter shows one category
 			gui.Do(delegate
 			{

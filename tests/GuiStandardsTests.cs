@@ -132,13 +132,10 @@ namespace solvoDor.Tests
 				Select(gui, grid, name);
 				Menu(gui, grid, "Mark highlighted items for multi-edit");
 			}
-			gui.Do(delegate
-			{
-				UltraGridCell cell = Array.Find(grid.Rows.GetAllNonGroupByRows(), r => r.Cells["Name"].Text == "Skype 4.0").Cells["Status"];
-				grid.ActiveCell = cell;
-				cell.Value = "N";
-			});
-			gui.Invoke(page, "gridSoftware_AfterExitEditMode", grid, EventArgs.Empty);
+			// picked from the list of a status cell clicked twice
+			GuiTests.ClickCell(gui, grid, "Skype 4.0", "Status");
+			GuiTests.ClickCell(gui, grid, "Skype 4.0", "Status");
+			GuiTests.PickFromList(gui, "Prohibited");
 			gui.Do(() => ((UltraCheckEditor)Gui.Member_(page, "chkHigh")).Checked = true);
 			gui.Invoke(page, "btnUpdate_Click", null, EventArgs.Empty);
 			gui.Start(page, "btnApply_Click", null, EventArgs.Empty);

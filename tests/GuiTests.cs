@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinExplorerBar;
+using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinToolbars;
 using solvoDor.iQNetScan.GUI;
 using Xunit;
@@ -97,6 +99,47 @@ namespace solvoDor.Tests
 		{
 			Panel content = (Panel)Gui.Member_(main, "panContent");
 			return content.Controls.Count == 0 ? null : content.Controls[0];
+		}
+
+		/// <summary>Clicks with the mouse the cell of a grid in the row showing Name and the column headed Header.</summary>
+		internal static void ClickCell(Gui gui, UltraGrid grid, string Name, string Header)
+		{
+			Rectangle cell = gui.Call(delegate
+			{
+				int name = -1, column = -1, row = -1;
+				foreach (DataGridViewColumn c in grid.Columns)
+				{
+					if (c.HeaderText == "Name") name = c.Index;
+					if (c.HeaderText == Header) column = c.Index;
+				}
+				for (int i = 0; i < grid.RowCount; i++)
+					if (Equals(grid[name, i].Value, Name)) row = i;
+				return grid.GetCellDisplayRectangle(column, row, false);
+			});
+			MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + 4, cell.Y + 4, 0);
+			foreach (string e in new string[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" })
+				gui.Invoke(grid, e, click);
+		}
+
+		/// <summary>Clicks the item of that text in the list a grid cell shows (the newest menu Mono's ToolStripManager keeps).</summary>
+		internal static void PickFromList(Gui gui, string Item)
+		{
+			gui.Do(delegate
+			{
+				List<WeakReference> strips = (List<WeakReference>)Gui.Member_(typeof(ToolStripManager), "toolstrips");
+				for (int i = strips.Count - 1; i >= 0; i--)
+				{
+					ContextMenuStrip menu = strips[i].Target as ContextMenuStrip;
+					if (menu != null && menu.Visible)
+						foreach (ToolStripItem item in menu.Items)
+							if (item.Text == Item)
+							{
+								item.PerformClick();
+								return;
+							}
+				}
+				throw new Exception("No list shows " + Item);
+			});
 		}
 
 		[Fact]

@@ -449,7 +449,7 @@ namespace Infragistics.Win.UltraWinGrid
 			var row = (UltraGridRow)item;
 			if (e.ColumnIndex == 0) { e.Value = Expandable(row) ? (row.Expanded ? "-" : "+") : ""; return; }
 			UltraGridCell cell = CellAt(e.RowIndex, e.ColumnIndex);
-			e.Value = cell == null ? "" : cell == EditingCell ? Format(cell.Value, null) : IsCheck(cell) ? "" : TextOf(cell, true);
+			e.Value = cell == null ? "" : cell == EditingCell && ListItems(cell) == null ? Format(cell.Value, null) : IsCheck(cell) ? "" : TextOf(cell, true);
 		}
 
 		protected override void OnCellFormatting(DataGridViewCellFormattingEventArgs e)
@@ -683,6 +683,7 @@ namespace Infragistics.Win.UltraWinGrid
 				ValueListItem item = it;
 				menu.Items.Add(it.DisplayText, null, delegate
 				{
+					if (cell == EditingCell) EditingControl.Text = item.DisplayText; // the open editor shows the pick, not what it began with
 					SetCellValue(cell, item.DataValue, true);
 					if (AfterCellListCloseUp != null) AfterCellListCloseUp(this, new CellEventArgs(cell));
 					if (AfterExitEditMode != null) AfterExitEditMode(this, EventArgs.Empty);
@@ -714,7 +715,8 @@ namespace Infragistics.Win.UltraWinGrid
 		protected override void OnCellBeginEdit(DataGridViewCellCancelEventArgs e)
 		{
 			UltraGridCell cell = CellAt(e.RowIndex, e.ColumnIndex);
-			if (cell == null || !TryEnter(cell)) { e.Cancel = true; return; }
+			// a check cell and a list cell that takes no typing (neither Edit nor DropDown) are edited by their click alone
+			if (cell == null || IsCheck(cell) || (ListItems(cell) != null && cell.Style != ColumnStyle.Edit && cell.Style != ColumnStyle.DropDown) || !TryEnter(cell)) { e.Cancel = true; return; }
 			EditingCell = cell;
 			base.OnCellBeginEdit(e);
 		}
