@@ -390,6 +390,20 @@ namespace solvoDor.Tests
 			Assert.Equal(gui.Args[2], string.Join("\n", Lines(shown, "Summary: ")));
 			Assert.Equal("WORKGROUP\\PC01 | WinZip 11.1 | No", string.Join("\n", Lines(shown, "Computers: ")));
 
+			// the titles of a category typed over the one shown: Archivers, WinZip
+			gui.Do(delegate
+			{
+				((UltraOptionSet)Gui.Member_(page, "optApplications")).Value = "CATEGORY";
+				TextBox box = (TextBox)Gui.Member_(Gui.Member_(page, "cboCategory"), "textbox_ctrl"); // Mono's edit box of the combo
+				box.SelectAll();
+				foreach (char key in "Archivers")
+					typeof(TextBox).GetMethod("WndProc", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(box, new object[] { Message.Create(box.Handle, 0x0102, (IntPtr)key, IntPtr.Zero) }); // WM_CHAR
+			});
+			gui.Start(page, "btnApply_Click", null, EventArgs.Empty);
+			shown = Shown(gui, "frmReports");
+			gui.Finish();
+			Assert.Equal(gui.Args[2], string.Join("\n", Lines(shown, "Summary: ")));
+
 			// restricted to no computer, then to the whole workgroup
 			gui.Do(() => ((UltraCheckEditor)Gui.Member_(page, "chkRestrictComputers")).Checked = true);
 			gui.Start(page, "btnApply_Click", null, EventArgs.Empty);

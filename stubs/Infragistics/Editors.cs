@@ -69,7 +69,8 @@ namespace Infragistics.Win.UltraWinEditors
 		}
 		void OnItemsChanged(object sender, EventArgs e) { Sync(); }
 
-		public new ValueListItem SelectedItem { get { return base.SelectedItem as ValueListItem; } set { base.SelectedItem = value; } }
+		/// <summary>The selected item, else the item whose text was typed or left by the keys.</summary>
+		public new ValueListItem SelectedItem { get { int i = base.SelectedIndex >= 0 ? base.SelectedIndex : FindStringExact(Text); return i < 0 ? null : base.Items[i] as ValueListItem; } set { base.SelectedItem = value; } }
 
 		public object Value
 		{
