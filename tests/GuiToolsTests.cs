@@ -263,7 +263,8 @@ namespace solvoDor.Tests
 			gui.WaitFor(() => (message = gui.Forms().Find(f => f.GetType().Name == "MessageBoxForm")) != null, "the message");
 			Assert.Equal("No printers are installed.", gui.Get(message, "msgbox_text"));
 			gui.Do(message.Close);
-			gui.Do(preview.Close);
+			// Escape closes the preview
+			gui.Invoke(preview, "ProcessDialogKey", Keys.Escape);
 			gui.Finish();
 		}
 

@@ -141,7 +141,8 @@ namespace Infragistics.Win.Printing
 		public new DialogResult ShowDialog() { return ShowDialog(null); }
 
 		/// <summary>With no printer installed the pages are drawn on bitmaps and shown in a plain scrolling form,
-		/// whose Print button prints the document as the preview's does (Printing first; with no printer, a message says so).</summary>
+		/// whose Print button prints the document as the preview's does (Printing first; with no printer, a message says so)
+		/// and whose Close button (or Escape) closes it.</summary>
 		public new DialogResult ShowDialog(IWin32Window owner)
 		{
 			var doc = Document as UltraPrintDocument;
@@ -156,7 +157,10 @@ namespace Infragistics.Win.Printing
 					try { doc.Print(); }
 					catch (InvalidPrinterException ex) { MessageBox.Show(f, ex.Message, Text); }
 				};
+				var close = new Button { Name = "btnClose", Text = "&Close", Dock = DockStyle.Top, DialogResult = DialogResult.Cancel };
+				f.CancelButton = close;
 				f.Controls.Add(panel);
+				f.Controls.Add(close);
 				f.Controls.Add(print);
 				hooked = doc;
 				doc.BeginPrint += DocumentBeginPrint;
