@@ -116,9 +116,14 @@ namespace CrystalDecisions.Windows.Forms
 		}
 
 		// Mono's scrolling panel can throw while its window is first laid out (a scroll value out of
-		// the bars' new range, on a resize or layout); the next one sets the bars again.
+		// the bars' new range, on a resize, layout or first show); the next one sets the bars again.
 		class PagePanel : Panel
 		{
+			protected override void OnVisibleChanged(EventArgs e)
+			{
+				try { base.OnVisibleChanged(e); }
+				catch (ArgumentOutOfRangeException) { }
+			}
 			protected override void OnLayout(LayoutEventArgs levent)
 			{
 				try { base.OnLayout(levent); }
