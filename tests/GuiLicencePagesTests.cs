@@ -118,6 +118,9 @@ namespace solvoDor.Tests
 		public void InventorySavesCategoryAndRiskAndListsTheComputers()
 		{
 			Scanned();
+			// a computer holding the software, deleted on the computers page
+			Db.Execute("INSERT INTO " + Db.Name + ".NS_Machines (SiteID, Target, TargetTypeID) VALUES (" + Site + ", 'WORKGROUP\\\\GONEPC', 5)");
+			Db.Execute("INSERT INTO " + Db.Name + ".NS_InstalledSoftware (MachineID, SoftwareID) VALUES (" + Db.Value("SELECT ID FROM NS_Machines WHERE Target = 'WORKGROUP\\\\GONEPC'") + ", " + Db.Value("SELECT MIN(SoftwareID) FROM NS_InstalledSoftware") + ")");
 			DataRow software = Db.Query("SELECT s.ID, s.Name, COUNT(DISTINCT i.MachineID) AS Installed FROM NS_Software s JOIN NS_InstalledSoftware i ON i.SoftwareID = s.ID GROUP BY s.ID, s.Name ORDER BY s.ID LIMIT 1").Rows[0];
 			Run("InventoryScript", software["ID"].ToString(), software["Installed"].ToString());
 			Assert.Equal("Tools", Db.Value("SELECT c.Name FROM NS_Software s JOIN NS_SoftwareCategories c ON c.ID = s.SoftwareCategoryID WHERE s.ID = " + software["ID"]));
@@ -156,6 +159,17 @@ namespace solvoDor.Tests
 			gui.Invoke(page, "btnReset_Click", null, EventArgs.Empty);
 			row = Row(gui, page, "gridSoftware", "ID", gui.Args[0]);
 			Assert.Equal("Tools|High Risk", gui.Call(() => row.Cells["Category"].Text + "|" + row.Cells["Risk"].Text));
+
+			// a deleted computer leaves the count
+			gui.Invoke(main, "ShowContent", "Inventory:Computers");
+			UltraComboEditor delete = (UltraComboEditor)gui.Get(main.ComputersControl, "cboDelete");
+			gui.Do(() => delete.SelectedItem = Array.Find(delete.Items.All, i => i.DisplayText == "WORKGROUP\\GONEPC"));
+			gui.Start(main.ComputersControl, "picDeleteComputer_Click", null, EventArgs.Empty);
+			Assert.Equal("Computer deleted: Computer deleted successfully", gui.Answer(DialogResult.OK));
+			gui.Finish();
+			gui.Invoke(main, "ShowContent", "Inventory");
+			row = Row(gui, page, "gridSoftware", "ID", gui.Args[0]);
+			Assert.Equal(int.Parse(gui.Args[1]) - 1, gui.Call(() => Convert.ToInt32(row.Cells["Installed"].Value)));
 		}
 
 		[Fact]

@@ -16,7 +16,7 @@ namespace solvoDor.iQNetScan.GUI
         /// <summary>
         /// Replaces the set of machines of the current site licensed for SoftwareID. The delete and all inserts
         /// share one transaction, so a failure keeps the old assignments. An empty list clears them
-        /// all.
+        /// for the site.
         /// </summary>
         internal bool UpdateAssignedLicenses(long SoftwareID, ArrayList Assigned)
         {

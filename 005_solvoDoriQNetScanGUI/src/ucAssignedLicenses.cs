@@ -586,7 +586,8 @@ namespace solvoDor.iQNetScan.GUI
 				|| m_hashChanged.ContainsKey(DataChangeTypes.SoftwareCategories)
 				|| m_hashChanged.ContainsKey(DataChangeTypes.SoftwareLicenses)
 				|| m_hashChanged.ContainsKey(DataChangeTypes.AssignedLicenses)
-				|| m_hashChanged.ContainsKey(DataChangeTypes.ScanComplete))
+				|| m_hashChanged.ContainsKey(DataChangeTypes.ScanComplete)
+				|| m_hashChanged.ContainsKey(DataChangeTypes.Computers))
 			{
 				RefreshDetails();
 			}

@@ -319,7 +319,8 @@ namespace solvoDor.iQNetScan.GUI
 				|| m_hashChanged.ContainsKey(DataChangeTypes.SoftwareCategories)
 				|| m_hashChanged.ContainsKey(DataChangeTypes.RiskMembers)
 				|| m_hashChanged.ContainsKey(DataChangeTypes.Risks)
-				|| m_hashChanged.ContainsKey(DataChangeTypes.ScanComplete))
+				|| m_hashChanged.ContainsKey(DataChangeTypes.ScanComplete)
+				|| m_hashChanged.ContainsKey(DataChangeTypes.Computers))
 			{
 				RefreshDetails();
 			}

@@ -433,7 +433,7 @@ namespace solvoDor.Service.iQNetScan
                     if(!DoesColumnExist("NS_MachineScans", "StatusEnumID"))
                     {
                         ExecuteNonQuery(FormatSQL("ALTER TABLE NS_MachineScans ADD StatusEnumID SMALLINT"));
-                        // Rows that existed before this column was added are marked Finished. This
+                        // Rows that existed before this column was added are marked Scanned. This
                         // keeps older scans from looking unfinished or null.
                         ExecuteNonQuery("UPDATE NS_MachineScans SET StatusEnumID = " + (int) iQNetScan.States.Scanned);
                     }
@@ -441,7 +441,7 @@ namespace solvoDor.Service.iQNetScan
                     if(!DoesColumnExist("NS_MachineScans", "SubStatusEnumID"))
                     {
                         ExecuteNonQuery(FormatSQL("ALTER TABLE NS_MachineScans ADD SubStatusEnumID SMALLINT"));
-                        // Older rows likewise get the Idle sub-status as soon as the column
+                        // Older rows likewise get the Successful sub-status as soon as the column
                         // appears.
                         ExecuteNonQuery("UPDATE NS_MachineScans SET SubStatusEnumID = " + (int) iQNetScan.SubStates.Successful);
                     }

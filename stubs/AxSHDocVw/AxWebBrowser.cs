@@ -1,6 +1,5 @@
 // Stand-in for AxSHDocVw.AxWebBrowser (Internet Explorer's WebBrowser control hosted through ActiveX).
 // A plain control: it shows the address it was navigated to and, for a local file, the file's text.
-// A local file that cannot be found raises NavigateError with status code 404.
 using System;
 using System.Drawing;
 using System.IO;
@@ -12,8 +11,6 @@ namespace AxSHDocVw
 	{
 		readonly TextBox m_address = new TextBox();
 		readonly TextBox m_document = new TextBox();
-
-		public event DWebBrowserEvents2_NavigateErrorEventHandler NavigateError;
 
 		public AxWebBrowser()
 		{
@@ -39,8 +36,6 @@ namespace AxSHDocVw
 			if (path == null) { m_document.Text = "(Not a local file: only its address is shown.)"; return; }
 			if (File.Exists(path))
 				m_document.Text = File.ReadAllText(path).Replace("\r\n", "\n").Replace("\n", Environment.NewLine);
-			else if (NavigateError != null)
-				NavigateError(this, new DWebBrowserEvents2_NavigateErrorEvent(404));
 		}
 
 		// The file a URL names (a file: URL or a plain path, with '\' read as '/' where needed); null for other schemes.
@@ -53,8 +48,6 @@ namespace AxSHDocVw
 			return File.Exists(path) || Path.DirectorySeparatorChar == '\\' ? path : path.Replace('\\', '/');
 		}
 	}
-
-	public delegate void DWebBrowserEvents2_NavigateErrorEventHandler(object sender, DWebBrowserEvents2_NavigateErrorEvent e);
 
 	public class DWebBrowserEvents2_NavigateErrorEvent
 	{

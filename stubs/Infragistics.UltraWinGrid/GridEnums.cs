@@ -66,5 +66,4 @@ namespace Infragistics.Win.UltraWinGrid
 		public InitializeRowEventArgs(UltraGridRow row) { Row = row; }
 		public UltraGridRow Row { get; private set; }
 	}
-	public delegate void InitializeRowEventHandler(object sender, InitializeRowEventArgs e);
 }

@@ -54,7 +54,6 @@ namespace Infragistics.Win.UltraWinGrid
 		public event BeforeSelectChangeEventHandler BeforeSelectChange;
 		public event InitializeGroupByRowEventHandler InitializeGroupByRow;
 		public event InitializeLayoutEventHandler InitializeLayout;
-		public event InitializeRowEventHandler InitializeRow;
 
 		/// <summary>A DataSet (its first table and the tables under it), DataTable, DataView or UltraDataSource.</summary>
 		public new object DataSource { get { return dataSource; } set { Bind(value); } }
@@ -195,7 +194,6 @@ namespace Infragistics.Win.UltraWinGrid
 			rowsDirty = false;
 			generation++;
 			var result = new RowsCollection();
-			var created = new List<UltraGridRow>();
 			var oldGroups = groupMap;
 			groupMap = new Dictionary<string, UltraGridGroupByRow>();
 			if (DisplayLayout.Bands.Count > 0)
@@ -203,23 +201,19 @@ namespace Infragistics.Win.UltraWinGrid
 				UltraGridBand band = DisplayLayout.Bands[0];
 				IEnumerable items = rootTable != null ? (IEnumerable)(dataSource as DataView ?? rootTable.DefaultView) : dataRows != null ? dataRows.Rows : (IEnumerable)new object[0];
 				var list = new List<UltraGridRow>();
-				foreach (object item in items) list.Add(RowFor(band, item, null, created));
+				foreach (object item in items) list.Add(RowFor(band, item, null));
 				Arrange(result, band, list, oldGroups);
 			}
 			rows = result;
-			if (InitializeRow != null) foreach (UltraGridRow r in created) InitializeRow(this, new InitializeRowEventArgs(r));
 			return rows;
 		}
 
-		UltraGridRow RowFor(UltraGridBand band, object item, UltraGridRow parent, List<UltraGridRow> created)
+		UltraGridRow RowFor(UltraGridBand band, object item, UltraGridRow parent)
 		{
 			object key = item is DataRowView ? ((DataRowView)item).Row : item;
 			UltraGridRow row;
 			if (!rowMap.TryGetValue(key, out row) || row.Band != band)
-			{
 				rowMap[key] = row = new UltraGridRow(this, band, item);
-				created.Add(row);
-			}
 			row.Data = item;
 			row.ParentRow = parent;
 			return row;
@@ -281,16 +275,14 @@ namespace Infragistics.Win.UltraWinGrid
 			row.Children = new List<UltraGridChildBand>();
 			var drv = row.Data as DataRowView;
 			if (drv == null || drv.Row.RowState == DataRowState.Deleted || drv.Row.RowState == DataRowState.Detached) return row.Children;
-			var created = new List<UltraGridRow>();
 			foreach (UltraGridBand cb in row.Band.ChildBandList)
 			{
 				var child = new UltraGridChildBand(cb);
 				var list = new List<UltraGridRow>();
-				foreach (DataRowView c in drv.CreateChildView(cb.Relation)) list.Add(RowFor(cb, c, row, created));
+				foreach (DataRowView c in drv.CreateChildView(cb.Relation)) list.Add(RowFor(cb, c, row));
 				Arrange(child.Rows, cb, list, null);
 				row.Children.Add(child);
 			}
-			if (InitializeRow != null) foreach (UltraGridRow r in created) InitializeRow(this, new InitializeRowEventArgs(r));
 			return row.Children;
 		}
 

@@ -154,8 +154,6 @@ namespace Infragistics.Win.UltraWinToolbars
 
 		public ToolsCollection Tools { get; private set; }
 		public ToolbarsCollection Toolbars { get; private set; }
-		public ImageList ImageListSmall { get; set; }
-		public ImageList ImageListLarge { get; set; }
 		public Control DockWithinContainer { get { return container; } set { container = value; Rebuild(); } }
 		public bool Enabled { get { return enabled; } set { enabled = value; foreach (ToolStrip s in strips) s.Enabled = value; } }
 
@@ -219,7 +217,7 @@ namespace Infragistics.Win.UltraWinToolbars
 				SharedProps sp = t.SharedProps;
 				if (!sp.Visible || !t.InstanceProps.Visible) continue;
 				if (t.InstanceProps.IsFirstInGroup && items.Count > 0) items.Add(new ToolStripSeparator());
-				Image img = sp.AppearancesSmall.Appearance.GetImage(ImageListSmall) ?? sp.AppearancesLarge.Appearance.GetImage(ImageListLarge);
+				Image img = sp.AppearancesSmall.Appearance.GetImage(null) ?? sp.AppearancesLarge.Appearance.GetImage(null);
 				string text = sp.Caption ?? "";
 				ToolStripItem item;
 				var popup = t as PopupMenuTool;

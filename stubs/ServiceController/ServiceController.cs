@@ -17,9 +17,9 @@ namespace System.ServiceProcess
 	public class ServiceController : IDisposable
 	{
 		/// <summary>
-		/// The installation whose service is controlled: the folder of the program, unless set.
+		/// The installation whose service is controlled: the folder of the program.
 		/// </summary>
-		public static string InstallationFolder = AppDomain.CurrentDomain.BaseDirectory;
+		public static readonly string InstallationFolder = AppDomain.CurrentDomain.BaseDirectory;
 
 		string m_machineName = ".";
 		bool m_bStopping;
@@ -130,7 +130,6 @@ namespace System.ServiceProcess
 				Thread.Sleep(250);
 		}
 
-		public void Refresh() { }
 		public void Close() { }
 		public void Dispose() { }
 

@@ -1,7 +1,8 @@
 namespace solvoDor.iQFileScan
 {
 	/// <summary>
-	/// Requests to the iQFileScanServer service plug-in, with the codes it handles.
+	/// Requests to the iQFileScanServer service plug-in. It does not answer CheckPassword and
+	/// ChangePassword, which nothing here sends.
 	/// </summary>
 	internal enum Command : byte
 	{

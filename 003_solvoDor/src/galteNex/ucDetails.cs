@@ -14,11 +14,9 @@ namespace solvoDor.galteNex
 		internal Panel panMain;
 		private Label lblTitle;
 		private Panel panTop;
-		private galteNex m_iqf = null;
 
 		public ucDetails(galteNex Plugin)
 		{
-			m_iqf = Plugin;
 			this.panTop = new Panel();
 			this.lblTitle = new Label();
 			this.lblVersion = new Label();
