@@ -249,12 +249,7 @@ namespace solvoDor.Tests
 			SaveAs(gui, (FileDialog)gui.Get(page, "saveFileDialog1"), gui.Args[0]);
 
 			// a computer deleted on the computers page leaves the list
-			gui.Invoke(main, "ShowContent", "Inventory:Computers");
-			UltraComboEditor delete = (UltraComboEditor)gui.Get(main.ComputersControl, "cboDelete");
-			gui.Do(() => delete.SelectedItem = Array.Find(delete.Items.All, i => i.DisplayText == "WORKGROUP\\OLDPC"));
-			gui.Start(main.ComputersControl, "picDeleteComputer_Click", null, EventArgs.Empty);
-			Assert.Equal("Computer deleted: Computer deleted successfully", gui.Answer(DialogResult.OK));
-			gui.Finish();
+			GuiTests.DeleteComputer(gui, main, "WORKGROUP\\OLDPC");
 			gui.Invoke(main, "ShowContent", "Inventory:SoftwareUsage");
 			Assert.Equal(new string[] { "WORKGROUP\\PC01" }, gui.Call(() => Array.ConvertAll(computer.Items.All, i => i.DisplayText)));
 		}

@@ -161,12 +161,7 @@ namespace solvoDor.Tests
 			Assert.Equal("Tools|High Risk", gui.Call(() => row.Cells["Category"].Text + "|" + row.Cells["Risk"].Text));
 
 			// a deleted computer leaves the count
-			gui.Invoke(main, "ShowContent", "Inventory:Computers");
-			UltraComboEditor delete = (UltraComboEditor)gui.Get(main.ComputersControl, "cboDelete");
-			gui.Do(() => delete.SelectedItem = Array.Find(delete.Items.All, i => i.DisplayText == "WORKGROUP\\GONEPC"));
-			gui.Start(main.ComputersControl, "picDeleteComputer_Click", null, EventArgs.Empty);
-			Assert.Equal("Computer deleted: Computer deleted successfully", gui.Answer(DialogResult.OK));
-			gui.Finish();
+			GuiTests.DeleteComputer(gui, main, "WORKGROUP\\GONEPC");
 			gui.Invoke(main, "ShowContent", "Inventory");
 			row = Row(gui, page, "gridSoftware", "ID", gui.Args[0]);
 			Assert.Equal(int.Parse(gui.Args[1]) - 1, gui.Call(() => Convert.ToInt32(row.Cells["Installed"].Value)));

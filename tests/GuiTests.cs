@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
+using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinExplorerBar;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinToolbars;
@@ -87,6 +88,17 @@ namespace solvoDor.Tests
 			if (Key != null)
 				gui.Invoke(main, "ShowContent", Key);
 			return main;
+		}
+
+		/// <summary>Deletes the computer shown as Target on the computers page.</summary>
+		internal static void DeleteComputer(Gui gui, frmMain main, string Target)
+		{
+			gui.Invoke(main, "ShowContent", "Inventory:Computers");
+			UltraComboEditor delete = (UltraComboEditor)gui.Get(main.ComputersControl, "cboDelete");
+			gui.Do(() => delete.SelectedItem = Array.Find(delete.Items.All, i => i.DisplayText == Target));
+			gui.Start(main.ComputersControl, "picDeleteComputer_Click", null, EventArgs.Empty);
+			Assert.Equal("Computer deleted: Computer deleted successfully", gui.Answer(DialogResult.OK));
+			gui.Finish();
 		}
 
 		internal static frmMain MainWindow(Gui gui)
