@@ -301,6 +301,7 @@ namespace solvoDor.Tests
 			gui.Post(() => mode.CheckedIndex = 1);
 			Form explain = gui.WaitForm("frmMultiEditMode");
 			gui.Do(delegate { ((CheckBox)Gui.Member_(explain, "chkSupress")).Checked = true; ((Button)Gui.Member_(explain, "btnOK")).PerformClick(); });
+			gui.WaitGone(explain, "the explanation closed");
 			gui.Do(delegate { mode.CheckedIndex = 0; mode.CheckedIndex = 1; });
 			gui.Do(delegate { foreach (UltraGridRow r in grid.Rows.GetAllNonGroupByRows()) r.Cells["Multi"].Value = true; });
 			Edit(gui, grid, "Desk", "Owner", "Unknown");

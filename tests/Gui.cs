@@ -232,7 +232,7 @@ namespace solvoDor.Tests
 		/// Waits until a closed form has gone and, for a dialog, its loop has ended (Mono marks it
 		/// no longer modal last): a call posted before that end would run inside the loop.
 		/// </summary>
-		void WaitGone(Form Window, string What)
+		public void WaitGone(Form Window, string What)
 		{
 			ServiceHost.WaitFor(() => !Forms().Contains(Window) && !Window.Modal, What);
 		}

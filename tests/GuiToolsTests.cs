@@ -59,7 +59,7 @@ namespace solvoDor.Tests
 			return log;
 		}
 
-		/// <summary>Clicks the button of that text in the open dialog of that type.</summary>
+		/// <summary>Clicks the button of that text in the open dialog of that type and waits until it has gone.</summary>
 		static void Click(Gui gui, string Type, string Text)
 		{
 			Form Dialog = null;
@@ -70,6 +70,7 @@ namespace solvoDor.Tests
 					if (control is Button && control.Text == Text)
 						((Button)control).PerformClick();
 			});
+			gui.WaitGone(Dialog, Type + " answered: " + Text);
 		}
 
 		// ---------------------------------------------------------------- HTML export and viewer
