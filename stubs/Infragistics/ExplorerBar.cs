@@ -173,7 +173,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
 				if (body.Parent != this) Controls.Add(body);
 				g.header.Text = g.Text;
 				Appearance ha = g.Settings.AppearancesSmall.HeaderAppearance;
-				g.header.Image = ha.GetImage(null);
+				g.header.Image = ha.GetImage();
 				g.header.Visible = g.Visible;
 				body.Visible = g.Visible && g == selected;
 				if (!g.Visible) continue;

@@ -217,7 +217,7 @@ namespace Infragistics.Win.UltraWinToolbars
 				SharedProps sp = t.SharedProps;
 				if (!sp.Visible || !t.InstanceProps.Visible) continue;
 				if (t.InstanceProps.IsFirstInGroup && items.Count > 0) items.Add(new ToolStripSeparator());
-				Image img = sp.AppearancesSmall.Appearance.GetImage(null) ?? sp.AppearancesLarge.Appearance.GetImage(null);
+				Image img = sp.AppearancesSmall.Appearance.GetImage() ?? sp.AppearancesLarge.Appearance.GetImage();
 				string text = sp.Caption ?? "";
 				ToolStripItem item;
 				var popup = t as PopupMenuTool;

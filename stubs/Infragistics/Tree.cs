@@ -391,7 +391,7 @@ namespace Infragistics.Win.UltraWinTree
 		internal void ShowNode(UltraTreeNode n)
 		{
 			Appearance a = n.Override.NodeAppearance;
-			Image img = a.GetImage(null);
+			Image img = a.GetImage();
 			bool box = HasCheckBox(n);
 			bool sel = selected.Contains(n) && SelectedNode != n;
 			string sig = (box ? ((int)n.CheckedState).ToString() : "-") + "|" + (img == null ? 0 : img.GetHashCode()) + "|" + a.FontData.Bold + a.FontData.Italic + a.FontData.Underline + "|" + a.ForeColor.ToArgb() + "|" + n.Enabled + sel + "|" + (n == dropNode);

@@ -80,13 +80,10 @@ namespace Infragistics.Win
 			if (Cursor != null) c.Cursor = Cursor;
 		}
 
-		/// <summary>Image as a picture, looked up in <paramref name="list"/> when it is an index or key.</summary>
-		public Image GetImage(ImageList list)
+		/// <summary>Image as a picture (null for an index or key, as no image list is set).</summary>
+		public Image GetImage()
 		{
-			if (Image is Image) return (Image)Image;
-			if (list == null || Image == null) return null;
-			if (Image is int) { int i = (int)Image; return i >= 0 && i < list.Images.Count ? list.Images[i] : null; }
-			return list.Images[Image.ToString()];
+			return Image as Image;
 		}
 
 		public static ContentAlignment Align(HAlign h, VAlign v)
