@@ -203,7 +203,7 @@ namespace solvoDor.Tests
 			string file = System.IO.Path.Combine(m_service.Host.Folder, "assets.xls");
 			Run("AssetsScript", file);
 			System.Data.DataRow asset = m_service.Database.Query("select a.Quantity, l.Name, a.OwnerID from IQF_Assets a, IQF_Locations l where a.LocationID = l.ID").Rows.Cast<System.Data.DataRow>().Single();
-			Assert.Equal(new object[] { 1L, "Unknown", 0L }, asset.ItemArray);
+			Assert.Equal(new object[] { 1L, "Unknown", m_service.Database.Value("select ID from IQF_Owners where Name = 'Ann'") }, asset.ItemArray);
 			// the export shows the names of the lookups, not their IDs
 			Assert.Contains("Paris", System.Text.Encoding.ASCII.GetString(System.IO.File.ReadAllBytes(file)));
 		}
@@ -275,15 +275,6 @@ namespace solvoDor.Tests
 			Assert.Equal("", Text(gui, grid, "ThinkPad", "PO Number"));
 			Assert.False(gui.Call(() => assets.HasUnappliedChanges()));
 
-			// an owner picked from the list of its cell clicked twice is the one saved, once another cell is clicked
-			GuiTests.ClickCell(gui, grid, "ThinkPad", "Owner");
-			GuiTests.ClickCell(gui, grid, "ThinkPad", "Owner");
-			GuiTests.PickFromList(gui, "Unknown");
-			GuiTests.ClickCell(gui, grid, "ThinkPad", "Name");
-			Assert.Equal("Asset information saved: Asset information saved successfully", Click(gui, assets, "btnApply_Click"));
-			UltraGridRow thinkPad = Row(gui, grid, "ThinkPad");
-			Assert.Equal("Unknown", gui.Call(() => thinkPad.Cells["Owner"].Text));
-
 			// a second asset of another category; the filter shows one category
 			gui.Do(delegate
 			{
@@ -309,8 +300,14 @@ namespace solvoDor.Tests
 			// quantity 0 removes the desk
 			gui.Do(delegate { foreach (UltraGridRow r in grid.Rows.GetAllNonGroupByRows()) r.Cells["Multi"].Value = false; });
 			Edit(gui, grid, "Desk", "Quantity", "0");
+			// an owner picked from the list of its cell is the one saved, though that cell (of the last row) is clicked again and its editor left open
+			GuiTests.ClickCell(gui, grid, "ThinkPad", "Owner");
+			GuiTests.PickFromList(gui, "Ann");
+			GuiTests.ClickCell(gui, grid, "ThinkPad", "Owner");
 			Assert.Equal("Asset information saved: Asset information saved successfully", Click(gui, assets, "btnApply_Click"));
 			Assert.Equal(new[] { "ThinkPad" }, gui.Call(() => grid.Rows.GetAllNonGroupByRows().Select(r => r.Cells["Name"].Text).ToArray()));
+			UltraGridRow thinkPad = Row(gui, grid, "ThinkPad");
+			Assert.Equal("Ann", gui.Call(() => thinkPad.Cells["Owner"].Text));
 
 			// Excel export
 			gui.Start(assets, "picExcel_Click", null, EventArgs.Empty);

@@ -551,10 +551,10 @@ namespace Infragistics.Win.UltraWinGrid
 		internal string TextOf(UltraGridCell cell, bool masked)
 		{
 			object v = cell.Value;
-			if (v == null || v is DBNull) return "";
 			if (cell.ValueList != null) return cell.ValueList.GetText(v);
 			ValueListItemsCollection items = EditorItems(cell.Column.EditorControl);
 			if (items != null) { int i = items.IndexOfDataValue(v); if (i >= 0) return items[i].DisplayText; }
+			if (v == null || v is DBNull) return "";
 			string s = Format(v, cell.Column.Format);
 			char pc = PasswordChar(cell.Column.EditorControl);
 			return masked && pc != '\0' ? new string(pc, s.Length) : s;
@@ -728,7 +728,7 @@ namespace Infragistics.Win.UltraWinGrid
 			object v = e.Value;
 			ValueListItemsCollection items = ListItems(cell);
 			if (v is string && items != null)
-				foreach (ValueListItem it in items) if (string.Equals(it.DisplayText, (string)v, StringComparison.CurrentCultureIgnoreCase)) v = it.DataValue;
+				foreach (ValueListItem it in items) if (string.Equals(it.DisplayText, (string)v, StringComparison.CurrentCultureIgnoreCase)) { v = it.DataValue; break; }
 			try { v = ConvertTo(v, TypeOf(cell)); }
 			catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException) { return; }
 			if (!Equals(v, cell.Value)) SetCellValue(cell, v, true);
