@@ -110,7 +110,7 @@ namespace solvoDor.Tests
 				Dictionary<string, string> shown = Statuses(gui, grid);
 				Assert.Equal("Mandatory", shown["WinZip 11.2"]);
 				Assert.Equal("Prohibited", shown["uTorrent"]);
-				Assert.Equal("", shown["Skype 4.0"]);
+				Assert.Equal("Ignored", shown["Skype 4.0"]);
 				Name(gui, page, "Office", "picDeleteStandard_Click");
 				Assert.Equal("Delete standard: Are you sure you wish to delete the standard Office", gui.Answer(DialogResult.Yes));
 				Assert.Equal("Standard deleted: Standard deleted successfully", gui.Answer(DialogResult.OK));
@@ -122,6 +122,8 @@ namespace solvoDor.Tests
 			Assert.Equal("Standard created: Standard created successfully", gui.Answer(DialogResult.OK));
 			gui.Finish();
 			Assert.Equal("Office", gui.Call(() => ((Control)Gui.Member_(page, "cboSelect")).Text));
+			// software outside the new standard is ignored
+			Assert.Equal("Ignored", Statuses(gui, grid)["WinZip 11.2"]);
 
 			// one marked mandatory, two (highlighted in turn) prohibited through multi-edit, the
 			// high risks prohibited
