@@ -10,11 +10,13 @@ set +e
 
 # Runs the runner on a display from Display up into Output (a file, not a pipe: a service a
 # test started may outlive the run holding the pipe open), each test shown with its time. A run
-# is ended after an hour: Mono's crash report can hang after a native crash.
+# is ended after an hour: Mono's crash report can hang after a native crash. The tests run in the
+# runner's own application domain (their config holds only binding redirects, which Mono does not
+# need): Mono's unload of a test domain could livelock on its timer thread after the last test.
 run() {
 	output=$1 display=$2
 	shift 2
-	timeout -k 10 60m xvfb-run -a -n $display mono "$runner" tests/bin/solvoDor.Tests.dll -noshadow -parallel none -verbose "$@" > $output 2>&1
+	timeout -k 10 60m xvfb-run -a -n $display mono "$runner" tests/bin/solvoDor.Tests.dll -noshadow -noappdomain -parallel none -verbose "$@" > $output 2>&1
 }
 
 if [ $# -gt 0 ]; then
