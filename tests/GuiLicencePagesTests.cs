@@ -175,11 +175,12 @@ namespace solvoDor.Tests
 			long id = Convert.ToInt64(software["ID"]);
 			// a machine of another site holding the software, and a failed scan of a machine of this one
 			Db.Execute("INSERT INTO " + Db.Name + ".IQ_Sites (ID, SiteAlias) VALUES (50, 'Other')");
-			Db.Execute("INSERT INTO " + Db.Name + ".NS_Machines (ID, SiteID, Target, TargetTypeID) VALUES (950, 50, 'OTHER\\\\PC50', 5)");
-			Db.Execute("INSERT INTO " + Db.Name + ".NS_InstalledSoftware (MachineID, SoftwareID) VALUES (950, " + id + ")");
-			Db.Execute("INSERT INTO " + Db.Name + ".NS_AssignedLicenses (MachineID, SoftwareID) VALUES (950, " + id + ")");
-			// scanned, so that the service's data expiry after a scan does not take it for an orphan
-			Db.Execute("INSERT INTO " + Db.Name + ".NS_MachineScans (MachineID, ScanID, StatusEnumID, SubStatusEnumID) VALUES (950, " + Db.Value("CALL Scan_cr(50, 'OTHER', 0, NOW(), 1)") + ", 1, 0)");
+			// scanned, and made in one transaction, so that the service's data expiry after a scan never takes it for an orphan
+			object scan = Db.Value("CALL Scan_cr(50, 'OTHER', 0, NOW(), 1)");
+			Db.Execute("START TRANSACTION; INSERT INTO " + Db.Name + ".NS_Machines (ID, SiteID, Target, TargetTypeID) VALUES (950, 50, 'OTHER\\\\PC50', 5); " +
+				"INSERT INTO " + Db.Name + ".NS_InstalledSoftware (MachineID, SoftwareID) VALUES (950, " + id + "); " +
+				"INSERT INTO " + Db.Name + ".NS_AssignedLicenses (MachineID, SoftwareID) VALUES (950, " + id + "); " +
+				"INSERT INTO " + Db.Name + ".NS_MachineScans (MachineID, ScanID, StatusEnumID, SubStatusEnumID) VALUES (950, " + scan + ", 1, 0); COMMIT");
 			long machine = Convert.ToInt64(Db.Value("SELECT MIN(MachineID) FROM NS_InstalledSoftware WHERE MachineID < 950 AND SoftwareID = " + id));
 			Db.Execute("INSERT INTO " + Db.Name + ".NS_MachineScans (MachineID, ScanID, StatusEnumID, SubStatusEnumID) VALUES (" + machine + ", " + ScanTests.SaveScan(Db, "OTHER", 1, -60) + ", 1, 0)");
 
