@@ -300,6 +300,11 @@ namespace solvoDor.Tests
 			// quantity 0 removes the desk
 			gui.Do(delegate { foreach (UltraGridRow r in grid.Rows.GetAllNonGroupByRows()) r.Cells["Multi"].Value = false; });
 			Edit(gui, grid, "Desk", "Quantity", "0");
+			// a new location typed and declined: the cell shows its location again, which the next Apply keeps
+			Edit(gui, grid, "ThinkPad", "Location", "Rome", true);
+			Assert.Equal("Create new Location: Rome is a new Location, would you like to create it?", gui.Answer(DialogResult.No));
+			gui.Finish();
+			Assert.Equal("Paris", gui.Call(() => grid.ActiveCell.Text));
 			// an owner picked from the list of its cell is the one saved, though that cell (of the last row) is clicked again and its editor left open
 			GuiTests.ClickCell(gui, grid, "ThinkPad", "Owner");
 			GuiTests.PickFromList(gui, "Ann");
@@ -307,7 +312,7 @@ namespace solvoDor.Tests
 			Assert.Equal("Asset information saved: Asset information saved successfully", Click(gui, assets, "btnApply_Click"));
 			Assert.Equal(new[] { "ThinkPad" }, gui.Call(() => grid.Rows.GetAllNonGroupByRows().Select(r => r.Cells["Name"].Text).ToArray()));
 			UltraGridRow thinkPad = Row(gui, grid, "ThinkPad");
-			Assert.Equal("Ann", gui.Call(() => thinkPad.Cells["Owner"].Text));
+			Assert.Equal(new[] { "Ann", "Paris" }, gui.Call(() => new[] { thinkPad.Cells["Owner"].Text, thinkPad.Cells["Location"].Text }));
 
 			// Excel export
 			gui.Start(assets, "picExcel_Click", null, EventArgs.Empty);

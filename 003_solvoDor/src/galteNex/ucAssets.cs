@@ -1317,16 +1317,13 @@ namespace solvoDor.galteNex
 								}
 								else
 								{
-									// The cast assumes the original value is a boxed long. A row
-									// whose original value was DBNull throws here and ends in the
-									// outer catch.
-									this.gridAssets.ActiveCell.Row.Cells[strColumn].Value = (long)this.gridAssets.ActiveCell.Row.Cells[strColumn].OriginalValue;
+									this.gridAssets.ActiveCell.Row.Cells[strColumn].Value = this.gridAssets.ActiveCell.Row.Cells[strColumn].OriginalValue;
 									iQMessageBox.Show(this, "Failed to save " + strColumn, "Failed to save");
 								}
 							}
 							else
 							{
-								this.gridAssets.ActiveCell.Row.Cells[strColumn].Value = (long)this.gridAssets.ActiveCell.Row.Cells[strColumn].OriginalValue;
+								this.gridAssets.ActiveCell.Row.Cells[strColumn].Value = this.gridAssets.ActiveCell.Row.Cells[strColumn].OriginalValue;
 							}
 						}
 					}
