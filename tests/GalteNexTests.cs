@@ -219,13 +219,13 @@ namespace solvoDor.Tests
 			return gui.Call(() => Convert.ToString(row.Cells[Column].Value));
 		}
 
-		/// <summary>Types a cell's text as a user does; Finish (after the answers) when Start is true.</summary>
+		/// <summary>Types a cell's text as a user does; when Start is true, the Tab key ends it and Finish comes after the answers.</summary>
 		static void Edit(Gui gui, UltraGrid Grid, string Name, string Column, string Text, bool Start = false)
 		{
 			UltraGridRow row = Row(gui, Grid, Name);
 			gui.Do(delegate { Grid.ActiveCell = row.Cells[Column]; Grid.BeginEdit(true); Grid.EditingControl.Text = Text; });
 			if (Start)
-				gui.Start(Grid, "EndEdit");
+				gui.Start(Grid, "ProcessDialogKey", Keys.Tab);
 			else
 				gui.Do(() => Grid.EndEdit());
 		}
@@ -304,14 +304,15 @@ namespace solvoDor.Tests
 			Edit(gui, grid, "ThinkPad", "Location", "Rome", true);
 			Assert.Equal("Create new Location: Rome is a new Location, would you like to create it?", gui.Answer(DialogResult.No));
 			gui.Finish();
-			Assert.Equal("Paris", gui.Call(() => grid.ActiveCell.Text));
+			UltraGridRow thinkPad = Row(gui, grid, "ThinkPad");
+			Assert.Equal("Paris", gui.Call(() => thinkPad.Cells["Location"].Text));
 			// an owner picked from the list of its cell is the one saved, though that cell (of the last row) is clicked again and its editor left open
 			GuiTests.ClickCell(gui, grid, "ThinkPad", "Owner");
 			GuiTests.PickFromList(gui, "Ann");
 			GuiTests.ClickCell(gui, grid, "ThinkPad", "Owner");
 			Assert.Equal("Asset information saved: Asset information saved successfully", Click(gui, assets, "btnApply_Click"));
 			Assert.Equal(new[] { "ThinkPad" }, gui.Call(() => grid.Rows.GetAllNonGroupByRows().Select(r => r.Cells["Name"].Text).ToArray()));
-			UltraGridRow thinkPad = Row(gui, grid, "ThinkPad");
+			thinkPad = Row(gui, grid, "ThinkPad");
 			Assert.Equal(new[] { "Ann", "Paris" }, gui.Call(() => new[] { thinkPad.Cells["Owner"].Text, thinkPad.Cells["Location"].Text }));
 
 			// Excel export

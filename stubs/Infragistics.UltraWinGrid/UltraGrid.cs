@@ -26,7 +26,7 @@ namespace Infragistics.Win.UltraWinGrid
 		readonly Dictionary<string, Font> fonts = new Dictionary<string, Font>();
 		List<object> display = new List<object>();
 		List<UltraGridRow> lastSelection = new List<UltraGridRow>();
-		int generation;
+		int generation, moving;
 		bool rowsDirty = true, displayDirty = true, scheduled, quiet, inRefresh;
 		internal UltraGridCell EditingCell;
 
@@ -86,7 +86,15 @@ namespace Infragistics.Win.UltraWinGrid
 
 		/// <summary>Commits the cell being edited.</summary>
 		public void UpdateData() { if (IsCurrentCellInEditMode) EndEdit(); }
-		public override void Refresh() { RefreshDisplay(); base.Refresh(); }
+		public override void Refresh() { if (moving > 0) displayDirty = true; else RefreshDisplay(); base.Refresh(); }
+
+		/// <summary>A Refresh or a scheduled rebuild while the current cell moves (a question asked as its edit ends) rebuilds the rows after the move.</summary>
+		protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick)
+		{
+			moving++;
+			try { return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick); }
+			finally { if (--moving == 0 && displayDirty) LayoutChanged(false); }
+		}
 
 		/// <summary>With no rows, the grid's Text is shown as a hint.</summary>
 		protected override void OnPaint(PaintEventArgs e)
@@ -336,7 +344,7 @@ namespace Infragistics.Win.UltraWinGrid
 			displayDirty = true;
 			if (!IsHandleCreated || scheduled || inRefresh) return;
 			scheduled = true;
-			BeginInvoke((MethodInvoker)delegate { scheduled = false; if (displayDirty) RefreshDisplay(); });
+			BeginInvoke((MethodInvoker)delegate { scheduled = false; if (displayDirty && moving == 0) RefreshDisplay(); });
 		}
 
 		/// <summary>Invalidated on the grid's own thread: the code changes rows' appearance from its worker threads.</summary>
