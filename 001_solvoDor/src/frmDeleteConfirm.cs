@@ -402,7 +402,13 @@ namespace solvoDor
 				switch(ctrl.Name)
 				{
 					case "btnOK":
-						m_result = DialogResult.OK;
+						if (this.txtDeleteConfirm.Text.ToUpper() == m_deleteconfirm.ToUpper())
+							m_result = DialogResult.OK;
+						else
+						{
+							solvoDor.iQNetScan.iQMessageBox.Show(this, "The confirmation text is incorrect", "Delete Confirmation", MessageBoxButtons.OK, MessageBoxIcon.Information);
+							return;
+						}
 						break;
 					case "btnCancel":
 						m_result = DialogResult.Cancel;
