@@ -524,6 +524,7 @@ namespace solvoDor.iQFileScan
 			if (hashServers.Count > 0)
 			{
 				cboServers.SelectedIndex = 0;
+				btnSave.Enabled = true;
 			}
 			else
 			{
@@ -578,7 +579,7 @@ namespace solvoDor.iQFileScan
 				{
 					string strMachine = target.Target.ToLower();
 
-					treeParent = treeTargets.Nodes.Add(strMachine, strMachine);
+					treeParent = treeTargets.Nodes.Exists(strMachine) ? treeTargets.Nodes[strMachine] : treeTargets.Nodes.Add(strMachine, strMachine);
 
 					treeParent.Tag = (long)target.TargetTypeID;
 					treeParent.Override.NodeStyle = NodeStyle.CheckBoxTriState;
