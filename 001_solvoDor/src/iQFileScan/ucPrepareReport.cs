@@ -942,6 +942,11 @@ namespace solvoDor.iQFileScan
 					m_params.Filename = txtFilenameSpecific.Text.Replace( "*", "%" ).Replace( "?", "%" ).Trim( '%' );
 				}
 			}
+			else
+			{
+				m_params.BadFileNames = false;
+				m_params.Filename = null;
+			}
 
 			// Creation Date parameters/checks
 			if (chkCreateEnable.Checked)
@@ -1027,11 +1032,23 @@ namespace solvoDor.iQFileScan
 					// string, and Convert.ToInt64 parses it like the others. For example, 2 GB
 					// gives 2 × 1073741824 = 2147483648. The entered value is converted to a whole
 					// number before it is multiplied, and the multiplication is done in long.
+					if (mulFileLarger.SelectedItem == null)
+					{
+						iQMessageBox.Show("Please select the unit for the file size", "File size unit not selected", MessageBoxButtons.OK, MessageBoxIcon.Information);
+						mulFileLarger.Focus();
+						return;
+					}
 					decSmallest = Convert.ToInt64(numFileLarger.Value) * Convert.ToInt64(mulFileLarger.SelectedItem.DataValue);
 				}
 
 				if (chkFileSmaller.Checked) 
 				{
+					if (mulFileSmaller.SelectedItem == null)
+					{
+						iQMessageBox.Show("Please select the unit for the file size", "File size unit not selected", MessageBoxButtons.OK, MessageBoxIcon.Information);
+						mulFileSmaller.Focus();
+						return;
+					}
 					decLargest = Convert.ToInt64(numFileSmaller.Value) * Convert.ToInt64(mulFileSmaller.SelectedItem.DataValue);
 				}
 
@@ -1083,7 +1100,7 @@ namespace solvoDor.iQFileScan
                 {
                     // Choosing a single machine clears the name filter, and choosing "contains"
                     // sets MachineID to -1. The two filters are therefore never both set. When the
-                    // machine filter is disabled, both keep their earlier values.
+                    // machine filter is disabled, both are cleared.
                     m_params.MachineName = null;
 
                     if (drpMachine.SelectedItem == null)
@@ -1112,6 +1129,11 @@ namespace solvoDor.iQFileScan
 					// through unchanged.
 					m_params.MachineName = txtMachineName.Text.Trim( '%' );
 				}
+			}
+			else
+			{
+				m_params.MachineName = null;
+				m_params.MachineID = -1L;
 			}
 
             // Generate report
