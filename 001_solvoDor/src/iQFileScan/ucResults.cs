@@ -553,8 +553,10 @@ namespace solvoDor.iQFileScan
 		{
 			// Clicking a row toggles its tick box and cancels the selection, so rows are ticked
 			// rather than selected. The delete and report buttons read only the ticks.
+			if(e.NewSelections.Rows.Count == 0)
+				return;
 			UltraGridCell c = e.NewSelections.Rows[0].Cells["Check"];
-			c.Value = !(bool)c.Value;
+			c.Value = !(c.Value is bool && (bool)c.Value);
 			e.Cancel = true;
 		}
 		#endregion
@@ -608,14 +610,14 @@ namespace solvoDor.iQFileScan
 
 		internal void ScanComplete(long id)
 		{
-			// When the control is hidden, the rows are left unchanged until the next Reload.
-			if (!base.Visible)
-				return;
-
 			// Completion ends the cancelling state for this id. From here on, Reload shows the
 			// scan as finished.
 			if(m_cancelling.Contains(id))
 				m_cancelling.Remove(id);
+
+			// When the control is hidden, the rows are left unchanged until the next Reload.
+			if (!base.Visible)
+				return;
 
 			string recStr;
 			string outcome;
@@ -658,7 +660,7 @@ namespace solvoDor.iQFileScan
 
 			foreach(UltraGridRow row in gridResults.Rows)
 			{
-				if((bool)row.Cells["Check"].Value)
+				if(row.Cells["Check"].Value is bool && (bool)row.Cells["Check"].Value)
 					rowsToDelete.Add(row.Cells["ID"].Value, row);
 			}
 
@@ -686,7 +688,7 @@ namespace solvoDor.iQFileScan
 
 			foreach(UltraGridRow row in gridResults.Rows)
 			{
-				if((bool)row.Cells["Check"].Value)
+				if(row.Cells["Check"].Value is bool && (bool)row.Cells["Check"].Value)
 					scanIds.Add(row.Cells["ID"].Value);
 			}
 
