@@ -1588,12 +1588,12 @@ namespace solvoDor.iQFileScan
             frmFileOpResult results = (frmFileOpResult)paramArray[2];
 
             string result = "Failed";
+            ImpersonateUser theUser = null;
 
             try
             {
                 string filename = toCopy.Cells["FileName"].Text;
 
-                ImpersonateUser theUser;
                 string filePath = GetRemotePath(toCopy.Cells["Target"].Text, toCopy.Cells["Path"].Text, filename, out theUser);
                 if (filePath != null)
                 {
@@ -1635,6 +1635,13 @@ namespace solvoDor.iQFileScan
                 Trace.WriteLineIf(iQFileScan.LogTrace.TraceError, "Error copying file - Target: " + toCopy.Cells["Target"].Text +
                     " - Source File: " + System.IO.Path.Combine(toCopy.Cells["Path"].Text, toCopy.Cells["FileName"].Text) + " - Target Path: " + copyToPath + "\n" + ex.ToString());
             }
+            finally
+            {
+                if (theUser != null)
+                {
+                    theUser.Stop();
+                }
+            }
 
             results.UpdateResults(toCopy.Cells["Target"].Text, toCopy.Cells["Path"].Text, toCopy.Cells["FileName"].Text, result);
         }
@@ -1670,12 +1677,12 @@ namespace solvoDor.iQFileScan
             frmFileOpResult results = (frmFileOpResult)paramArray[2];
 
             string result = "Failed";
+            ImpersonateUser theUser = null;
 
             try
             {
                 string filename = toMove.Cells["FileName"].Text;
 
-                ImpersonateUser theUser;
                 string filePath = GetRemotePath(toMove.Cells["Target"].Text, toMove.Cells["Path"].Text, filename, out theUser);
                 if (filePath != null)
                 {
@@ -1714,6 +1721,13 @@ namespace solvoDor.iQFileScan
             {
                 Trace.WriteLineIf(iQFileScan.LogTrace.TraceError, "Error moving file - Target: " + toMove.Cells["Target"].Text +
                     " - Source File: " + System.IO.Path.Combine(toMove.Cells["Path"].Text, toMove.Cells["FileName"].Text) + " - Target Path: " + moveToPath + "\n" + ex.ToString());
+            }
+            finally
+            {
+                if (theUser != null)
+                {
+                    theUser.Stop();
+                }
             }
 
             results.UpdateResults(toMove.Cells["Target"].Text, toMove.Cells["Path"].Text, toMove.Cells["FileName"].Text, result);
