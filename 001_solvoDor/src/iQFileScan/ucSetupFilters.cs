@@ -582,12 +582,12 @@ namespace solvoDor.iQFileScan
 					// down. A SizeLow of 3145728 picks MB (1048576) and shows 3. The j==0 fallback
 					// always selects Bytes for values below 1024, so the loop always selects a
 					// unit.
-					if (this.m_template.SizeLow>=(long)this.mulFileLarger.Items[j].DataValue || j==0)
+					if ((this.m_template.SizeLow>=(long)this.mulFileLarger.Items[j].DataValue && (this.m_template.SizeLow*100)%(long)this.mulFileLarger.Items[j].DataValue==0) || j==0)
 					{
 						this.mulFileLarger.SelectedItem = this.mulFileLarger.Items[j];
-						// Integer division drops the remainder, so a saved 1536 bytes reloads as 1
-						// KB. Saving again without edits would store 1024, not 1536.
-						this.numFileLarger.Value = this.m_template.SizeLow/(long)this.mulFileLarger.Items[j].DataValue;
+						// Only a unit giving at most two decimal places is chosen, so a saved 1536
+						// bytes reloads as 1.5 KB and saving again stores 1536.
+						this.numFileLarger.Value = (decimal)this.m_template.SizeLow/(long)this.mulFileLarger.Items[j].DataValue;
 						break;
 					}
 				}
@@ -603,12 +603,12 @@ namespace solvoDor.iQFileScan
 			{
 				for (int j=this.mulFileSmaller.Items.Count-1; j>=0; j--)
 				{
-					// Same largest-unit search as for the lower bound. A SizeHigh of 5000 picks KB
-					// (1024) and reloads as 4 KB, losing 904 bytes on a re-save.
-					if (this.m_template.SizeHigh>=(long)this.mulFileSmaller.Items[j].DataValue || j==0)
+					// Same largest-unit search as for the lower bound. A SizeHigh of 5000 is not a
+					// whole number of hundredths of a KB, so it is shown as 5000 Bytes.
+					if ((this.m_template.SizeHigh>=(long)this.mulFileSmaller.Items[j].DataValue && (this.m_template.SizeHigh*100)%(long)this.mulFileSmaller.Items[j].DataValue==0) || j==0)
 					{
 						this.mulFileSmaller.SelectedItem = this.mulFileSmaller.Items[j];
-						this.numFileSmaller.Value = this.m_template.SizeHigh/(long)this.mulFileSmaller.Items[j].DataValue;
+						this.numFileSmaller.Value = (decimal)this.m_template.SizeHigh/(long)this.mulFileSmaller.Items[j].DataValue;
 						break;
 					}
 				}
