@@ -456,6 +456,9 @@ namespace solvoDor.iQFileScan
 
 		private void btnDeleteTemplate_Click(object sender, System.EventArgs e)
 		{
+			if (this.cboTemplateName.SelectedItem == null)
+				return;
+
 			DialogResult result =
 				iQNetScan.iQMessageBox.Show(this,
 				"Are you sure you want to delete the '"+this.cboTemplateName.SelectedItem.DisplayText+"' template",
@@ -473,9 +476,10 @@ namespace solvoDor.iQFileScan
 				this.optTemplate.FocusedIndex = 0;
 				this.optTemplate.Items[1].Appearance.ForeColor = Color.Gray;
 			}
-			// With the list now empty, SelectedIndex 0 has no item; with items left, this selects
-			// the first by sort order and reloads its locations through ValueChanged.
-			this.cboTemplateName.SelectedIndex = 0;
+			// With items left, this selects the first by sort order and reloads its locations
+			// through ValueChanged.
+			if (cboTemplateName.Items.Count > 0)
+				this.cboTemplateName.SelectedIndex = 0;
 			
 			// Reloads the table so the duplicate-name check in Next no longer sees the deleted
 			// template.
