@@ -268,7 +268,10 @@ namespace solvoDor.iQNetScan.GUI
 			// Set finished before Close so that, when ShowDialog returns, the loop in
 			// StartBackgroupProcess exits instead of showing the form again.
 			finished.Set();
-			Close();
+			if (handleReady)
+			{
+				Invoke(new VoidDelegate(Close));
+			}
 
 			handleReady = false;
 		}
@@ -312,7 +315,7 @@ namespace solvoDor.iQNetScan.GUI
 			{
 				// While hidden, keep pumping messages on this thread until UnhideProgress resets
 				// the event.
-				while (progressForm.hidden.WaitOne(0, false))
+				while (progressForm.hidden.WaitOne(0, false) && !progressForm.finished.WaitOne(0, false))
 				{
 					Application.DoEvents();
 				}
@@ -376,7 +379,7 @@ namespace solvoDor.iQNetScan.GUI
 			// Set hidden before Close so the returning ShowDialog lands in the hidden wait rather
 			// than showing the form again.
 			progressForm.hidden.Set();
-			progressForm.Close();
+			progressForm.Invoke(new VoidDelegate(progressForm.Close));
 			// Cleared so SetText waits until the form is shown again and HandleCreated sets it
 			// back.
 			handleReady = false;
