@@ -75,9 +75,10 @@ namespace solvoDor.Service
 			lock(m_hashClients)
 			{
 				Client cl = null;
-				foreach(Client cln in m_hashClients.Values)
+				foreach(object o in m_hashClients.Values)
 				{
-					if(cln.UDPPort.Equals(UDPPort) && cln.IP.Equals(IP))
+					Client cln = o as Client;
+					if(cln != null && cln.UDPPort.Equals(UDPPort) && cln.IP.Equals(IP))
 					{
 						cl = cln;
 						break;
