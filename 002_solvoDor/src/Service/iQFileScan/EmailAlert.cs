@@ -99,18 +99,20 @@ namespace solvoDor.Service.iQFileScan
             }
             else { return false; }
 
-            // User name and password are optional; when absent the previous values on the shared
-            // mailer are left unchanged.
+            // User name and password are optional; when absent they are cleared on the shared
+            // mailer.
             if (htSettings["EMAIL_USER"] != null)
             {
                 mailer.smtpUsername = (string)htSettings["EMAIL_USER"];
             }
+            else { mailer.smtpUsername = ""; }
 
             if (htSettings["EMAIL_PASSWORD"] != null)
             {
                 // The stored password is encrypted and is decrypted only here, just before use.
                 mailer.smtpPassword = solvoDor.Encryption.Decrypt((string)htSettings["EMAIL_PASSWORD"]);
             }
+            else { mailer.smtpPassword = ""; }
 
             return true;
         }
