@@ -394,7 +394,8 @@ namespace solvoDor.Service.iQFileScan
         foreach (ScanMember member in arrTargets) {
           // Names are upper-cased so they match credential keys and strLoggedInAs.
           member.Target = member.Target.ToUpper();
-          member.Parent = member.Parent.ToUpper();
+          if (member.Parent != null)
+            member.Parent = member.Parent.ToUpper();
           Trace.WriteLineIf(m_switchLogging.TraceInfo, "Adding Machine " + member.Target + " to iQFileScan" + " Scan #" + ID);
           m_threadPool.AddJob(new System.Threading.WaitCallback(ScanTarget), member);
         }
@@ -573,8 +574,11 @@ namespace solvoDor.Service.iQFileScan
 				} else {
 					Trace.WriteLineIf(m_switchLogging.TraceInfo, "Using Service Credentials for " + scanMember.Target);
 				}
-        if (m_cancelled.WaitOne(1, false))
+        if (m_cancelled.WaitOne(1, false)) {
+          if (impersonatedUser != null)
+            impersonatedUser.Stop();
           return;
+        }
 				//Test if this machine exists by trying to connect - macihne could have been a hostname
 				if (machine == null) {
 					ManagementScope scope = new ManagementScope("\\\\" + strMachineName + "\\root\\cimv2");
@@ -723,8 +727,11 @@ namespace solvoDor.Service.iQFileScan
 						}
 					}
 				}
-				if (arrTargetPaths.Count > 0)//We've located something to scan, we should break out of the cycle
+				if (arrTargetPaths.Count > 0) {//We've located something to scan, we should break out of the cycle
+					if (machine == null && impersonatedUser != null)
+						impersonatedUser.Stop();
 					break;
+				}
 				if (impersonatedUser != null)
 					impersonatedUser.Stop();
 			}
