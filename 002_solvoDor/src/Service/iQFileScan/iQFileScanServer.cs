@@ -53,6 +53,7 @@ namespace solvoDor.Service.iQFileScan
 
                 // Start the thread
                 m_eventStop.Reset();
+                m_stopping.Reset();
                 m_threadMain = new Thread(new ThreadStart(ThreadProc));
                 m_threadMain.Name = "iQFileScan Service";
                 m_threadMain.Start();
@@ -125,7 +126,9 @@ namespace solvoDor.Service.iQFileScan
 					// Wait until any scan has stopped
 					Trace.WriteLineIf(m_switchLogging.TraceInfo, "[iQFileScan] Stopping any scans running...");
 					
+					m_stopping.Set();
 					if (m_currentScan != null) m_currentScan.Cancel();
+					if (m_ScanScheduleThread != null) m_ScanScheduleThread.Join();
 
 					Trace.WriteLineIf(m_switchLogging.TraceInfo, "[iQFileScan] Updates stopped.");
 
@@ -511,7 +514,7 @@ namespace solvoDor.Service.iQFileScan
                         Trace.WriteLineIf(m_switchLogging.TraceVerbose, "Looking for iQFileScan Scans...");
                         Scan queuedScan = m_db.GetNextScan();
 
-                        while (queuedScan != null)
+                        while (queuedScan != null && !m_stopping.WaitOne(0, false))
                         {
                             if (m_currentScan != null)
                             {
@@ -622,6 +625,11 @@ namespace solvoDor.Service.iQFileScan
 				
 				remoteFilename=solvoDor.Common.Tools.Discovery.GetRemotePath(machine, localpath);
 				if (remoteFilename!=null) break;
+				if (cred!=null)
+				{
+					theUser.Stop();
+					theUser=null;
+				}
 			}
 			return remoteFilename;
 
