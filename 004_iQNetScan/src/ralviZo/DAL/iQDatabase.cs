@@ -904,7 +904,7 @@ namespace iQNetScan.DAL
                         argArray[c] = ((int)arg).ToString();
 					}
 					else
-                        argArray[c] = arg.ToString();
+                        argArray[c] = Convert.ToString(arg, System.Globalization.CultureInfo.InvariantCulture);
 				}
 				catch
 				{
@@ -991,11 +991,11 @@ namespace iQNetScan.DAL
                     // If NS_Sequences is ahead of the scratch table, the block is moved up to
                     // start just past the stored value, and this caller's row is rewritten to
                     // match.
-                    if (next < currVal)
+                    if (next <= currVal)
                     {
                         next = currVal + 1;
 
-                        ExecuteNonQuery(FormatSQL("UPDATE NS_SequencesTemp SET CurrentValue = {0} where GUID = {1}", next, guidString));
+                        ExecuteNonQuery(FormatSQL("UPDATE NS_SequencesTemp SET CurrentValue = {0} where GUID = {1}", next + Count - 1, guidString));
                         Trace.WriteLineIf(m_switchSQLTrace.Enabled, SQL);
                     }
 
