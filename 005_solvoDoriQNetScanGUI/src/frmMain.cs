@@ -407,9 +407,8 @@ namespace solvoDor.iQNetScan.GUI
                     if (((binVal != null) && (binVal.Length > 1)))
                     {
                         MemoryStream str = new MemoryStream(binVal);
-                        // Restores the saved toolbar layout over the designer layout. It runs
-                        // before the Back and Forward lookups only if those lookups follow it;
-                        // here they ran earlier, so they hold the designer's tool objects.
+                        // Restores the saved toolbar layout over the designer layout. The Back
+                        // and Forward lookups are repeated after it, so they hold the restored tools.
                         this.ultraToolbarsManager1.LoadFromBinary(str);
                     }
 
@@ -430,6 +429,9 @@ namespace solvoDor.iQNetScan.GUI
             catch
             {
             }
+
+			this.backButton = (Infragistics.Win.UltraWinToolbars.ButtonTool)this.ultraToolbarsManager1.Toolbars["Navigation"].Tools["Back"];
+			this.forwardButton = (Infragistics.Win.UltraWinToolbars.ButtonTool)this.ultraToolbarsManager1.Toolbars["Navigation"].Tools["Forward"];
 
 			// Get Welcome Screen Loaded
 			frmSplash.SetStatusText("Loading welcome information...");
