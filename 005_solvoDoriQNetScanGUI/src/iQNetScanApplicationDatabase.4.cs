@@ -820,8 +820,8 @@ namespace solvoDor.iQNetScan.GUI {
                         string strSQL = "select m.StandardID as StandardID, " +
                                 "m.SoftwareID as SoftwareID, " +
                                 "m.Required as Required " +
-                                "from NS_StandardsMembers m, NS_Standards s " +
-                                "where s.SiteID={0} " +
+                                "from NS_StandardsMembers m " +
+                                "where m.SiteID={0} " +
                                 "and m.StandardID = {1}";
                         strSQL = FormatSQL(strSQL, MainApp.SiteID, StandardID);
                         FillDataset(strSQL, dsData, "StandardsMembers");
