@@ -90,9 +90,9 @@ namespace solvoDor.iQNetScan.GUI
                     base.OpenConnection();
                     ArrayList SQLs = new ArrayList(Members.Count + 1);
 
-                    // The delete is not limited to MainApp.SiteID, but the inserts are stamped
-                    // with it, so the group's rows for other sites go as well.
-                    SQLs.Add(base.FormatSQL("delete from NS_GroupStandards where GroupID = {0}", GroupID));
+                    // The delete is limited to MainApp.SiteID, the same site the inserts are
+                    // stamped with, so the group's rows for other sites are kept.
+                    SQLs.Add(base.FormatSQL("delete from NS_GroupStandards where GroupID = {0} and SiteID = {1}", GroupID, MainApp.SiteID));
 
                     foreach (GroupStandards member in Members)
                         SQLs.Add(base.FormatSQL("insert into NS_GroupStandards(GroupID, SiteID, StandardID, Rank) values ({0}, {1}, {2}, {3})", member.GroupID, MainApp.SiteID, member.StandardID, member.Rank));
