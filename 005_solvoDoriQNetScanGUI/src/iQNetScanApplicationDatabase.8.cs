@@ -272,6 +272,7 @@ namespace solvoDor.iQNetScan.GUI
                               SELECT MAX(s.StartTime) AS StartTime, MachineID FROM NS_MachineScans AS ms
                               INNER JOIN NS_Scans AS s
                               ON s.ID=ms.ScanID
+                              WHERE s.ScanTypeEnumID = 0
                               GROUP BY MachineID
                             ) sst ON sst.MachineID = ms.MachineID AND sst.StartTime = s.StartTime
                             WHERE s.ScanTypeEnumID = 0 AND s.SiteID = " + MainApp.SiteID + @"
