@@ -640,7 +640,7 @@ namespace solvoDor.iQNetScan.GUI
 				foreach(UltraTreeNode node in selectedNodes)
 				{
 					// The top node can't rise any further, so it is left where it is.
-					if(node.Index > 0)
+					if(node.Index > 0 && !selectedNodes.Contains(treeGroup.Nodes[node.Index - 1]))
 					{
 						node.Reposition(treeGroup.Nodes, node.Index - 1);
 					}
@@ -676,10 +676,11 @@ namespace solvoDor.iQNetScan.GUI
 						selectedNodes.Add(node);
 				}
 
+				selectedNodes.Reverse();
 				foreach(UltraTreeNode node in selectedNodes)
 				{
 					// The bottom node can't drop any further, so it is left where it is.
-					if(node.Index < treeGroup.Nodes.Count - 1)
+					if(node.Index < treeGroup.Nodes.Count - 1 && !selectedNodes.Contains(treeGroup.Nodes[node.Index + 1]))
 					{
 						node.Reposition(treeGroup.Nodes, node.Index + 1);
 					}
