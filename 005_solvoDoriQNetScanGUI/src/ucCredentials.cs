@@ -1279,8 +1279,19 @@ namespace solvoDor.iQNetScan.GUI {
                     iOctets[i] = int.Parse(strBytes[i]);
                 }
 
+                string[] strMaxBytes = strMaxIP.Split(new char[] { '.' });
+                long lMaxIP = 0;
+                for (int i = 0; i < 4; i++)
+                {
+                    lMaxIP = (lMaxIP << 8) + int.Parse(strMaxBytes[i]);
+                }
+
                 while (true == true)
                 {
+                    if ((((long)iOctets[0] << 24) + ((long)iOctets[1] << 16) + ((long)iOctets[2] << 8) + iOctets[3]) > lMaxIP)
+                    {
+                        break;
+                    }
                     strIP = string.Format("{0}.{1}.{2}.{3}", iOctets[0], iOctets[1], iOctets[2], iOctets[3]);
                     alIPRange.Add(strIP);
 
@@ -1375,9 +1386,13 @@ namespace solvoDor.iQNetScan.GUI {
 
 
                 // The +1 and -1 act only on the last octet as plain integers, with no carry into
-                // the third octet.
-                MinIP = bNetworkAddress[0] + "." + bNetworkAddress[1] + "." + bNetworkAddress[2] + "." + (bNetworkAddress[3] + 1);
-                MaxIP = bBroadcastAddress[0] + "." + bBroadcastAddress[1] + "." + bBroadcastAddress[2] + "." + (bBroadcastAddress[3] - 1);
+                // the third octet. With a single-host or two-host mask the minimum would pass the
+                // maximum, so the maximum is set equal to it, as the service does.
+                int iMin = bNetworkAddress[3] + 1;
+                int iMax = bBroadcastAddress[3] - 1;
+                if (iMin > iMax) iMax = iMin;
+                MinIP = bNetworkAddress[0] + "." + bNetworkAddress[1] + "." + bNetworkAddress[2] + "." + iMin;
+                MaxIP = bBroadcastAddress[0] + "." + bBroadcastAddress[1] + "." + bBroadcastAddress[2] + "." + iMax;
 
                 bRes = true;
             }
