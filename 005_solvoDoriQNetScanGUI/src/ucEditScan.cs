@@ -93,10 +93,10 @@ namespace solvoDor.iQNetScan.GUI
 						iPos = Mac.Target.IndexOf("\\");
 						strDomain = Mac.Target.Substring(0, iPos).ToLower();
 						strComputer = Mac.Target.Substring(iPos+1).ToLower();
-						// A domain node is reused only when the previous machine had the same
-						// domain. Machines of one domain that are not next to each other get a
-						// second node with the same text.
-						if(Node == null || !Node.Key.Equals(strDomain))
+						// An existing domain node is reused, so all machines of one domain
+						// share a single node.
+						Node = this.treeTargets.GetNodeByKey(strDomain);
+						if(Node == null)
 						{
 							Node = this.treeTargets.Nodes.Add(strDomain, strDomain);
 							if(Mac.TargetTypeID == 3)
