@@ -119,7 +119,8 @@ namespace solvoDor.iQNetScan.GUI
                 {
                     this.cboCategory.Items.Add(softwareCategory.ID, softwareCategory.Name);
                 }
-                this.cboCategory.SelectedIndex = 0;
+                if (this.cboCategory.Items.Count > 0)
+                    this.cboCategory.SelectedIndex = 0;
 
 
                 // Initialise the applications tree
@@ -549,6 +550,9 @@ namespace solvoDor.iQNetScan.GUI
 
                 if (bChecked)
                 {
+                    if (this.optApplications.CheckedItem == null)
+                        this.optApplications.CheckedIndex = 0;
+
                     if (this.optApplications.CheckedItem.DataValue.Equals("CATEGORY"))
                     {
                         this.cboCategory.Enabled = true;
@@ -724,9 +728,9 @@ namespace solvoDor.iQNetScan.GUI
             {
                 foreach (UltraTreeNode nodegroup in this.treeComputers.Nodes)
                 {
-                    // Domains are set partly checked rather than checked, so LoadReport lists
-                    // every computer by name.
-                    nodegroup.CheckedState = CheckState.Indeterminate;
+                    // Domains with computers are set partly checked rather than checked, so
+                    // LoadReport lists every computer by name. A domain with none is checked.
+                    nodegroup.CheckedState = (nodegroup.Nodes.Count == 0) ? CheckState.Checked : CheckState.Indeterminate;
 
                     foreach (UltraTreeNode nodeChild in nodegroup.Nodes)
                     {
