@@ -87,7 +87,7 @@ namespace solvoDor.iQNetScan.GUI
                     case 2: // Global catalogue or domain, add if not added
                     case 4:
                         string domain = amc.Target.ToLower();
-                        edt = treeTargets.Nodes.Add(domain, domain);
+                        edt = treeTargets.Nodes.Exists(domain) ? treeTargets.Nodes[domain] : treeTargets.Nodes.Add(domain, domain);
                         edt.Tag = amc.TargetTypeID;
                         edt.Override.NodeStyle = NodeStyle.CheckBox;
                         break;
