@@ -176,6 +176,14 @@ namespace solvoDor.iQNetScan.GUI
             // Remove all the plugins that have been loaded.  
             // This is really important for allowing someone to reload the plugins for a newly installed plugin
             m_hashPlugIns.Clear();
+            m_alPlugInCaptions.Clear();
+            m_explorerBar.Groups.Clear();
+            m_panNavigation.Controls.Clear();
+            for (int i = this.Controls.Count - 1; i >= 0; i--)
+            {
+                if (this.Controls[i].Tag is string && ((string)this.Controls[i].Tag).StartsWith("PlugIns:"))
+                    this.Controls.RemoveAt(i);
+            }
 
             // Get a list of all the assemblies located
             string strCurrentExecutable = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
