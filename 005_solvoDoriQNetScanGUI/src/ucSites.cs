@@ -809,6 +809,8 @@ namespace solvoDor.iQNetScan.GUI
 				// Every assigned node goes back to the available list before the new site's
 				// servers are pulled across. Reposition removes the node from treeSite, so index 0
 				// always holds the next node to move.
+				panMain.Enabled = true;
+
 				while(treeSite.Nodes.Count > 0)
 					treeSite.Nodes[0].Reposition(treeServers.Nodes);
 
@@ -836,6 +838,10 @@ namespace solvoDor.iQNetScan.GUI
 			catch(Exception ex)
 			{
 				Trace.WriteLineIf(MainApp.LogTrace.TraceError, ex);				
+
+				panMain.Enabled = false;
+
+				iQMessageBox.Show(m_frmMain, "Failed to load the servers for the selected site: " + ex.Message, "Load failed", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			}
 			finally
 			{
