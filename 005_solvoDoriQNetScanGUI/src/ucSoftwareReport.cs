@@ -443,6 +443,8 @@ namespace solvoDor.iQNetScan.GUI {
         this.btnAllApplications.Enabled = false;
         this.btnClearApplications.Enabled = false;
         if (bRestrict) {
+          if (this.optApplications.CheckedItem == null)
+            this.optApplications.CheckedIndex = 0;
           if (this.optApplications.CheckedItem.DataValue.Equals("CATEGORY")) {
             this.cboCategory.Enabled = true;
           }
@@ -553,8 +555,8 @@ namespace solvoDor.iQNetScan.GUI {
       try {
         foreach (Infragistics.Win.UltraWinTree.UltraTreeNode groupNode in treeComputers.Nodes) {
           // Groups are left Indeterminate with every child checked, so LoadReport lists each child
-          // separately.
-          groupNode.CheckedState = System.Windows.Forms.CheckState.Indeterminate;
+          // separately. A node with no children is checked, so LoadReport sends it by itself.
+          groupNode.CheckedState = groupNode.Nodes.Count==0 ? System.Windows.Forms.CheckState.Checked : System.Windows.Forms.CheckState.Indeterminate;
           foreach (Infragistics.Win.UltraWinTree.UltraTreeNode node in groupNode.Nodes) {
             node.CheckedState = System.Windows.Forms.CheckState.Checked;
           }
