@@ -133,7 +133,12 @@ namespace solvoDor.iQNetScan.GUI
                 }
 
                 if (cboSoftware.Items.Count > 0)
+                {
                     cboSoftware.Enabled = true;
+                    lblUsed.Text = "Please select an application to view usage";
+                    chartUsage.Visible = false;
+                    gridUsage.Visible = false;
+                }
                 else
                 {
                     // With no applications the label, chart and grid are cleared, so nothing from
