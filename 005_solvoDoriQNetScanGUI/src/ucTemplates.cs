@@ -609,7 +609,7 @@ namespace solvoDor.iQNetScan.GUI
 
       // -1 is the blank placeholder entry and 0 is the built-in Default template. Neither may be
       // edited.
-      long ID = (long)cboTemplate.SelectedItem.DataValue;
+      long ID = cboTemplate.SelectedItem != null ? (long)cboTemplate.SelectedItem.DataValue : -1;
       if(ID == 0)
       {
         e.Cancel = true;
