@@ -105,7 +105,7 @@ namespace solvoDor.iQNetScan
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return m_lSoftwareID.GetHashCode() ^ (m_lMachineID.GetHashCode() * 397);
 		}
 
         public void Serialize(System.IO.Stream stream)
