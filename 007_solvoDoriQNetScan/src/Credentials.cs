@@ -170,7 +170,16 @@ namespace solvoDor.iQNetScan
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			unchecked
+			{
+				int nHash = 17;
+				nHash = nHash * 31 + (m_strTarget == null ? 0 : m_strTarget.GetHashCode());
+				nHash = nHash * 31 + m_lTargetTypeID.GetHashCode();
+				nHash = nHash * 31 + (m_strDomain == null ? 0 : m_strDomain.GetHashCode());
+				nHash = nHash * 31 + (m_strUsername == null ? 0 : m_strUsername.GetHashCode());
+				nHash = nHash * 31 + (m_strPassword == null ? 0 : m_strPassword.GetHashCode());
+				return nHash;
+			}
 		}
 
         public void Serialize(System.IO.Stream stream)
