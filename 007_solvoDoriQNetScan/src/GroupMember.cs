@@ -124,7 +124,13 @@ namespace solvoDor.iQNetScan
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			unchecked
+			{
+				int iHash = m_lGroupID.GetHashCode();
+				iHash = iHash * 31 + (m_strTarget == null ? 0 : m_strTarget.GetHashCode());
+				iHash = iHash * 31 + m_lTargetTypeID.GetHashCode();
+				return iHash;
+			}
 		}
 
         public void Serialize(System.IO.Stream stream)
