@@ -272,7 +272,7 @@ namespace solvoDor.iQNetScan
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return m_lID.GetHashCode();
         }
 
         public void Serialize(Stream stream)
