@@ -105,7 +105,7 @@ namespace solvoDor.iQNetScan
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return m_lMachineID.GetHashCode() ^ (m_lScanID.GetHashCode() * 397);
         }
 
         #region ObjectSerializer
