@@ -77,7 +77,7 @@ namespace solvoDor.iQNetScan
                     return false;
                 }
 
-                if (!Other.m_strName.Equals(this.m_strName))
+                if (!String.Equals(Other.m_strName, this.m_strName))
                 {
                     return false;
                 }
@@ -92,7 +92,7 @@ namespace solvoDor.iQNetScan
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return m_lID.GetHashCode() ^ (m_strName == null ? 0 : m_strName.GetHashCode());
         }
 
         public void Serialize(Stream stream)
