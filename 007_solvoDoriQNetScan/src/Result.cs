@@ -207,12 +207,12 @@ namespace solvoDor.iQNetScan
                     return false;
                 }
             
-                    if(!objData.m_strInstance.Equals(m_strInstance))
+                    if(!string.Equals(objData.m_strInstance, m_strInstance))
                 {
                     return false;
                 }
             
-                    if(!objData.m_strResultValue.Equals(m_strResultValue))
+                    if(!string.Equals(objData.m_strResultValue, m_strResultValue))
                 {
                     return false;
                 }
@@ -233,7 +233,7 @@ namespace solvoDor.iQNetScan
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return m_lID.GetHashCode() ^ m_lScanID.GetHashCode() ^ m_lMachineID.GetHashCode() ^ m_lWMIPropertyID.GetHashCode();
 		}
 
         public void Serialize(System.IO.Stream stream)
