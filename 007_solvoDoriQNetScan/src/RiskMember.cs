@@ -103,7 +103,7 @@ namespace solvoDor.iQNetScan
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return m_lSoftwareID.GetHashCode() ^ (m_lRiskType.GetHashCode() * 31);
 		}
 
         public void Serialize(System.IO.Stream stream)
