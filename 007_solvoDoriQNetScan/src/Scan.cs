@@ -204,13 +204,13 @@ namespace solvoDor.iQNetScan
 
                 if (!objParam.m_lID.Equals(m_lID)) return false;
                 if (!objParam.m_lSiteID.Equals(m_lSiteID)) return false;
-                if (!objParam.m_strScannerID.Equals(m_strScannerID)) return false;
+                if (!string.Equals(objParam.m_strScannerID, m_strScannerID)) return false;
                 if (!objParam.m_lTemplateID.Equals(m_lTemplateID)) return false;
                 if (!objParam.m_lRecurrenceTypeID.Equals(m_lRecurrenceTypeID)) return false;
                 if (!objParam.m_dtScheduledTime.Equals(m_dtScheduledTime)) return false;
                 if (!objParam.m_dtStartTime.Equals(m_dtStartTime)) return false;
                 if (!objParam.m_dtEndTime.Equals(m_dtEndTime)) return false;
-                if (!objParam.m_strOutcome.Equals(m_strOutcome)) return false;
+                if (!string.Equals(objParam.m_strOutcome, m_strOutcome)) return false;
 
                 return true;
             }
@@ -222,7 +222,20 @@ namespace solvoDor.iQNetScan
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + m_lID.GetHashCode();
+                hash = hash * 31 + m_lSiteID.GetHashCode();
+                hash = hash * 31 + (m_strScannerID == null ? 0 : m_strScannerID.GetHashCode());
+                hash = hash * 31 + m_lTemplateID.GetHashCode();
+                hash = hash * 31 + m_lRecurrenceTypeID.GetHashCode();
+                hash = hash * 31 + m_dtScheduledTime.GetHashCode();
+                hash = hash * 31 + m_dtStartTime.GetHashCode();
+                hash = hash * 31 + m_dtEndTime.GetHashCode();
+                hash = hash * 31 + (m_strOutcome == null ? 0 : m_strOutcome.GetHashCode());
+                return hash;
+            }
         }
 
         #region ObjectSerializer
