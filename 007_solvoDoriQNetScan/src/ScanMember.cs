@@ -153,7 +153,13 @@ namespace solvoDor.iQNetScan
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = m_lScanID.GetHashCode();
+                hash = hash * 31 + (m_strTarget == null ? 0 : m_strTarget.GetHashCode());
+                hash = hash * 31 + m_lTargetTypeID.GetHashCode();
+                return hash;
+            }
         }
 
         #region ObjectSerializer
