@@ -105,7 +105,7 @@ namespace solvoDor.iQNetScan
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return unchecked((m_strParamKey == null ? 0 : m_strParamKey.GetHashCode()) * 31 + (m_strParamValue == null ? 0 : m_strParamValue.GetHashCode()));
         }
 
         #region ObjectSerializer
