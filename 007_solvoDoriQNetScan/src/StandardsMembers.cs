@@ -125,7 +125,10 @@ namespace solvoDor.iQNetScan
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			unchecked
+			{
+				return (m_lStandardID.GetHashCode() * 397) ^ (m_lSoftwareID.GetHashCode() * 31) ^ m_bRequired.GetHashCode();
+			}
 		}
 
         public void Serialize(System.IO.Stream stream)
