@@ -105,7 +105,7 @@ namespace solvoDor.iQNetScan
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return m_lID.GetHashCode() ^ (m_strName == null ? 0 : m_strName.GetHashCode());
         }
 
         #region ObjectSerializer
