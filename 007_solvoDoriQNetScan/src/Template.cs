@@ -99,7 +99,7 @@ namespace solvoDor.iQNetScan
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return m_lID.GetHashCode() ^ (m_strName == null ? 0 : m_strName.GetHashCode());
 		}
 
         public void Serialize(System.IO.Stream stream)
