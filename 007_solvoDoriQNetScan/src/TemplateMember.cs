@@ -102,7 +102,7 @@ namespace solvoDor.iQNetScan
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return unchecked(m_lTemplateID.GetHashCode() * 397 ^ m_lWMIPropertyID.GetHashCode());
 		}
 
         public void Serialize(System.IO.Stream stream)
