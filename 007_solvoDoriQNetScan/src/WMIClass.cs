@@ -121,7 +121,12 @@ namespace solvoDor.iQNetScan
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = m_lID.GetHashCode();
+                hash = hash * 31 + (m_strName == null ? 0 : m_strName.GetHashCode());
+                return hash * 31 + m_bIsDefault.GetHashCode();
+            }
         }
 
         #region ObjectSerializer
