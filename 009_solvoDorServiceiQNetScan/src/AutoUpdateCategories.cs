@@ -125,7 +125,7 @@ namespace solvoDor.Service.iQNetScan
 
                         Stream stream = m_objResponse.GetResponseStream();
 
-                        FileStream fs = new FileStream(m_strFileName, FileMode.CreateNew);
+                        FileStream fs = new FileStream(m_strFileName, FileMode.Create);
                         int TotalRead = 0;
                         int Read = 32768;
                         byte[] DataChunk = new byte[Read];
