@@ -87,7 +87,7 @@ namespace solvoDor.Service.iQNetScan {
 					WebResponse res = req.GetResponse();
 					// The saved file name comes from the server's Content-Disposition header, and
 					// the update fails if that header or Content-Length is absent.
-					string filename=Path.GetFileName(res.Headers["Content-Disposition"].Replace("attachment; filename=\"","").Replace("\";",""));
+					string filename=Path.GetFileName(res.Headers["Content-Disposition"].Replace("attachment; filename=\"","").Replace("\";","").Trim('"'));
 					int filesize = Int32.Parse(res.Headers["Content-Length"]);
 					m_strFileName= ExecutingPath + "\\" + filename;
 					string strBasePath=Path.GetFullPath(ExecutingPath + "\\");
