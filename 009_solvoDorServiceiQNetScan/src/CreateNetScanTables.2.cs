@@ -104,7 +104,7 @@ namespace solvoDor.Service.iQNetScan {
 "  \t( \n" +
 "\t  \tSELECT MachineID FROM `NS_MachineScans` WHERE ScanID IN \n" +
 "\t\t  ( \n" +
-"  \t\t\tSELECT ScanID FROM `NS_Scans` WHERE DATE_SUB( NOW(), INTERVAL _idleDataTTL MONTH ) > EndTime \n" +
+"  \t\t\tSELECT ID FROM `NS_Scans` WHERE DATE_SUB( NOW(), INTERVAL _idleDataTTL MONTH ) > EndTime \n" +
 "\t  \t) AND ScanID NOT IN ( SELECT ScanID FROM `Scans` ) \n" +
 "  \t) \n" +
 "  \tGROUP BY MachineID \n" +
@@ -206,7 +206,7 @@ namespace solvoDor.Service.iQNetScan {
 "\t\tBEGIN TRANSACTION;\n" +
 "\t\tPRINT CONVERT(VARCHAR(25), GETDATE(), 121) + ': starting transaction between ' + CONVERT(VARCHAR(25), DATEADD( dd, -@IntervalDays, @StartDate), 121) + ' and ' + CONVERT(VARCHAR(25), @StartDate, 121);\n" +
 "\t\t-- Remove expired results from the staging table\n" +
-"\t\tDELETE FROM [NS_ResultStaging] WHERE ExpiryDate < @StartDate;\n" +
+"\t\tDELETE FROM [NS_ResultStaging] WHERE ExpiryDate < @CurrentDate;\n" +
 "\n" +
 "\t\tPRINT CONVERT(VARCHAR(25), GETDATE(), 121) + ': gathering @Scans collection';\n" +
 "\t\t-- Determine expired on-demand scans RecurrenceType = 1\n" +
@@ -246,7 +246,7 @@ namespace solvoDor.Service.iQNetScan {
 "\t\t(\n" +
 "\t\t\tSELECT MachineID FROM [NS_MachineScans] WHERE ScanID IN\n" +
 "\t\t\t(\n" +
-"\t\t\t\tSELECT ScanID FROM [NS_Scans] WHERE EndTime < @StartDate AND DATEDIFF( mm, EndTime, @CurrentDate ) > @idleDataTTL\n" +
+"\t\t\t\tSELECT ID FROM [NS_Scans] WHERE EndTime < @StartDate AND DATEDIFF( mm, EndTime, @CurrentDate ) > @idleDataTTL\n" +
 "\t\t\t) AND ScanID NOT IN ( SELECT ScanID FROM @Scans )\n" +
 "\t\t)\n" +
 "\t\tGROUP BY MachineID\n" +
