@@ -26,9 +26,7 @@ namespace solvoDor.Service.iQNetScan
                     // only 5 is listed. The last two UNION parts add one 'Not Compared' row per
                     // computer found in only one scan. SUBSTR(c.Name, 7) drops the first six
                     // characters of the class name. The DROP IF EXISTS lines at the top clear
-                    // leftovers from an earlier failed call on the same connection. WMIProperties
-                    // is not in that list, so a call that failed after creating it makes the next
-                    // call on that connection fail.
+                    // leftovers from an earlier failed call on the same connection.
                     query = @"CREATE PROCEDURE `ChangeReportEx_se`( 
 	FirstScanID          BIGINT,  
 	SecondScanID         BIGINT,  
@@ -43,6 +41,7 @@ BEGIN
   DROP TEMPORARY TABLE IF EXISTS Results22;  
   DROP TEMPORARY TABLE IF EXISTS ChangeReportResults;  
   DROP TEMPORARY TABLE IF EXISTS Machines;  
+  DROP TEMPORARY TABLE IF EXISTS WMIProperties;  
   
   
 	CREATE TEMPORARY TABLE ChangeReportResults  
@@ -386,8 +385,8 @@ BEGIN TRY
 
 	DELETE FROM NS_Settings WHERE SiteID = @SiteID; 
 	DELETE FROM NS_SoftwareLicensing WHERE SiteID = @SiteID; 
-	DELETE FROM NS_Standards WHERE SiteID = @SiteID; 
 	DELETE FROM NS_StandardsMembers WHERE SiteID = @SiteID; 
+	DELETE FROM NS_Standards WHERE SiteID = @SiteID; 
 	DELETE FROM IQ_ServerSites WHERE SiteID = @SiteID; 
  
 	CREATE TABLE #machines ( 
