@@ -201,7 +201,15 @@ namespace solvoDor.Service.iQNetScan
                         DropConstraintAndCreateNewForeignKey("NS_GroupStandards", "fk_GroupStdStandard", new foreignKeyDetails("fk_GroupStdStandardSite", "StandardID, SiteID", "NS_Standards", "ID, SiteID", fkOptions.DoNothing, fkOptions.DoNothing));
                         // SiteID joins the primary key so the same group and standard pair can
                         // exist once per site.
-                        ExecuteNonQuery("ALTER TABLE NS_GroupStandards ADD PRIMARY KEY(GroupID, StandardID, SiteID)");
+                        if (isMySQL)
+                        {
+                            ExecuteNonQuery("ALTER TABLE NS_GroupStandards DROP PRIMARY KEY, ADD PRIMARY KEY(GroupID, StandardID, SiteID)");
+                        }
+                        else
+                        {
+                            ExecuteNonQuery("ALTER TABLE NS_GroupStandards DROP CONSTRAINT pk_NS_GroupStandards");
+                            ExecuteNonQuery("ALTER TABLE NS_GroupStandards ADD PRIMARY KEY(GroupID, StandardID, SiteID)");
+                        }
                     }
 
                     return;
@@ -266,7 +274,15 @@ namespace solvoDor.Service.iQNetScan
                         DropConstraintAndCreateNewForeignKey("NS_StandardsMembers", "fk_StdMemberStandard", new foreignKeyDetails("fk_StdMemberStandardSite", "StandardID, SiteID", "NS_Standards", "ID, SiteID", fkOptions.DoNothing, fkOptions.DoNothing));
                         // SiteID joins the key so one software and standard pair can be stored
                         // once per site.
-                        ExecuteNonQuery("ALTER TABLE NS_StandardsMembers ADD PRIMARY KEY(SoftwareID, StandardID, SiteID)");
+                        if (isMySQL)
+                        {
+                            ExecuteNonQuery("ALTER TABLE NS_StandardsMembers DROP PRIMARY KEY, ADD PRIMARY KEY(SoftwareID, StandardID, SiteID)");
+                        }
+                        else
+                        {
+                            ExecuteNonQuery("ALTER TABLE NS_StandardsMembers DROP CONSTRAINT pk_NS_StandardsMembers");
+                            ExecuteNonQuery("ALTER TABLE NS_StandardsMembers ADD PRIMARY KEY(SoftwareID, StandardID, SiteID)");
+                        }
                     }
 
                     return;
