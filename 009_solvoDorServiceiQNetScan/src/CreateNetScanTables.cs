@@ -229,8 +229,9 @@ namespace solvoDor.Service.iQNetScan
 					// It returns 1 when the lock is granted, 0 on timeout and NULL on error, so
 					// anything but 1 counts as failure. The error is raised by preparing a CALL
 					// built from the message text. That statement cannot run, so the server
-					// reports an error that carries the message. The lock is released only on the
-					// path where it was taken. Any SQL exception sets _errorSetup, which rolls
+					// reports an error that carries the message. The lock is released on the
+					// path where it was taken, and again on the error path. Any SQL exception
+					// sets _errorSetup, which rolls
 					// back and reports through the same prepared-CALL route.
 					query = "CREATE PROCEDURE `ScanProperties_cr`(\r\n" +
             "  IN ScanID INT,\r\n" +
@@ -298,7 +299,7 @@ namespace solvoDor.Service.iQNetScan
             "\t\t\t\t    WHERE (p.IsRequired = 'Y' OR sp.TemplateID = _TemplateID) AND ID NOT IN (SELECT s.WMIPropertyID FROM NS_ScanProperties AS s WHERE s.ScanID = UpdateScanID) ) > 0 THEN\r\n" +
             "\r\n" +
             "            INSERT INTO `NS_ScanProperties` (ScanID, WMIPropertyID)\r\n" +
-            "              SELECT UpdateScanID, p.ID FROM NS_WMIProperties AS p\r\n" +
+            "              SELECT DISTINCT UpdateScanID, p.ID FROM NS_WMIProperties AS p\r\n" +
             "\t\t\t\t      LEFT JOIN NS_TemplateMembers AS sp\r\n" +
             "\t\t\t\t      ON sp.WMIPropertyID = p.ID\r\n" +
             "\t\t\t\t      WHERE (p.IsRequired = 'Y' OR sp.TemplateID = _TemplateID) AND ID NOT IN (SELECT s.WMIPropertyID FROM NS_ScanProperties AS s WHERE s.ScanID = UpdateScanID);\r\n" +
@@ -309,16 +310,17 @@ namespace solvoDor.Service.iQNetScan
             "\t\t\t\tEND IF;\r\n" +
             "\t\t\tEND IF;\r\n" +
             "\t\tEND IF;\r\n" +
+            "END;\r\n" +
             "  IF _errorSetup = 0 THEN\r\n" +
             "    COMMIT;\r\n" +
             "  ELSE\r\n" +
             "    ROLLBACK;\r\n" +
+            "    SELECT RELEASE_LOCK( 'NS_ScanProperties' ) INTO _result FROM DUAL;\r\n" +
             "    SET _errorSetup = 1;\r\n" +
             "    SET @ErrMsg = CONCAT( 'CALL `Error encountered during setup ', IFNULL( @ErrMsg, 'rerun the transaction`()' ) );\r\n" +
             "    PREPARE Statement FROM @ErrMsg;\r\n" +
             "    EXECUTE Statement;\r\n" +
             "  END IF;\r\n" +
-            "END;\r\n" +
             "\r\n" +
             "END\r\n";
 				}
@@ -352,7 +354,7 @@ namespace solvoDor.Service.iQNetScan
           "\r\n\t\t\tIF ( SELECT COUNT( p.ID ) FROM NS_WMIProperties AS p\r\n" +
           "\r\n\t\t\t\tINNER JOIN NS_WMIClasses AS c\r\n" +
           "\r\n\t\t\t\tON c.ID = p.WMIClassID\r\n" +
-          "\r\n\t\t\t\tWHERE c.IsDefault = 'Y' AND (p.IsDefault = 'Y' OR p.AlwaysGet = 'Y' )\r\n" +
+          "\r\n\t\t\t\tWHERE c.IsDefault = 'Y' AND (p.IsDefault = 'Y' OR p.AlwaysGet = 'Y' OR p.IsRequired = 'Y' )\r\n" +
           "\r\n\t\t\t\tAND p.ID NOT IN (SELECT WMIPropertyID FROM NS_ScanProperties WHERE ScanID = @UpdateScanID) ) > 0\r\n" +
           "\r\n\t\t\tBEGIN\r\n" +
           "\r\n\t\t\t\tEXEC @result = sp_getapplock @Resource = 'NS_ScanProperties', @LockMode = 'Exclusive';\r\n" +
@@ -367,7 +369,7 @@ namespace solvoDor.Service.iQNetScan
           "\r\n\t\t\t\t\tIF ( SELECT COUNT( p.ID ) FROM NS_WMIProperties AS p\r\n" +
           "\r\n\t\t\t\t\t\tINNER JOIN NS_WMIClasses AS c\r\n" +
           "\r\n\t\t\t\t\t\tON c.ID = p.WMIClassID\r\n" +
-          "\r\n\t\t\t\t\t\tWHERE c.IsDefault = 'Y' AND (p.IsDefault = 'Y' OR p.AlwaysGet = 'Y' )\r\n" +
+          "\r\n\t\t\t\t\t\tWHERE c.IsDefault = 'Y' AND (p.IsDefault = 'Y' OR p.AlwaysGet = 'Y' OR p.IsRequired = 'Y' )\r\n" +
           "\r\n\t\t\t\t\t\tAND p.ID NOT IN (SELECT WMIPropertyID FROM NS_ScanProperties WHERE ScanID = @UpdateScanID) ) > 0\r\n" +
           "\r\n\t\t\t\t\tBEGIN\t\t\t\t\r\n" +
           "\r\n" +
@@ -375,7 +377,7 @@ namespace solvoDor.Service.iQNetScan
           "\r\n\t\t\t\t\t\t(SELECT @UpdateScanID, p.ID FROM NS_WMIProperties AS p\r\n" +
           "\r\n\t\t\t\t\t\tINNER JOIN NS_WMIClasses AS c\r\n" +
           "\r\n\t\t\t\t\t\tON c.ID = p.WMIClassID\r\n" +
-          "\r\n\t\t\t\t\t\tWHERE c.IsDefault = 'Y' AND (p.IsDefault = 'Y' OR p.AlwaysGet = 'Y' )\r\n" +
+          "\r\n\t\t\t\t\t\tWHERE c.IsDefault = 'Y' AND (p.IsDefault = 'Y' OR p.AlwaysGet = 'Y' OR p.IsRequired = 'Y' )\r\n" +
           "\r\n\t\t\t\t\t\tAND p.ID NOT IN (SELECT WMIPropertyID FROM NS_ScanProperties WHERE ScanID = @UpdateScanID));\r\n" +
           "\r\n\t\t\t\t\tEND;\t\t\t\r\n" +
           "\r\n " +
@@ -407,7 +409,7 @@ namespace solvoDor.Service.iQNetScan
           "\r\n\t\t\t\t\tBEGIN\t\t\t\t\r\n" +
           "\r\n" +
           "\r\n\t\t\t\t\tINSERT INTO NS_ScanProperties (ScanID, WMIPropertyID) \r\n" +
-          "\r\n\t\t\t\t\t\t(SELECT @UpdateScanID, ID FROM NS_WMIProperties AS p\r\n" +
+          "\r\n\t\t\t\t\t\t(SELECT DISTINCT @UpdateScanID, ID FROM NS_WMIProperties AS p\r\n" +
           "\r\n\t\t\t\t\t\tLEFT JOIN NS_TemplateMembers AS sp\r\n" +
           "\r\n\t\t\t\t\t\tON sp.WMIPropertyID = p.ID\r\n" +
           "\r\n\t\t\t\t\t\tWHERE (p.IsRequired = 'Y' OR sp.TemplateID = @TemplateID) AND ID NOT IN (SELECT WMIPropertyID FROM NS_ScanProperties WHERE ScanID = @UpdateScanID));\r\n" +
