@@ -303,14 +303,14 @@ namespace solvoDor.Service.iQNetScan
 							{
 								objReport.Append("                  <tr>\n");
 								objReport.Append("                  <td bgcolor='<iQ>Colour.Dark</iQ>'>\n");
-								if(Successful==true)
+								if(Successful==true || String.Compare(Path.GetFullPath(strDir).TrimEnd('\\'), Path.GetFullPath(_data.RootPath).TrimEnd('\\'), true) != 0)
 								{
 									objReport.Append("                   <a href='" + strRef + "/index.html'>View the following report</a>\n");
 								}
 								else
 								{
-									// When the current scan failed, every archived entry gets the
-									// warning in place of its link, not only this scan's entry.
+									// When the current scan failed, only this scan's entry gets the
+									// warning in place of its link.
 									objReport.Append("\t\t\t\t\t<div align='left'><span class='Warning'>This scan generated no results.</span></div>\n");
 								}
 								objReport.Append("                  </td>\n");
