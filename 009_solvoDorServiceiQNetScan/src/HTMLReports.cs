@@ -281,7 +281,9 @@ namespace solvoDor.Service.iQNetScan
                     {
                         // This also changes the static HTML_REPORT_DIR, so the trailing slash
                         // stays in place for later files and later runs.
-                        if (!HTML_REPORT_DIR.EndsWith("/"))
+                        if (HTML_REPORT_DIR == null)
+                            HTML_REPORT_DIR = "";
+                        if (HTML_REPORT_DIR.Length > 0 && !HTML_REPORT_DIR.EndsWith("/"))
                             HTML_REPORT_DIR += "/";
                         remoteDir = remoteDir.Replace("//", "/");
                         if (!madeDirs.Contains(remoteDir))
@@ -353,8 +355,8 @@ namespace solvoDor.Service.iQNetScan
 
                         Trace.WriteLineIf(iQNetScanServicePlugin.m_switchLogging.TraceVerbose, "Uploading file: " + s);
                         // The file keeps its path relative to the data path. For example,
-                        // "site1\img\a.gif" becomes "/<dir>/site1/img/a.gif".
-                        sftp.PutFile(fFile.FullName, "/" + HTML_REPORT_DIR + "/" + s);
+                        // "site1\img\a.gif" becomes "<dir>/site1/img/a.gif".
+                        sftp.PutFile(fFile.FullName, (String.IsNullOrEmpty(HTML_REPORT_DIR) ? "" : HTML_REPORT_DIR + "/") + s);
                     }
                     catch (System.Exception e)
                     {
