@@ -113,6 +113,8 @@ namespace solvoDor.Service.iQNetScan
 					Trace.WriteLine("[Registry] Unknown registry error on " + m_strTarget + ", "  + Formatting.TrimString(exc.ToString()));
 					// Dropping the impersonation here means the next attempt only impersonates if
 					// its own credentials carry a username.
+					if (m_userImperonation != null)
+						m_userImperonation.Stop();
 					m_userImperonation = null;
 				}
 			}
@@ -490,14 +492,15 @@ namespace solvoDor.Service.iQNetScan
 							{
 								string pProds = pSid + @"\" + prod;
 								RegistryKey regProd = pRegBase.OpenSubKey(prod + @"\InstallProperties");
-								// Both GetValue here and OpenSubKey for Usage assume the keys
-								// exist. A product without InstallProperties or Usage throws and
-								// ends the loop for this SID.
+								// A product without InstallProperties is skipped, and one without
+								// Usage is reported with no usage values.
+								if (regProd == null)
+									continue;
 								string strDisplayName = regProd.GetValue("DisplayName").ToString();
 								
 								RegistryKey regUsage = pRegBase.OpenSubKey(prod + @"\Usage");
 								
-								string[] sUsage = regUsage.GetValueNames();
+								string[] sUsage = regUsage != null ? regUsage.GetValueNames() : new string[0];
 								
 								int iTotalUsage = 0;
 								DateTime dLastUsed = DateTime.MinValue;
@@ -518,13 +521,15 @@ namespace solvoDor.Service.iQNetScan
 									// into one total. The latest decoded date becomes the
 									// last-used value.
 									iTotalUsage += iUsage2;
-									// A packed month or day of 0 makes this constructor throw. The
-									// catch around the products loop then stops this SID's
-									// remaining products, not only this one.
-									DateTime dTemp = new DateTime(iYear,iMonth,iDay);
-									if (dTemp > dLastUsed )
+									// A packed date that is not a valid calendar date, such as a
+									// month or day of 0, adds to the count but not to the date.
+									if (iMonth >= 1 && iMonth <= 12 && iDay >= 1 && iDay <= DateTime.DaysInMonth(iYear, iMonth))
 									{
-										dLastUsed = dTemp;
+										DateTime dTemp = new DateTime(iYear,iMonth,iDay);
+										if (dTemp > dLastUsed )
+										{
+											dLastUsed = dTemp;
+										}
 									}
 								}
 								
@@ -600,8 +605,8 @@ namespace solvoDor.Service.iQNetScan
 									{
 										// Keeps the text from the first "{" onward, so
 										// "MsiExec.exe /X{GUID}" becomes "{GUID}". If there is no
-										// "{", IndexOf returns -1 and Remove throws.
-										m_alResults.Add(new solvoDor.iQNetScan.Result(0, m_objScan.ID,m_objMachine.ID,WMI_WIN32_SOFTWAREFEATURE_IDNUMBER,strDisplayName, name.ToString().Remove(0,name.ToString().IndexOf("{"))));
+										// "{", the whole text is kept.
+										m_alResults.Add(new solvoDor.iQNetScan.Result(0, m_objScan.ID,m_objMachine.ID,WMI_WIN32_SOFTWAREFEATURE_IDNUMBER,strDisplayName, name.ToString().Remove(0,Math.Max(0, name.ToString().IndexOf("{")))));
 									}
 									else
 									{
@@ -953,10 +958,10 @@ namespace solvoDor.Service.iQNetScan
 													foreach(string strReg in strRegInfo)
 													{
 														// Each value name is also opened as a subkey. A name
-														// with no subkey gives null and throws at
-														// GetSubKeyNames, and the catch below ends this
-														// class.
+														// with no subkey is skipped.
 														RegistryKey regReg = regBase.OpenSubKey(strReg);
+														if (regReg == null)
+															continue;
 														string[] regRegValue = regReg.GetSubKeyNames();
 														foreach(string keyValue in regRegValue)
 														{
