@@ -538,9 +538,12 @@ namespace solvoDor.Service.iQNetScan
 						}
 					}
 						
-					// On a normal run iJobCount equals machines.Count. It is restated here so the
-					// wait loop matches the jobs actually queued.
-					_jobCount = iJobCount;
+					// On a normal run iJobCount equals machines.Count. Any jobs not queued are
+					// taken off the count here so the wait loop matches the jobs actually queued.
+					lock(m_objLockable)
+					{
+						_jobCount -= machines.Count - iJobCount;
+					}
 
 					// The loop polls once a second. On cancel it returns at once, and CancelImpl
 					// then writes the outcome.
@@ -765,8 +768,11 @@ namespace solvoDor.Service.iQNetScan
 				try
 				{
 					Trace.WriteLineIf(iQNetScanServicePlugin.m_switchLogging.TraceInfo, "Cancelling Scans");
+					m_bCancelled = true;
 					m_strScanStatus = "Stopped";
+					m_objScan.EndTime =  DateTime.Now;
 					iQNetScanServicePlugin.iDB.UpdateScanOutCome(m_objScan, m_strScanStatus);
+					iQNetScanServicePlugin.iDB.UpdateScanEndTime(m_objScan.ID, m_objScan.EndTime);
 
 					if (m_threadPool!=null) 
 					{
