@@ -473,10 +473,10 @@ namespace solvoDor.Service.iQNetScan {
                                 return false;
                             }
 
-                            internalPos++;
                             totalPos++;
 
                             if (snmpResult.Instance != null) {
+                                internalPos++;
                                 // Trim result value down to NVARCHAR(512)
                                 if (snmpResult.Instance.Length > WMI_CPU_CURRENT) 
                                     snmpResult.Instance = snmpResult.Instance.Substring(0, WMI_CPU_CURRENT);
@@ -508,8 +508,9 @@ namespace solvoDor.Service.iQNetScan {
                                                          expiryStr, bRes.ScanID.ToString(), bRes.MachineID.ToString()
                                         );
                                 }
+                            }
 
-                                if (internalPos >= 1000 || totalPos >= totalItems) {
+                                if (internalPos >= 1000 || (totalPos >= totalItems && internalPos > 0)) {
                                     // order matters here - remove the last n characters in the resulting string
                                     int cutOff = query.Length;
 
@@ -552,7 +553,6 @@ namespace solvoDor.Service.iQNetScan {
                                     Error = "Scan cancelled";
                                     return false;
                                 }
-                            }
                             
                         }
 
