@@ -560,15 +560,16 @@ namespace solvoDor.Service.iQNetScan
             long wmiPropertyID = 0;
             foreach (DataRow oRow in oData.Tables["Results"].Rows)
             {
-                wmiPropertyID = Utils.GetLong(oRow["WMIPropertyID"]);
+                long rowPropertyID = Utils.GetLong(oRow["WMIPropertyID"]);
                 // A property missing from propToClass yields class 0, which is in neither list and
                 // is dropped for both report types.
-                long classID = Utils.GetLong(propToClass[wmiPropertyID]);
+                long classID = Utils.GetLong(propToClass[rowPropertyID]);
                 if ((reportType == "HARDWARE" && !hardwareClasses.Contains(classID)) ||
                     (reportType == "SOFTWARE" && !softwareClasses.Contains(classID)))
                 {
                     continue;
                 }
+                wmiPropertyID = rowPropertyID;
 
                 oResults = (ArrayList)output[wmiPropertyID];
                 if (oResults == null)
@@ -586,8 +587,8 @@ namespace solvoDor.Service.iQNetScan
 
                 oResults.Add(oResult);
             }
-            // Writes back the list of the last row's property, which is already stored; with no
-            // rows this stores null under key 0.
+            // Writes back the list of the last kept row's property, which is already stored; with no
+            // kept rows this stores null under key 0.
             output[wmiPropertyID] = oResults;
 
             Trace.WriteLineIf(iQNetScanServicePlugin.m_switchLogging.TraceVerbose, "End DB.GetResultsOrderedByPropertyID()");
@@ -616,9 +617,8 @@ namespace solvoDor.Service.iQNetScan
         }
 
         /// <summary>
-        /// Maps each machine of the site to a scan ID from NS_MachineScans. Because ScanID is also
-        /// grouped on, each group holds one scan, and the last row per machine read wins in the
-        /// table.
+        /// Maps each machine of the site to its newest scan ID from NS_MachineScans. Grouping by
+        /// machine gives one row per machine.
         /// </summary>
         internal Hashtable GetMaxScanIDsbyMachineID(long SiteID)
         {
@@ -626,7 +626,7 @@ namespace solvoDor.Service.iQNetScan
             Hashtable output = new Hashtable();
 
             DataSet oData = new DataSet();
-            string strSQL = FormatSQL("select distinct m.ID as MachineID, max(s.ScanID) as ScanID from NS_MachineScans s, NS_Machines m where m.ID=s.MachineID and m.SiteID={0} group by m.ID, ScanID", SiteID);
+            string strSQL = FormatSQL("select distinct m.ID as MachineID, max(s.ScanID) as ScanID from NS_MachineScans s, NS_Machines m where m.ID=s.MachineID and m.SiteID={0} group by m.ID", SiteID);
 
             FillDataset(strSQL, oData, "ScanID");
 
