@@ -103,18 +103,18 @@ namespace solvoDor.Service
 		}
 
 		/// <summary>
-		/// Scans the values rather than building the key, and stops at the first match. The cast to
-		/// Client throws if an entry written by Add_OBSOLETE is present, and the catch below does
-		/// not cover that loop.
+		/// Scans the values rather than building the key, and stops at the first match. Values
+		/// written by Add_OBSOLETE are not Client entries and are skipped by the scan.
 		/// </summary>
 		internal static void Remove(IPAddress IP, int UDPPort)
 		{
 			lock(m_hashClients)
 			{
 				Client client = null;
-				foreach (Client c in m_hashClients.Values)
+				foreach (object o in m_hashClients.Values)
 				{
-					if (c.UDPPort.Equals(UDPPort) && c.IP.Equals(IP))
+					Client c = o as Client;
+					if (c != null && c.UDPPort.Equals(UDPPort) && c.IP.Equals(IP))
 					{
 						client = c;
 						break;
