@@ -140,6 +140,8 @@ namespace solvoDor.Service {
 								if(c.socket.Poll(1, SelectMode.SelectRead) && (c.socket.Available == 0)){
 									// connection closed
 									m_alCurrentConnections.RemoveAt(i);
+									c.socket.Close();
+									c.stream.Close();
 								}
 							}
 							catch{}
