@@ -433,7 +433,7 @@ namespace solvoDor.DatabaseUpgrade
 
                 fKeys.Add(new foreignKeyDetails("fk_SettingsSiteID", "SiteID", "IQ_Sites", "ID", fkOptions.NONE, fkOptions.NONE));
 
-                CreateTable("NS_Settings", Columns, null, fKeys);
+                CreateTable("NS_Settings", Columns, inds, fKeys);
 
                 //Add new key CHECK_KEYS
                 ExecuteNonQuery("INSERT INTO NS_Settings (SiteID, ParamKey, ParamValue) VALUES (NULL, 'CHECK_KEYS', 'N')");
