@@ -580,7 +580,8 @@ namespace solvoDor.DatabaseUpgrade
                                                       "FROM `NS_Scans`;" +
                                                       "UPDATE `NS_Scans` SET `ID` = @NewID WHERE ID=0;" +
                                                       "UPDATE `NS_MachineScans` SET ScanID = @NewID WHERE ScanID=0;" +
-                                                      "UPDATE `NS_ScanMembers` SET ScanID = @NewID WHERE ScanID=0;";
+                                                      "UPDATE `NS_ScanMembers` SET ScanID = @NewID WHERE ScanID=0;" +
+                                                      "UPDATE `NS_Results` SET ScanID = @NewID WHERE ScanID=0;";
 
                                 command.ExecuteNonQuery();
                             }
@@ -1590,7 +1591,7 @@ namespace solvoDor.DatabaseUpgrade
                                 "Insert INTO [NS_Results] (ScanID, MachineID, WMIPropertyID,ResultInstanceID, ResultValueID) 						select @MonthlyScanID, [MachineID], [WMIPropertyID], [ResultInstanceID], [ResultValueID] from NS_Results where ScanID in (SELECT ID FROM [NS_Scans]  " +
                                 "						where [StartTime] >= @StartTime and [EndTime] <= @EndTime and SiteID = @SiteID) group by [MachineID], [WMIPropertyID], [ResultInstanceID], [ResultValueID]  " +
                                 "						INSERT INTO NS_MachineScans(MachineID,ScanID,StatusEnumID, SubStatusEnumID,Error) select MachineID, @MonthlyScanID, r.StatusEnumID, r.SubStatusEnumID, r.Error  from NS_MachineScans " +
-                                "r where r.ScanID in ( Select s.ID FROM NS_Scans s where s.ScanTypeEnumID = 0 and StartTime >= @StartTime and StartTime < @EndTime) order by r.StatusEnumID, r.SubStatusEnumID;END 					END FETCH NEXT FROM Site_Cur into @SiteID END 				CLOSE Site_Cur DEALLOCATE Site_Cur		 set @MonthOffset = @MonthOffset +1; end  " +
+                                "r where r.ScanID in ( Select s.ID FROM NS_Scans s where s.ScanTypeEnumID = 0 and StartTime >= @StartTime and StartTime < @EndTime) order by r.StatusEnumID, r.SubStatusEnumID; 					END FETCH NEXT FROM Site_Cur into @SiteID END 				CLOSE Site_Cur DEALLOCATE Site_Cur		 set @MonthOffset = @MonthOffset +1; end  " +
                                 "COMMIT; 	END TRY BEGIN CATCH IF @@TRANCOUNT > 0 ROLLBACK SELECT @ErrMsg = ERROR_MESSAGE(), @ErrSeverity = ERROR_SEVERITY(); 		RAISERROR(@ErrMsg, @ErrSeverity, 1); END CATCH ";
 
                             command.CommandText = sqlStoredProcedure;
@@ -2702,7 +2703,7 @@ namespace solvoDor.DatabaseUpgrade
                                 "	  SELECT ID FROM `NS_Scans` WHERE ScanTypeEnumID = 0 AND DATEDIFF( NOW(), EndTime ) > _userDataTTL; \n" +
                 
                                 "  	-- Determine expired weekly scans \n" +
-                                "	  SELECT ParamValue = _weeklyDataTTL FROM `NS_Settings` WHERE SiteID IS NULL AND ParamKey = 'WEEKLYDATATTL'; \n" +
+                                "	  SELECT ParamValue into _weeklyDataTTL FROM `NS_Settings` WHERE SiteID IS NULL AND ParamKey = 'WEEKLYDATATTL'; \n" +
                                 "  	IF ( _weeklyDataTTL IS NULL ) THEN \n" +
                                 "	  	SET _weeklyDataTTL = 12; -- 12 weeks by default \n" +
                                 "    END IF; \n" +
@@ -2711,7 +2712,7 @@ namespace solvoDor.DatabaseUpgrade
 
 
                                 "  	-- Determine expired monthly scans \n" +
-                                "	  SELECT ParamValue = _monthlyDataTTL FROM `NS_Settings` WHERE SiteID IS NULL AND ParamKey = 'MONTHLYDATATTL'; \n" +
+                                "	  SELECT ParamValue into _monthlyDataTTL FROM `NS_Settings` WHERE SiteID IS NULL AND ParamKey = 'MONTHLYDATATTL'; \n" +
                                 "  	IF ( _monthlyDataTTL IS NULL ) THEN \n" +
                                 "	  	SET _monthlyDataTTL = 13; -- 13 months by default \n" +
                                 "    END IF; \n" +
@@ -2720,7 +2721,7 @@ namespace solvoDor.DatabaseUpgrade
 
 
                                 "  	-- Determine idle machines \n" +
-                                "	  SELECT ParamValue = _idleDataTTL FROM `NS_Settings` WHERE SiteID IS NULL AND ParamKey = 'IDLEDATATTL'; \n" +
+                                "	  SELECT ParamValue into _idleDataTTL FROM `NS_Settings` WHERE SiteID IS NULL AND ParamKey = 'IDLEDATATTL'; \n" +
                                 "  	IF ( _idleDataTTL IS NULL ) THEN \n" +
                                 "	  	SET _idleDataTTL = 13; -- 13 months by default \n" +
                                 "    END IF; \n" +
