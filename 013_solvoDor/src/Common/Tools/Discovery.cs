@@ -294,7 +294,7 @@ namespace solvoDor.Common.Tools
 			foreach (string share in shares)
 			{
 				ShareDetails sd = GetShareDetails(share);
-				if (sd.Type == ShareType.DiskDrive)
+				if (sd != null && sd.Type == ShareType.DiskDrive)
 				{
 					// Keys are upper-cased share paths, so the comparison below ignores case. Only
 					// disk shares can match.
@@ -640,7 +640,7 @@ namespace solvoDor.Common.Tools
 						bool fIncremented = false;
 
 						//check for rollover and new class subnet
-						if (third < 254 && third < thirdMax)
+						if (third < 254 && (second < secondMax || third < thirdMax))
 						{
 							++third;
 							fIncremented = true;
