@@ -84,6 +84,7 @@ namespace solvoDor.obsaVik
                 }
                 catch (Exception ex)
                 {
+                    dir = System.IO.Path.Combine(Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), "solvoDor\\iQNetScan\\Logs");
                     if (!System.IO.Directory.Exists(dir))
                         System.IO.Directory.CreateDirectory(dir);
                     m_strFile = String.Format("{0}\\{1}", dir, Name);
@@ -149,6 +150,8 @@ namespace solvoDor.obsaVik
                     while (m_queueEntries.Count > 0)
                         local.Enqueue(m_queueEntries.Dequeue());
                 }
+            try
+            {
             if (local != null)
             {
                 StreamWriter sw = new StreamWriter(m_strFile, true);
@@ -213,7 +216,11 @@ namespace solvoDor.obsaVik
                     File.Delete(m_strFile + "~");
                 }
             }
-            m_eventLastFlush.Set();
+            }
+            finally
+            {
+                m_eventLastFlush.Set();
+            }
         }
 
         public override void Write(String message)
@@ -258,7 +265,11 @@ namespace solvoDor.obsaVik
                 // again for the next pass.
                 m_eventQueue.Reset();
 
-                Flush();
+                try
+                {
+                    Flush();
+                }
+                catch { }
             } while (!m_bClosing);
         }
         #endregion
