@@ -347,7 +347,7 @@ namespace solvoDor.iQNetScan.GUI
 			while (!progressForm.finished.WaitOne(0, false))
 			{
 				//clear messages
-				while (progressForm.hidden.WaitOne(0, false))
+				while (progressForm.hidden.WaitOne(0, false) && !progressForm.finished.WaitOne(0, false))
 					Application.DoEvents();
 
 				//if it is finished, exit
@@ -373,7 +373,8 @@ namespace solvoDor.iQNetScan.GUI
 
 			// Reached only after finished is set. Each ShowDialog returns when the form is closed.
 			// If ThreadProc closed it, the loop ends. If HideProgress closed it, messages are
-			// pumped until UnhideProgress resets hidden, and then the same form is shown again.
+			// pumped until UnhideProgress resets hidden or the work finishes, and then the same form
+			// is shown again if the work goes on.
 			object ret = progressForm.objReturnObject;
 
 			//stop animation
@@ -476,8 +477,9 @@ namespace solvoDor.iQNetScan.GUI
             //notify it's done
             finished.Set();
 
-            //close the popup form
-            this.Close();
+            //close the popup form on its own thread
+            if (handleReady)
+                this.Invoke(new VoidDelegate(this.Close));
             // Same reset as in HideProgress.
             handleReady = false;
         }
