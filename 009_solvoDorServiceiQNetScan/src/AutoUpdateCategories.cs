@@ -91,11 +91,11 @@ namespace solvoDor.Service.iQNetScan
             if (_bRunning) return true;
             _bRunning = true;
 
-            GetCurrentSettings();
             bool bRes = false;
 
                 try
                 {
+                    GetCurrentSettings();
                     GetExecutingPath();
                     if (URL != null)
                     {
@@ -112,7 +112,7 @@ namespace solvoDor.Service.iQNetScan
                         WebRequest objRequest = WebRequest.Create(URL);
                         WebResponse objResponse = objRequest.GetResponse();
 
-                        string filename = objResponse.Headers["Content-Disposition"].Replace("attachment; filename=\"", "").Replace("\";", "");
+                        string filename = objResponse.Headers["Content-Disposition"].Replace("attachment; filename=\"", "").Replace("\";", "").Trim('"');
                         int length = int.Parse(objResponse.Headers["Content-Length"]);
 
                         filename = Path.GetFileName(filename);
