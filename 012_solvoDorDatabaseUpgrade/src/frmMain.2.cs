@@ -2320,7 +2320,7 @@ namespace solvoDor.DatabaseUpgrade
 
                                 "		BEGIN TRANSACTION;\n" +
                                 "		PRINT CONVERT(VARCHAR(25), GETDATE(), 121) + ': starting transaction between ' + CONVERT(VARCHAR(25), DATEADD( dd, -@IntervalDays, @StartDate), 121) + ' and ' + CONVERT(VARCHAR(25), @StartDate, 121);\n" +
-                                "		DELETE FROM [NS_ResultStaging] WHERE ExpiryDate < @StartDate;\n" +
+                                "		DELETE FROM [NS_ResultStaging] WHERE ExpiryDate < @CurrentDate;\n" +
 
                                 "		PRINT CONVERT(VARCHAR(25), GETDATE(), 121) + ': gathering @Scans collection';\n" +
                                 "		SELECT @userDataTTL = ParamValue FROM [NS_Settings] WHERE SiteID IS NULL AND ParamKey = 'USERDATATTL';\n" +
@@ -2355,7 +2355,7 @@ namespace solvoDor.DatabaseUpgrade
                                 "		(\n" +
                                 "			SELECT MachineID FROM [NS_MachineScans] WHERE ScanID IN\n" +
                                 "			(\n" +
-                                "				SELECT ScanID FROM [NS_Scans] WHERE EndTime < @StartDate AND DATEDIFF( mm, EndTime, @CurrentDate ) > @idleDataTTL\n" +
+                                "				SELECT ID FROM [NS_Scans] WHERE EndTime < @StartDate AND DATEDIFF( mm, EndTime, @CurrentDate ) > @idleDataTTL\n" +
                                 "			) AND ScanID NOT IN ( SELECT ScanID FROM @Scans )\n" +
                                 "		)\n" +
                                 "		GROUP BY MachineID\n" +
@@ -2729,6 +2729,13 @@ namespace solvoDor.DatabaseUpgrade
                                 "  	-- Also remove machines that don't have any valid results within the idle period ( ghosts, re-built machines, etc ) \n" +
                                 "	  INSERT INTO `Machines` ( MachineID ) \n" +
                                 "  	SELECT MachineID FROM `NS_Results` \n" +
+                                "	  WHERE MachineID IN \n" +
+                                "  	( \n" +
+                                "	  	SELECT MachineID FROM `NS_MachineScans` WHERE ScanID IN \n" +
+                                "		  ( \n" +
+                                "  			SELECT ID FROM `NS_Scans` WHERE DATE_SUB( NOW(), INTERVAL _idleDataTTL MONTH ) > EndTime \n" +
+                                "	  	) AND ScanID NOT IN ( SELECT ScanID FROM `Scans` ) \n" +
+                                "  	) \n" +
                                 "  	GROUP BY MachineID \n" +
                                 "	  HAVING SUM(WMIPropertyID) = 0; \n" +
 
