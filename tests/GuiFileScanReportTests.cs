@@ -194,6 +194,11 @@ namespace solvoDor.Tests
 			gui.Invoke(report, "btnBack_Click", null, EventArgs.Empty);
 			gui.Invoke(prepare, "btnGenerate_Click", null, EventArgs.Empty);
 			Assert.Same(report, GuiFileScanTests.Page(gui, (Control)gui.Get(fs, "m_ucDetails")));
+			// with the filename filter off again, the other files are back
+			gui.Invoke(report, "btnBack_Click", null, EventArgs.Empty);
+			gui.Do(() => Set(prepare, "chkFilenameEnable", "Checked", false));
+			gui.Invoke(prepare, "btnGenerate_Click", null, EventArgs.Empty);
+			Assert.Contains("a.txt", gui.Call(() => new List<string>(Files((UltraGrid)Gui.Member_(report, "gridReport")).Keys)));
 		}
 
 		[Fact]

@@ -313,6 +313,19 @@ namespace solvoDor.Tests
 				Assert.Contains("[SVC] Stopped", host.Log);
 			}
 		}
+
+		[Fact]
+		public void StartsWhenItsLogFolderCannotBeMade()
+		{
+			using (TestDatabase db = new TestDatabase())
+			using (ServiceHost host = new ServiceHost(db))
+			{
+				// a folder under a file: the log goes to the default folder
+				host.SetValue("Log Path", System.IO.Path.Combine(host.ConfigFile, "Logs"));
+				host.Start();
+				Assert.True(host.Stop());
+			}
+		}
 	}
 
 	[CollectionDefinition("Service", DisableParallelization = true)]
