@@ -556,9 +556,9 @@ namespace solvoDor.Service.iQFileScan
 		static private string GetRemotePath(
 			string domain, string machine, string localpath, long SiteID)
 		{
-			ImpersonateUser derp;
-			string sRet=GetRemotePath(domain,machine,localpath,out derp, SiteID);
-			if (derp!=null) derp.Stop();
+			ImpersonateUser impersonation;
+			string sRet=GetRemotePath(domain,machine,localpath,out impersonation, SiteID);
+			if (impersonation!=null) impersonation.Stop();
 			return sRet;	
 		}
 
