@@ -132,10 +132,10 @@ namespace solvoDor.Service.iQNetScan
 		{
 		}
 
-		public HTMLMail(solvoDor.iQNetScan.Scan objScan, ArrayList newSofwtare)
+		public HTMLMail(solvoDor.iQNetScan.Scan objScan, ArrayList newSoftware)
 		{
 			m_objScan=objScan;
-			this._newSoftware = newSofwtare;
+			this._newSoftware = newSoftware;
 			//create data object
 			this._data = new ReportData();
 			// Settings needs m_objScan.SiteID, so the scan must be assigned first. The report data
@@ -1084,8 +1084,8 @@ namespace solvoDor.Service.iQNetScan
 					foreach(SoftwareStandards.StandardsBreach sb in this._data.SoftwareBreaches)
 					{
 						StringBuilder target = new StringBuilder();
-						string strMScoftware = "";
-						string strPScoftware = "";
+						string strMandatorySoftware = "";
+						string strProhibitedSoftware = "";
 						bool bBold = true;
 						// Names alternate between bold and plain so neighbouring entries are easy
 						// to tell apart. For example, A, B, C renders as <strong>A</strong>, B,
@@ -1094,12 +1094,12 @@ namespace solvoDor.Service.iQNetScan
 						{
 							if(bBold)
 							{
-								strMScoftware += "<strong>" + HtmlText(this._data.htSoftwareKeyedByID[id]) + "</strong>, ";
+								strMandatorySoftware += "<strong>" + HtmlText(this._data.htSoftwareKeyedByID[id]) + "</strong>, ";
 								bBold = false;
 							}
 							else
 							{
-								strMScoftware += HtmlText(this._data.htSoftwareKeyedByID[id]) + ", ";
+								strMandatorySoftware += HtmlText(this._data.htSoftwareKeyedByID[id]) + ", ";
 								bBold = true;
 							}
 						}
@@ -1109,47 +1109,47 @@ namespace solvoDor.Service.iQNetScan
 						{
 							if(bBold)
 							{
-                                strPScoftware += "<strong>" + HtmlText(this._data.htSoftwareKeyedByID[id]) + "</strong>, ";
+                                strProhibitedSoftware += "<strong>" + HtmlText(this._data.htSoftwareKeyedByID[id]) + "</strong>, ";
 								bBold = false;
 							}
 							else
 							{
-                                strPScoftware += HtmlText(this._data.htSoftwareKeyedByID[id]) + ", ";
+                                strProhibitedSoftware += HtmlText(this._data.htSoftwareKeyedByID[id]) + ", ";
 								bBold = true;
 							}
 						}
 						
-						strPScoftware = strPScoftware.Trim();
+						strProhibitedSoftware = strProhibitedSoftware.Trim();
 						// Drops the trailing separator and ends with a period. For example,
 						// "<strong>A</strong>, B, " trims to "...B," and becomes "...B.".
-						if(strPScoftware.EndsWith(","))
+						if(strProhibitedSoftware.EndsWith(","))
 						{
-							int iOrdinal = strPScoftware.LastIndexOf(",");
-							int iLength = strPScoftware.Length - iOrdinal;
-							strPScoftware = strPScoftware.Remove(iOrdinal, iLength);
+							int iOrdinal = strProhibitedSoftware.LastIndexOf(",");
+							int iLength = strProhibitedSoftware.Length - iOrdinal;
+							strProhibitedSoftware = strProhibitedSoftware.Remove(iOrdinal, iLength);
 						}
-						if(strPScoftware.Length > 0){strPScoftware += ".";}
+						if(strProhibitedSoftware.Length > 0){strProhibitedSoftware += ".";}
 
-						strMScoftware = strMScoftware.Trim();
-						if(strMScoftware.EndsWith(","))
+						strMandatorySoftware = strMandatorySoftware.Trim();
+						if(strMandatorySoftware.EndsWith(","))
 						{
-							int iOrdinal = strMScoftware.LastIndexOf(",");
-							int iLength = strMScoftware.Length - iOrdinal;
-							strMScoftware = strMScoftware.Remove(iOrdinal, iLength);
+							int iOrdinal = strMandatorySoftware.LastIndexOf(",");
+							int iLength = strMandatorySoftware.Length - iOrdinal;
+							strMandatorySoftware = strMandatorySoftware.Remove(iOrdinal, iLength);
 						}
-						if(strMScoftware.Length > 0){strMScoftware += ".";}
+						if(strMandatorySoftware.Length > 0){strMandatorySoftware += ".";}
 
-						if(strMScoftware.Length == 0)
+						if(strMandatorySoftware.Length == 0)
 						{
-							strMScoftware = "<strong>No breaches detected</strong>";
+							strMandatorySoftware = "<strong>No breaches detected</strong>";
 						}
-						else{strMScoftware += "<br>";}
+						else{strMandatorySoftware += "<br>";}
 
-						if(strPScoftware.Length == 0)
+						if(strProhibitedSoftware.Length == 0)
 						{
-							strPScoftware = "<strong>No breaches detected</strong>";
+							strProhibitedSoftware = "<strong>No breaches detected</strong>";
 						}
-						else{strPScoftware += "<br>";}
+						else{strProhibitedSoftware += "<br>";}
 
 						target.Append("\t\t<tr>\n");
 						target.Append("\t\t\t<td>\n");
@@ -1166,7 +1166,7 @@ namespace solvoDor.Service.iQNetScan
 						{
 							target.Append("\t\t\t\t\t\t\t\t<tr>\n");
 							target.Append("\t\t\t\t\t\t\t\t\t<td width='20%' align='left' valign='top' class='Bold10'>Mandatory Software Missing</td>\n");
-							target.Append("\t\t\t\t\t\t\t\t\t<td align='left' width='80%'>" + strMScoftware +	"</td>\n");
+							target.Append("\t\t\t\t\t\t\t\t\t<td align='left' width='80%'>" + strMandatorySoftware +	"</td>\n");
 							target.Append("\t\t\t\t\t\t\t\t</tr>\n");
 						}
 
@@ -1174,7 +1174,7 @@ namespace solvoDor.Service.iQNetScan
 						{
 							target.Append("\t\t\t\t\t\t\t\t<tr>\n");
 							target.Append("\t\t\t\t\t\t\t\t\t<td align='left' valign='top' class='Bold10'>Prohibited Software Found</td>\n");
-							target.Append("\t\t\t\t\t\t\t\t\t<td align='left'>" + strPScoftware + "</td>\n");
+							target.Append("\t\t\t\t\t\t\t\t\t<td align='left'>" + strProhibitedSoftware + "</td>\n");
 							target.Append("\t\t\t\t\t\t\t\t</tr>\n");
 						}
 						target.Append("\t\t\t\t\t\t\t</table>\n");
@@ -1276,13 +1276,13 @@ namespace solvoDor.Service.iQNetScan
 					foreach(LicensingCompliance.LicensingBreach lb in this._data.LicensingBreaches)
 					{
 						StringBuilder target = new StringBuilder();
-						string scftw = "";
+						string strUnlicensedSoftware = "";
 						bool bBold = true;
 						foreach(long id in lb.UnlicensedSoftware)
 						{
 							if(bBold)
 							{
-								scftw += "<strong>" + HtmlText(this._data.htSoftwareKeyedByID[id]) + "</strong>, ";
+								strUnlicensedSoftware += "<strong>" + HtmlText(this._data.htSoftwareKeyedByID[id]) + "</strong>, ";
 								bBold = false;
 							}
 							else
@@ -1290,19 +1290,19 @@ namespace solvoDor.Service.iQNetScan
 								// Unlike the standards list, plain entries here are followed by a
 								// space only. Pairs read "<strong>A</strong>, B
 								// <strong>C</strong>, D".
-								scftw += HtmlText(this._data.htSoftwareKeyedByID[id]) + " ";
+								strUnlicensedSoftware += HtmlText(this._data.htSoftwareKeyedByID[id]) + " ";
 								bBold = true;
 							}
 						}
 
-						scftw = scftw.Trim();
-						if(scftw.EndsWith(","))
+						strUnlicensedSoftware = strUnlicensedSoftware.Trim();
+						if(strUnlicensedSoftware.EndsWith(","))
 						{
-							int iOrdinal = scftw.LastIndexOf(",");
-							int iLength = scftw.Length - iOrdinal;
-							scftw = scftw.Remove(iOrdinal, iLength);
+							int iOrdinal = strUnlicensedSoftware.LastIndexOf(",");
+							int iLength = strUnlicensedSoftware.Length - iOrdinal;
+							strUnlicensedSoftware = strUnlicensedSoftware.Remove(iOrdinal, iLength);
 						}
-						if(scftw.Length > 0){scftw += ".";}
+						if(strUnlicensedSoftware.Length > 0){strUnlicensedSoftware += ".";}
 
 						target.Append("\t\t<tr>\n");
 						target.Append("\t\t\t<td>\n");
@@ -1315,7 +1315,7 @@ namespace solvoDor.Service.iQNetScan
 						target.Append("\t\t\t\t\t\t\t<table width='100%'  border='0' cellspacing='0' cellpadding='3'>\n");
 						target.Append("\t\t\t\t\t\t\t\t<tr>\n");
 						target.Append("\t\t\t\t\t\t\t\t\t<td width='20%' align='left' valign='top' class='Bold10'>Unlicensed Software</td>\n");
-						target.Append("\t\t\t\t\t\t\t\t\t<td align='left' width='80%'>" + scftw + "</td>\n");
+						target.Append("\t\t\t\t\t\t\t\t\t<td align='left' width='80%'>" + strUnlicensedSoftware + "</td>\n");
 						target.Append("\t\t\t\t\t\t\t\t</tr>\n");
 						target.Append("\t\t\t\t\t\t\t</table>\n");
 						target.Append("\t\t\t\t\t\t</td>\n");
@@ -1402,12 +1402,12 @@ namespace solvoDor.Service.iQNetScan
 				}
 
 					//Will be arranged per target, with update, delete, new changes listed.
-					StringBuilder mines = new StringBuilder();
+					StringBuilder sbChanges = new StringBuilder();
 					StringBuilder news = new StringBuilder();
 					StringBuilder deletes = new StringBuilder();
 					StringBuilder updates = new StringBuilder();
-					string scftw = null;
-					string scftw1 = null;
+					string lastTarget = null;
+					string lastInstance = null;
 
 					ArrayList aChanged = new ArrayList();
 					ArrayList changeRows = new ArrayList();
@@ -1452,96 +1452,96 @@ namespace solvoDor.Service.iQNetScan
 						// Rows must arrive grouped by target, and within a target by instance. A
 						// new target block starts only when the target differs from the previous
 						// row, so a target that shows up again later gets a second block.
-						if(scftw != target)
+						if(lastTarget != target)
 						{
 							// These replacements fill the placeholders of the block just finished.
 							// The new block's placeholders are appended after this point, so they
 							// stay untouched until the next target switch or the final replace
 							// after the loop.
-							mines.Replace("<UPDATES>", updates.ToString());
-							mines.Replace("<DELETES>", deletes.ToString());
-							mines.Replace("<NEW>", news.ToString());
+							sbChanges.Replace("<UPDATES>", updates.ToString());
+							sbChanges.Replace("<DELETES>", deletes.ToString());
+							sbChanges.Replace("<NEW>", news.ToString());
 							updates = new StringBuilder();
 							deletes = new StringBuilder();
 							news = new StringBuilder();
 							// The first block has no earlier table to close. Later blocks first
 							// close the open nested tables of the previous target, which is why
 							// the two branches differ only in that closing prefix.
-							if(scftw != null)
+							if(lastTarget != null)
 							{
-								mines.Append("\t\t\t\t\t\t\t</table>\n");
-								mines.Append("\t\t\t\t\t\t</td>\n");
-								mines.Append("\t\t\t\t\t</tr>\n");
-								mines.Append("\t\t\t\t</table>\t\t\n");
-								mines.Append("\t\t\t</td>\n");
-								mines.Append("\t\t</tr>\n");
-								mines.Append("\t\t<tr>\n");
-								mines.Append("\t\t\t<td>\n");
-								mines.Append("\t\t\t\t<table width='100%'  border='0' cellspacing='0' cellpadding='3'>\n");
-								mines.Append("\t\t\t\t\t<tr>\n");
-								mines.Append("\t\t\t\t\t\t<td align='left' bgcolor='<iQ>Colour.Medium</iQ>' class='Bold10'>" + target + "</td>\n");
-								mines.Append("\t\t\t\t\t</tr>\n");
-								mines.Append("\t\t\t\t\t<tr>\n");
-								mines.Append("\t\t\t\t\t\t<td>\n");
-								mines.Append("\t\t\t\t\t\t\t<table width='100%' border='0' cellspacing='0' cellpadding='0'>\n");
-								mines.Append("\t\t\t\t\t\t\t\t<tr>\n");
-								mines.Append("\t\t\t\t\t\t\t\t\t<td align='left' valign='top' bgcolor='<iQ>Colour.Dark</iQ>' class='Bold10'>System Changes</td>\n");
-								mines.Append("\t\t\t\t\t\t\t\t</tr>\n");
-								mines.Append("\t\t\t\t\t\t\t\t<tr>\n");
-								mines.Append("\t\t\t\t\t\t\t\t\t<td align='left' valign='top' bgcolor='<iQ>Colour.Medium</iQ>' class='Bold10'>Updates</td>\n");
-								mines.Append("\t\t\t\t\t\t\t\t</tr>\n");
-								mines.Append("\t\t\t\t\t\t\t\t<UPDATES>");
-								mines.Append("\t\t\t\t\t\t\t\t<tr>\n");
-								mines.Append("\t\t\t\t\t\t\t\t\t<td align='left' valign='top' bgcolor='<iQ>Colour.Medium</iQ>' class='Bold10'>Deleted</td>\n");
-								mines.Append("\t\t\t\t\t\t\t\t</tr>\n");
-								mines.Append("\t\t\t\t\t\t\t\t<DELETES>\n");
-								mines.Append("\t\t\t\t\t\t\t\t<tr>\n");
-								mines.Append("\t\t\t\t\t\t\t\t\t<td align='left' valign='top' bgcolor='<iQ>Colour.Medium</iQ>' class='Bold10'>Added</td>\n");
-								mines.Append("\t\t\t\t\t\t\t\t</tr>\n");
-								mines.Append("\t\t\t\t\t\t\t\t<NEW>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t</table>\n");
+								sbChanges.Append("\t\t\t\t\t\t</td>\n");
+								sbChanges.Append("\t\t\t\t\t</tr>\n");
+								sbChanges.Append("\t\t\t\t</table>\t\t\n");
+								sbChanges.Append("\t\t\t</td>\n");
+								sbChanges.Append("\t\t</tr>\n");
+								sbChanges.Append("\t\t<tr>\n");
+								sbChanges.Append("\t\t\t<td>\n");
+								sbChanges.Append("\t\t\t\t<table width='100%'  border='0' cellspacing='0' cellpadding='3'>\n");
+								sbChanges.Append("\t\t\t\t\t<tr>\n");
+								sbChanges.Append("\t\t\t\t\t\t<td align='left' bgcolor='<iQ>Colour.Medium</iQ>' class='Bold10'>" + target + "</td>\n");
+								sbChanges.Append("\t\t\t\t\t</tr>\n");
+								sbChanges.Append("\t\t\t\t\t<tr>\n");
+								sbChanges.Append("\t\t\t\t\t\t<td>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t<table width='100%' border='0' cellspacing='0' cellpadding='0'>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t<tr>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t\t<td align='left' valign='top' bgcolor='<iQ>Colour.Dark</iQ>' class='Bold10'>System Changes</td>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t</tr>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t<tr>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t\t<td align='left' valign='top' bgcolor='<iQ>Colour.Medium</iQ>' class='Bold10'>Updates</td>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t</tr>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t<UPDATES>");
+								sbChanges.Append("\t\t\t\t\t\t\t\t<tr>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t\t<td align='left' valign='top' bgcolor='<iQ>Colour.Medium</iQ>' class='Bold10'>Deleted</td>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t</tr>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t<DELETES>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t<tr>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t\t<td align='left' valign='top' bgcolor='<iQ>Colour.Medium</iQ>' class='Bold10'>Added</td>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t</tr>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t<NEW>\n");
 							}
 							else
 							{
-								mines.Append("\t\t<tr>\n");
-								mines.Append("\t\t\t<td>\n");
-								mines.Append("\t\t\t\t<table width='100%'  border='0' cellspacing='0' cellpadding='3'>\n");
-								mines.Append("\t\t\t\t\t<tr>\n");
-								mines.Append("\t\t\t\t\t\t<td align='left' bgcolor='<iQ>Colour.Medium</iQ>' class='Bold10'>" + target + "</td>\n");
-								mines.Append("\t\t\t\t\t</tr>\n");
-								mines.Append("\t\t\t\t\t<tr>\n");
-								mines.Append("\t\t\t\t\t\t<td>\n");
-								mines.Append("\t\t\t\t\t\t\t<table width='100%' border='0' cellspacing='0' cellpadding='0'>\n");
-								mines.Append("\t\t\t\t\t\t\t\t<tr>\n");
-								mines.Append("\t\t\t\t\t\t\t\t\t<td align='left' valign='top' bgcolor='<iQ>Colour.Dark</iQ>' class='Bold10'>System Changes</td>\n");
-								mines.Append("\t\t\t\t\t\t\t\t</tr>\n");
-								mines.Append("\t\t\t\t\t\t\t\t<tr>\n");
-								mines.Append("\t\t\t\t\t\t\t\t\t<td align='left' valign='top' bgcolor='<iQ>Colour.Medium</iQ>' class='Bold10'>Updates</td>\n");
-								mines.Append("\t\t\t\t\t\t\t\t</tr>\n");
-								mines.Append("\t\t\t\t\t\t\t\t<UPDATES>");
-								mines.Append("\t\t\t\t\t\t\t\t<tr>\n");
-								mines.Append("\t\t\t\t\t\t\t\t\t<td align='left' valign='top' bgcolor='<iQ>Colour.Medium</iQ>' class='Bold10'>Deleted</td>\n");
-								mines.Append("\t\t\t\t\t\t\t\t</tr>\n");
-								mines.Append("\t\t\t\t\t\t\t\t<DELETES>\n");
-								mines.Append("\t\t\t\t\t\t\t\t<tr>\n");
-								mines.Append("\t\t\t\t\t\t\t\t\t<td align='left' valign='top' bgcolor='<iQ>Colour.Medium</iQ>' class='Bold10'>Added</td>\n");
-								mines.Append("\t\t\t\t\t\t\t\t</tr>\n");
-								mines.Append("\t\t\t\t\t\t\t\t<NEW>\n");
+								sbChanges.Append("\t\t<tr>\n");
+								sbChanges.Append("\t\t\t<td>\n");
+								sbChanges.Append("\t\t\t\t<table width='100%'  border='0' cellspacing='0' cellpadding='3'>\n");
+								sbChanges.Append("\t\t\t\t\t<tr>\n");
+								sbChanges.Append("\t\t\t\t\t\t<td align='left' bgcolor='<iQ>Colour.Medium</iQ>' class='Bold10'>" + target + "</td>\n");
+								sbChanges.Append("\t\t\t\t\t</tr>\n");
+								sbChanges.Append("\t\t\t\t\t<tr>\n");
+								sbChanges.Append("\t\t\t\t\t\t<td>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t<table width='100%' border='0' cellspacing='0' cellpadding='0'>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t<tr>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t\t<td align='left' valign='top' bgcolor='<iQ>Colour.Dark</iQ>' class='Bold10'>System Changes</td>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t</tr>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t<tr>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t\t<td align='left' valign='top' bgcolor='<iQ>Colour.Medium</iQ>' class='Bold10'>Updates</td>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t</tr>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t<UPDATES>");
+								sbChanges.Append("\t\t\t\t\t\t\t\t<tr>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t\t<td align='left' valign='top' bgcolor='<iQ>Colour.Medium</iQ>' class='Bold10'>Deleted</td>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t</tr>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t<DELETES>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t<tr>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t\t<td align='left' valign='top' bgcolor='<iQ>Colour.Medium</iQ>' class='Bold10'>Added</td>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t</tr>\n");
+								sbChanges.Append("\t\t\t\t\t\t\t\t<NEW>\n");
 							}
-							scftw = target;
+							lastTarget = target;
 							// Resetting the instance tracker makes the first instance heading
 							// under each target render without a leading <br>.
-							scftw1 = null;
+							lastInstance = null;
 						}
 						switch(change)
 						{
 							case 1:
 								// An instance heading is written only when the instance changes.
-								// scftw1 is shared by all three change kinds, so alternating kinds
+								// lastInstance is shared by all three change kinds, so alternating kinds
 								// for the same instance do not repeat the heading in any of the
 								// three sections.
-								if(scftw1 != Instance)
+								if(lastInstance != Instance)
 								{
-									if(scftw1 == null)
+									if(lastInstance == null)
 									{
 										news.Append("\t\t\t\t\t\t\t\t\t<tr><td align='left'><strong>" + Class + ":\t" + Instance + "</strong><br></td></tr>\n");
 									}
@@ -1549,14 +1549,14 @@ namespace solvoDor.Service.iQNetScan
 									{
 										news.Append("\t\t\t\t\t\t\t\t\t<tr><td align='left'><br><strong>" + Class + ":\t" + Instance + "</strong><br></td></tr>\n");
 									}
-									scftw1 = Instance;
+									lastInstance = Instance;
 								}
 								news.Append("\t\t\t\t\t\t\t\t\t<tr><td align='left'><strong>" + HtmlText(Utils.SpaceName(Key)) +"</strong> Added \t" + current + "<br></td></tr>\n");
 								break;
 							case 2:
-								if(scftw1 != Instance)
+								if(lastInstance != Instance)
 								{
-									if(scftw1 == null)
+									if(lastInstance == null)
 									{
 										deletes.Append("\t\t\t\t\t\t\t\t\t<tr><td align='left'><strong>" + Class + ":\t" + Instance + "</strong><br></td></tr>\n");
 									}
@@ -1564,14 +1564,14 @@ namespace solvoDor.Service.iQNetScan
 									{
 										deletes.Append("\t\t\t\t\t\t\t\t\t<tr><td align='left'><br><strong>" + Class + ":\t" + Instance + "</strong><br></td></tr>\n");
 									}
-									scftw1 = Instance;
+									lastInstance = Instance;
 								}
 								deletes.Append("\t\t\t\t\t\t\t\t\t<tr><td align='left'>Removed <strong>" + HtmlText(Utils.SpaceName(Key)) +"</strong> \t" + previous + "<br></td></tr>\n");
 								break;
 							case 3:
-								if(scftw1 != Instance)
+								if(lastInstance != Instance)
 								{
-									if(scftw1 == null)
+									if(lastInstance == null)
 									{
 										updates.Append("\t\t\t\t\t\t\t\t\t<tr><td align='left'><strong>" + Class + ":\t" + Instance + "</strong><br></td></tr>\n");
 									}
@@ -1579,7 +1579,7 @@ namespace solvoDor.Service.iQNetScan
 									{
 										updates.Append("\t\t\t\t\t\t\t\t\t<tr><td align='left'><br><strong>" + Class + ":\t" + Instance + "</strong><br></td></tr>\n");
 									}
-									scftw1 = Instance;
+									lastInstance = Instance;
 								}
 								updates.Append("\t\t\t\t\t\t\t\t\t<tr><td align='left'><strong>" + HtmlText(Utils.SpaceName(Key)) +"</strong> Changed from \t" + previous + " to " + current + "<br></td></tr>\n");
 								break;
@@ -1591,9 +1591,9 @@ namespace solvoDor.Service.iQNetScan
 					// order.
 					this.TotalChangedMachines = aChanged.Count;
 
-					mines.Replace("<UPDATES>", updates.ToString());
-					mines.Replace("<DELETES>", deletes.ToString());
-					mines.Replace("<NEW>", news.ToString());
+					sbChanges.Replace("<UPDATES>", updates.ToString());
+					sbChanges.Replace("<DELETES>", deletes.ToString());
+					sbChanges.Replace("<NEW>", news.ToString());
 					
 			
 					StringBuilder m = new StringBuilder();
@@ -1616,19 +1616,19 @@ namespace solvoDor.Service.iQNetScan
 					// the Changes.html template must contain it literally.
 					strContents = strContents.Replace("<iQNew></iQNew>", m.ToString());
 					
-					mines.Replace("<iQ>Colour.Dark</iQ>", this._data.HTML_COLOUR_DARK);
-					mines.Replace("<iQ>Colour.Medium</iQ>", this._data.HTML_COLOUR_MEDIUM);
-					mines.Replace("<iQ>Colour.Light</iQ>", this._data.HTML_COLOUR_LIGHT);
+					sbChanges.Replace("<iQ>Colour.Dark</iQ>", this._data.HTML_COLOUR_DARK);
+					sbChanges.Replace("<iQ>Colour.Medium</iQ>", this._data.HTML_COLOUR_MEDIUM);
+					sbChanges.Replace("<iQ>Colour.Light</iQ>", this._data.HTML_COLOUR_LIGHT);
 					//These characters will not be displayed in the email
-					mines.Replace("£", "&pound;");
-					mines.Replace("€", "&euro;");
-					mines.Replace("ç", "&ccedil;");
+					sbChanges.Replace("£", "&pound;");
+					sbChanges.Replace("€", "&euro;");
+					sbChanges.Replace("ç", "&ccedil;");
 
 					// The template is kept when either change rows or new machines exist.
 					// Otherwise the body becomes empty and no changes mail is sent.
-					if(mines.Length > 0 || machines.Count > 0)
+					if(sbChanges.Length > 0 || machines.Count > 0)
 					{
-						strContents = strContents.Replace("<iQ>Changes</iQ>", mines.ToString());
+						strContents = strContents.Replace("<iQ>Changes</iQ>", sbChanges.ToString());
 					}
 					else
 					{
@@ -1828,20 +1828,20 @@ namespace solvoDor.Service.iQNetScan
 							eventType = System.Diagnostics.EventLogEntryType.Warning;
 							message = new StringBuilder();
 						}
-						string strMScoftware = "";
-						string strPScoftware = "";
+						string strMandatorySoftware = "";
+						string strProhibitedSoftware = "";
 						foreach(long id in sb.MandatorySoftwareFails)
 						{
-							strMScoftware += Convert.ToString(this._data.htSoftwareKeyedByID[id]) + "\n";
+							strMandatorySoftware += Convert.ToString(this._data.htSoftwareKeyedByID[id]) + "\n";
 						}
 
 						foreach(long id in sb.ProhibitedSoftwareFails)
 						{
-							strPScoftware += Convert.ToString(this._data.htSoftwareKeyedByID[id]) + "\n";
+							strProhibitedSoftware += Convert.ToString(this._data.htSoftwareKeyedByID[id]) + "\n";
 						}
 						message.Append("Target: " + sb.Target + " has breached software standards" +
-							"\nProhibited Software: " + strPScoftware +
-							"\nMissing Mandatory Software: " + strMScoftware + "\n");
+							"\nProhibited Software: " + strProhibitedSoftware +
+							"\nMissing Mandatory Software: " + strMandatorySoftware + "\n");
 						if(EVENT_STANDARD_TYPE.Equals("MACHINE") && message.ToString().Length > 0)
 						{
 							log.WriteEntry(message.ToString(), eventType, (int)EventTypes.Standards_Individual);
