@@ -192,9 +192,9 @@ namespace solvoDor.Service.iQNetScan
 				{
 					// GetThumbnailImage needs an abort callback even though it is never used; this
 					// one always returns false.
-					Image.GetThumbnailImageAbort dumyCallBack = new Image.GetThumbnailImageAbort(ThumbnailCallback);
+					Image.GetThumbnailImageAbort dummyCallback = new Image.GetThumbnailImageAbort(ThumbnailCallback);
 					Image myImage = uChart.Image;
-					Image myThumbNail = myImage.GetThumbnailImage(250, 250, dumyCallBack, IntPtr.Zero);
+					Image myThumbNail = myImage.GetThumbnailImage(250, 250, dummyCallback, IntPtr.Zero);
 					// The thumbnail name is taken from the save path by replacing ".jpg", e.g.
 					// "pie.jpg" becomes "pie-sml.jpg"; a path without ".jpg" makes the thumbnail
 					// overwrite the full-size image.

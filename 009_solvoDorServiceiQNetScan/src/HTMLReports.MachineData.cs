@@ -295,11 +295,11 @@ namespace solvoDor.Service.iQNetScan
 								sbTopReport.Append("                <tr bgcolor='<iQ>Colour.Dark</iQ>' class='Bold12'>\n");
 								sbTopReport.Append("						 <td><a name='Top'>Hardware</a></td><td><a name='Top'>Software</a></td><td><a name='Top'>Additional</a></td>\n");
 								sbTopReport.Append("                </tr>\n");
-								string[] strTmpm = strMachineName.Split('\\');
+								string[] strNameParts = strMachineName.Split('\\');
 								// Takes the second backslash-separated segment as the page base
 								// name in upper case, so "GROUP\PC1" gives "PC1". A target with no
 								// backslash throws here.
-								string machineName = strTmpm[1].ToUpper();
+								string machineName = strNameParts[1].ToUpper();
 								ArrayList hwSB = new ArrayList();
 								ArrayList swSB = new ArrayList();
 								ArrayList oSB = new ArrayList();
@@ -945,21 +945,21 @@ namespace solvoDor.Service.iQNetScan
 								foreach (string strKey in alTmp)
 								{
 									#region Installed software entries
-									long lSweID = Utils.GetLong(_data.htSoftwareKeyedbyName[strKey.ToUpper()]);
+									long lSoftwareID = Utils.GetLong(_data.htSoftwareKeyedbyName[strKey.ToUpper()]);
 									// Names that have no software record are left out of the
 									// per-product list, but they still appear in the index above
 									// and count in the charts.
-									if (lSweID != 0)
+									if (lSoftwareID != 0)
 									{
 										#region Get Software data
-										long lCatID = Utils.GetLong(((Software)_data.htSoftwareObj[lSweID]).SoftwareCategoryID);
+										long lCatID = Utils.GetLong(((Software)_data.htSoftwareObj[lSoftwareID]).SoftwareCategoryID);
 									
 										string isBroken = "";
 										if (iQNetScanServicePlugin.IsEnterprise)
 										{
 											if (objChecking != null)
 											{
-												if (objChecking.ProhibitedSoftwareFails.Contains(lSweID))
+												if (objChecking.ProhibitedSoftwareFails.Contains(lSoftwareID))
 												{
 													isBroken = "<span class='Warning'>Yes</span>";
 												}
@@ -981,7 +981,7 @@ namespace solvoDor.Service.iQNetScan
 										string isLicensed = "";
 										if (alNotLicensed != null)
 										{
-											if (alNotLicensed.Contains(lSweID))
+											if (alNotLicensed.Contains(lSoftwareID))
 											{
 												isLicensed = "<span class='Warning'>No</span>";
 											}
@@ -998,9 +998,9 @@ namespace solvoDor.Service.iQNetScan
 										string isRisk = "";
 										if (iQNetScanServicePlugin.IsEnterprise)
 										{
-											if (_data.htRisks[lSweID] != null)
+											if (_data.htRisks[lSoftwareID] != null)
 											{
-												long lRisk = (long)_data.htRisks[lSweID];
+												long lRisk = (long)_data.htRisks[lSoftwareID];
 
 												switch (lRisk)
 												{

@@ -60,12 +60,12 @@ namespace solvoDor.Service.iQNetScan
 					
 					if(_data.htSoftwareStandards[key]!=null)
 					{
-						bool bIsThisIllegal=(bool)_data.htSoftwareStandards[key];
+						bool bMandatory=(bool)_data.htSoftwareStandards[key];
 						
 						long nMachineProhibitedCount=0;
 						long nMachineMandatoryCount=0;
 						
-						if(!bIsThisIllegal) // is it prohibited software //
+						if(!bMandatory) // is it prohibited software //
 						{
 							
 							

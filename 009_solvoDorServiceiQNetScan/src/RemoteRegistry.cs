@@ -42,7 +42,7 @@ namespace solvoDor.Service.iQNetScan
 		private ArrayList m_alCredentials	= null;
          
 		internal string Error	= "";
-		private Common.Tools.ImpersonateUser m_userImperonation	= null;
+		private Common.Tools.ImpersonateUser m_userImpersonation	= null;
 		private solvoDor.iQNetScan.Machine m_objMachine			= null;
 		private solvoDor.iQNetScan.Scan m_objScan					= null;
 
@@ -71,12 +71,12 @@ namespace solvoDor.Service.iQNetScan
 				try
 				{
 					if (objCredentials != null && objCredentials.Username != null)
-						m_userImperonation	= new Common.Tools.ImpersonateUser(objCredentials.Username, objCredentials.Domain, solvoDor.Encryption.Decrypt(objCredentials.Password), false);
+						m_userImpersonation	= new Common.Tools.ImpersonateUser(objCredentials.Username, objCredentials.Domain, solvoDor.Encryption.Decrypt(objCredentials.Password), false);
 
-					if (m_userImperonation == null || m_userImperonation.ErrorCode == 0)
+					if (m_userImpersonation == null || m_userImpersonation.ErrorCode == 0)
 					{
-						if (m_userImperonation != null)
-							m_userImperonation.Start();
+						if (m_userImpersonation != null)
+							m_userImpersonation.Start();
 
 						// The remote HKLM handle is opened once and reused by later attempts and
 						// by all queries.
@@ -97,9 +97,9 @@ namespace solvoDor.Service.iQNetScan
 					}
 					else
 					{
-						if (m_userImperonation != null)
+						if (m_userImpersonation != null)
 						{
-							Trace.WriteLine("[Registry] Unknown error on " + m_strTarget + ", (" + m_userImperonation.ErrorCode + ")");
+							Trace.WriteLine("[Registry] Unknown error on " + m_strTarget + ", (" + m_userImpersonation.ErrorCode + ")");
 						}
 						else
 						{
@@ -113,9 +113,9 @@ namespace solvoDor.Service.iQNetScan
 					Trace.WriteLine("[Registry] Unknown registry error on " + m_strTarget + ", "  + Formatting.TrimString(exc.ToString()));
 					// Dropping the impersonation here means the next attempt only impersonates if
 					// its own credentials carry a username.
-					if (m_userImperonation != null)
-						m_userImperonation.Stop();
-					m_userImperonation = null;
+					if (m_userImpersonation != null)
+						m_userImpersonation.Stop();
+					m_userImpersonation = null;
 				}
 			}
 			return bSucceeded;
@@ -266,8 +266,8 @@ namespace solvoDor.Service.iQNetScan
 
 			// Impersonation is stopped and HKLM closed only after all queries, since every reader
 			// shares this connection.
-			if (m_userImperonation != null)
-				m_userImperonation.Stop();
+			if (m_userImpersonation != null)
+				m_userImpersonation.Stop();
 
 			DisconnectAll();
 		}

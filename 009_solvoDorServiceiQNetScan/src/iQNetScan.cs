@@ -2204,7 +2204,7 @@ namespace solvoDor.Service.iQNetScan
 												
 											string strValue = "";
 
-											bool bCorrospondingKeyValue = false;
+											bool bCorrespondingKeyValue = false;
 									
 											if (item[pD.Name]!=null)
 											{
@@ -2222,7 +2222,7 @@ namespace solvoDor.Service.iQNetScan
 														{
 															strValue = strValue + strVal + ",";
 														}
-														bCorrospondingKeyValue = true;
+														bCorrespondingKeyValue = true;
 													}
 													else if ( _type.Equals(typeof(UInt16[])) )
 													{
@@ -2230,7 +2230,7 @@ namespace solvoDor.Service.iQNetScan
 														{
 															strValue = strValue + ui16Val + ",";
 														}
-														bCorrospondingKeyValue = true;
+														bCorrespondingKeyValue = true;
 													}
 													else if ( _type.Equals(typeof(UInt32[])) )
 													{
@@ -2238,7 +2238,7 @@ namespace solvoDor.Service.iQNetScan
 														{
 															strValue = strValue + ui32Val + ",";
 														}
-														bCorrospondingKeyValue = true;
+														bCorrespondingKeyValue = true;
 													}
 													else if ( _type.Equals(typeof(UInt64[])) )
 													{
@@ -2246,7 +2246,7 @@ namespace solvoDor.Service.iQNetScan
 														{
 															strValue = strValue + ui64Val + ",";
 														}
-														bCorrospondingKeyValue = true;
+														bCorrespondingKeyValue = true;
 													}
 													else if (_type.Equals(typeof(System.DateTime)))
 													{
@@ -2264,7 +2264,7 @@ namespace solvoDor.Service.iQNetScan
 											if (strValue != null)
 											{
 												//If this is an array value then remove the last comma
-												if (bCorrospondingKeyValue && strValue.Trim().EndsWith(","))
+												if (bCorrespondingKeyValue && strValue.Trim().EndsWith(","))
 												{
 													strValue = strValue.Trim();
 													strValue = strValue.Remove(strValue.Length-1, 1);
