@@ -193,9 +193,9 @@ namespace solvoDor.obsaVik
                 if (fi.Length > (5 * 1024 * 1024))
                 {
                     StreamReader sr = new StreamReader(m_strFile);
-                    long lls = 0;
+                    long lineCount = 0;
                     while (sr.ReadLine() != null)
-                        lls++;
+                        lineCount++;
                     sr.Close();
 
                     // The original is renamed so the trimmed copy can be written under the same
@@ -207,7 +207,7 @@ namespace solvoDor.obsaVik
                     string strLine;
                     while ((strLine = sr.ReadLine()) != null)
                     {
-                        if (--lls < 5000)
+                        if (--lineCount < 5000)
                             sw.WriteLine(strLine);
                     }
                     sr.Close();
