@@ -74,55 +74,55 @@ namespace solvoDor.iQNetScan.GUI
         void LoadComputers()
         {
             treeTargets.Nodes.Clear();
-            UltraTreeNode edt = null;
+            UltraTreeNode parentNode = null;
             Hashlist hl = MainApp.Database.GetMachines();
             int iSlash;
-            string agrp, acomp;
-            UltraTreeNode agrpn;
+            string strParent, strComputer;
+            UltraTreeNode computerNode;
 
-            foreach (Machine amc in hl.Values)
+            foreach (Machine machine in hl.Values)
             {
-                switch (amc.TargetTypeID)
+                switch (machine.TargetTypeID)
                 {
                     case 2: // Global catalogue or domain, add if not added
                     case 4:
-                        string domain = amc.Target.ToLower();
-                        edt = treeTargets.Nodes.Exists(domain) ? treeTargets.Nodes[domain] : treeTargets.Nodes.Add(domain, domain);
-                        edt.Tag = amc.TargetTypeID;
-                        edt.Override.NodeStyle = NodeStyle.CheckBox;
+                        string domain = machine.Target.ToLower();
+                        parentNode = treeTargets.Nodes.Exists(domain) ? treeTargets.Nodes[domain] : treeTargets.Nodes.Add(domain, domain);
+                        parentNode.Tag = machine.TargetTypeID;
+                        parentNode.Override.NodeStyle = NodeStyle.CheckBox;
                         break;
                     case 3: // Domain controller - if not added, add group, then machine
                     case 5:
-                        iSlash = amc.Target.IndexOf("\\");
-                        agrp = amc.Target.Substring(0, iSlash).ToLower();
-                        acomp = amc.Target.Substring(iSlash + 1).ToLower();
-                        // edt survives from earlier iterations, so the key check below stops a
+                        iSlash = machine.Target.IndexOf("\\");
+                        strParent = machine.Target.Substring(0, iSlash).ToLower();
+                        strComputer = machine.Target.Substring(iSlash + 1).ToLower();
+                        // parentNode survives from earlier iterations, so the key check below stops a
                         // computer from being attached to the previous node when Exists is false.
-                        if (treeTargets.Nodes.Exists(agrp))
+                        if (treeTargets.Nodes.Exists(strParent))
                         {
-                            edt = treeTargets.Nodes[agrp];
+                            parentNode = treeTargets.Nodes[strParent];
                         }
-                        if ((edt == null) || (!edt.Key.Equals(agrp)))
+                        if ((parentNode == null) || (!parentNode.Key.Equals(strParent)))
                         {
                             // The parent is created here when the computer is seen before its own
                             // domain or forest entry. Its type is taken from the child: 3 gives
                             // forest (2), 5 gives domain (4).
-                            edt = treeTargets.Nodes.Add(agrp, agrp);
-                            if (amc.TargetTypeID == 3)
+                            parentNode = treeTargets.Nodes.Add(strParent, strParent);
+                            if (machine.TargetTypeID == 3)
                             {
-                                edt.Tag = 2L; // forest
+                                parentNode.Tag = 2L; // forest
                             }
                             else
                             {
-                                edt.Tag = 4L; // domain
+                                parentNode.Tag = 4L; // domain
                             }
-                            edt.Override.NodeStyle = NodeStyle.CheckBox;
+                            parentNode.Override.NodeStyle = NodeStyle.CheckBox;
                         }
                         // A child's key is the whole lowercased "parent\computer" string, so two
                         // computers with the same name under different parents stay distinct.
-                        agrpn = edt.Nodes.Add(amc.Target.ToLower(), acomp);
-                        agrpn.Tag = amc.TargetTypeID;
-                        agrpn.Override.NodeStyle = NodeStyle.CheckBoxTriState;
+                        computerNode = parentNode.Nodes.Add(machine.Target.ToLower(), strComputer);
+                        computerNode.Tag = machine.TargetTypeID;
+                        computerNode.Override.NodeStyle = NodeStyle.CheckBoxTriState;
                         break;
                 }
             }
