@@ -28,10 +28,10 @@ namespace solvoDor.iQFileScan
 	{
 		#region Variables
 		private const long TARGET_DOMAIN = 2;
-		private const long TARGET_GLOBAL_GROUP = 3;
-		private const long TARGET_MACHINE = 4;
-		private const long TARGET_LOCAL_GROUP = 5;
-		private const long TARGET_SECURE_GROUP = 9;
+		private const long TARGET_DOMAIN_PC = 3;
+		private const long TARGET_WORKGROUP = 4;
+		private const long TARGET_WORKGROUP_PC = 5;
+		private const long TARGET_GROUP = 9;
 
 		private System.Windows.Forms.Label label3;
 		private System.Windows.Forms.PictureBox pictureBox2;
@@ -408,7 +408,7 @@ namespace solvoDor.iQFileScan
 
 				UltraTreeNode treeParent;
 				if (nType == TARGET_DOMAIN || 
-					nType == TARGET_MACHINE)
+					nType == TARGET_WORKGROUP)
 				{
 					treeParent = e.TreeNode;
 				}
@@ -453,7 +453,7 @@ namespace solvoDor.iQFileScan
 
 
 				if (nType == TARGET_DOMAIN || 
-					nType == TARGET_MACHINE)
+					nType == TARGET_WORKGROUP)
 				{
 					// A fully checked parent is saved as a single target covering all its
 					// children, so they are collapsed out of view.
@@ -575,7 +575,7 @@ namespace solvoDor.iQFileScan
 			foreach (solvoDor.iQNetScan.Machine target in hashTargets.Values)
 			{
 				if (target.TargetTypeID == TARGET_DOMAIN ||
-					target.TargetTypeID == TARGET_MACHINE)
+					target.TargetTypeID == TARGET_WORKGROUP)
 				{
 					string strMachine = target.Target.ToLower();
 
@@ -584,8 +584,8 @@ namespace solvoDor.iQFileScan
 					treeParent.Tag = (long)target.TargetTypeID;
 					treeParent.Override.NodeStyle = NodeStyle.CheckBoxTriState;
 				}
-				else if (target.TargetTypeID == TARGET_GLOBAL_GROUP || 
-							target.TargetTypeID == TARGET_LOCAL_GROUP)
+				else if (target.TargetTypeID == TARGET_DOMAIN_PC || 
+							target.TargetTypeID == TARGET_WORKGROUP_PC)
 				{
 					// Group targets take the form "parent\child", for example "corp\admins". The
 					// part before the first backslash becomes the parent node.
@@ -604,16 +604,16 @@ namespace solvoDor.iQFileScan
 					{
 						treeParent = treeTargets.Nodes.Add(strParent, strParent);
 
-						// A global group hangs under a domain parent and a local group under a
-						// machine parent. The parent's tag is what btnSave_Click saves for a fully
+						// A domain computer hangs under its domain and a workgroup computer under its
+						// workgroup. The parent's tag is what btnSave_Click saves for a fully
 						// checked parent.
-						if (target.TargetTypeID == TARGET_GLOBAL_GROUP)
+						if (target.TargetTypeID == TARGET_DOMAIN_PC)
 						{
 							treeParent.Tag = TARGET_DOMAIN;
 						}
 						else
 						{
-							treeParent.Tag = TARGET_MACHINE;
+							treeParent.Tag = TARGET_WORKGROUP;
 						}
 
 						treeParent.Override.NodeStyle = NodeStyle.CheckBoxTriState;
@@ -717,7 +717,7 @@ namespace solvoDor.iQFileScan
 				{
 					solvoDor.iQNetScan.ScanMember member = new solvoDor.iQNetScan.ScanMember();
 
-					member.TargetTypeID = TARGET_SECURE_GROUP;
+					member.TargetTypeID = TARGET_GROUP;
 					member.Target = node.Key;
 
 					arrTargets.Add(member);
