@@ -410,7 +410,7 @@ namespace solvoDor.iQNetScan.GUI
         }
         #endregion
         #region Form: frmStandardFawSettings
-        internal DataSet usStandards_GetSoftware(int StandardID)
+        internal DataSet ucStandards_GetSoftware(int StandardID)
         {
             DataSet ds = null;
             try

@@ -169,7 +169,7 @@ namespace solvoDor.iQNetScan.GUI
             try
             {
                 // The selected value is copied to a field before loading, because
-                // usStandards_GetSoftware reads it as the progress callback.
+                // ucStandards_GetSoftware reads it as the progress callback.
                 _standardID = Utils.GetInt(cboSelect.SelectedItem.DataValue);
                 
                 // The flag is set while the grid is rebound so that gridSoftware_AfterExitEditMode
@@ -188,7 +188,7 @@ namespace solvoDor.iQNetScan.GUI
                 //
                 // Create a new dataset with just the Software data table
                 //
-                gridSoftware.DataSource = (System.Data.DataSet)frmProgress.StartBackgroupProcess(this, "Loading Standards Details", new frmProgress.LoadingCallback(usStandards_GetSoftware)); 
+                gridSoftware.DataSource = (System.Data.DataSet)frmProgress.StartBackgroupProcess(this, "Loading Standards Details", new frmProgress.LoadingCallback(ucStandards_GetSoftware)); 
 
                 //
                 // Allow updates
@@ -225,9 +225,9 @@ namespace solvoDor.iQNetScan.GUI
         /// Call the Database for the Software details
         /// </summary>
         /// <returns>DataSet containing the Software dataset</returns>
-        private object usStandards_GetSoftware()
+        private object ucStandards_GetSoftware()
         {
-            return MainApp.Database.usStandards_GetSoftware(_standardID);
+            return MainApp.Database.ucStandards_GetSoftware(_standardID);
         }
 
         /// <summary>
