@@ -870,17 +870,17 @@ namespace solvoDor.iQNetScan.GUI
         }
 
         /// <summary>
-        /// With updateStaus true, this refreshes the whole page instead of restyling the row. With
+        /// With updateStatus true, this refreshes the whole page instead of restyling the row. With
         /// false, it resets the Action cell to the report drop-down.
         /// </summary>
-        private void ScanCompleted(Infragistics.Win.UltraWinGrid.UltraGridRow row, bool updateStaus)
+        private void ScanCompleted(Infragistics.Win.UltraWinGrid.UltraGridRow row, bool updateStatus)
         {
             try
             {
                 if (!this.CurrentlyDisplayed) return;
                 lock (this._lockObject)
                 {
-                    if (updateStaus)
+                    if (updateStatus)
                     {
                         this.IsModified();
                         return;

@@ -1103,7 +1103,7 @@ namespace solvoDor.iQNetScan.GUI
                 DataSet dsSoftware = (DataSet)gridSoftware.DataSource;
                 // Every row is read, as UpdateStandardsMembers replaces all the standard's members.
                 DataView dvSoftware = new DataView(dsSoftware.Tables["Software"], null, null, DataViewRowState.CurrentRows);
-                ArrayList alStatadardMembersNew = new ArrayList();
+                ArrayList alStandardMembersNew = new ArrayList();
 
                 for (int nLoop = 0; nLoop < dvSoftware.Count; nLoop++)
                 {
@@ -1113,17 +1113,17 @@ namespace solvoDor.iQNetScan.GUI
                     switch (Utils.GetString(dvSoftware[nLoop]["Status"]))
                     {
                         case ("Y"):
-                            alStatadardMembersNew.Add(new StandardsMembers(StdID, lSoftwareID, true));
+                            alStandardMembersNew.Add(new StandardsMembers(StdID, lSoftwareID, true));
                             break;
                         case ("N"):
-                            alStatadardMembersNew.Add(new StandardsMembers(StdID, lSoftwareID, false));
+                            alStandardMembersNew.Add(new StandardsMembers(StdID, lSoftwareID, false));
                             break;
                     }
                 }
 
                 m_frmMain.SetStatusBarText("Saving standards information...");
 
-                if (MainApp.Database.UpdateStandardsMembers(StdID, alStatadardMembersNew))
+                if (MainApp.Database.UpdateStandardsMembers(StdID, alStandardMembersNew))
                 {
                     m_frmMain.DataChanged(DataChangeTypes.StandardsMembers);
                     iQMessageBox.Show(m_frmMain, "Standards information saved successfully", "Standards information saved", MessageBoxButtons.OK, MessageBoxIcon.Information);

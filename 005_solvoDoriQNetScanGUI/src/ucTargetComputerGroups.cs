@@ -988,26 +988,26 @@ namespace solvoDor.iQNetScan.GUI
                 // so its children are left alone.
                 if (ctrl.CheckedState != CheckState.Checked)
                 {
-                    bool bChd = false;
+                    bool bChildChecked = false;
                     foreach (UltraTreeNode node in ctrl.Nodes)
                     {
                         if (node.CheckedState == CheckState.Checked)
                         {
-                            bChd = true;
+                            bChildChecked = true;
                             break;
                         }
                     }
                     // When the user ticks a parent that has checked children, the parent becomes
                     // fully Checked. When only a child was ticked, the parent shows Indeterminate,
                     // which btnApply_Click reads as "save the checked children one by one".
-                    if (bChd && ctrl.CheckedState == CheckState.Unchecked)
+                    if (bChildChecked && ctrl.CheckedState == CheckState.Unchecked)
                     {
                         if (ctrl == e.TreeNode)
                             ctrl.CheckedState = CheckState.Checked;
                         else
                             ctrl.CheckedState = CheckState.Indeterminate;
                     }
-                    else if (!bChd && ctrl.CheckedState == CheckState.Indeterminate)
+                    else if (!bChildChecked && ctrl.CheckedState == CheckState.Indeterminate)
                         ctrl.CheckedState = CheckState.Unchecked;
                 }
                 // Once the whole entry is a member, its children are collapsed because their
