@@ -10,14 +10,12 @@ namespace solvoDor.Service.iQNetScan
         /// </summary>
         internal ArrayList DefaultSoftware()
         {
-            ArrayList software = new ArrayList();
-            return software;
+            return new ArrayList();
         }
 
         internal ArrayList DefaultRisks()
         {
-            ArrayList Risks = new ArrayList();
-            return Risks;
+            return new ArrayList();
         }
 
 

@@ -91,7 +91,7 @@ namespace solvoDor.Service.iQNetScan
 				IDictionaryEnumerator enumResource = resourceReader.GetEnumerator();
 				while(enumResource.MoveNext())
 				{
-					string fileName = (string)Convert.ToString(enumResource.Key);
+					string fileName = Convert.ToString(enumResource.Key);
 					// An image is unpacked only when it is not already on disk. A changed image in
 					// Images.res will not replace an existing copy until that copy is removed.
 					if (!File.Exists(path + fileName))
@@ -147,7 +147,7 @@ namespace solvoDor.Service.iQNetScan
 				IDictionaryEnumerator enumResource = resourceReader.GetEnumerator();
 				while(enumResource.MoveNext())
 				{
-					string fileName = (string)Convert.ToString(enumResource.Key);
+					string fileName = Convert.ToString(enumResource.Key);
 					// Each template is deleted and rewritten on every run, unlike images, so
 					// changes in Templates.res always replace the copies on disk. A failed delete
 					// is ignored and the write below then tries to overwrite the file.

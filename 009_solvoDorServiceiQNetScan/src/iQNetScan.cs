@@ -443,7 +443,7 @@ namespace solvoDor.Service.iQNetScan
 									iValue+= (int)m_hashSummaryFields["Custom selection"];
 								}
 
-								m_hashSummaryFields["Custom selection"]= (object)iValue;
+								m_hashSummaryFields["Custom selection"]= iValue;
 								
 								break;
 							case (long)solvoDor.iQNetScan.TargetTypes.Group :
@@ -463,7 +463,7 @@ namespace solvoDor.Service.iQNetScan
 											break;
 										case (long)solvoDor.iQNetScan.TargetTypes.Server :
 										case (long)solvoDor.iQNetScan.TargetTypes.PC:
-											alGroupMembers.Add(new solvoDor.iQNetScan.ScanMember(m_objScan.ID, objGroupMembers.Target, (long)objGroupMembers.TargetTypeID));
+											alGroupMembers.Add(new solvoDor.iQNetScan.ScanMember(m_objScan.ID, objGroupMembers.Target, objGroupMembers.TargetTypeID));
 											break;
 										case (long)solvoDor.iQNetScan.TargetTypes.IP :
 											solvoDor.iQNetScan.ScanMember obIPMember = _targetMembers.GetMemberFromIP(m_objScan.ID, objGroupMembers.Target, true);
@@ -700,7 +700,7 @@ namespace solvoDor.Service.iQNetScan
 
 					// Only non-Once scans schedule another run. This happens on success, failure
 					// and cancel alike.
-					if (m_objScan.RecurrenceTypeID != (long)solvoDor.iQNetScan.RecurrenceType.Once)
+					if (m_objScan.RecurrenceTypeID != solvoDor.iQNetScan.RecurrenceType.Once)
 					{
 						//Schedule the next scan
 						iQNetScanServicePlugin.iDB.CreateNextScanOccurrence(m_objScan);				

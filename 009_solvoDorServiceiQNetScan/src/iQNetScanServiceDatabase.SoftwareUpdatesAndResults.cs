@@ -92,13 +92,13 @@ namespace solvoDor.Service.iQNetScan
                         {
                             try
                             {
-                                strSQL = FormatSQL("INSERT INTO NS_Software (ID, Name, SoftwareCategoryID) VALUES ({0}, {1}, {2})", (long)newID, newSoftware, 0);
+                                strSQL = FormatSQL("INSERT INTO NS_Software (ID, Name, SoftwareCategoryID) VALUES ({0}, {1}, {2})", newID, newSoftware, 0);
                                 ExecuteNonQuery(strSQL);
                                 NewSoftware.Add(newSoftware);
                                 // The new ID is added to the dictionary only after a successful
                                 // insert, so the installed-software pass can resolve this name
                                 // without reloading NS_Software.
-                                SoftwareDictionary[newSoftware] = (long)newID;
+                                SoftwareDictionary[newSoftware] = newID;
                             }
                             catch (Exception e1)
                             {
@@ -259,7 +259,7 @@ namespace solvoDor.Service.iQNetScan
                     ArrayList sqlStatements = new ArrayList();
                     foreach (string newSoftware in NewSoftware)
                     {
-                        sqlStatements.Add(FormatSQL("INSERT INTO NS_Software (ID, Name, SoftwareCategoryID) VALUES ({0}, {1}, {2})", (long)newID, newSoftware, 0));
+                        sqlStatements.Add(FormatSQL("INSERT INTO NS_Software (ID, Name, SoftwareCategoryID) VALUES ({0}, {1}, {2})", newID, newSoftware, 0));
                         newID++;
                     }
                     ExecuteNonQuery(sqlStatements);

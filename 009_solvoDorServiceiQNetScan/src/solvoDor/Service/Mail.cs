@@ -51,14 +51,14 @@ namespace solvoDor.Service
                 // network; the password is sent as it stands, even if empty.
                 if (smtpUsername.Length > 0)
                 {
-                    base.Fields["http://schemas.microsoft.com/cdo/configuration/smtpauthenticate"] = (int)1;
-                    base.Fields["http://schemas.microsoft.com/cdo/configuration/sendusing"] = (int)2;
+                    base.Fields["http://schemas.microsoft.com/cdo/configuration/smtpauthenticate"] = 1;
+                    base.Fields["http://schemas.microsoft.com/cdo/configuration/sendusing"] = 2;
                     base.Fields["http://schemas.microsoft.com/cdo/configuration/sendusername"] = smtpUsername;
                     base.Fields["http://schemas.microsoft.com/cdo/configuration/sendpassword"] = smtpPassword;
                 }
                 else
                 {
-                    base.Fields["http://schemas.microsoft.com/cdo/configuration/smtpauthenticate"] = (int)0;
+                    base.Fields["http://schemas.microsoft.com/cdo/configuration/smtpauthenticate"] = 0;
                 }
                 // SmtpMail.SmtpServer is static, so the last value set here applies to every Mail
                 // sent afterwards.
