@@ -481,7 +481,7 @@ namespace solvoDor.iQNetScan.GUI
 		/// </summary>
 		internal int UpdateScan(iQNetScan.Scan ScanRecord, ArrayList ScanMembers)
 		{
-			int retVal = (int) UpdateResult.Fail;
+			int retVal = UpdateResult.Fail;
 
 			lock (m_objLock) 
 			{
@@ -493,9 +493,9 @@ namespace solvoDor.iQNetScan.GUI
 					// Check whether the scan is still there
 					iQNetScan.Scan dbScan = GetScan(ScanRecord.ID);
 
-					if(dbScan != null) retVal = (int) UpdateResult.RowAlreadyUpdated;
+					if(dbScan != null) retVal = UpdateResult.RowAlreadyUpdated;
 					else 
-						if(SaveScan(ScanRecord, ScanMembers)==true) retVal = (int) UpdateResult.Success;
+						if(SaveScan(ScanRecord, ScanMembers)==true) retVal = UpdateResult.Success;
 
 				}
 				catch (Exception ex)

@@ -12,8 +12,7 @@ namespace solvoDor.iQNetScan
         {
             UltraTreeNode treeNodeX = (UltraTreeNode) x;
             UltraTreeNode treeNodeY = (UltraTreeNode) y;
-            int num = this.CompareImpl(treeNodeX, treeNodeY);
-            return num;
+            return this.CompareImpl(treeNodeX, treeNodeY);
         }
 
         private int CompareImpl(UltraTreeNode TreeNodeX, UltraTreeNode TreeNodeY)
