@@ -581,7 +581,7 @@ namespace solvoDor.iQFileScan
 
 					treeParent = treeTargets.Nodes.Exists(strMachine) ? treeTargets.Nodes[strMachine] : treeTargets.Nodes.Add(strMachine, strMachine);
 
-					treeParent.Tag = (long)target.TargetTypeID;
+					treeParent.Tag = target.TargetTypeID;
 					treeParent.Override.NodeStyle = NodeStyle.CheckBoxTriState;
 				}
 				else if (target.TargetTypeID == TARGET_DOMAIN_PC || 
@@ -623,7 +623,7 @@ namespace solvoDor.iQFileScan
 					// parents, and btnSave_Click saves that key as-is.
 					UltraTreeNode treeChild = treeParent.Nodes.Add(target.Target.ToLower(), strChild);
 
-					treeChild.Tag = (long)target.TargetTypeID;
+					treeChild.Tag = target.TargetTypeID;
 					treeChild.Override.NodeStyle = NodeStyle.CheckBox;
 				}
 			}

@@ -518,7 +518,7 @@ namespace solvoDor.iQFileScan
             try 
             {
                 if (ServiceConn == null)
-                    return (int)1;
+                    return 1;
 
                 Trace.WriteLineIf(iQFileScan.LogTrace.TraceVerbose, "Checking Password...");
                 ServiceConn.m_writer.Write((byte)Command.CheckPassword);

@@ -413,7 +413,7 @@ namespace solvoDor.iQFileScan
 		/// </summary>
 		private void NetscanLinkClicked(object sender, System.EventArgs e)
 		{
-			((solvoDor.iQNetScan.GUI.ShowForms)(object)solvoDor.iQNetScan.GUI.iQNetScanApplicationPluginBase.MainForm).ShowContent(((Control)sender).Tag.ToString());
+			((solvoDor.iQNetScan.GUI.ShowForms)solvoDor.iQNetScan.GUI.iQNetScanApplicationPluginBase.MainForm).ShowContent(((Control)sender).Tag.ToString());
 		}
 
 		/// <summary>
