@@ -863,12 +863,12 @@ namespace solvoDor
 			GCHandle pinnedBuffObject = new GCHandle(); 
 			try
 			{
-				pinnedDataObject = GCHandle.Alloc((object)this.sendData, GCHandleType.Pinned);
+				pinnedDataObject = GCHandle.Alloc(this.sendData, GCHandleType.Pinned);
 				sendDataPtr = pinnedDataObject.AddrOfPinnedObject();
 
 				byte[] replyBuffArray=new byte[replySize];
 
-				pinnedBuffObject = GCHandle.Alloc((object)(replyBuffArray), GCHandleType.Pinned);
+				pinnedBuffObject = GCHandle.Alloc(replyBuffArray, GCHandleType.Pinned);
 				replyBuff = pinnedBuffObject.AddrOfPinnedObject();
 			
 				//Turn in to hex for the IP Address
