@@ -1475,7 +1475,7 @@ namespace solvoDor.Service.iQNetScan
 							// Class 7 is WMI_WIN32_NETWORKADAPTERCONFIGURATION. The filter drops
 							// adapters with no protocol enabled, so the query text for this class
 							// must not already hold a WHERE.
-							if (q.WMIClassID == 7)
+							if (q.WMIClassID == WMI_WIN32_NETWORKADAPTERCONFIGURATION)
 							{
 								strQuery  = strQuery + " WHERE IPEnabled = true OR IPXEnabled = true";
 							}
