@@ -237,19 +237,19 @@ namespace solvoDor.iQNetScan.GUI {
                                     // empty-named parent.
                                     switch (lTargetTypeID)
                                     {
-                                        case 2:
-                                        case 4:
-                                        case 6:
-                                        case 7:
-                                        case 8:
-                                        case 9:
+                                        case (long)TargetTypes.Domain:
+                                        case (long)TargetTypes.Workgroup:
+                                        case (long)TargetTypes.IP:
+                                        case (long)TargetTypes.IPRange:
+                                        case (long)TargetTypes.IPMask:
+                                        case (long)TargetTypes.Group:
                                             {
                                                 strDomain = strTarget;
                                                 strUsername = strTarget;
                                                 break;
                                             }
-                                        case 3:
-                                        case 5:
+                                        case (long)TargetTypes.PC:
+                                        case (long)TargetTypes.Server:
                                             {
                                                 iGroupMember = strTarget.IndexOf("\\");
                                                 strDomain = strTarget.Substring(0, iGroupMember);
@@ -278,13 +278,13 @@ namespace solvoDor.iQNetScan.GUI {
                             // A parent created from a child type 3 or 5 member is stored with type
                             // 2 or 4, the types that the edit and save code treat as whole-target
                             // entries.
-                            if (lTargetTypeID == 3L)
+                            if (lTargetTypeID == (long)TargetTypes.PC)
                             {
-                                dataRow["TargetTypeID"] = 2L;
+                                dataRow["TargetTypeID"] = (long)TargetTypes.Domain;
                             }
-                            else if (lTargetTypeID == 5L)
+                            else if (lTargetTypeID == (long)TargetTypes.Server)
                             {
-                                dataRow["TargetTypeID"] = 4L;
+                                dataRow["TargetTypeID"] = (long)TargetTypes.Workgroup;
                             }
                             else
                             {
@@ -314,8 +314,8 @@ namespace solvoDor.iQNetScan.GUI {
 
                         switch (lTargetTypeID)
                         {
-                            case 3:
-                            case 5:
+                            case (long)TargetTypes.PC:
+                            case (long)TargetTypes.Server:
                                 {
                                     dataRow = tblMembers.NewRow();
                                     dataRow["GroupID"] = hashGroupIDs[strDomain];
@@ -341,7 +341,7 @@ namespace solvoDor.iQNetScan.GUI {
                             // Range and mask entries expand into one child row per address, each
                             // typed 6, so every address can carry its own login. A large range or
                             // short mask produces a matching number of rows.
-                            case 7:
+                            case (long)TargetTypes.IPRange:
                                 {
                                     ArrayList alMembers = GetMembersFromIPRange(strTarget);
                                     foreach (string strMemberTarget in alMembers)
@@ -349,7 +349,7 @@ namespace solvoDor.iQNetScan.GUI {
                                         dataRow = tblMembers.NewRow();
                                         dataRow["GroupID"] = hashGroupIDs[strDomain];
                                         dataRow["Target"] = strMemberTarget;
-                                        dataRow["TargetTypeID"] = 6L;
+                                        dataRow["TargetTypeID"] = (long)TargetTypes.IP;
 
                                         cred2 = (Credentials)hashCredentials[strMemberTarget];
                                         if (cred2 == null)
@@ -369,7 +369,7 @@ namespace solvoDor.iQNetScan.GUI {
                                     }
                                     break;
                                 }
-                            case 8:
+                            case (long)TargetTypes.IPMask:
                                 {
                                     ArrayList alMembers = GetMembersFromIPMask(strTarget);
                                     foreach (string strMemberTarget in alMembers)
@@ -377,7 +377,7 @@ namespace solvoDor.iQNetScan.GUI {
                                         dataRow = tblMembers.NewRow();
                                         dataRow["GroupID"] = hashGroupIDs[strDomain];
                                         dataRow["Target"] = strMemberTarget;
-                                        dataRow["TargetTypeID"] = 6L;
+                                        dataRow["TargetTypeID"] = (long)TargetTypes.IP;
 
                                         cred2 = (Credentials)hashCredentials[strMemberTarget];
                                         if (cred2 == null)
@@ -924,18 +924,18 @@ namespace solvoDor.iQNetScan.GUI {
                     string strCredentialsKey = "";
                     switch (lTargetTypeID)
                     {
-                        case 2:
-                        case 4:
-                        case 6:
-                        case 7:
-                        case 8:
-                        case 9:
+                        case (long)TargetTypes.Domain:
+                        case (long)TargetTypes.Workgroup:
+                        case (long)TargetTypes.IP:
+                        case (long)TargetTypes.IPRange:
+                        case (long)TargetTypes.IPMask:
+                        case (long)TargetTypes.Group:
                             {
                                 strCredentialsKey = e.Cell.Row.Cells["Target"].Text.ToUpper();
                                 break;
                             }
-                        case 3:
-                        case 5:
+                        case (long)TargetTypes.PC:
+                        case (long)TargetTypes.Server:
                             {
                                 // Child rows of types 3 and 5 only hold the name part, so the full
                                 // key is rebuilt from the parent's target.
