@@ -98,8 +98,8 @@ namespace solvoDor.iQNetScan.GUI
 				{
 					switch (m.TargetTypeID)
 					{
-						case 2:
-						case 4:
+						case (long)TargetTypes.Domain:
+						case (long)TargetTypes.Workgroup:
 							// Domain names are lower-cased before the duplicate check, so names
 							// that differ only in case appear once in the list.
 							string d = m.Target.ToLower();
@@ -117,8 +117,8 @@ namespace solvoDor.iQNetScan.GUI
 								this.cboDomain.Items.Add(d, d);
 							}
 							break;
-						case 3:
-						case 5:
+						case (long)TargetTypes.PC:
+						case (long)TargetTypes.Server:
 							// Targets of these types hold "domain\name", and the domain is the
 							// text before the first backslash. For example, "CORP\PC01" gives
 							// "corp".

@@ -79,15 +79,15 @@ namespace solvoDor.iQNetScan.GUI
 				{
 					// IP addresses and ranges have no parent and become top-level nodes keyed by
 					// their own lower-case text.
-					case 2:	// ip-address
-					case 4:	// ip address range
+					case (int)TargetTypes.Domain:
+					case (int)TargetTypes.Workgroup:
 						strDomain = Mac.Target.ToLower();
 						Node = this.treeTargets.Nodes.Add(strDomain, strDomain);
 						Node.Tag = Mac.TargetTypeID;
 						Node.Override.NodeStyle = NodeStyle.CheckBoxTriState;
 						break;				
-					case 3:	// computer
-					case 5:	// sub domain
+					case (int)TargetTypes.PC:	// computer
+					case (int)TargetTypes.Server:
 						// Names like DOMAIN\NAME are split at the first backslash into a domain
 						// node and a child node.
 						iPos = Mac.Target.IndexOf("\\");
@@ -99,15 +99,15 @@ namespace solvoDor.iQNetScan.GUI
 						if(Node == null)
 						{
 							Node = this.treeTargets.Nodes.Add(strDomain, strDomain);
-							if(Mac.TargetTypeID == 3)
+							if(Mac.TargetTypeID == (long)TargetTypes.PC)
 							{
 								// Windows computer
-								Node.Tag = 2L;
+								Node.Tag = (long)TargetTypes.Domain;
 							}	
 							else
 							{
 								// Sub domain
-								Node.Tag = 4L;
+								Node.Tag = (long)TargetTypes.Workgroup;
 							}
 							Node.Override.NodeStyle = NodeStyle.CheckBoxTriState;
 						}
@@ -226,7 +226,7 @@ namespace solvoDor.iQNetScan.GUI
 					// The first member decides the mode, because Apply saves a group scan as
 					// exactly one member of type 9.
 					ScanMember Mem = (ScanMember)ScanMembers[0];
-					if(Mem.TargetTypeID == 9) // computer group
+					if(Mem.TargetTypeID == (long)TargetTypes.Group) // computer group
 					{
 						bIsGroupScan = true;
 						this.optTargets.CheckedIndex = 0;
@@ -694,7 +694,7 @@ namespace solvoDor.iQNetScan.GUI
 				{
 					if(this.cboGroup.SelectedItem != null)
 					{
-						ScanMembers.Add(new ScanMember(m_lScanID, this.cboGroup.SelectedItem.DataValue.ToString(), 9)); // Computer Group
+						ScanMembers.Add(new ScanMember(m_lScanID, this.cboGroup.SelectedItem.DataValue.ToString(), (int)TargetTypes.Group)); // Computer Group
 					}
 				}
 				else
@@ -845,7 +845,7 @@ namespace solvoDor.iQNetScan.GUI
 				UltraTreeNode ParentNode;
 				// Tags 2 and 4 mark top-level nodes, and every other tag belongs to a child, so
 				// the node that is re-checked is always a top-level node.
-				if(lNodeTag == 2 || lNodeTag == 4)
+				if(lNodeTag == (long)TargetTypes.Domain || lNodeTag == (long)TargetTypes.Workgroup)
 				{
 					ParentNode = e.TreeNode;	// recheck
 				}	
@@ -884,7 +884,7 @@ namespace solvoDor.iQNetScan.GUI
 					}
 				}
 				// ParentNode = IPAddress or Host so subnodes will be a subnet or host
-				if( (lNodeTag == 2 || lNodeTag == 4) )
+				if( (lNodeTag == (long)TargetTypes.Domain || lNodeTag == (long)TargetTypes.Workgroup) )
 				{
 					if(ParentNode.CheckedState == CheckState.Checked)
 					{

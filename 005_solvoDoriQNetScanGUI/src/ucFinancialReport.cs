@@ -194,8 +194,8 @@ namespace solvoDor.iQNetScan.GUI
                     switch (machine.TargetTypeID)
                     {
                         // Domain targets
-                        case 2:
-                        case 4:
+                        case (long)TargetTypes.Domain:
+                        case (long)TargetTypes.Workgroup:
 
                             {
                                 // Domain keys are lower case so they match the lower-cased domain
@@ -211,8 +211,8 @@ namespace solvoDor.iQNetScan.GUI
                             break;
 
                         // Computer targets held as domain\name
-                        case 3:
-                        case 5:
+                        case (long)TargetTypes.PC:
+                        case (long)TargetTypes.Server:
 
                             {
                                 // See if this machine belongs to a domain that has existing been added
@@ -234,10 +234,10 @@ namespace solvoDor.iQNetScan.GUI
                                     // A domain node made for a computer gets the domain code of
                                     // its kind: 3 gives 2 and 5 gives 4. The long literal keeps
                                     // the unboxing in AfterCheck working.
-                                    if(machine.TargetTypeID == 3)
-                                        currentTreeNode.Tag = 2L;
+                                    if(machine.TargetTypeID == (long)TargetTypes.PC)
+                                        currentTreeNode.Tag = (long)TargetTypes.Domain;
                                     else
-                                        currentTreeNode.Tag = 4L;
+                                        currentTreeNode.Tag = (long)TargetTypes.Workgroup;
 
                                     currentTreeNode.Override.NodeStyle = NodeStyle.CheckBoxTriState;
                                 }

@@ -84,15 +84,15 @@ namespace solvoDor.iQNetScan.GUI
             {
                 switch (machine.TargetTypeID)
                 {
-                    case 2: // Global catalogue or domain, add if not added
-                    case 4:
+                    case (long)TargetTypes.Domain:
+                    case (long)TargetTypes.Workgroup:
                         string domain = machine.Target.ToLower();
                         parentNode = treeTargets.Nodes.Exists(domain) ? treeTargets.Nodes[domain] : treeTargets.Nodes.Add(domain, domain);
                         parentNode.Tag = machine.TargetTypeID;
                         parentNode.Override.NodeStyle = NodeStyle.CheckBox;
                         break;
-                    case 3: // Domain controller - if not added, add group, then machine
-                    case 5:
+                    case (long)TargetTypes.PC:
+                    case (long)TargetTypes.Server:
                         iSlash = machine.Target.IndexOf("\\");
                         strParent = machine.Target.Substring(0, iSlash).ToLower();
                         strComputer = machine.Target.Substring(iSlash + 1).ToLower();
@@ -108,13 +108,13 @@ namespace solvoDor.iQNetScan.GUI
                             // domain or forest entry. Its type is taken from the child: 3 gives
                             // forest (2), 5 gives domain (4).
                             parentNode = treeTargets.Nodes.Add(strParent, strParent);
-                            if (machine.TargetTypeID == 3)
+                            if (machine.TargetTypeID == (long)TargetTypes.PC)
                             {
-                                parentNode.Tag = 2L; // forest
+                                parentNode.Tag = (long)TargetTypes.Domain;
                             }
                             else
                             {
-                                parentNode.Tag = 4L; // domain
+                                parentNode.Tag = (long)TargetTypes.Workgroup;
                             }
                             parentNode.Override.NodeStyle = NodeStyle.CheckBox;
                         }
@@ -652,7 +652,7 @@ namespace solvoDor.iQNetScan.GUI
                     if (cboGroup.SelectedItem != null)
                     {
                         // A group target is passed by its ID with member type 9.
-                        idents.Add(new ScanMember(0L, cboGroup.SelectedItem.DataValue.ToString(), 9L));
+                        idents.Add(new ScanMember(0L, cboGroup.SelectedItem.DataValue.ToString(), (long)TargetTypes.Group));
                     }
                 }
                 else
@@ -799,7 +799,7 @@ namespace solvoDor.iQNetScan.GUI
                 UltraTreeNode ParentNode;
                 // Top-level nodes carry Tag 2 or 4. Every other node is treated as a child and
                 // must have a Parent.
-                if (ltype == 2L || ltype == 4L)
+                if (ltype == (long)TargetTypes.Domain || ltype == (long)TargetTypes.Workgroup)
                 {
                     ParentNode = e.TreeNode;
                 }
@@ -845,7 +845,7 @@ namespace solvoDor.iQNetScan.GUI
                     }
                 }
 
-                if (ltype == 2L || ltype == 4L)
+                if (ltype == (long)TargetTypes.Domain || ltype == (long)TargetTypes.Workgroup)
                 {
                     // A fully checked domain or forest is sent as a single target, so its children
                     // are collapsed from view.

@@ -113,15 +113,15 @@ namespace solvoDor.iQNetScan.GUI {
         Hashlist myMachines= (Hashlist)frmProgress.StartBackgroupProcess(this,"Loading Machines",new frmProgress.LoadingCallback(GetMachines));
         foreach(Machine machine in myMachines.Values) {
           switch (machine.TargetTypeID) {
-            case 2:
-            case 4:
+            case (long)TargetTypes.Domain:
+            case (long)TargetTypes.Workgroup:
               string machName = machine.Target.ToLower();
               machNode = this.treeComputers.Nodes.Add(machName,machName);
               machNode.Tag = machine.TargetTypeID;
               machNode.Override.NodeStyle = Infragistics.Win.UltraWinTree.NodeStyle.CheckBoxTriState;
               break;
-            case 3:
-            case 5:
+            case (long)TargetTypes.PC:
+            case (long)TargetTypes.Server:
               // Types 3 and 5 hold "group\name" and are split at the first backslash. Without a
               // backslash, Substring throws and the outer catch ends the whole refresh.
               int index = machine.Target.IndexOf("\\");
@@ -132,13 +132,13 @@ namespace solvoDor.iQNetScan.GUI {
               // again.
               if (machNode==null || !machNode.Key.Equals(key)) {
                 machNode = this.treeComputers.Nodes.Add(key,key);
-                if (machine.TargetTypeID==3) {
+                if (machine.TargetTypeID==(long)TargetTypes.PC) {
                   // Group nodes are tagged 2L or 4L, so AfterCheck treats them like top-level
                   // machines. The long type matches the unboxing there.
-                  machNode.Tag = 2L;
+                  machNode.Tag = (long)TargetTypes.Domain;
                 }
                 else {
-                  machNode.Tag = 4L;
+                  machNode.Tag = (long)TargetTypes.Workgroup;
                 }
                 machNode.Override.NodeStyle = Infragistics.Win.UltraWinTree.NodeStyle.CheckBoxTriState;
               }

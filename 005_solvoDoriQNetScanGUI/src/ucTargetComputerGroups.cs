@@ -1258,8 +1258,8 @@ namespace solvoDor.iQNetScan.GUI
 					{
 						// Types 2 and 4 are whole entries, matched by their lower-cased target
 						// against the top-level node keys.
-						case 2:
-						case 4:
+						case (long)TargetTypes.Domain:
+						case (long)TargetTypes.Workgroup:
 							foreach(UltraTreeNode nodeName in treeTargets.Nodes)
 							{
 								if(nodeName.Key.Equals(gmem.Target.ToLower()))
@@ -1274,8 +1274,8 @@ namespace solvoDor.iQNetScan.GUI
 						// For example, "SITE1\PC7" matches parent key "site1" and child key
 						// "site1\pc7". A target without a backslash makes IndexOf return -1,
 						// Substring throws, and the catch below only logs it.
-						case 3:
-                        case 5:
+						case (long)TargetTypes.PC:
+                        case (long)TargetTypes.Server:
 
 							n=gmem.Target.IndexOf(@"\");
 							sName=gmem.Target.Substring(0,n).ToLower();
@@ -1296,7 +1296,7 @@ namespace solvoDor.iQNetScan.GUI
 								}
 							}
 							break;
-						case 6:
+						case (long)TargetTypes.IP:
 							lstMembers.Items.Add(gmem.Target);
 							break;
 					}
@@ -1305,14 +1305,14 @@ namespace solvoDor.iQNetScan.GUI
 				// ranges (7), then subnets (8), whatever order the hashlist returns.
 				foreach(GroupMember gmem in hashMembers.Values)
 				{
-					if(gmem.TargetTypeID==7)
+					if(gmem.TargetTypeID==(long)TargetTypes.IPRange)
 					{
 						lstMembers.Items.Add(gmem.Target);
 					}
 				}
 				foreach(GroupMember gmem in hashMembers.Values)
 				{
-					if(gmem.TargetTypeID==8)
+					if(gmem.TargetTypeID==(long)TargetTypes.IPMask)
 					{
 						lstMembers.Items.Add(gmem.Target);
 					}
@@ -1799,13 +1799,13 @@ namespace solvoDor.iQNetScan.GUI
                         if (nodeName == null || !nodeName.Key.Equals(sSite))
                         {
                             nodeName = treeTargets.Nodes.Add(sSite, sSite);
-                            if(m.TargetTypeID == 3)
+                            if(m.TargetTypeID == (long)TargetTypes.PC)
                             {
-                                nodeName.Tag = 2L;
+                                nodeName.Tag = (long)TargetTypes.Domain;
                             }
                             else
                             {
-                                nodeName.Tag = 4L;
+                                nodeName.Tag = (long)TargetTypes.Workgroup;
                             }
                             nodeName.Override.NodeStyle = NodeStyle.CheckBox;
                         }
