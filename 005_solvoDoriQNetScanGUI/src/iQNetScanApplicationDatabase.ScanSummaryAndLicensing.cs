@@ -715,25 +715,25 @@ namespace solvoDor.iQNetScan.GUI
 
 						{
 
-							case 113:
+							case WMI_USERNAME:
 
 								machine.Username = global::iQNetScan.DAL.Utils.GetString(row["ResultValue"]);
 
 								break;
 
-							case 18:
+							case WMI_SERIAL_NUMBER:
 
 								machine.SerialNumber = global::iQNetScan.DAL.Utils.GetString(row["ResultValue"]);
 
 								break;
 
-							case 526:
+							case WMI_CPU:
 								long cpu = global::iQNetScan.DAL.Utils.GetLong(row["ResultValue"]);
                                 // The raw number is kept, for example 2400 becomes "2400Mhz".
                                 machine.CPU = string.Format("{0}Mhz", cpu);
 								break;
 
-							case 112:
+							case WMI_RAM:
 								long ram = global::iQNetScan.DAL.Utils.GetLong(row["ResultValue"]);
 								// Integer division by 1024*1024 converts bytes to whole megabytes
 								// and drops the remainder. For example, 4294967296 becomes
@@ -742,15 +742,15 @@ namespace solvoDor.iQNetScan.GUI
 								machine.RAM = string.Format("{0}Mb", ram);
 								break;
 
-							case 260:
+							case WMI_OPERATING_SYSTEM:
 								machine.OS = global::iQNetScan.DAL.Utils.GetString(row["ResultValue"]);
 								break;
 
-							case 265:
+							case WMI_SERVICE_PACK:
 								machine.ServicePack = global::iQNetScan.DAL.Utils.GetString(row["ResultValue"]);
 								break;
 
-							case 209:
+							case WMI_IP_ADDRESS:
 
 								machine.IPAddress = global::iQNetScan.DAL.Utils.GetString(row["ResultValue"]);
 
