@@ -426,7 +426,7 @@ namespace solvoDor.iQFileScan
 				{
 					// The first member with TargetTypeID 9 names the group. Its Target must parse
 					// as a long group key. With no such member, the cell stays "(Manual)".
-					if(member.TargetTypeID == 9)
+					if(member.TargetTypeID == (long)TargetTypes.Group)
 					{
 						Group tgr = (Group)Groups[long.Parse(member.Target)];
 						nRow["Group"] = tgr.Name;
