@@ -136,7 +136,7 @@ namespace solvoDor.Service
 				// Only the code byte is written; the other 65 bytes go out as zeros.
 				Byte[] Packet = new Byte[66];
 				BinaryWriter wr = new BinaryWriter(new MemoryStream(Packet));
-				wr.Write((byte)50);		// 1
+				wr.Write((byte)solvoDor.iQNetScan.PacketTypes.EXPORT_COMPLETE);		// 1
 				wr.Flush();
 
 				Trace.WriteLineIf(m_switchLogging.TraceVerbose, "Sending export complete message to clients");
@@ -156,7 +156,7 @@ namespace solvoDor.Service
 			{
 				Byte[] Packet = new Byte[66];
 				BinaryWriter wr = new BinaryWriter(new MemoryStream(Packet));
-				wr.Write((byte)36);		// 1
+				wr.Write((byte)solvoDor.iQNetScan.PacketTypes.RISK_UPDATE_COMPLETE);		// 1
 				wr.Flush();
 
 				Trace.WriteLineIf(m_switchLogging.TraceVerbose, "Sending risk complete message to clients");
@@ -176,7 +176,7 @@ namespace solvoDor.Service
 			{
 				Byte[] Packet = new Byte[66];
 				BinaryWriter wr = new BinaryWriter(new MemoryStream(Packet));
-				wr.Write((byte)52);		// 1
+				wr.Write((byte)solvoDor.iQNetScan.PacketTypes.CATEGORY_UPDATE_COMPLETE);		// 1
 				wr.Flush();
 
 				Trace.WriteLineIf(m_switchLogging.TraceVerbose, "Sending categories complete message to clients");
@@ -224,7 +224,7 @@ namespace solvoDor.Service
 			{
 				Byte[] Packet = new Byte[66];
 				BinaryWriter wr = new BinaryWriter(new MemoryStream(Packet));
-				wr.Write((byte)25);	// 1
+				wr.Write((byte)solvoDor.iQNetScan.PacketTypes.SCAN_START);	// 1
 				// The 8-byte long follows the code byte, filling bytes 1 to 8.
 				wr.Write(ScanID);
 				wr.Flush();
@@ -245,7 +245,7 @@ namespace solvoDor.Service
 			{
 				Byte[] Packet = new Byte[66];
 				BinaryWriter wr = new BinaryWriter(new MemoryStream(Packet));
-				wr.Write((byte)24);		// 1
+				wr.Write((byte)solvoDor.iQNetScan.PacketTypes.SCAN_COMPLETE);		// 1
 				wr.Write(ScanID);
 				wr.Flush();
 
@@ -265,7 +265,7 @@ namespace solvoDor.Service
 			{
 				Byte[] Packet = new Byte[66];
 				BinaryWriter wr = new BinaryWriter(new MemoryStream(Packet));
-				wr.Write((byte)26);		// 1
+				wr.Write((byte)solvoDor.iQNetScan.PacketTypes.SCAN_DELETED);		// 1
 				wr.Write(ScanID);
 				wr.Flush();
 
@@ -287,7 +287,7 @@ namespace solvoDor.Service
 			{
 				Byte[] Packet = new Byte[66];
 				BinaryWriter wr = new BinaryWriter(new MemoryStream(Packet));
-				wr.Write((byte)37);		// 1
+				wr.Write((byte)solvoDor.iQNetScan.PacketTypes.STOP_PLUGINS);		// 1
 				wr.Flush();
 
 				Trace.WriteLineIf(m_switchLogging.TraceVerbose, "Stopping plugins");
