@@ -587,7 +587,7 @@ namespace solvoDor.iQFileScan
 				else if (target.TargetTypeID == TARGET_DOMAIN_PC || 
 							target.TargetTypeID == TARGET_WORKGROUP_PC)
 				{
-					// Group targets take the form "parent\child", for example "corp\admins". The
+					// Computer targets take the form "parent\child", for example "corp\pc1". The
 					// part before the first backslash becomes the parent node.
 					int nIndex = target.Target.IndexOf(@"\");
 					string strParent = target.Target.Substring(0, nIndex).ToLower();
