@@ -77,7 +77,7 @@ namespace solvoDor.iQNetScan.GUI
 			{
 				switch((int)Mac.TargetTypeID)
 				{
-					// IP addresses and ranges have no parent and become top-level nodes keyed by
+					// Domains and workgroups have no parent and become top-level nodes keyed by
 					// their own lower-case text.
 					case (int)TargetTypes.Domain:
 					case (int)TargetTypes.Workgroup:
@@ -101,12 +101,12 @@ namespace solvoDor.iQNetScan.GUI
 							Node = this.treeTargets.Nodes.Add(strDomain, strDomain);
 							if(Mac.TargetTypeID == (long)TargetTypes.PC)
 							{
-								// Windows computer
+								// Domain computer
 								Node.Tag = (long)TargetTypes.Domain;
 							}	
 							else
 							{
-								// Sub domain
+								// Workgroup computer
 								Node.Tag = (long)TargetTypes.Workgroup;
 							}
 							Node.Override.NodeStyle = NodeStyle.CheckBoxTriState;

@@ -105,8 +105,8 @@ namespace solvoDor.iQNetScan.GUI
                         if ((parentNode == null) || (!parentNode.Key.Equals(strParent)))
                         {
                             // The parent is created here when the computer is seen before its own
-                            // domain or forest entry. Its type is taken from the child: 3 gives
-                            // forest (2), 5 gives domain (4).
+                            // domain or workgroup entry. Its type is taken from the child: a domain
+                            // computer gives a domain, a workgroup computer a workgroup.
                             parentNode = treeTargets.Nodes.Add(strParent, strParent);
                             if (machine.TargetTypeID == (long)TargetTypes.PC)
                             {
