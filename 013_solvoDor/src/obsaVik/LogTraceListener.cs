@@ -55,7 +55,8 @@ namespace solvoDor.obsaVik
             {
                 if (Name.IndexOf(".") == -1)
                     Name += ".log";
-                String dir = System.IO.Path.Combine(Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), "solvoDor\\iQNetScan\\Logs");
+                String defaultDir = System.IO.Path.Combine(Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), "solvoDor\\iQNetScan\\Logs");
+                String dir = defaultDir;
                 try
                 {
                     String strConfigString = Config.GetValue("Log Path", dir);
@@ -84,7 +85,7 @@ namespace solvoDor.obsaVik
                 }
                 catch (Exception ex)
                 {
-                    dir = System.IO.Path.Combine(Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), "solvoDor\\iQNetScan\\Logs");
+                    dir = defaultDir;
                     if (!System.IO.Directory.Exists(dir))
                         System.IO.Directory.CreateDirectory(dir);
                     m_strFile = String.Format("{0}\\{1}", dir, Name);

@@ -142,7 +142,6 @@ namespace solvoDor.Service.iQFileScan
 					Trace.WriteLineIf(m_switchLogging.TraceInfo, "[iQFileScan] Processing stopped.");
 
 					// Stop the main thread
-					m_stopping.Set();
 					m_eventStop.Set();
 					m_threadMain.Join();
 				}
