@@ -208,7 +208,7 @@ namespace solvoDor.Tests
 				NetworkStream stream = m_tcp.GetStream();
 				Reader = new BinaryReader(stream);
 				Writer = new BinaryWriter(stream);
-				Writer.Write("solvoDor".GetHashCode());
+				Writer.Write(-854818904);
 				Writer.Write(Plugin);
 			}
 

@@ -710,7 +710,7 @@ namespace solvoDor.iQNetScan.GUI
 
 					//send magic number to verify that service and client are from the same source
 					System.Diagnostics.Trace.WriteLineIf(MainApp.LogTrace.TraceVerbose, "Send magic number");
-					serconn.m_writer.Write("solvoDor".GetHashCode());
+					serconn.m_writer.Write(-854818904);
 					
 					//open communication for iQNetScan server ops
 					System.Diagnostics.Trace.WriteLineIf(MainApp.LogTrace.TraceVerbose, "Requesting iQNetScan 6 Plugin");

@@ -160,7 +160,7 @@ namespace solvoDor.iQNetScanService
 		}
 
 		/// <summary>
-		/// Reads the handshake (Int32 "solvoDor".GetHashCode(), then the plug-in name) and hands
+		/// Reads the handshake (Int32 -854818904, then the plug-in name) and hands
 		/// the socket on; anything else closes it.
 		/// </summary>
 		private void Handshake(object State)
@@ -172,7 +172,7 @@ namespace solvoDor.iQNetScanService
 				NetworkStream stream = new NetworkStream(socket, true);
 				BinaryReader reader = new BinaryReader(stream);
 
-				if (reader.ReadInt32() == "solvoDor".GetHashCode())
+				if (reader.ReadInt32() == -854818904)
 				{
 					iQServicePluginBase plugin = (iQServicePluginBase)m_htPlugins[reader.ReadString()];
 					if (plugin != null)

@@ -455,7 +455,7 @@ namespace solvoDor.iQFileScan
                     ServiceConn = new ServiceConnection(tcp);
     
                     Trace.WriteLineIf(iQFileScan.LogTrace.TraceVerbose, "[iQFileScan] Send magic number");
-                    ServiceConn.m_writer.Write("solvoDor".GetHashCode());
+                    ServiceConn.m_writer.Write(-854818904);
     
                     Trace.WriteLineIf(iQFileScan.LogTrace.TraceVerbose, "[iQFileScan] Requesting iQFileScan Plugin");
                     ServiceConn.m_writer.Write("iQFileScanServer:iQFileScanServer");

@@ -145,9 +145,9 @@ namespace solvoDor.galteNex
                     Trace.WriteLineIf(galteNex.LogTrace.TraceVerbose, "Connected");
                     connection = new ServiceConnection(tcpClient);
                     Trace.WriteLineIf(galteNex.LogTrace.TraceVerbose, "Send magic number");
-                    // string.GetHashCode is not guaranteed to be the same across .NET runtimes or
-                    // platforms, so both sides must compute this number the same way.
-                    connection.m_writer.Write("solvoDor".GetHashCode());
+                    // A fixed number, as string.GetHashCode differs between .NET runtimes and
+                    // platforms; the service compares it with the same number.
+                    connection.m_writer.Write(-854818904);
                     Trace.WriteLineIf(galteNex.LogTrace.TraceVerbose, "Requesting iQNetScan Plugin");
                     connection.m_writer.Write("iQNetScanServicePlugin:iQNetScanServicePlugin");
                     connection.m_writer.Flush();
