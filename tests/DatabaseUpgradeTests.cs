@@ -239,7 +239,7 @@ namespace solvoDor.Tests
 			Assert.Equal(-1, rc);
 			Assert.StartsWith("iQNetScan 6.2 Database Upgrade Utility: Command line arguments required:\n1st Argument: Either 'SQLSERVER' or 'MYSQL'", Assert.Single(run.Dialogs));
 
-			foreach (string version in new string[] { ToolVersion(), "9.99.99" })
+			foreach (string version in new string[] { ToolVersion(), "9.99.99", "6.x" })
 				using (TestDatabase db = new TestDatabase())
 				{
 					db.Execute("USE " + db.Name + "; CREATE TABLE NS_Results (ID INT UNSIGNED NOT NULL PRIMARY KEY)");
@@ -253,6 +253,12 @@ namespace solvoDor.Tests
 					{
 						Assert.Equal(-1, rc);
 						Assert.Equal("Error during DB Upgrade: Error during database upgrade\nThe iQNetScan database is a later version than this installation package.", Assert.Single(run.Dialogs));
+					}
+					else if (version == "6.x")
+					{
+						// A version that cannot be read is an error, not "nothing to do".
+						Assert.Equal(-1, rc);
+						Assert.StartsWith("Error during DB Upgrade: Error during database upgrade\n", Assert.Single(run.Dialogs));
 					}
 					else
 					{

@@ -149,7 +149,8 @@ namespace solvoDor.DatabaseUpgrade
 				IsDatabaseEmptyOrUpgraded(form, out exState);
 				// CurrentVersionCheck always closes the shared connection in its finally block, so
 				// it has to be reopened here before IsDatabaseEmpty uses _connection.
-				VersionComparison vc = CurrentVersionCheck(form, out ex);
+				Exception exVersion;
+				VersionComparison vc = CurrentVersionCheck(form, out exVersion);
 				try
 				{
 					Connect(form, out ex);
@@ -160,18 +161,23 @@ namespace solvoDor.DatabaseUpgrade
 					ex = exx;
 				}
 
-				// Same and Null both end with exit code 0 and nothing is changed. Older and
-				// NotInstalled go on to the prompts; Newer is refused below with the error of
+				// Same and Null both end with exit code 0 and nothing is changed, unless the check
+				// failed before it had a result (Null with an error), which is refused below. Older
+				// and NotInstalled go on to the prompts; Newer is refused below with the error of
 				// IsDatabaseEmptyOrUpgraded.
 				if (vc == VersionComparison.Same)
 				{
 					return 0;
 				}
-				else if (vc == VersionComparison.Null)
+				else if (vc == VersionComparison.Null && exVersion == null)
 				{
 					return 0;
 				}
 
+				if (vc == VersionComparison.Null)
+				{
+					ex = exVersion;
+				}
 				if (exState != null)
 				{
 					ex = exState;
