@@ -241,9 +241,8 @@ namespace solvoDor.iQNetScan
             Serialize(new System.IO.BinaryWriter(stream));
         }
         /// <summary>
-        /// The queue time is written as the current culture's DateTime.ToString text, not as ticks,
-        /// so it carries no fractions of a second. After a round trip, a time with milliseconds
-        /// compares unequal to the original.
+        /// The queue time is written as round-trip text of the invariant culture, so it keeps its
+        /// fractions of a second and reads back the same under any culture.
         /// </summary>
         public void Serialize(System.IO.BinaryWriter writer)
         {
@@ -255,9 +254,7 @@ namespace solvoDor.iQNetScan
             writer.Write(m_lWMIPropertyID);
             writer.Write(m_strInstance == null ? "" : m_strInstance);
             writer.Write(m_strResultValue == null ? "" : m_strResultValue);
-            // Reading this back depends on DateTime.Parse accepting the same culture format that
-            // wrote it.
-            writer.Write(m_dtQueued.ToString());
+            writer.Write(m_dtQueued.ToString("o", System.Globalization.CultureInfo.InvariantCulture));
             writer.Flush();
         }
 
@@ -284,9 +281,7 @@ namespace solvoDor.iQNetScan
             objRet.m_strInstance = reader.ReadString();
             objRet.m_strResultValue = reader.ReadString();
            
-            // Parses with the reading thread's culture. A culture whose date format differs from
-            // the writer's can throw FormatException or produce a different date.
-            objRet.m_dtQueued = DateTime.Parse(reader.ReadString());
+            objRet.m_dtQueued = DateTime.Parse(reader.ReadString(), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.RoundtripKind);
             return objRet;
         }
     } 
