@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml;
 using Infragistics.Win.UltraWinEditors;
@@ -111,6 +112,19 @@ namespace solvoDor.Tests
 			Assert.Equal("", gui.Call(() => browser.Controls[1].Text));
 			// Mono finds no program to open a document with (see the README)
 			Assert.Contains("Unknown error loading HTML Reports System.ComponentModel.Win32Exception", gui.Call(() => log.ToString()));
+			// handed over once a display, though both display hooks load the page
+			Assert.Equal(1, Regex.Matches(gui.Call(() => log.ToString()), "Unknown error loading HTML Reports").Count);
+
+			// a web address as the public location: shown in the page, its index.html after a '/'
+			gui.Invoke(main, "ShowContent", "GettingStarted:Welcome");
+			gui.Do(delegate
+			{
+				MainApp.Database.SetSetting("HTML_REPORT_PUBLIC", "http://localhost/reports");
+				MainApp.Database.SetSetting("HTML_REPORT_VIEW", "NS");
+			});
+			gui.Invoke(main, "ShowContent", "Reports:HTML");
+			browser = (Control)gui.Get(Assert.IsType<ucBrowser>(Page(gui, main)), "axWebBrowser1");
+			Assert.Equal("http://localhost/reports/index.html", gui.Call(() => browser.Controls[1].Text));
 		}
 
 		// ---------------------------------------------------------------- Risks and categories

@@ -28,6 +28,7 @@ namespace solvoDor.iQNetScan.GUI
         private frmMain m_frmMain = null;
         private AxSHDocVw.AxWebBrowser axWebBrowser1 = new AxSHDocVw.AxWebBrowser();
         private string m_strPath = "";
+        private bool m_bUrl = false;
         private bool m_bEnabled = false;
         private string m_strTarget = "";
         private string m_strOpenWith = "NS";
@@ -68,11 +69,13 @@ namespace solvoDor.iQNetScan.GUI
                     Trace.WriteLine("Loading HTML report...");
                     object empty = System.Reflection.Missing.Value;
 
-                    if (System.IO.File.Exists(m_strPath))
+                    // A web address cannot be looked for on disk, so it is always loaded.
+                    if (m_bUrl || System.IO.File.Exists(m_strPath))
                     {
                         // "NS" shows the report in the embedded browser and hides the launch link.
                         // "EXT" opens the report in the default external program and shows the
-                        // link so it can be opened again. Any other value does nothing.
+                        // link so it can be opened again; it is opened only from AfterDisplay, as
+                        // both display hooks refresh the page. Any other value does nothing.
                         switch (m_strOpenWith)
                         {
                             case "NS":
@@ -94,7 +97,10 @@ namespace solvoDor.iQNetScan.GUI
 
                             case "EXT":
 
-                                Process.Start(m_strPath);
+                                if (!SuppressError)
+                                {
+                                    Process.Start(m_strPath);
+                                }
 
                                 this.axWebBrowser1.SendToBack();
                                 this.axWebBrowser1.Visible = false;
@@ -304,8 +310,11 @@ namespace solvoDor.iQNetScan.GUI
 
             // The stored path is turned into a file path for index.html. For example "C:\Reports\"
             // becomes "C:\Reports\index.html" and "C:\Reports" becomes "C:\Reports\index.html" (the
-            // system's separator: "/srv/reports" becomes "/srv/reports/index.html"). A
+            // system's separator: "/srv/reports" becomes "/srv/reports/index.html"). A web address
+            // takes "/": "http://srv/reports" becomes "http://srv/reports/index.html". A
             // path that already contains "index.html" in any letter case is left as it is.
+            Uri uriPath;
+            m_bUrl = Uri.TryCreate(m_strPath, UriKind.Absolute, out uriPath) && !uriPath.IsFile;
             if (m_strPath.Length > 0)
             {
                 if (m_strPath.EndsWith(@"\"))
@@ -316,7 +325,7 @@ namespace solvoDor.iQNetScan.GUI
                 {
                     if (m_strPath.ToUpper().IndexOf("INDEX.HTML") < 0)
                     {
-                        m_strPath = System.IO.Path.Combine(m_strPath, "index.html");
+                        m_strPath = m_bUrl ? m_strPath.TrimEnd('/') + "/index.html" : System.IO.Path.Combine(m_strPath, "index.html");
                     }
                 }
             }
