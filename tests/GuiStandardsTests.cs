@@ -152,6 +152,10 @@ namespace solvoDor.Tests
 			gui.Start(page, "btnApply_Click", null, EventArgs.Empty);
 			Assert.Equal("Standards information saved: Standards information saved successfully", gui.Answer(DialogResult.OK));
 			gui.Finish();
+			// Reset shows the chosen standard again
+			gui.Invoke(page, "btnReset_Click", null, EventArgs.Empty);
+			Assert.Equal("Office", gui.Call(() => ((Control)Gui.Member_(page, "cboSelect")).Text));
+			Assert.Equal("Mandatory", Statuses(gui, grid)["Symantec AntiVirus"]);
 
 			// Excel export into the file chosen in the save dialog
 			gui.Start(page, "picExcel_Click", null, EventArgs.Empty);
@@ -210,6 +214,19 @@ namespace solvoDor.Tests
 			Assert.Equal("Risks have not been applied: Risks have not been applied to this standard. Please confirm that you wish to apply risks to this standard", gui.Answer(DialogResult.Yes));
 			Assert.Equal("Standards information saved: Standards information saved successfully", gui.Answer(DialogResult.OK));
 			gui.Finish();
+
+			// a standard deleted elsewhere while it is edited: the save fails, the edit stays unapplied
+			Name(gui, page, "Gone", "picAddStandard_Click");
+			Assert.Equal("Standard created: Standard created successfully", gui.Answer(DialogResult.OK));
+			gui.Finish();
+			UltraGrid grid = (UltraGrid)gui.Get(page, "gridSoftware");
+			Select(gui, grid, "WinZip 11.2");
+			Menu(gui, grid, "Mark Mandatory");
+			gui.Do(() => MainApp.Database.DeleteStandard("Gone"));
+			gui.Start(page, "btnApply_Click", null, EventArgs.Empty);
+			Assert.Equal("Save failed: Failed to save the standards information", gui.Answer(DialogResult.OK));
+			gui.Finish();
+			Assert.True((bool)gui.Invoke(page, "HasUnappliedChanges"));
 		}
 
 		/// <summary>The template's members: their WMI property IDs in order.</summary>

@@ -100,6 +100,9 @@ namespace solvoDor.iQNetScan.GUI
                 this.Cursor = Cursors.WaitCursor;
                 
                 Hashlist htStandards = MainApp.Database.GetStandards();
+                // Clearing the list clears the selection, so the selected standard is kept here
+                // and chosen again once the list is rebuilt.
+                object objSelected = cboSelect.Value;
                 cboNew.Items.Clear();                
 
                 cboNew.Items.Clear();
@@ -116,9 +119,14 @@ namespace solvoDor.iQNetScan.GUI
                     cboSelect.Items.Add(standard.ID, standard.Name);
                 }
 
-                // On the first load nothing is selected, so the first standard is chosen. Setting
-                // SelectedIndex fires cboSelect_ValueChanged, which loads it too, so LoadStandard
-                // can run twice.
+                if (objSelected != null && htStandards.ContainsKey(objSelected))
+                {
+                    cboSelect.Value = objSelected;
+                }
+
+                // On the first load, or when the selected standard is gone, nothing is selected,
+                // so the first standard is chosen. Setting SelectedIndex or Value fires
+                // cboSelect_ValueChanged, which loads it too, so LoadStandard can run twice.
                 if (cboSelect.SelectedIndex < 0)
                 {
                     if (cboSelect.Items.Count > 0)
@@ -1141,6 +1149,8 @@ namespace solvoDor.iQNetScan.GUI
                 }
                 else
                 {
+                    lblNotSaved.Visible = true;
+                    btnApply.Enabled = true;
                     iQMessageBox.Show(m_frmMain, "Failed to save the standards information", "Save failed", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     m_frmMain.SetStatusBarText("Failed to save the standards information");
                 }
@@ -1148,6 +1158,8 @@ namespace solvoDor.iQNetScan.GUI
             catch (Exception exp)
             {
                 Trace.WriteLineIf(MainApp.LogTrace.TraceError, exp);
+                lblNotSaved.Visible = true;
+                btnApply.Enabled = true;
                 iQMessageBox.Show(m_frmMain, "Failed to save the standards information: " + exp.Message, "Save failed", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
@@ -1374,9 +1386,8 @@ namespace solvoDor.iQNetScan.GUI
             if (gridSoftware.ActiveCell.Column.Key.Equals("Name"))
                 return;
 
-            // The unboxing cast requires the edited row's "Multi" value to be a bool. A DBNull or
-            // null value here throws, and there is no catch in this handler.
-            bool moveRows = (bool)gridSoftware.ActiveCell.Row.Cells["Multi"].Value;
+            // A row never marked for multi-edit has an empty "Multi" value, which reads as false.
+            bool moveRows = Utils.GetBool(gridSoftware.ActiveCell.Row.Cells["Multi"].Value);
 
             if (moveRows == true)
             {
