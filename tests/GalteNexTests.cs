@@ -306,6 +306,17 @@ namespace solvoDor.Tests
 			gui.Finish();
 			UltraGridRow thinkPad = Row(gui, grid, "ThinkPad");
 			Assert.Equal("Paris", gui.Call(() => thinkPad.Cells["Location"].Text));
+			// a new category typed and made: the value follows its 60 months at once
+			Edit(gui, grid, "ThinkPad", "Category", "Phones", true);
+			Assert.Equal("Create new Category: Phones is a new Category, would you like to create it?", gui.Answer(DialogResult.Yes));
+			Assert.Equal("Category saved: Category saved", gui.Answer(DialogResult.OK));
+			gui.Finish();
+			Assert.Equal("1140", current("ThinkPad"));
+			// a blank name is refused, and the edits stay unapplied
+			Edit(gui, grid, "ThinkPad", "Name", "");
+			Assert.Equal("Blank asset name: Cannot save an asset with a blank name", Click(gui, assets, "btnApply_Click"));
+			Assert.True(gui.Call(() => assets.HasUnappliedChanges()));
+			Edit(gui, grid, "", "Name", "ThinkPad");
 			// an owner picked from the list of its cell is the one saved, though that cell (of the last row) is clicked again and its editor left open
 			GuiTests.ClickCell(gui, grid, "ThinkPad", "Owner");
 			GuiTests.PickFromList(gui, "Ann");

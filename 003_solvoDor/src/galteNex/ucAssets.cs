@@ -1228,6 +1228,7 @@ namespace solvoDor.galteNex
 										{
 											bSuccess = true;
 											this.cboSuppliers.Items.Add(categoryID, strVal);
+											m_hashSuppliers[categoryID] = new galteNexDatabase.Supplier { ID = categoryID, Name = strVal };
 											this.SetDataChanged(DataChangeTypes.Suppliers);
 											// This page's own flag is removed straight away
 											// because the combo already holds the new entry.
@@ -1242,6 +1243,7 @@ namespace solvoDor.galteNex
 										{
 											bSuccess = true;											
 											this.cboCostCentre.Items.Add(categoryID, strVal);
+											m_hashCostCentres[categoryID] = new galteNexDatabase.CostCentre { ID = categoryID, Name = strVal };
 											this.SetDataChanged(DataChangeTypes.CostCentres);
 											m_hashChanged.Remove(DataChangeTypes.CostCentres);
 										}
@@ -1252,6 +1254,7 @@ namespace solvoDor.galteNex
 										{
 											bSuccess = true;											
 											this.cboDepartment.Items.Add(categoryID, strVal);
+											m_hashDepartments[categoryID] = new galteNexDatabase.Department { ID = categoryID, Name = strVal };
 											this.SetDataChanged(DataChangeTypes.Departments);
 											m_hashChanged.Remove(DataChangeTypes.Departments);
 										}
@@ -1277,6 +1280,8 @@ namespace solvoDor.galteNex
 											{
 												bSuccess = true;
 												this.cboCategory.Items.Add(categoryID, strVal);
+												this.cboFilter.Items.Add(categoryID, strVal);
+												m_hashCategories[categoryID] = newCategory;
 												this.SetDataChanged(DataChangeTypes.Categories);
 												m_hashChanged.Remove(DataChangeTypes.Categories);
 											}
@@ -1292,6 +1297,7 @@ namespace solvoDor.galteNex
 										{
 											bSuccess = true;											
 											this.cboOwner.Items.Add(categoryID, strVal);
+											m_hashOwners[categoryID] = new galteNexDatabase.Owner { ID = categoryID, Name = strVal };
 											this.SetDataChanged(DataChangeTypes.Owners);
 											m_hashChanged.Remove(DataChangeTypes.Owners);
 										}
@@ -1302,6 +1308,7 @@ namespace solvoDor.galteNex
 										{
 											bSuccess = true;
 											this.cboLocation.Items.Add(categoryID, strVal);
+											m_hashLocations[categoryID] = new galteNexDatabase.Location { ID = categoryID, Name = strVal };
 											this.SetDataChanged(DataChangeTypes.Locations);
 											m_hashChanged.Remove(DataChangeTypes.Locations);
 										}
@@ -1605,8 +1612,6 @@ namespace solvoDor.galteNex
 			try
 			{
 				this.Cursor = Cursors.WaitCursor;
-				this.lblNotSaved.Visible = false;
-				this.btnApply.Enabled = false;
 
 				// save the modified rows to the database
 				DataView dView = new DataView(m_table);
@@ -1650,6 +1655,8 @@ namespace solvoDor.galteNex
 				// persist the modified data
 				if(galteNex.Database.UpdateAssets(assets) == true)
 				{					
+					this.lblNotSaved.Visible = false;
+					this.btnApply.Enabled = false;
 					// Other pages are flagged so they reload after the save, and then this page
 					// rebuilds from the database to get fresh IDs and values.
 					SetDataChanged(DataChangeTypes.Assets);
