@@ -45,7 +45,7 @@ namespace solvoDor.Tests
 					Db.Execute("INSERT INTO " + Db.Name + ".NS_MachineScans (MachineID, ScanID, StatusEnumID, SubStatusEnumID) VALUES (900, " + scan + ", 0, 0)");
 				}
 
-				Db.Execute("INSERT INTO " + Db.Name + ".IQ_Credentials (SiteID, Target, TargetTypeID, Domain, Username, Passwd) VALUES (1, 'CORP', 2, 'CORP', 'Administrator', '" + Encryption.Encrypt("Passw0rd") + "')");
+				Db.Execute("INSERT INTO " + Db.Name + ".IQ_Credentials (SiteID, Target, TargetTypeID, Domain, Username, Passwd) VALUES (1, 'CORP', 2, 'CORP', 'Administrator', '" + Encryption.Encrypt("Passw0rd") + "'), (1, 'WORKGROUP', 4, '', 'scanuser', '" + Encryption.Encrypt("pw") + "')");
 				Db.Execute("INSERT INTO " + Db.Name + ".NS_Groups (ID, SiteID, Name) VALUES (100, 1, 'Mixed'), (101, 1, 'Addresses')");
 				Db.Execute("INSERT INTO " + Db.Name + ".NS_GroupMembers (GroupID, Target, TargetTypeID) VALUES (100, '127.0.0.2', 6), (100, '127.0.0.3-127.0.0.4', 7), (100, '127.0.0.6/255.255.255.254', 8), (100, 'CORP', 2), (100, 'WORKGROUP\\\\PC01', 5), (101, '127.0.0.20-127.0.0.40', 7)");
 
@@ -119,6 +119,9 @@ namespace solvoDor.Tests
 			Assert.StartsWith("0/", State(m_network.Workgroup, "WORKGROUP\\PC01"));
 			Assert.StartsWith("1/3 WMI Error", State(m_network.Workgroup, "WORKGROUP\\PC02"));
 			Assert.Equal("1/2 No response to ping", State(m_network.Workgroup, "WORKGROUP\\PC03"));
+			// a credential without domain is each machine's own local account
+			foreach (string pc in new string[] { "PC01", "PC02" })
+				Assert.Contains("Connecting to WORKGROUP\\" + pc + " using the username " + pc + "\\scanuser", m_network.Host.Log);
 
 			// the group: an address, a range, a mask, a domain (with its credentials) and a PC
 			Assert.StartsWith("0/", State(m_network.Group, "127.0.0.2\\127.0.0.2"));
@@ -183,6 +186,11 @@ namespace solvoDor.Tests
 				object scan = null;
 				ServiceHost.WaitFor(() => (scan = db.Value("SELECT s.ID FROM NS_Scans s JOIN NS_ScanMembers m ON m.ScanID = s.ID WHERE s.TemplateID = 5 AND m.Target = 'WORKGROUP\\\\PC04'")) != null, "the new machine's scan");
 				Assert.Equal(1L, Convert.ToInt64(db.Value("SELECT COUNT(*) FROM NS_Machines WHERE Target = 'WORKGROUP\\\\PC04'")));
+				// a second site of this scanner is discovered as often
+				db.Execute("INSERT INTO " + db.Name + ".IQ_Sites (ID, SiteAlias) VALUES (2, 'BRANCH')");
+				db.Execute("INSERT INTO " + db.Name + ".IQ_ServerSites (ScannerID, SiteID) SELECT ScannerID, 2 FROM " + db.Name + ".IQ_Servers");
+				db.Execute("INSERT INTO " + db.Name + ".NS_Settings (SiteID, ParamKey, ParamValue) VALUES (2, 'AUTO_ENABLED', 'Y'), (2, 'AUTO_MINS', '1')");
+				ServiceHost.WaitFor(() => db.Value("SELECT ID FROM NS_Machines WHERE Target = 'WORKGROUP\\\\PC04' AND SiteID = 2") != null, "the new machine in the second site");
 			}
 		}
 	}

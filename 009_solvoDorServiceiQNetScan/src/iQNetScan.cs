@@ -1032,9 +1032,10 @@ namespace solvoDor.Service.iQNetScan
 
 							// A credential with no domain is given the machine name, so it
 							// connects as a local account on the target, for example "PC01\admin".
+							// A copy is given it, as the table's credential is shared by every job.
 							if (objCredentials.Domain.Length == 0)
 							{
-								objCredentials.Domain = strComputerName;
+								objCredentials = new solvoDor.iQNetScan.Credentials(objCredentials.Target, objCredentials.TargetTypeID, strComputerName, objCredentials.Username, objCredentials.Password);
 							}
 
 							alUsers.Add(objCredentials);
@@ -1046,7 +1047,7 @@ namespace solvoDor.Service.iQNetScan
 
 							if (objCredentials.Domain.Length == 0)
 							{
-								objCredentials.Domain = strComputerName;
+								objCredentials = new solvoDor.iQNetScan.Credentials(objCredentials.Target, objCredentials.TargetTypeID, strComputerName, objCredentials.Username, objCredentials.Password);
 							}
 
 							alUsers.Add(objCredentials);
@@ -1058,7 +1059,7 @@ namespace solvoDor.Service.iQNetScan
 
 							if (objCredentials.Domain.Length == 0)
 							{
-								objCredentials.Domain = strComputerName;
+								objCredentials = new solvoDor.iQNetScan.Credentials(objCredentials.Target, objCredentials.TargetTypeID, strComputerName, objCredentials.Username, objCredentials.Password);
 							}
 
 							alUsers.Add(objCredentials);
@@ -1072,7 +1073,7 @@ namespace solvoDor.Service.iQNetScan
 						{
 							if (objCredentials.Domain.Length == 0)
 							{
-								objCredentials.Domain = strComputerName;
+								objCredentials = new solvoDor.iQNetScan.Credentials(objCredentials.Target, objCredentials.TargetTypeID, strComputerName, objCredentials.Username, objCredentials.Password);
 							}
 
 							alUsers.Add(objCredentials);
